@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// MimeMex/Effect/Scripts/NcDisableDelayActive
+/// </summary>
+public class NcDisableDelayActive : MonoBehaviour
+{
+}

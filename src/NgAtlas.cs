@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// ngUI 유틸치 함수들.
+/// </summary>
+public class NgAtlas {
+}
