@@ -1,3 +1,4 @@
+using LitJson;
 using UnityEngine;
 
 /// <summary>
@@ -9,12 +10,9 @@ public delegate void ConfirmDelegate();
 public delegate void CloseDelegate();
 
 public delegate void AddFriendDelegate(UIPopupState state, string friendName);
-public delegate void CloseCharacterResultUINewDelegate();
 
 public delegate void CloseGuildDungeonArrangeUnitPanelDelegate(UIPopupState state);
-public delegate void CloseGuildLevelUpPopupUIDelegate();
 public delegate void CloseWeaponUpgradePanelDelegate();
-public delegate void CloseGuildRankingRewardPopupUIDelegate();
 public delegate void CloseEventDelegate();
 public delegate void CloseGuildArrangeMercenaryPanelDelegate(long srl);
 

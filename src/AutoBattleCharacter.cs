@@ -2,9 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using PartyQuestDBClient.Http;
-using PartyQuestDBClient.Http.Response;
-using PartyQuestDBClient.Http.Request;
 
 [RequireComponent(typeof(tk2dAnimatedSprite))]
 public class AutoBattleCharacter : AutoBattleActor

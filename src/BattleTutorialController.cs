@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using GameStateMachine;
-using GameStateMachine.States;
 
 
 /// <summary>

@@ -1,5 +1,5 @@
 using UnityEngine;
-using GameDB;
+using static GameDB;
 
 /// <summary>
 /// Base for one character action; SetActionInfo copies table values, and DoAction does nothing

@@ -1,5 +1,5 @@
 using UnityEngine;
-using GameDB;
+using static GameDB;
 
 /// <summary>
 /// Both overrides add nothing, so this action fires nothing and only keeps the base values.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using MiniJSON;
 
 public class CouponEventPanel : MonoBehaviour
 {

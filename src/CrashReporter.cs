@@ -3,7 +3,6 @@
 /// </summary>
 using System;
 using UnityEngine;
-using net;
 
 public class CrashReporter : MonoSingleton<CrashReporter>
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 
-using NetworkUtil;
 
 using System.Linq;
 using System.Collections.Generic;

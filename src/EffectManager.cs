@@ -2,7 +2,6 @@ using System.Collections;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Skill;
 
 /// <summary>
 /// Singleton holding effect prefabs by name, loaded from Resources, with a cap on how many counted
@@ -321,7 +320,7 @@ class EffectManager : MonoBehaviour
 	/// whenever this step spawned nothing (missing prefab or cap reached), and always at the
 	/// consume step or for an unknown name.
 	/// </summary>
-	public void SetEffectScript(string effectName, Transform trCaster, Transform trCreate, Skill.Actor target, int nValue)
+	public void SetEffectScript(string effectName, Transform trCaster, Transform trCreate, Actor target, int nValue)
 	{
 		bool recovery = true;
 		switch (effectName)

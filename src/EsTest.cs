@@ -5,9 +5,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ServerDataTypeCommon;
-using ServerDataTypes;
-using NetworkingClasses;
 using System.Security.Cryptography;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Google.MiniJSON;
 
 /// <summary>
 /// Turns host and purchase events from the FF controllers into changes to game state. Only one

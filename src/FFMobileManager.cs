@@ -1,5 +1,4 @@
 using UnityEngine;
-using Google.MiniJSON;
 
 /// <summary>
 /// Calls into the Android host activity. It re-dispatches host callbacks as events whose names

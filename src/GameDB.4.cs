@@ -1,4 +1,3 @@
-using Com.XingCloud.Define;
 using System;
 using System.Collections;
 using System.Collections.Generic;

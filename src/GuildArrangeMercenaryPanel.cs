@@ -1,9 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using SimpleJson;
-using Guild;
-using EZDeviceSecurity;
 
 /// <summary>
 /// Popup listing the heroes that can be lent as a mercenary. The chosen hero's serial goes back

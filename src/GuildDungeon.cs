@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SimpleJson;
-using GameEvent;
 
 /// <summary>
 /// Guild dungeon map screen. It fetches dungeon data from the server, then lays out the stages and

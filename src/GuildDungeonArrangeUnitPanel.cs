@@ -1,9 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using SimpleJson;
-using Guild;
-using EZDeviceSecurity;
 
 /// <summary>
 /// Popup for assigning heroes to the guild dungeon's 6 slots. Changes are held locally until

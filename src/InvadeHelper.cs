@@ -1,5 +1,4 @@
 using UnityEngine;
-using UI;
 using System.Collections.Generic;
 
 /// <summary>

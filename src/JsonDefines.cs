@@ -1,5 +1,6 @@
 using System;
 using System.Reflection;
+using LitJson;
 
 /// <summary>
 /// Converts one input object to an imported value during JSON conversion.

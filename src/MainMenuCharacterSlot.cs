@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using GameDataEnum;
 
 /// <summary>
 /// One team slot on the main menu, showing a character, an empty open slot, or a lock with the

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Network;
 public class OpenCharacterResult : MonoBehaviour {
 	
     public MultiCharacterResultUI multiOpenResultUI;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using OpenRecAnalytics;
 
 public class OpenRecInstance : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using AOT;
 
 /// <summary>
 /// Static facade over the recording plugin. Every member branches on Application.platform: Android

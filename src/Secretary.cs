@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Fenvavan;
 
 /// <summary>
 /// Guide character panel with a left and a right illustration. Direction arguments use -1 for left,

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Fenvavan;
 
 /// <summary>
 /// Lock icon shown only when stage start is completed but stage end is not.

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Fenvavan;
 
 /// <summary>
 /// Premium-currency counter that rolls the label toward the new value instead of jumping.

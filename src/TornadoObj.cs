@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Mobilegamelib;
-using EnumExtensions;
 
 /// <summary>
 /// Map tornado hazard: Fix and Switch tornadoes fling units that touch their trigger, Move

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using RhythmFever;
 
 /// <summary>
 /// Popup that shows one class lesson per page and records the shown classes as done in the tutorial

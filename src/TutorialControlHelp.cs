@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using RhythmFever;
 
 /// <summary>
 /// Looping swipe-to-attack demo that locks the user's controls until it is closed.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using OpenRecJson;
 
 /// <summary>
 /// Interaction with this UIPopup class is as follows:

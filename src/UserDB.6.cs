@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using P31;
 
 // 사용자 정보 관리를 하기 위할 데이터베이스 클래스. GSN 기준으로 하나의 사용자 정보를 관리하고
 // 사용자에 대한 레벨, 캐릭터 정보등을 가진다.

@@ -5,8 +5,6 @@ using System.Security.Cryptography;
 
 using System.Collections.Generic;
 using UnityEngine;
-using MiniJSON;
-using P31;
 using Tapjoy;
 
 public partial class UserDB : MonoBehaviour

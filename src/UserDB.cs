@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using CommonDefine;
 using System;
 
 public partial class UserDB : MonoBehaviour

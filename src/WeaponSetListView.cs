@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Holoville.HOTween;
-using Holoville.HOTween.Core;
 
 /// <summary>
 /// 무기리스트뷰 컨트롤

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Holoville.HOTween;
-using Holoville.HOTween.Core;
 
 /// <summary>
 /// One weapon slot, used both for a character's equip slots and for inventory list items; slotType

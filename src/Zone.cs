@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using EnumExtensions;
 
 /// <summary>
 /// Area that tracks actors standing in it and fires DoAction at turn start, at the end of a unit's
