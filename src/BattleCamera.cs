@@ -348,7 +348,7 @@ public class BattleCamera : MonoBehaviour {
 							transform.localPosition = currentLocalPos;
 
 
-							Vector3 touchPos = camera.ScreenToViewportPoint(Input.mousePosition);
+							Vector3 touchPos = camera.ScreenToViewportPoint(firstTouchPos);
 							// Viewport offsets run 0 to 1; multiplied by the ortho size, the pan
 							// speed grows as the view zooms out.
 							Vector3 offset = (prevTouchPos - touchPos) * dragSpeed * 1000 * ((float)camera.orthographicSize/1000.0f) * tmpConRatio0;

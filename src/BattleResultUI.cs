@@ -1128,7 +1128,7 @@ public class BattleResultUI : MonoBehaviour {
 			slot_value = Convert.ToInt32(result["CLEAR_DUNGEON_REWARD_VALUE"]);
 		}
 		
-		if (_dungeonClear && slot_type != -1 && slot_type != -1) {
+		if (_dungeonClear && slot_type != -1 && slot_value != -1) {
 			objVictoryClearDungeon.SetActive(true);
 			
 			Dictionary<string, object> dungeonReward = result["DUNGEON_REWARD_RESULT"] as Dictionary<string, object>;
@@ -1149,10 +1149,10 @@ public class BattleResultUI : MonoBehaviour {
 				dungeonName.text = GameDB.instance.GetGiftName((GiftType)type, value);
 				
 				if (skipdramatic) {
-					TweenAlpha tween_alpha = objVictoryDungeon.transform.Find(enterRewardSlotPath).GetComponent<TweenAlpha>();
+					TweenAlpha tween_alpha = objVictoryClearDungeon.transform.Find(enterRewardSlotPath).GetComponent<TweenAlpha>();
 					tween_alpha.from = 1f;
 					tween_alpha.alpha = 1f;
-					TweenScale tween_scale = objVictoryDungeon.transform.Find(enterRewardSlotPath).GetComponent<TweenScale>();
+					TweenScale tween_scale = objVictoryClearDungeon.transform.Find(enterRewardSlotPath).GetComponent<TweenScale>();
 					tween_scale.from = new Vector3(1f,1f,1f);
 					tween_scale.scale = new Vector3(1f,1f,1f);
 				}			
@@ -1803,7 +1803,7 @@ public class BattleResultUI : MonoBehaviour {
 		
 		            if (loopCount > tick) {
 						sINFO charinfo = info[slot];
-						int curExpPercent = (charinfo.beforeexpPercent + tick) % 99;
+						int curExpPercent = (charinfo.beforeexpPercent + tick) % 100;
 		            	expBar.sliderValue = curExpPercent / 100f;
            				// The level-up effect, attack animation and level label increment fire
            				// whenever the percent wraps to zero. They only fire for characters whose

@@ -13,9 +13,8 @@ public class BattleUltimateSkillShootTeam : BattleUltimateSkillHealer
 	protected override void DoSomething(Actor target, int collisionOrder)
 	{
 		int			collisionArg	= GetCollisionParam(collisionOrder);
-		// Extra speed is a percent of the teammate's speed; the result is integer, so the fraction
-		// is lost before it becomes float.
-		float		addSpeed		= target.speed * collisionArg / 100;
+		// Extra speed is a percent of the teammate's speed.
+		float		addSpeed		= target.speed * collisionArg / 100f;
 		Vector3		originalVec		= target.cachedRigidBody.velocity.normalized;
 
 		// The velocity is cleared first so the push replaces the old motion and keeps only its

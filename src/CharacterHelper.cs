@@ -169,9 +169,7 @@ public class CharacterHelper
 			}
 		}
 
-		// The sum is divided by 10 with integer division before 0.5 is added, so the extra 0.5 is
-		// lost in the int cast and the result is truncated. Example: 1239 gives 123.
-		return (int)(teamPower / 10 + 0.5f);
+		return (int)(teamPower / 10f + 0.5f);
 	}
 
 	/// <summary>
@@ -267,7 +265,7 @@ public class CharacterHelper
 			}
 		}
 
-		return (int)(teamPover / 10 + 0.5f);
+		return (int)(teamPover / 10f + 0.5f);
 	}
 
 	public static int AITeamPower(System.Collections.Generic.List<long> aiCharacterSrls, int giantBossId = -1)
@@ -345,7 +343,7 @@ public class CharacterHelper
 			teamPover += giaintBoss.hp;
 		}
 
-		return (int)(teamPover / 10 + 0.5f);
+		return (int)(teamPover / 10f + 0.5f);
 	}
 
 	public static int MyGuildDungeonTeamPower()
@@ -375,7 +373,7 @@ public class CharacterHelper
 				teamPover += (int)(CharacterHelper.UnitPower(chra.characterID, chra.strengthGrade, chra.level, chra.weaponSlot) + CharacterHelper.SkillPower(skill_id, skill_lv) + Mathf.Pow(chra.strengthGrade, 1.5f) * 20);
 			}
 		}
-		return (int)(teamPover / 10 + 0.5f);
+		return (int)(teamPover / 10f + 0.5f);
 	}
 
 

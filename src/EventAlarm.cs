@@ -74,9 +74,8 @@ public class EventAlarm : MonoBehaviour
                 if (productInfo != null && productInfo.is_show_client)
                 {
                     bProduct = true;
+                    break;
                 }
-                // The break is unconditional, so only the first sold-out entry is examined.
-                break;
             }
         }
         #endregion

@@ -77,7 +77,7 @@ public class InvadeHelper
         var function = playCount;
         if (UserDB.instance.autobattleTicketCount < function)
         {
-            CommonTools.MessageBox("QUICKBATTLE_TICKET_LACK", UIPopupType.OK, null);
+            CommonTools.MessageBox(Localization.instance.Get("QUICKBATTLE_TICKET_LACK"), UIPopupType.OK, null);
             return;
         }
 

@@ -69,7 +69,7 @@ public class NetworkManager : MonoBehaviour
 		if (null != UserDB.instance && 0L < UserDB.instance.gsn)
 		{
 			WWWForm form = new WWWForm();
-			base.StartCoroutine(this.RequestStart(form, "logout", null, true));
+			base.StartCoroutine(this.RequestStart(form, "logout", null, false));
 		}
 	}
 

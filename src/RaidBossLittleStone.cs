@@ -446,9 +446,8 @@ public class RaidBossLittleStone : BigBoss
 
     private void CalcNextAttack()
     {
-        // The int overload excludes the upper bound, so the roll is 0..98. Example: probabilities
-        // 40/30/30 give the ranges [0,40), [40,70) and [70,100).
-        var randomvalue = Random.Range(0, 99);
+        // The roll is 0..99. Example: probabilities 40/30/30 give the ranges [0,40), [40,70) and [70,100).
+        var randomvalue = Random.Range(0, 100);
 
         var attackRange = new List<RaidbossSkill>();
         var patternname = string.Empty;

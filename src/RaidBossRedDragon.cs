@@ -383,10 +383,7 @@ public class RaidBossRedDragon : BigBoss {
 	}
 
 	private void CalcNextAttack() {
-		// Random.Range with int arguments excludes the upper bound, so the roll is 0 to 98. A
-		// probability table summing to 100 can therefore never pick anything in its top slot at
-		// 99.
-		int random = Random.Range(0, 99); // 랜덤 추가.  
+		int random = Random.Range(0, 100); // 랜덤 추가.  
 
 		List<RaidbossSkill> list = new List<RaidbossSkill>();// 확률
 		string status = string.Empty;

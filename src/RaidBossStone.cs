@@ -375,7 +375,7 @@ public class RaidBossStone : BigBoss
 	}
 
 	void CalcNextAttack() {
-		int r = UnityEngine.Random.Range(0, 99);
+		int r = UnityEngine.Random.Range(0, 100);
 		
 		List<RaidbossSkill> raidbossSkillProbabilities = new List<RaidbossSkill>();
 		

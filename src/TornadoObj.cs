@@ -484,11 +484,11 @@ public class TornadoObj : MonoBehaviour
                         {
                             damageBuff = 0;
                         }
-                        c.Damage(null, AttackType.AttackType_Collision, damageBuff, info);
+                        c.Damage(null, AttackType.AttackType_Tornado, damageBuff, info);
                     }
                     else
                     {
-                        c.Damage(null, AttackType.AttackType_Collision, (int)shiftpower, info);
+                        c.Damage(null, AttackType.AttackType_Tornado, (int)shiftpower, info);
                     }
                 }
             }

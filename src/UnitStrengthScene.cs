@@ -188,8 +188,6 @@ public class UnitStrengthScene : MonoBehaviour
         bool issetStrengthMaterial = false;
         List<GameDB.CharacterInfo> setInfo = new List<GameDB.CharacterInfo>();
 
-        // The break means only the first group whose ID is a StrengthMaterial character is
-        // recorded. Strength-material units are then matched by grade against that single entry.
         foreach (int id in materialIds)
         {
             GameDB.CharacterInfo info = GameDB.instance.GetCharacterInfo(id);
@@ -198,7 +196,6 @@ public class UnitStrengthScene : MonoBehaviour
             {
                 issetStrengthMaterial = true;
                 setInfo.Add(info);
-                break;
             }
         }
 

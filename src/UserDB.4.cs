@@ -512,7 +512,7 @@ public partial class UserDB : MonoBehaviour
             string starttime = string.Format("TIME{0}_START", i + 1);
             string endtime = string.Format("TIME{0}_END", i + 1);
 
-            if (info[starttime] != null && info[starttime] != null && info[starttime] != null)
+            if (info[starttime] != null && info[endtime] != null)
             {
                 BossRaidSchedule schedule = new BossRaidSchedule();
 
@@ -622,19 +622,19 @@ public partial class UserDB : MonoBehaviour
                 {
                     foreach (UserDB.UserOwnedCharacter ch in characterList)
                     {
-                        returnvalue &= (ch.strengthGrade >= valuemin && ch.grade <= valuemax);
+                        returnvalue &= (ch.strengthGrade >= valuemin && ch.strengthGrade <= valuemax);
                     }
                     if (friendInfo != null)
                     {
-                        returnvalue &= (friendInfo.leaderCharacter.grade >= valuemin && friendInfo.leaderCharacter.grade <= valuemax);
+                        returnvalue &= (friendInfo.leaderCharacter.strengthGrade >= valuemin && friendInfo.leaderCharacter.strengthGrade <= valuemax);
                     }
                     if (advenFriendInfo != null)
                     {
-                        returnvalue &= (advenFriendInfo.leaderCharacter.grade >= valuemin && advenFriendInfo.leaderCharacter.grade <= valuemax);
+                        returnvalue &= (advenFriendInfo.leaderCharacter.strengthGrade >= valuemin && advenFriendInfo.leaderCharacter.strengthGrade <= valuemax);
                     }
                     if (mercenaryInfo != null)
                     {
-                        returnvalue &= (mercenaryInfo.leaderCharacter.grade >= valuemin && mercenaryInfo.leaderCharacter.grade <= valuemax);
+                        returnvalue &= (mercenaryInfo.leaderCharacter.strengthGrade >= valuemin && mercenaryInfo.leaderCharacter.strengthGrade <= valuemax);
                     }
                 }
                 break;

@@ -566,10 +566,10 @@ public class SkillHelper
                 case SkillCountConditionType.NonCollisionAttackCharacter: count = trigger.nonCollisionAttackCharacterCount; break;
             }
 
-            // The count window is inclusive. This exit returns a failure without calling
-            // BattleLogger.SkillFail, unlike the other gates. The SkillResult log below still
-            // runs.
-            if (count < skill.condition_count_min || count > skill.condition_count_max)
+            // The count window is inclusive; a maximum of 0 means no limit. This exit returns a
+            // failure without calling BattleLogger.SkillFail, unlike the other gates. The
+            // SkillResult log below still runs.
+            if (count < skill.condition_count_min || (skill.condition_count_max > 0 && count > skill.condition_count_max))
             {
                 return result;
             }
