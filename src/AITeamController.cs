@@ -100,7 +100,7 @@ public class AITeamController : TeamController
 				// A unit is actionable when its turn-point cost fits the team's remaining points
 				// and it is in the Object control state. Units are keyed by GameObject instance
 				// id.
-				if (team.CurTurnPoint >= pair.Value.turnPoint && pair.Value.controlState == Character.ControlState.Object)
+				if (team.CurTurnPoint >= pair.Value.turnPoint && pair.Value.controlState == Character.ControlState.Wait)
 				{
 					actionableCharacters.Add(pair.Value.gameObject.GetInstanceID(), pair.Value);
 				}
@@ -205,7 +205,7 @@ public class AITeamController : TeamController
 		
 		GameDB.MapFeatureInfo mapFeatureInfo = null;
 		
-		if (BattleController.instance.battleSetupInfo != null && BattleController.instance.battleSetupInfo.gameMode == GameMode.GuildBattle)
+		if (BattleController.instance.battleSetupInfo != null && BattleController.instance.battleSetupInfo.gameMode == BattleSetupInfo.GameMode.GuildDungeon)
 		{
 			GameDB.GamePvEBase baseInfo = GameDB.instance.GetPvEBaseInfo( BattleController.instance.baseID );
 			if (baseInfo != null) {

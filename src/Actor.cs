@@ -639,17 +639,17 @@ public class Actor : MonoBehaviour
 
     public int power
     {
-        get { return statsBuffed[(int)eStatType.POWER]; }
+        get { return statsBuffed[(int)eStatType.Power]; }
     }
 
 	public int defence
 	{
-        get { return statsBuffed[(int)eStatType.DEFENCE]; }
+        get { return statsBuffed[(int)eStatType.Defence]; }
 	}
 
 	public int speed
 	{
-        get { return statsBuffed[(int)eStatType.SPEED]; }
+        get { return statsBuffed[(int)eStatType.Speed]; }
 	}
 
     public int magic_defence_ratio
@@ -1458,7 +1458,7 @@ public class Actor : MonoBehaviour
     #endregion BUFF
 
     //HP회복
-    public virtual void RecoveryHp(int deltaHp, bool isPoison, bool isEffect)
+    public virtual void RecoveryHp(int deltaHp, bool isPoison = false, bool isEffect = true)
     {
         if (isPoison)
         {

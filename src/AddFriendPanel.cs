@@ -42,7 +42,7 @@ public class AddFriendPanel : MonoBehaviour
 
     void OnAddFriend(UIPopupState state)
     {
-        if (state == UIPopupState.YES)
+        if (state == UIPopupState.SUBMIT)
         {
             // Reads the input again at confirm time, so an edit made while the popup is open
             // changes the target.

@@ -81,7 +81,7 @@ public class ArenaOppUserItem : MonoBehaviour
 
 	public void OnResetArenaCoolTimeMessageBoxResult(UIPopupState state)
 	{
-		if(state == UIPopupState.YES)
+		if(state == UIPopupState.SUBMIT)
 		{
 			StartCoroutine( NetworkManager.instance.RequestResetArenaCoolTime (OnResetArenaCoolTimeResult) );
 		}		

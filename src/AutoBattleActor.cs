@@ -98,7 +98,7 @@ public class AutoBattleActor : MonoBehaviour
 			}
 		}
 		
-		if (side == TeamSide.MyTeam)
+		if (side == TeamSide.UserTeam)
 		{
 			hpBar.spriteId = hpBar.GetSpriteIdByName("InGame_HP_Bar_MyTeam");
 			hpBarBg.spriteId = hpBar.GetSpriteIdByName("InGame_HP_BG");

@@ -293,7 +293,7 @@ public class AutoBattleCharacter : AutoBattleActor
 		_InitHpBar(side, 1, go.collider, toScale);	
 		
 		// Your team faces left with negative x, and the enemy team faces right.
-		if (side == TeamSide.MyTeam)
+		if (side == TeamSide.UserTeam)
 		{
 			Vector3 scale = aniSprite.scale;
 			scale.x = -Mathf.Abs(scale.x);
@@ -550,7 +550,7 @@ public class AutoBattleCharacter : AutoBattleActor
 		}
 		
 		// target is used without a null check here, unlike the effect call above.
-		if (skillInfo.skill_type == Skill.SkillType.Active)
+		if (skillInfo.skill_type == (int)SkillType.AttachBuff)
 		{
 			target.AttachBuff(new Buff((BuffType)skillInfo.buff_type, (int)skillInfo.GetSkillValue(0, skillLv),  skillInfo.GetTurn(skillLv), side), true, false);
 		}

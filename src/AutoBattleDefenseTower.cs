@@ -26,7 +26,7 @@ public class AutoBattleDefenseTower : AutoBattleActor
         side = TeamSide.ComTeam;
         // Towers take consecutive slots counted from Slot.Tower, so each index needs its own
         // value.
-        slot = (Slot)((int)Slot.Tower + index);
+        slot = (Slot)((int)Slot.TOWER_0 + index);
         mapObjectUI.SetMapObject(towerInfo.prefab_name);
         GameObject mapObjPrefab = AssetBundleManager.instance.LoadMapObjectAsset(towerInfo.prefab_name) as GameObject;
         mapObject = mapObjPrefab.GetComponent<MapObject>();

@@ -720,7 +720,7 @@ public class AutoBattleScene : MonoBehaviour
 		int teamPower = CharacterHelper.MyTeamPower(-1); // summarized value
         int slotIndex = UserDB.instance.GetFirstCharacterInSlots(-1).characterID;
         // A loss is always reported as TimeOver.
-        BattleController.BattleDefeatReason defeatReason = battleResultInfo.win ? BattleController.BattleDefeatReason.None : BattleController.BattleDefeatReason.TimeOver;
+        BattleController.BattleDefeatReason defeatReason = battleResultInfo.win ? BattleController.BattleDefeatReason.None : BattleController.BattleDefeatReason.TurnOver;
 		// PVP AutoBattle
         long oppUserGsn = MemPlayerPrefs.instance.GetInt64("PvPOppUserGsn");
         StartCoroutine(NetworkManager.instance.RequestPVPWarResult(

@@ -26,7 +26,7 @@ public class BaseButton : MonoBehaviour
 
 		nameLabel.text = baseInfo.name;
 
-		if ( regionInfo.regionType == PvERegionType.Default )
+		if ( regionInfo.regionType == PVERegionType.Normal )
 		{
 			eventImage.SetActive( false );
 			gradeImage.SetActive( true );

@@ -92,7 +92,7 @@ public class BattleCamera : MonoBehaviour {
 			// In the no-control mode, picking and map input are both blocked while a scripted zoom
 			// plays; otherwise the map stays controllable and picking works only in character info
 			// mode.
-			if(!IsZoomPlaying && UserDB.instance.characterControlType == CharacterContolType.Type0_NoControl) {
+			if(!IsZoomPlaying && UserDB.instance.characterControlType == CharacterContolType.Classic_Control) {
 				UpdateCharacterPicking();
 				UpdateMapControll();
 			}
@@ -240,7 +240,7 @@ public class BattleCamera : MonoBehaviour {
 		if(userControlLock) return;
 
 		/// 기본, 전면, 후면 스타일에 따라 맵 컨트롤 할 수 있는 것이 다릅니다.
-		if(UserDB.instance.characterControlType == CharacterContolType.Type0_NoControl)
+		if(UserDB.instance.characterControlType == CharacterContolType.Classic_Control)
 		{
 			if(Input.touchCount == 2)
 			{

@@ -997,7 +997,7 @@ public class BattleController : MonoBehaviour
     {
         // 라운드 표시
         CommonTools.SafeSetActive(battleRoundRoot, false);
-        if (UserDB.instance.characterControlType == CharacterControlType.Joystick)
+        if (UserDB.instance.characterControlType == CharacterContolType.Type1_Control)
         {
             mapZoomUI.SetActive(false);
         }
@@ -1757,7 +1757,7 @@ public class BattleController : MonoBehaviour
         int comTeamSpawnSlotCount = map.comTeamSpawnSlotCount;
         for (int i = 0; i < comTeamSpawnSlotCount; ++i)
         {
-            BattleController.instance.spawnSlotManager.AddComTeamSpawnSlot(map.GetComTeamSpawnSlot(i));
+            BattleController.instance.spawnSlotManager.AddComTeamSpawnSlot(map.GetComTeamSpawnSlot(i), null);
         }
         SetActivePhysics(false);
 
@@ -1909,7 +1909,7 @@ public class BattleController : MonoBehaviour
                         return false;
                     }
 
-                    UserDB.PvECompletionInfo clearInfo = UserDB.instance.GetPvECompletionInfo(base_id);
+                    UserDB.UserPvECompletionInfo clearInfo = UserDB.instance.GetPvECompletionInfo(base_id);
                     if(clearInfo == null)
                     { 
                         return false; 
@@ -2243,7 +2243,7 @@ public class BattleController : MonoBehaviour
 
         battleUIManager.RefreshCharacterSelectUI();
 
-        if (UserDB.instance.characterControlType == CharacterControlType.Joystick)
+        if (UserDB.instance.characterControlType == CharacterContolType.Type1_Control)
         {
             mapZoomUI.SetActive(false);
         }
@@ -3172,7 +3172,7 @@ public class BattleController : MonoBehaviour
 
 	public static void OnOkReLogin(UIPopupState state)
     {
-		if (state == UIPopupState.Ok)
+		if (state == UIPopupState.SUBMIT)
         {
 			RelaunchScene.Go();
 		}

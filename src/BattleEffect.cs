@@ -343,7 +343,7 @@ public class BattleEffect
 				
 				if( obj != null )
 				{
-					ActorAniSprite aniSprite = target.aniSprite;
+					tk2dAnimatedSprite aniSprite = target.aniSprite;
 					
 					// 캐릭터에 붙이는 이유는 액션시 캐릭터가 위치를 변경해도 이펙트가 같이 움직이는게 좀더 사실적으로 나타나기 때문
 					Transform trans = obj.transform;

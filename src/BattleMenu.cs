@@ -261,7 +261,7 @@ public class BattleMenu : MonoBehaviour {
 		
 		// Closing resumes at 1.4 speed on the friendly turn and 1.6 on the enemy turn, not at
 		// normal speed.
-		if (BattleController.instance.GetTurnTeam().side == BattleTeamSide.Friendly)
+		if (BattleController.instance.GetTurnTeam().side == TeamSide.UserTeam)
 		{
 			Time.timeScale = 1.4f;
 		}
@@ -278,7 +278,7 @@ public class BattleMenu : MonoBehaviour {
 	
 	void OnGiveUpBattle(UIPopupState state)
 	{
-		if (state == UIPopupState.Y)
+		if (state == UIPopupState.SUBMIT)
 		{
 			BattleController.instance.BattleGiveUp();
 			// Restores normal time because the menu left it at 0.

@@ -171,7 +171,7 @@ public class BattleTutorialController : TutorialController
 		BattleController battle = (BattleController)BattleController.instance;
 		
 		// 초기 나래이션중 스킵..
-		if( battle.gameState == BattleController.BattleSceneState.Ready )
+		if( battle.gameState == BattleController.BattleSceneState.GameFirstDramatic )
 		{
 			EndFirstDramatic();
 		}

@@ -223,7 +223,7 @@ public class BattleUIManager : MonoBehaviour
 				( BattleController.instance.tutorialController != null && !BattleController.instance.tutorialController.IsPlaying() ) ) {
 				
 				if( BattleController.instance.gameState == BattleController.BattleSceneState.GamePlay &&
-					BattleController.instance.GetTurnTeam().side == BattleController.TeamSideState.UserSide ) {
+					BattleController.instance.GetTurnTeam().side == TeamSide.UserTeam ) {
 						
 					if( TutorialTypeBControlHelp.IsControlTutorialComplete() ) {
 						BattleController.instance.ShowClassTutorial( charClass, null );		
@@ -291,7 +291,7 @@ public class BattleUIManager : MonoBehaviour
 			// A character can be selected only while it is the user's turn, the team is waiting
 			// for a character choice and user control is not locked. The DockIcon branch below
 			// uses the same rule.
-			if( BattleController.instance.curAttackSide == BattleController.TeamSideState.UserSide &&
+			if( BattleController.instance.curAttackSide == TeamSide.UserTeam &&
 				_battleController.userTeam.teamController.controlState == TeamController.ControlState.CharacterControlWait &&
 				!BattleController.instance.userControllLock ) {
 				
@@ -300,7 +300,7 @@ public class BattleUIManager : MonoBehaviour
 			}
 		}
 		else if( sender.name.Contains("DockIcon") &&
-			     BattleController.instance.curAttackSide == BattleController.TeamSideState.UserSide &&
+			     BattleController.instance.curAttackSide == TeamSide.UserTeam &&
 		         _battleController.userTeam.teamController.controlState == TeamController.ControlState.CharacterControlWait &&
 		         !BattleController.instance.userControllLock &&
 		         sender.GetComponent<DockIcon>() != null) {
@@ -752,12 +752,12 @@ public class BattleUIManager : MonoBehaviour
 
 		StartCoroutine(NetworkManager.instance.RequestInfinityTowerResult(
 			win: win, 
-			stageId: _battleController.baseID, 
-			myTeamPower: myTeamPower,
+			baseId: _battleController.baseID, 
+			myteampower: myTeamPower,
 			turn: _battleController.curTurn,
-			resurrectCount: _battleController.resurrectionNum, 
-			dieType: (int)_battleController.defeatReason, 
-			callback: onResult));
+			nResurrection: _battleController.resurrectionNum, 
+			resultreason: (int)_battleController.defeatReason, 
+			OnResult: onResult));
 	}
 
 	void OnInfinityTowerResult(Dictionary<string, object> result, string error) 
@@ -814,12 +814,12 @@ public class BattleUIManager : MonoBehaviour
 		var myTeamPower = CharacterHelper.MyTeamPower(-1);
 		StartCoroutine(NetworkManager.instance.RequestInfinityTowerResultAdventurer(
 			win: _victory, 
-			stageId: _battleController.baseID, 
-			myTeamPower: myTeamPower,
+			baseId: _battleController.baseID, 
+			myteampower: myTeamPower,
 			turn: _battleController.curTurn,
-			resurrectCount: _battleController.resurrectionNum, 
-			dieType: (int)_battleController.defeatReason, 
-			callback: OnInfinityTowerPvpResult));
+			nResurrection: _battleController.resurrectionNum, 
+			resultreason: (int)_battleController.defeatReason, 
+			OnResult: OnInfinityTowerPvpResult));
 	}
 
 	void OnInfinityTowerPvpResult( Dictionary<string, object> result, string error  ) 
@@ -1397,7 +1397,7 @@ public class BattleUIManager : MonoBehaviour
 	// 보조 병력 추가
 	public void DefeatAuxiliaryTroopsYes( UIPopupState state )
 	{
-		if (state == UIPopupState.Submit) 
+		if (state == UIPopupState.SUBMIT) 
 		{
 			#region 자동 부활(부활석 이용)
 			int resurrectionType = 0;

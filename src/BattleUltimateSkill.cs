@@ -379,7 +379,7 @@ public class BattleUltimateSkill
 	{
 		if ( who.classType == CharacterClass.Heavyarmor )
 			return Create(who, 5, 5);
-		else if ( who.classType == CharacterClass.Warrior )
+		else if ( who.classType == CharacterClass.Knight )
 			return Create(who, 3, 5);
 		else if ( who.classType == CharacterClass.Archer )
 			return Create(who, 18, 5);

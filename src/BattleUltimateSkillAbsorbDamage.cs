@@ -20,7 +20,7 @@ public class BattleUltimateSkillAbsorbDamage : BattleUltimateSkillHealer
 		
 		// When the paired slot holds Undead, the value scales with strength grade, e.g. 10 at
 		// grade 3 gives 30; grade 0 leaves it as is.
-		if(skillInfo.targetParam[collisionArg + 1] == (int)eRAceType.Undead)
+		if(skillInfo.targetParam[collisionArg + 1] == (int)CharacterRace.Undead)
 		{
 			int grade = owner.isCharacter ? owner.AsCharacter.strengthGrade : 0;
 			if(grade != 0)

@@ -59,7 +59,7 @@ public class BattleUltimateSkillAttachMyTeamBuff : BattleUltimateSkillLeaderSkil
 		List<Character> buffCharaceters = new List<Character>();
 		float probability = skillInfo.targetParam[1];
 
-		if ( buffType == BuffType.Hp && team.characters.Count > 0 )
+		if ( buffType == BuffType.HpRecovery && team.characters.Count > 0 )
 		{
 			List<Character> characters = new List<Character>( team.characters.Values );
 

@@ -44,7 +44,7 @@ public class BattleUltimateSkillElemental : BattleUltimateSkill
 		
 		int direction = ConvertDirection(skillInfo.stringParam[indexForMissile]);
 
-		for(int dir = 0; dir < (int)Direction.COUNT; ++dir)
+		for(int dir = 0; dir < (int)Direction.Count; ++dir)
 		{
 			if((direction & (1 << dir)) == 0) continue;
 

@@ -11,7 +11,7 @@ public class BattleUltimateSkillLeaderSkill : BattleUltimateSkill {
 		GameObject parent = BattleController.instance.battleUIManager.playUI;
 		
 		string prefabstr = "Prefabs/Effects/LeaderSkillEffect_Player";
-		if ( caster.teamController.GetTeam().side == TeamSide.PlayerTeam ) {
+		if ( caster.teamController.GetTeam().side == TeamSide.UserTeam ) {
 			prefabstr = "Prefabs/Effects/LeaderSkillEffect_Player";
 		} else if ( caster.teamController.GetTeam().side == TeamSide.ComTeam ) {
 			prefabstr = "Prefabs/Effects/LeaderSkillEffect_Enemy";

@@ -38,7 +38,7 @@ public class BattleUltimateSkillMirrorImage : BattleUltimateSkill
 		int			direction = ConvertDirection(skillInfo.stringParam[0]);
 
 		// Direction is a bit mask; bit dir selects whether that direction gets mirrors.
-		for(int dir = 0; dir < (int)Direction.COUNT; ++dir)
+		for(int dir = 0; dir < (int)Direction.Count; ++dir)
 		{
 			if((direction & (1 << dir)) == 0) continue;
 

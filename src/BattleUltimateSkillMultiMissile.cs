@@ -48,7 +48,7 @@ public class BattleUltimateSkillMultiMissile : BattleUltimateSkill
 		
 		int direction = ConvertDirection(skillInfo.stringParam[0]);
 		
-		for(int dir = 0; dir < (int)Direction.COUNT; ++dir)
+		for(int dir = 0; dir < (int)Direction.Count; ++dir)
 		{
 			if((direction & (1 << dir)) == 0) continue;
 

@@ -28,7 +28,7 @@ public class BattleUltimateSkillTransformation : BattleUltimateSkillLeaderSkill 
 		TeamController teamController = GetMyTeamController();
 		// AI or computer teams act with the new character directly; a manual player has it
 		// selected instead. The cast assumes the player side uses a UserTeamController.
-		if ( owner.side == TeamSide.PlayerTeam && ( (UserTeamController)teamController ).isAiEnabled || owner.side == TeamSide.ComTeam )
+		if ( owner.side == TeamSide.UserTeam && ( (UserTeamController)teamController ).isAiEnabled || owner.side == TeamSide.ComTeam )
 		{
 			teamController.SetActingCharacter( newCharacter );
 		}

@@ -25,7 +25,7 @@ public class BossParts : Actor
 
     public void Init(int defense, float damage_ratio, CharacterRace characterRace)
     {
-        this.statsBuffed[(int)EffectAbilityType.Defense] = defense;
+        this.statsBuffed[(int)eStatType.Defence] = defense;
         this.damageratio = damage_ratio;
         this.race = characterRace;
     }

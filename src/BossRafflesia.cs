@@ -326,7 +326,7 @@ public class BossRafflesia : BigBoss
 
         // Set even when id is 0, so ReturnIdle still takes the idle2 branch.
         enablePrev = true;
-		OnActionState ("ReturnIdle");
+		OnActionState ("ReturnIdle", null);
     }
 
 
@@ -390,7 +390,7 @@ public class BossRafflesia : BigBoss
         }
 
 		enablePrev = true;
-		OnActionState ("ReturnIdle");
+		OnActionState ("ReturnIdle", null);
     }
 
     public void AreaAttack(string param)

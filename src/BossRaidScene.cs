@@ -84,7 +84,7 @@ public class BossRaidScene : MonoBehaviour {
 			bgname = info.bg_image;
 		}
 
-		bg.mainTexture = AssetBundleManager.instance.LoadBackgroundImage(bgname);
+		bg.mainTexture = AssetBundleManager.instance.LoadBackgroundImage(bgname) as Texture;
 		
 		yield return StartCoroutine(
 			NetworkManager.instance.RequestGetRaidBossInfo( new NetworkManager.ResultHandler(OnGetRaidBossInfoResult) ));
@@ -114,7 +114,7 @@ public class BossRaidScene : MonoBehaviour {
 			bgname = info.bg_image;
 		}
 
-		bg.mainTexture = AssetBundleManager.instance.LoadBackgroundImage(bgname);
+		bg.mainTexture = AssetBundleManager.instance.LoadBackgroundImage(bgname) as Texture;
 		
 		// The panels below read the data this request stores, so it must finish first.
 		yield return StartCoroutine(

@@ -5,7 +5,7 @@ public class CharacterActionAreaAttack : CharacterActionBase
 {
     public override void DoAction(Character trigger, Actor target, Vector2 goDir)
     {
-        if (ActionType.ACTION_CAST != actionType) { trigger.PlayAnimation("attack"); }
+        if (CharacterActionType.GoAction != actionType) { trigger.PlayAnimation("attack"); }
         int dis = range;
         EffectManager.Inst.PlayAreaAttackEffect(missile_prefab, trigger.centerPos, dis);
         SoundManager.Inst.Play(atk_sound);

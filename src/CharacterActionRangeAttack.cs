@@ -15,7 +15,7 @@ public class CharacterActionRangeAttack : CharacterActionBase
 		bool piercingArrow = BattleHelper.CanPiercingArrow(trigger);
 		// When the melee part of a combined action already played "attack", the animation is not
 		// restarted.
-		bool alreadyMeleeAttack = CharacterActionType.RangeAndMeleeAttack == actionType;
+		bool alreadyMeleeAttack = CharacterActionType.FinishAction == actionType;
 		
 		if(alreadyMeleeAttack == false)
 		{

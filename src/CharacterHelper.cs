@@ -422,7 +422,7 @@ public class CharacterHelper
 			
 			// Both arrays must hold at least SKILL_SIZE entries. A skill id of 0 or less marks an
 			// empty slot.
-			for (int i = 1; i < (int)SkillSlot.SKILL_SIZE; i++)
+			for (int i = 1; i < skill_ids.Length; i++)
 			{
 				if (skill_ids[i] > 0)
 				{
@@ -464,7 +464,7 @@ public class CharacterHelper
 	{
 		// A stat at SIZE or above has no name and returns an empty string. Negative values are not
 		// checked.
-		if ( statType >= eStatType.SIZE )
+		if ( statType >= eStatType.Num )
 			return string.Empty;
 		
 		return statName[(int)statType];

@@ -737,7 +737,7 @@ public class CharacterResultUI : MonoBehaviour
 
     public void OnReOpenCharacterPopupResult(UIPopupState state)
     {
-        if (state == UIPopupState.OK)
+        if (state == UIPopupState.SUBMIT)
         {
             StartCoroutine(NetworkManager.instance.RequestRefusion(mCharacterSrl, OnRequestRefusionResult));
         }

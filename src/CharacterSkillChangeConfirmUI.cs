@@ -65,7 +65,7 @@ public class CharacterSkillChangeConfirmUI : MonoBehaviour
 		// 변경 전
         var skillInfo = GameDB.instance.GetSkillInfo(skillId);
 		
-		Left_SkillInfo.SetSkillChangeInfo(skillInfo, skillLevel);
+		Left_SkillInfo.SetSkillChangeInfo(skillInfo, skillLevel, false);
 		
 		string skillDesc = SkillHelper.MakeSkillDesc(skillLevel, skillInfo);
 		// Skills that cannot be strengthened show their level-30 description inside the

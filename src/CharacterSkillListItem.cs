@@ -370,7 +370,7 @@ public class CharacterSkillListItem : MonoBehaviour
 
 	private void OnNewSkillGoldMessageBoxResult(UIPopupState state)
 	{
-		if (state == UIPopupState.OK)
+		if (state == UIPopupState.SUBMIT)
 		{
 			// The cost is read again after the confirmation and checked before the request. The
 			// amount actually deducted comes from the server's reply.
@@ -384,7 +384,7 @@ public class CharacterSkillListItem : MonoBehaviour
 
 	private void OnNewSkillCrystalMessageBoxResult(UIPopupState state)
 	{
-		if (state == UIPopupState.OK)
+		if (state == UIPopupState.SUBMIT)
 		{
 			int skillCost = GameDB.instance.GetBalanceSettingValue("get_skill_crystal");
 			if (CommonTools.CheckMoney(MoneyType.Crystal, skillCost))
@@ -622,7 +622,7 @@ public class CharacterSkillListItem : MonoBehaviour
 
 	private void OnOpenSkillMessageBoxResult(UIPopupState state)
 	{
-		if (state == UIPopupState.OK)
+		if (state == UIPopupState.SUBMIT)
 		{
 			// The price is looked up again with the same slot mapping, so that the balance check
 			// uses the current setting.

@@ -58,7 +58,7 @@ public class CompositionScene : MonoBehaviour {
 		{
 			// For a grade 4 target, fully strengthened mercenaries are skipped here, so they are
 			// never added to the exclusion list and stay selectable.
-			if (IsFusionGrade6() && chr.characterInfo.characterType == (int)GameDB.CharacterType.Mercenary && chr.strengthGrade == UserDB.instance.MaxStrength(chr.grade))
+			if (IsFusionGrade6() && chr.characterInfo.characterType == (int)CharacterType.Mercenary && chr.strengthGrade == UserDB.instance.MaxStrength(chr.grade))
 				continue;
 
 			// Every other unit is hidden unless it is at the target's max level, fully
@@ -70,7 +70,7 @@ public class CompositionScene : MonoBehaviour {
 		}
 
 		UnitInventory.ActivationOption unitSelection = UnitInventory.ActivationOption.SingleSelect;
-		UnitInventory.UnitFilter unitType = UnitInventory.UnitFilter.All;
+		UnitInventory.UnitFilter unitType = (UnitInventory.UnitFilter)0;
 
 		unitInventory.Initialize(unitSelection, unitType, exceptSerial);
 		unitInventory.SetItemClickDelegate(OnUnitItemClick);
@@ -452,7 +452,7 @@ public class CompositionScene : MonoBehaviour {
 
 		// The All class maps to the Special icon.
 		if (classType == CharacterClass.All)
-			resultClassIcon.spriteName = "Unit_CharacInfo_ClassIcon_" + ((int)CharacterClass.Special).ToString();
+			resultClassIcon.spriteName = "Unit_CharacInfo_ClassIcon_" + ((int)CharacterClass.Num).ToString();
 		else
 			resultClassIcon.spriteName = "Unit_CharacInfo_ClassIcon_" + ((int)classType).ToString();
 	}

@@ -94,7 +94,7 @@ public class CrashReporter : MonoSingleton<CrashReporter>
 			// The whole text block is sent as a single form field.
 			WWWForm form = new WWWForm();
 			form.AddField("error_message", debugText);
-			NetAPI.Call(PostURL, form);
+			NetAPI.Call(PostURL, form, null);
 		}
 	}
 

@@ -144,7 +144,7 @@ public class CreateGuildPanel : MonoBehaviour
 
 	void OnCreatePopup(UIPopupState state)
 	{
-		if( state == UIPopupState.YES )
+		if( state == UIPopupState.SUBMIT )
 		{
 			// Join and emblem types are read from the checkboxes at confirmation time, not when
 			// the panel opened.

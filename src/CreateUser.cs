@@ -90,7 +90,7 @@ public class CreateUser : MonoBehaviour
 			// Each sign-in type calls its own create request, and every one reports back to
 			// OnCreateUserResult. Any type not matched here falls to the dev request.
 			AccountCertificationType accountCertType = Singleton<AccountCertifier>.instance.accountCertType;
-			if (accountCertType == AccountCertificationType.Kakao)
+			if (accountCertType == AccountCertificationType.kakao)
 			{
 				base.StartCoroutine(NetworkManager.instance.RequestCreateUserKakao(text, UserDB.instance.os, UserDB.instance.kakaoId, UserDB.instance.pmangplusId, UserDB.instance.kakaoInfo.hashedTalkUserId, new NetworkManager.ResultHandler(this.OnCreateUserResult)));
 			}

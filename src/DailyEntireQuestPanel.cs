@@ -188,7 +188,7 @@ public class DailyEntireQuestPanel : MonoBehaviour
 
     private void ClickImmediateCommitButtonResult(UIPopupState state)
     {
-        if (state == UIPopupState.Yes)
+        if (state == UIPopupState.SUBMIT)
         {
             // The local check uses 10 crystals, not the price shown on the button.
             if (CommonTools.CheckMoney(MoneyType.Crystal, 10) == true)

@@ -96,7 +96,7 @@ public class DamageUIController : MonoBehaviour
     public void SetDamageColor(TeamSide side)
     {
         // Only the damage number takes the team color; recovery keeps its own.
-        damage.GetComponent<UILabel>().color = (side == TeamSide.LEFT ? new Color32(67, 200, 244, 255) : new Color32(255, 65, 87, 255));
+        damage.GetComponent<UILabel>().color = (side == TeamSide.UserTeam ? new Color32(67, 200, 244, 255) : new Color32(255, 65, 87, 255));
     }
 
     void Update()

@@ -60,7 +60,7 @@ public class DiscoveLock : MonoBehaviour
 			{
 				// The difficulty sits in the hundreds digit. For example, 1203 gives (1203 / 100)
 				// % 10 = 2. Hard-mode bases skip the tutorial-based lock.
-				bool prohibit = ((lockParam / 100) % 10) == (int)PVEDifficulty.Mode.HARD;
+				bool prohibit = ((lockParam / 100) % 10) == (int)Difficultlist.GameDifficult.DIFFICULT_HARD;
 
 				GameDB.UnlockMenuInfo info = GameDB.instance.GetUnlockInfoByContentsCode("PvEDifficulty");
 				UserDB.UserPvECompletionInfo userCompletionInfo = UserDB.instance.GetPvECompletionInfo(info.pve_base_id);

@@ -54,10 +54,10 @@ public class DisplayRewardSlot : MonoBehaviour
 		switch(type)
 		{
 		case (int)GiftType.CRYSTAL:
-		case (int)GiftType.GOLD:
-		case (int)GiftType.PvP_COIN:
-		case (int)GiftType.POINT:
-		case (int)GiftType.GOLD_MINING:
+		case (int)GiftType.SILVER:
+		case (int)GiftType.HONOR_POINT:
+		case (int)GiftType.GUILD_POINT:
+		case (int)GiftType.SUMMON_STONE:
 			moneySlot.gameObject.SetActive(true);
 			moneySlot.UpdateRewardSlot( (GiftType)type, giftValue, false, 0);
 			// The money slot's own label is turned off here, so only the icon shows.
@@ -71,7 +71,7 @@ public class DisplayRewardSlot : MonoBehaviour
 			weaponSlot.gameObject.SetActive(true);
 			weaponSlot.UpdateRewardSlot(giftValue, false, 0);
 			break;
-		case (int)GiftType.SOUL_STONE:
+		case (int)GiftType.SOULSTONE:
 			soulstoneSlot.gameObject.SetActive(true);
 			soulstoneSlot.UpdateRewardSlot(giftValue, count, 0);
 			break;
@@ -121,7 +121,7 @@ public class DisplayRewardSlot : MonoBehaviour
 				// The detail panel is moved to z -105, and the character info at 754 to -120.
 				addChild.transform.localPosition = new Vector3(addChild.transform.localPosition.x, addChild.transform.localPosition.y, -105);
 				
-				addChild.GetComponent<WeaponDetailInfoPanel>().UpdateInfo(_giftvalue);
+				addChild.GetComponent<WeaponDetailInfoPanel>().UpdateInfo(_giftvalue, 0);
 				
 				addChild.GetComponent<UIPanel>().Refresh();
 			}

@@ -256,7 +256,7 @@ public class Dock : MonoBehaviour
                 dockIcon.state = DockIcon.State.Dead;
             else if (null == character)
                 dockIcon.state = DockIcon.State.EmptyIcon;
-            else if (character.controlState != eControlState.NONE)
+            else if (character.controlState != Actor.ControlState.Wait)
                 dockIcon.state = DockIcon.State.TurnEnd;
             else
                 dockIcon.state = DockIcon.State.Normal;

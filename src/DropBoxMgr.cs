@@ -17,7 +17,7 @@ public class DropBoxMgr : MonoBehaviour {
         // In modes other than Normal, AutoBattle and EventDungeon the drop totals and lists are
         // reset at battle start; in those three modes they carry over.
         if( BattleController.instance != null && BattleController.instance.battleSetupInfo != null
-            && BattleController.instance.battleSetupInfo.gameMode != BattleSetupInfo.GameMode.Normal
+            && BattleController.instance.battleSetupInfo.gameMode != BattleSetupInfo.GameMode.PvE
             && BattleController.instance.battleSetupInfo.gameMode != BattleSetupInfo.GameMode.AutoBattle
             && BattleController.instance.battleSetupInfo.gameMode != BattleSetupInfo.GameMode.EventDungeon )
         {

@@ -94,13 +94,13 @@ public class DropBoxOpenItem : MonoBehaviour
             GameDB.ItemInfo itemInfo = GameDB.instance.GetItemInfo(giftValue);
             // A soul-stone item is shown in the soul-stone slot with the gauge from its shop
             // product, so that product must exist.
-            if (itemInfo.item_type == (int)ITEM_TYPE.SOUL_STONE)
+            if (itemInfo.item_type == (int)ITEMTYPE.SOULSTONE)
             {
                 GameDB.ItemShopProductInfo shopInfo = GameDB.instance.GetItemShopProductInfoByItemid(itemInfo.item_id);
                 soulStoneSlot.gameObject.SetActive(true);
                 soulStoneSlot.UpdateRewardSlot(itemInfo.param1, shopInfo.guage);
             }
-            else if(itemInfo.item_type == (int)ITEM_TYPE.COUNTABLE_ITEM)
+            else if(itemInfo.item_type == ItemType.COUNTABLE_ITEM)
             {
                 itemSlot.gameObject.SetActive(true);
                 itemSlot.UpdateRewardSlot_CountableItem(itemInfo.item_id, giftCount);

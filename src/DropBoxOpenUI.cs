@@ -292,7 +292,7 @@ public class DropBoxOpenUI : MonoBehaviour
 
                 // Rare rewards fill their slot only after a one-second delay further down; all
                 // others fill theirs now.
-                if (items[currentIndex].info.rewardType != (int)GiftType.Rare)
+                if (items[currentIndex].info.rewardType != (int)GiftType.CHARACTER)
                 {
                     items[currentIndex].UpdateRewardSlot((GiftType)items[currentIndex].info.rewardType, items[currentIndex].info.rewardValue, items[currentIndex].info.rewardNum, items[currentIndex].info.CharSRL);
                     items[currentIndex].SetBoxOpened();
@@ -309,7 +309,7 @@ public class DropBoxOpenUI : MonoBehaviour
 
                 StartCoroutine(CloseEachEffectOpening(items[currentIndex]));
 
-                if (items[currentIndex].info.rewardType == (int)GiftType.Rare)
+                if (items[currentIndex].info.rewardType == (int)GiftType.CHARACTER)
                 {
                     items[currentIndex].SetBoxOpened();
                     yield return new WaitForSeconds(1.0f);
@@ -367,7 +367,7 @@ public class DropBoxOpenUI : MonoBehaviour
                 items[i].SetBoxOpened();
                 items[i].UpdateRewardSlot((GiftType)items[i].info.rewardType, items[i].info.rewardValue, items[i].info.rewardNum, items[i].info.CharSRL);
                 // Rare rewards hide their character slot here, unlike in the step-by-step reveal.
-                if (items[i].info.rewardType == (int)GiftType.Rare && items[i].transform.FindChild("CharacterSlot"))
+                if (items[i].info.rewardType == (int)GiftType.CHARACTER && items[i].transform.FindChild("CharacterSlot"))
                     items[i].transform.FindChild("CharacterSlot").gameObject.SetActive(false);
                 items[i].GetComponent<Collider>().enabled = true;
 
@@ -529,7 +529,7 @@ public class DropBoxOpenUI : MonoBehaviour
             DropBoxItem.DropBoxInfo info = new DropBoxItem.DropBoxInfo();
             // The package box goes first so that showReward's type 3 branch can reveal the rest as
             // its contents.
-            info.boxType = (int)DropBoxItem.BOX_TYPE.RANDOMPACKAGE;
+            info.boxType = (int)DropBoxItem.DropBoxInfo.eBoxType.Package;
             info.rewardType = itemInfo.item_type;
             info.rewardValue = itemInfo.item_id;
             infoList.Add(info);
@@ -541,14 +541,14 @@ public class DropBoxOpenUI : MonoBehaviour
             Dictionary<string, object> dicObj = listObj[i] as Dictionary<string, object>;
             DropBoxItem.DropBoxInfo info = new DropBoxItem.DropBoxInfo();
 
-            info.boxType = (int)DropBoxItem.BOX_TYPE.DIAMOND;
+            info.boxType = (int)DropBoxItem.DropBoxInfo.eBoxType.PackageReward;
             info.rewardType = System.Convert.ToInt32(dicObj["TYPE"]);
             info.rewardValue = System.Convert.ToInt32(dicObj["VALUE"]);
             info.rewardNum = System.Convert.ToInt32(dicObj["COUNT"]);
             infoList.Add(info);
 
             // New-character spotlight is flagged only for Rare rewards the server marks NEW_GET.
-            if (info.rewardType == (int)GiftType.Rare && System.Convert.ToBoolean(dicObj["NEW_GET"]))
+            if (info.rewardType == (int)GiftType.CHARACTER && System.Convert.ToBoolean(dicObj["NEW_GET"]))
                 info.newGet = true;
         }
 

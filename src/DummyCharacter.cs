@@ -17,7 +17,7 @@ public class DummyCharacter : Character
     {
         // The boss's table power for the next attack is written into the buffed stat used when its
         // actions hit.
-        statsBuffed[(int)GameDB.CharacterStatsType.power] = power;
+        statsBuffed[(int)eStatType.Power] = power;
     }
 
  

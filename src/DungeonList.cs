@@ -195,7 +195,7 @@ public class DungeonList : MonoBehaviour {
 
     private void OnDungeonResetConfirm(UIPopupState state)
     {
-        if ((int)state == (int)UIPopupState.OK)
+        if ((int)state == (int)UIPopupState.SUBMIT)
         {
             // The VIP limit is checked only after the player confirms, so the price popup can
             // appear even when no resets are left.
@@ -254,7 +254,7 @@ public class DungeonList : MonoBehaviour {
 			string tempstr = string.Format("Region_{0}", (i + 1 + (currentpage - 1) * maxdungeon).ToString());
 			GameObject dungeonButtonTemp = dungeonList.transform.Find(tempstr).gameObject;
 			DungeonButton dungeonButton = dungeonButtonTemp.GetComponent<DungeonButton>();
-			dungeonButton.RefreshUI();
+			dungeonButton.RefreshUI(showopendungeon);
 		}
 	}
 	#endregion

@@ -199,7 +199,7 @@ public class EnterRewardSlot : MonoBehaviour
 	            // A z of -204 puts the weapon panel in front of the reward list; the character
 	            // panel below uses -120.
 	            detailInfoPanel.transform.localPosition = new Vector3(detailInfoPanel.transform.localPosition.x, detailInfoPanel.transform.localPosition.y, -204);
-				detailInfoPanel.GetComponent<WeaponDetailInfoPanel>().UpdateInfo(_giftvalue);
+				detailInfoPanel.GetComponent<WeaponDetailInfoPanel>().UpdateInfo(_giftvalue, 0);
 				detailInfoPanel.GetComponent<UIPanel>().Refresh();
 			}
                 

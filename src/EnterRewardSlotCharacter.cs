@@ -22,7 +22,7 @@ public class EnterRewardSlotCharacter : MonoBehaviour
 			if(classIcon != null)
 			{
 				// Characters of class All use the Summoner class icon.
-				int classIndex = charInfo.classType != CharacterClass.All ? (int) charInfo.classType : (int) CharacterClass.Summoner;
+				int classIndex = charInfo.classType != CharacterClass.All ? (int) charInfo.classType : (int) CharacterClass.Num;
 				classIcon.spriteName = string.Format("Unit_CharacInfo_ClassIcon_{0}", classIndex);
 			}
 		}

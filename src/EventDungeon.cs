@@ -62,7 +62,7 @@ public class EventDungeon : MonoBehaviour
 		FETutorial.TutorialStart();
 		
 		StartCoroutine(
-			NetworkManager.instance.RequestGetFeverEventInfo( UserDB.instance.gsn,FeverInfo.EventType.FE_EVENT_TYPE_DUNGEON_RATE, OnReceiveFeverEventInfo ) );
+			NetworkManager.instance.RequestGetFeverEventInfo( UserDB.instance.gsn,(int)BattleSetupInfo.GameMode.EventDungeon, OnReceiveFeverEventInfo ) );
 	}
 
 	private void Init()
@@ -207,7 +207,7 @@ public class EventDungeon : MonoBehaviour
 			MemPlayerPrefs.instance.SetInt("selectedRegionID", info.pveRegionID);
 			MemPlayerPrefs.instance.SetInt("selectedBaseID", baseId);
 
-			Difficultlist.GameDifficult diff = (Difficultlist.GameDifficult)MemPlayerPrefs.instance.GetInt("world_difficult", (int)Difficultlist.GameDifficult.NONE);
+			Difficultlist.GameDifficult diff = (Difficultlist.GameDifficult)MemPlayerPrefs.instance.GetInt("world_difficult", (int)Difficultlist.GameDifficult.DIFFICULT_NORMAL);
 			MemPlayerPrefs.instance.SetInt("selectedDifficult", (int)diff);
 
 			int ap = item.info.ap;
@@ -243,7 +243,7 @@ public class EventDungeon : MonoBehaviour
 			}
 
 			// When the AP check fails, it returns without opening the ally picker.
-			if(!InvadeHelper.IsInvadableState(ap))
+			if(!InvadeHelper.IsInvadableState(ap, 2, 2, BattleSetupInfo.GameMode.EventDungeon))
 				return;
 
 			// The ally picker calls BattleStart once an ally is chosen; it is opened with the PvE

@@ -45,7 +45,7 @@ public class Eventslide : MonoBehaviour
         }
         if (UserDB.instance.customevent != null)
         {
-            if (UserDB.instance.customevent.enableEvent && UserDB.instance.customevent.eventtype == (int)BattleSetupInfo.GameMode.MonsterToList)
+            if (UserDB.instance.customevent.enableEvent && UserDB.instance.customevent.eventtype == (int)BattleSetupInfo.GameMode.PvE)
             {
                 GameObject prefab = Resources.Load("Prefabs/Common/CustomEventBtn") as GameObject;
                 AddBtn(prefab);

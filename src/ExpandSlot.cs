@@ -21,7 +21,7 @@ public class ExpandSlot : MonoBehaviour
 	void OnExpandPopup( UIPopupState state )
 	{
 		// Only NoEvent sends the request; any other state shows the box again.
-		if( state == UIPopupState.NoEvent )
+		if( state == UIPopupState.SUBMIT )
 		{			
 			UIRoot uiRoot = UIRoot.list[ 0 ];
 

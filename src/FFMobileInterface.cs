@@ -39,7 +39,7 @@ public class FFMobileInterface : MonoSingleton<FFMobileInterface>
 	public void InitPurchase(List<string> itemIDs) {
 		FFPurchaseController.UniqueInstance.Initialize(itemIDs);
 		FFPurchaseController.UniqueInstance.AddEventListener(FFPurchaseController.METHOD_BUY_ITEM, OnBuyItem);
-		FFPurchaseController.UniqueInstance.AddEventListener(FFPurchaseController.METHOD_BUY_ITEM_FAILED, OnBuyFailed);
+		FFPurchaseController.UniqueInstance.AddEventListener(FFPurchaseController.METHOD_BUY_FAILED, OnBuyFailed);
 		FFPurchaseController.UniqueInstance.AddEventListener(FFPurchaseController.METHOD_RESTORE_FAILED, OnRestoreFailed);		
 	}
 	
@@ -230,7 +230,7 @@ public class FFMobileInterface : MonoSingleton<FFMobileInterface>
 					var itemInfo = GameDB.instance.GetItemInfo(System.Convert.ToInt32(itemObject["ITEM_ID"]));
 					// When GOT_ITEM_TYPE is present, the type from the server replaces the catalog
 					// item type.
-					itemType = ( itemObject == null || !itemObject.ContainsKey("GOT_ITEM_TYPE") ) ? itemInfo.item_type : (ITEMTYPE)System.Convert.ToInt32(itemObject["GOT_ITEM_TYPE"]);
+					itemType = ( itemObject == null || !itemObject.ContainsKey("GOT_ITEM_TYPE") ) ? (ITEMTYPE)itemInfo.item_type : (ITEMTYPE)System.Convert.ToInt32(itemObject["GOT_ITEM_TYPE"]);
 
 					itemInfoDummy = itemInfo;
 				}

@@ -300,7 +300,7 @@ public class FriendGridItem : MonoBehaviour {
 
 	private void OnDeletePopupResult(UIPopupState state)
 	{
-		if (state == UIPopupState.Ok) {
+		if (state == UIPopupState.SUBMIT) {
 			StartCoroutine (NetworkManager.instance.RequestDeleteFriend (this.friendInfo.gsn, OnDeleteFriendResult));
 		}
 	}

@@ -781,7 +781,7 @@ public class FriendScene : MonoBehaviour
 
     void OnPopupOpenInvitationBoxResult(UIPopupState state)
     {
-        if(state == UIPopupState.OK)
+        if(state == UIPopupState.SUBMIT)
         {
             // Input is locked before the request starts so the box cannot be opened twice.
             CommonTools.LockInputForNGUI();

@@ -195,7 +195,7 @@ public class GameApp : MonoBehaviour
 	{
 		// Reset before acting, so choosing "no" lets the popup be shown again.
 		isAppearQuitPopup = false;
-		if (state == UIPopupState.YES)
+		if (state == UIPopupState.SUBMIT)
 		{
 			_implQuit();
 		}

@@ -172,6 +172,7 @@ public enum CharacterType
 {
     Normal = 0,
     FusionMaterial,
+    Mercenary,
 }
 
 public enum ComboType

@@ -101,7 +101,7 @@ public class GiftBox : MonoBehaviour
         foreach (GiftBoxGridItem child in childrens)
         {
             // Any gift that is not an item is enough to enable receive-all.
-            if (child.giftType != GiftBoxGridItem.GiftType.ITEM)
+            if (child.giftType != (int)GiftType.ITEM)
             {
                 return true;
             }

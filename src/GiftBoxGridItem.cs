@@ -249,7 +249,7 @@ public class GiftBoxGridItem : MonoBehaviour
                         false
                     );
 
-                    UserDB.instance.AddUserOwnedCharacter(character, isToServer: true);
+                    UserDB.instance.AddUserOwnedCharacter(character, isNew: true);
 
                     // Type 10 opens the full acquire scene and reports analytics; type 15 only
                     // shows a yes/no popup with a tile for the hero in param1.
@@ -263,7 +263,7 @@ public class GiftBoxGridItem : MonoBehaviour
 						OpenCharacterResultScene.SetResultInfo(srlList, OpenCharacterResultScene.CharacterAcquireType.PvE);
                         
                         MonoSingleton<ExternalSDKManager>.UniqueInstance.
-                            sendTapjoyEvent("Gacya", "Character Ticket", _giftValue.ToString(), "Character Ticket");
+                            sendTapjoyEvent("Gacya", "Character Ticket", _giftValue.ToString(), "Character Ticket", 1);
 
                         List<KeyValuePair<string, string>> eventList = new List<KeyValuePair<string, string>>();
                         eventList.Add(new KeyValuePair<string, string>("GiftValue",_giftValue.ToString()));
@@ -366,7 +366,7 @@ public class GiftBoxGridItem : MonoBehaviour
                 false
             );
 
-            UserDB.instance.AddUserOwnedCharacter(character, isToServer: true);
+            UserDB.instance.AddUserOwnedCharacter(character, isNew: true);
         }
         else if (_giftType == (int)GiftType.WEAPON)
         {

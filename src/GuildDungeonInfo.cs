@@ -145,7 +145,7 @@ public class GuildDungeonInfo : MonoBehaviour {
     /// The team power is refreshed first because the arrange panel may have changed the team.
     /// </summary>
     void OnStartBattle(UIPopupState state) {
-        if(state == UIPopupState.Ok) {
+        if(state == UIPopupState.SUBMIT) {
             
             UpdateTeamPower();
 
@@ -160,7 +160,7 @@ public class GuildDungeonInfo : MonoBehaviour {
     }
 
     void OnArrangePopup(UIPopupState state) {
-        if(state == UIPopupState.Ok) {
+        if(state == UIPopupState.SUBMIT) {
             var panel = GuildDungeonArrangeUnitPanel.Show();
             panel.SetCloseDelegate(OnArrangePanelClosed);
         }

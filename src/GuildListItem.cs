@@ -32,13 +32,13 @@ public class GuildListItem : MonoBehaviour
 		// button matching their join type, or none for unknown types.
 		if (UserDB.instance.IsGuildJoinRequest(info.srl) == false)
 		{
-			if (info.joinType == (int)GuildJoinType.ADMISSION_TYPE)
+			if (info.joinType == (int)GuildJoinType.Admission)
 			{
 				immediatelyJoinButton.SetActive(false);
 				joinAdmissionButton.SetActive(true);
 				statusButton.SetActive(false);
 			}
-			else if (info.joinType == (int)GuildJoinType.OPEN_TYPE)
+			else if (info.joinType == (int)GuildJoinType.Immediately)
 			{
 				immediatelyJoinButton.SetActive(true);
 				joinAdmissionButton.SetActive(false);
@@ -82,7 +82,7 @@ public class GuildListItem : MonoBehaviour
 	}
 
 	void OnJoinGuildPopup(UIPopupState state) {
-		if (state == UIPopupState.OK) {
+		if (state == UIPopupState.SUBMIT) {
 			//기존길드 가입신청
 			isRefresh = true;
 			StartCoroutine( NetworkManager.instance.RequestJoinGuild( guildInfo.srl, OnJoinGuildResult ) );
@@ -90,7 +90,7 @@ public class GuildListItem : MonoBehaviour
 	}
 
 	void OnRequestJoinGuildPopup(UIPopupState state) {
-		if (state == UIPopupState.OK) {
+		if (state == UIPopupState.SUBMIT) {
 			//길드 가입신청
 			StartCoroutine( NetworkManager.instance.RequestJoinGuild( guildInfo.srl, OnJoinGuildResult ) );
 		}
@@ -111,7 +111,7 @@ public class GuildListItem : MonoBehaviour
 
 		// Joined means an immediate join and goes to GuildMain. Request means approval is pending
 		// and shows the badge.
-		if (joinStatus == (int)GuildJoinStatus.Joined) {
+		if (joinStatus == (int)GuildJoinStatus.Join) {
 			CommonTools.LoadLevel("GuildMain", false, true, false);
 		} else if (joinStatus == (int)GuildJoinStatus.Request) {
 			//기존길드 가입여부 가입신청

@@ -290,7 +290,7 @@ public class GuildMain : MonoBehaviour {
 	
 	void OnWithdrawPopup(UIPopupState state)
 	{
-		if(state == UIPopupState.Yes)
+		if(state == UIPopupState.SUBMIT)
 		{
 			StartCoroutine(NetworkManager.instance.RequestWithdrawGuildMeber(UserDB.instance.userGuildInfo.guildSrl, UserDB.instance.gsn, OnWithdrawGuildMeberResult));
 		}
@@ -314,7 +314,7 @@ public class GuildMain : MonoBehaviour {
 	void OnWithdrawGuildMeberPopup(UIPopupState state)
 	{
 		// The scene reloads only if the popup reports Yes, even though it is an OK popup.
-		if(state == UIPopupState.Yes)
+		if(state == UIPopupState.SUBMIT)
 		{
 			CommonTools.LoadLevel("GuildScene", false, false, false);
 		}

@@ -110,7 +110,7 @@ public class GuildManagePopupPanel : MonoBehaviour
 	
 	void OnReleaseGuildPopup(UIPopupState state)
 	{
-		if(state == UIPopupState.Yes)
+		if(state == UIPopupState.SUBMIT)
 		{
 			StartCoroutine(NetworkManager.instance.RequestReleaseGuild(OnReleaseGuildResult));
 		}

@@ -56,7 +56,7 @@ public class GuildMemberManageItem : MonoBehaviour
     
     void OnEntrustPopup(UIPopupState state)
     {
-        if (state == UIPopupState.Yes)
+        if (state == UIPopupState.SUBMIT)
         {
             StartCoroutine(NetworkManager.instance.RequestEntrustGuildMaster(UserDB.instance.userGuildInfo.guildSrl, memberInfo.gsn, OnEntrustGuildMasterResult));
         }
@@ -87,7 +87,7 @@ public class GuildMemberManageItem : MonoBehaviour
     
     void OnAfterDeportationPopup(UIPopupState state)
     {
-        if (state == UIPopupState.Yes)
+        if (state == UIPopupState.SUBMIT)
         {
             StartCoroutine(NetworkManager.instance.RequestDeportGuildMember(UserDB.instance.userGuildInfo.guildSrl, memberInfo.gsn, OnDeportGuildMemberResult));
         }

@@ -185,7 +185,7 @@ public class GuildMemberPraisePanel : MonoBehaviour
 	//-------------------------------------------------------------------------------------------------
 	private void OnWithdrawPopup(UIPopupState state)
 	{
-		if (state == UIPopupState.Ok)
+		if (state == UIPopupState.SUBMIT)
 		{
 			StartCoroutine(NetworkManager.instance.RequestWithdrawGuildMeber(UserDB.instance.userGuildInfo.guildSrl, UserDB.instance.gsn, OnWithdrawGuildMeberResult));
 		}
@@ -208,7 +208,7 @@ public class GuildMemberPraisePanel : MonoBehaviour
 	//-------------------------------------------------------------------------------------------------
 	private void OnWithdrawGuildMeberPopup(UIPopupState state)
 	{
-		if (state == UIPopupState.Ok)
+		if (state == UIPopupState.SUBMIT)
 		{
 			// Reloading GuildScene rebuilds the guild screens from the now-cleared guild info.
 			CommonTools.LoadLevel("GuildScene", false);

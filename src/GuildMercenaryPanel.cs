@@ -369,7 +369,7 @@ public class GuildMercenaryPanel : MonoBehaviour {
 	}
 
 	private void OnRecoveryMercenaryPopup(UIPopupState state) {
-		if(state == UIPopupState.OK) {
+		if(state == UIPopupState.SUBMIT) {
 			StartCoroutine(
 				NetworkManager.instance.RequestRecoveryGuildMercenary(slot_0.characterSrl, OnRecoveryGuildMercenaryResult)
 			);
@@ -412,7 +412,7 @@ public class GuildMercenaryPanel : MonoBehaviour {
 	}
 
 	private void OnRecoveryMercenaryPopup_1(UIPopupState state) {
-		if(state == UIPopupState.OK) {
+		if(state == UIPopupState.SUBMIT) {
 			StartCoroutine(
 				NetworkManager.instance.RequestRecoveryGuildMercenary(slot_1.characterSrl, OnRecoveryGuildMercenaryResult_1)
 			);

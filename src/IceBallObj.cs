@@ -61,7 +61,7 @@ public class IceBallObj : Actor {
 
 			if(partsClass) {
 				// Damage has no attacker, with the ball's power as the amount.
-				partsClass.Damage(null, AttackType.AttackType_Collision, power, default(AttackInfo));
+				partsClass.Damage(null, AttackType.AttackType_Collision, power, default(AttackInfo), false);
 				EffectManager.PlayFxEffect("DestroyEffect_Snow", collision.contacts[0].point, true, false);
 			}
 		}

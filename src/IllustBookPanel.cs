@@ -11,7 +11,7 @@ public class IllustBookPanel : MonoBehaviour {
     public UIGrid classSlotList;
     public IllustListView illustList;
 
-    public CharacterClass selectClass = CharacterClass.Warrior; // default 전사
+    public CharacterClass selectClass = CharacterClass.Knight; // default 전사
 
     private IEnumerator Start()
     {

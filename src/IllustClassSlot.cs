@@ -12,7 +12,7 @@ public class IllustClassSlot : MonoBehaviour
     public UILabel countLabel;
     public UISprite selectClass;
 
-    public CharacterClass classType = CharacterClass.Warrior;
+    public CharacterClass classType = CharacterClass.Knight;
 
     private IllustBookPanel illustBookPanel;
     

@@ -69,6 +69,7 @@ public class Init : MonoBehaviour
     public void Awake()
     {
         // * 시스템 설정
+        if (PlayerPrefsWrapper.IsReady() == false) PlayerPrefsWrapper.Create();
         int framerate = PlayerPrefsWrapper.GetInt("FRAME_RATE",0);
         // A stored 0 means no frame rate saved yet. The default of 45 is saved so later starts
         // read it directly.
@@ -1111,7 +1112,7 @@ public class Init : MonoBehaviour
 
     void OnLoginBribevelPlus(BribevelPlusManager.Error error, System.Collections.IDictionary msgNode)
     {
-        if (error != BribevelPlusManager.Error.Error_OK)
+        if (error != BribevelPlusManager.Error.None)
         {
             CommonTools.UnlockInputForNGUI();
             OnLoginBribevelPlusFail(msgNode);

@@ -221,7 +221,7 @@ public class InstantRewardHelper
                     }
                     else
                     {
-                        UserDB.instance.AddItemToInventory(itemID: itemId, count: itemCount);
+                        UserDB.instance.AddItemToInventory(item_id: itemId, item_cnt: itemCount);
                     }
                 }
             }

@@ -111,7 +111,7 @@ public class InvadeHelper
 
         private void onCrystalConfirm(UIPopupState state)
         {
-            if (state != UIPopupState.OK) return;
+            if (state != UIPopupState.SUBMIT) return;
 
             // The total is worked out again at confirm time, in case the VIP info changed while
             // the popup was open.

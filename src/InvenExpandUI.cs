@@ -35,7 +35,7 @@ public class InvenExpandUI : MonoBehaviour
 	
 	void OnExpandPopup(UIPopupState state)
 	{
-		if(state == UIPopupState.OK)
+		if(state == UIPopupState.SUBMIT)
 		{
 			// A separate overload with the same name handles the server reply.
 			StartCoroutine(NetworkManager.instance.RequestSetCharacterSlotExpand(OnCharacterSlotExpand));

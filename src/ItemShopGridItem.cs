@@ -142,7 +142,7 @@ public class ItemShopGridItem : MonoBehaviour {
 		transform.FindChild("product_desc").GetComponent<UILabel>().text = product.desc;
 
 
-		if (product.sale_type == (int)SalePriceType.CASH )
+		if (product.sale_type == (int)ITEMSALETYPE.CASH )
 		{
 			transform.FindChild("button/product_price").GetComponent<UILabel>().text = product.price.ToString() + GetCashType();
 		}
@@ -152,31 +152,31 @@ public class ItemShopGridItem : MonoBehaviour {
 		}
 
 		UISprite productSaleTypeSprite = transform.FindChild("button/product_saleType").GetComponent<UISprite>();
-		if(product.sale_type == (int)SalePriceType.GOLD)
+		if(product.sale_type == (int)ITEMSALETYPE.SILVER)
 		{
 			productSaleTypeSprite.spriteName = "Info_Coin_Icon";
 		}
-		else if(product.sale_type == (int)SalePriceType.CRYSTAL)
+		else if(product.sale_type == (int)ITEMSALETYPE.CRYSTAL)
 		{
 			productSaleTypeSprite.spriteName = "Info_Crystal_Icon";
 		}
-		else if( product.sale_type == (int)SalePriceType.HONOR_POINT )
+		else if( product.sale_type == (int)ITEMSALETYPE.HONOR )
 		{
 			productSaleTypeSprite.spriteName = "Info_HonorPoint_Icon";
 		}
-		else if ( product.sale_type == (int)SalePriceType.GUILD_POINT )
+		else if ( product.sale_type == (int)ITEMSALETYPE.GUILD )
 		{
 			productSaleTypeSprite.spriteName = "icon_guild_point";
 		}
-		else if ( product.sale_type == (int)SalePriceType.ARENA_POINT )
+		else if ( product.sale_type == (int)ITEMSALETYPE.ARENA )
 		{
 			productSaleTypeSprite.spriteName = "arena_point";
 		}
-		else if ( product.sale_type == (int)SalePriceType.RANKINGEVENT_POINT )
+		else if ( product.sale_type == (int)ITEMSALETYPE.EVENTPOINT )
 		{
 			productSaleTypeSprite.spriteName = "rankingevent_point_icon";
 		}
-		else if(product.sale_type == (int)SalePriceType.CASH)
+		else if(product.sale_type == (int)ITEMSALETYPE.CASH)
 		{
 			productSaleTypeSprite.gameObject.SetActive(false);
 		}
@@ -185,19 +185,19 @@ public class ItemShopGridItem : MonoBehaviour {
 		// come after it.
 		productSaleTypeSprite.MakePixelPerfect();
 		//アイコン画像の大きさを調整
-		if(product.sale_type == (int)SalePriceType.CRYSTAL)
+		if(product.sale_type == (int)ITEMSALETYPE.CRYSTAL)
 		{
 			productSaleTypeSprite.transform.localScale = new Vector3( productSaleTypeSprite.transform.localScale.x*0.8f ,productSaleTypeSprite.transform.localScale.y*0.8f , productSaleTypeSprite.transform.localScale.z);
 		}
-		else if(product.sale_type == (int)SalePriceType.HONOR_POINT)
+		else if(product.sale_type == (int)ITEMSALETYPE.HONOR)
 		{
 			productSaleTypeSprite.transform.localScale = new Vector3( productSaleTypeSprite.transform.localScale.x*0.5f ,productSaleTypeSprite.transform.localScale.y*0.5f , productSaleTypeSprite.transform.localScale.z);
 		}
-		else if ( product.sale_type == (int)SalePriceType.GUILD_POINT )
+		else if ( product.sale_type == (int)ITEMSALETYPE.GUILD )
 		{
 			productSaleTypeSprite.transform.localScale = new Vector3( productSaleTypeSprite.transform.localScale.x*0.8f ,productSaleTypeSprite.transform.localScale.y*0.8f , productSaleTypeSprite.transform.localScale.z);
 		}
-		else if ( product.sale_type == (int)SalePriceType.ARENA_POINT )
+		else if ( product.sale_type == (int)ITEMSALETYPE.ARENA )
 		{
 			productSaleTypeSprite.transform.localScale = new Vector3( productSaleTypeSprite.transform.localScale.x*0.6f ,productSaleTypeSprite.transform.localScale.y*0.6f , productSaleTypeSprite.transform.localScale.z);
 		}

@@ -626,13 +626,13 @@ public class ItemShopUI : MonoBehaviour {
 	public void OnItemBuyConfirmUIResult(UIPopupState state)
 	{
 		// Yes
-		if (state == UIPopupState.YES)
+		if (state == UIPopupState.SUBMIT)
 		{
 			// 월정액 가격제외 다른 상품을 구매시 체크
 			GameDB.ItemShopProductInfo itemShopInfo = GameDB.instance.GetItemShopProductInfo(mSelectedProductID);
 			GameDB.ItemInfo itemInfo = GameDB.instance.GetItemInfo(itemShopInfo.item_id);
 			// A monthly pass cannot be bought while one is still valid.
-			if (itemInfo.item_type == (int)ITEMTYPE.MONTHLY_FIXED_AMOUNT_60 && UserDB.instance.IsValidMonthlyFixedAmount() == true)
+			if (itemInfo.item_type == (int)ITEMTYPE.MONTHLY_FIXED_AMOUNT && UserDB.instance.IsValidMonthlyFixedAmount() == true)
 			{
 				CommonTools.MessageBox(Localization.instance.Get("GAMEERR_516"), UIPopupType.OK);
 				return;
@@ -671,7 +671,7 @@ public class ItemShopUI : MonoBehaviour {
 
 					// Weapons and characters are refused when the inventory is full, before any
 					// request is sent.
-					if (honorItem.item_type == (int)ITEMTYPE.WEAPON || honorItem.item_type == (int)ITEMTYPE.WEAPON_SOUL)
+					if (honorItem.item_type == (int)ITEMTYPE.WEAPON || honorItem.item_type == (int)ITEMTYPE.WEAPON_TICKET)
 					{
 						if ( UserDB.instance.GetTotalWeaponCount() >= UserDB.instance.GetWeaponInvenMaxCount() )
 						{
@@ -679,7 +679,7 @@ public class ItemShopUI : MonoBehaviour {
 							return;
 						}
 					}
-					else if (honorItem.item_type == (int)ITEMTYPE.SELECTABLE_CHARACTER_TYPE || honorItem.item_type == (int)ITEMTYPE.CHARACTER_EMOTION)
+					else if (honorItem.item_type == (int)ITEMTYPE.CHARACTER_TICKET || honorItem.item_type == (int)ITEMTYPE.CHARACTER)
 					{
 						if ( UserDB.instance.userOwnedCharacterCount >= UserDB.instance.GetCharacterInvenMaxCount() )
 						{
@@ -705,7 +705,7 @@ public class ItemShopUI : MonoBehaviour {
 					return;
 				}
 
-				if (item.item_type == (int)ITEMTYPE.WEAPON || item.item_type == (int)ITEMTYPE.WEAPON_SOUL)
+				if (item.item_type == (int)ITEMTYPE.WEAPON || item.item_type == (int)ITEMTYPE.WEAPON_TICKET)
 				{
 					if ( UserDB.instance.GetTotalWeaponCount() >= UserDB.instance.GetWeaponInvenMaxCount() )
 					{
@@ -713,7 +713,7 @@ public class ItemShopUI : MonoBehaviour {
 						return;
 					}
 				}
-				else if (item.item_type == (int)ITEMTYPE.SELECTABLE_CHARACTER_TYPE || item.item_type == (int)ITEMTYPE.CHARACTER_EMOTION)
+				else if (item.item_type == (int)ITEMTYPE.CHARACTER_TICKET || item.item_type == (int)ITEMTYPE.CHARACTER)
 				{
 					if ( UserDB.instance.userOwnedCharacterCount >= UserDB.instance.GetCharacterInvenMaxCount() )
 					{
@@ -748,7 +748,7 @@ public class ItemShopUI : MonoBehaviour {
 		CommonTools.Log("OnBuyItemByCashResult result : " + _result.error.ToString());
 		CommonTools.Log("OnBuyItemByCashResult result : " + _result.error);
 		CommonTools.Log("OnBuyItemByCashResult isSaleEvent : " + _result.isSaleEvent.ToString());
-		if (EventRewardMgr.IsSaleEvent(mSelectedProductID) && _result.error == ERRORCODE.NONE && _result.isSaleEvent)
+		if (EventRewardMgr.IsSaleEvent(mSelectedProductID) && _result.error == PurchaseManager.Error.None && _result.isSaleEvent)
 		{
 			string errorMsg = string.Format("{0}\n\n{1}", PurchaseManager.instance.GetErrorString(_result.error), Localization.instance.Get("EVENT_REWARD_DESC"));
 			CommonTools.MessageBox(errorMsg, UIPopupType.OK, UpdateSaleEvent);
@@ -761,7 +761,7 @@ public class ItemShopUI : MonoBehaviour {
 	
 	void UpdateSaleEvent(UIPopupState state)
 	{
-		if (state == UIPopupState.OK)
+		if (state == UIPopupState.SUBMIT)
 		{
 			// After the notice, sale event data is fetched again so that the tab badges are
 			// redrawn.
@@ -929,7 +929,7 @@ public class ItemShopUI : MonoBehaviour {
 
 	void OnResetFreePopup(UIPopupState state)
 	{
-		if (state == UIPopupState.YES)
+		if (state == UIPopupState.SUBMIT)
 		{
 			if (selectedCategory == ITEMSHOPCATEGORY.GUILD)
 			{
@@ -946,7 +946,7 @@ public class ItemShopUI : MonoBehaviour {
 
 	void OnResetCrystalPopup(UIPopupState state)
 	{
-		if (state == UIPopupState.YES)
+		if (state == UIPopupState.SUBMIT)
 		{
 			if (selectedCategory == ITEMSHOPCATEGORY.GUILD)
 			{
@@ -1049,7 +1049,7 @@ public class ItemShopUI : MonoBehaviour {
 
 		if (result.ContainsKey("ITEM"))
 		{
-			if (itemInfo.item_type == (int)ITEMTYPE.WEAPON_SOUL)
+			if (itemInfo.item_type == (int)ITEMTYPE.WEAPON_TICKET)
 			{
 				Dictionary<string, object> itemDic = result["ITEM"] as Dictionary<string, object>;
 				if (itemDic.ContainsKey("WEAPON"))
@@ -1061,7 +1061,7 @@ public class ItemShopUI : MonoBehaviour {
 					WeaponResultUI.Show(weaponId, transform);
 				}
 			}
-			else if (itemInfo.item_type == (int)ITEMTYPE.SELECTABLE_CHARACTER_TYPE || itemInfo.item_type == (int)ITEMTYPE.CHARACTER_EMOTION)
+			else if (itemInfo.item_type == (int)ITEMTYPE.CHARACTER_TICKET || itemInfo.item_type == (int)ITEMTYPE.CHARACTER)
 			{
 				Dictionary<string, object> itemDic = result["ITEM"] as Dictionary<string, object>;
 				if (itemDic.ContainsKey("NEWCHAR"))
@@ -1084,14 +1084,14 @@ public class ItemShopUI : MonoBehaviour {
 					int[] exSkls = new int[3];
 					UserDB.UserOwnedCharacter ch = new UserDB.UserOwnedCharacter(uid, cid, gra, lv, skills, exSkls, isUnlocked, 0, false);
 					UserDB.instance.AddUserOwnedCharacter(ch, true);		//true : 타입체인지를 체크함.
-					if (itemInfo.item_type == (int)ITEMTYPE.SELECTABLE_CHARACTER_TYPE)
+					if (itemInfo.item_type == (int)ITEMTYPE.CHARACTER_TICKET)
 					{
 						List<long> receiveCharacter = new List<long>();
 						receiveCharacter.Add(uid);
 						OpenCharacterResultScene.SetResultInfo(receiveCharacter, OpenCharacterResultScene.CharacterAcquireType.PvE);
 						CommonTools.LoadLevel("OpenCharacterResultOne", true, false, false);
 					}
-					else if (itemInfo.item_type == (int)ITEMTYPE.CHARACTER_EMOTION)
+					else if (itemInfo.item_type == (int)ITEMTYPE.CHARACTER)
 					{
 						GameObject go = Instantiate(Resources.Load("Prefabs/UI/Events/EnterRewardSlot")) as GameObject;
 						go.GetComponent<EnterRewardSlot>().UpdateRewardSlot((GiftType)GiftType.CHARACTER, itemInfo.param1, 1, false, 0, false, false, false, 0);
@@ -1100,7 +1100,7 @@ public class ItemShopUI : MonoBehaviour {
 					}
 				}
 			}
-			else if (itemInfo.item_type == (int)ITEMTYPE.MONTHLY_FIXED_AMOUNT_60)
+			else if (itemInfo.item_type == (int)ITEMTYPE.MONTHLY_FIXED_AMOUNT)
 			{
 				Dictionary<string, object> itemDic = result["ITEM"] as Dictionary<string, object>;
 				if (itemDic.ContainsKey("MONTHLY_FIXED_AMOUNT"))
@@ -1136,7 +1136,7 @@ public class ItemShopUI : MonoBehaviour {
 				string popMsg = string.Format(Localization.instance.Get("ITEMSHOPBUYUI_MSG03"), itemInfo.name);
 				CommonTools.MessageBox(popMsg, UIPopupType.OK, null, null, go);
 			}
-			else if (itemInfo.item_type == (int)ITEMTYPE.RANDOM_PACKAGE_ITEM)
+			else if (itemInfo.item_type == (int)ITEMTYPE.RANDOM_PACKAGE)
 			{
 				Dictionary<string, object> itemDic = result["ITEM"] as Dictionary<string, object>;
 				if (itemDic.ContainsKey("RANDOM_PACKAGE_ITEMS"))

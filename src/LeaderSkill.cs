@@ -131,7 +131,7 @@ public class LeaderSkill
 			string effect_path = "Prefabs/Effects/LeaderSkillEffect_Player";
 			// The default path already points to the player effect. Any side other than ComTeam
 			// therefore falls through to the player banner.
-			if(caster.teamController.GetTeam().side == TeamSide.MyTeam)
+			if(caster.teamController.GetTeam().side == TeamSide.UserTeam)
 			{
 				effect_path = "Prefabs/Effects/LeaderSkillEffect_Player";
 			}
@@ -574,7 +574,7 @@ public class LeaderSkill
 				yield return new WaitForSeconds(0.7f);
 			}
 
-			if(lsInfo.buff_type == (int)BuffType.Freeze)
+			if(lsInfo.buff_type == (int)BuffType.Sturn)
 			{
 				GameObject blizzardEffect = _BlizzardEffect(caster.gameObject);
 				// The blizzard is detached from the caster so it stays in place if the caster
@@ -754,7 +754,7 @@ public class LeaderSkill
 			int skillValue = Mathf.RoundToInt(lsInfo.GetSkillValue(skillLv));
 			
 
-			if(myTeam.side == TeamSide.MyTeam)
+			if(myTeam.side == TeamSide.UserTeam)
 			{
 				// For MyTeam, the dead entries are keyed by owned-character serial, and those
 				// serials are what RevivalCharacter receives.
@@ -1047,7 +1047,7 @@ public class LeaderSkill
 			// In control type 1, a player-side transform reselects the new character, because the
 			// selected one has been replaced.
 			if(UserDB.instance.characterControlType == CharacterContolType.Type1_Control &&
-			   caster.teamController.GetTeam().side == TeamSide.MyTeam)
+			   caster.teamController.GetTeam().side == TeamSide.UserTeam)
 			{
 				caster.teamController.SelectedCharacter(newCharacter);
 			}

@@ -27,7 +27,7 @@ public class Login : MonoBehaviour
 
 		// Only KakaoTalk, DeviceId, facebook and Ljsdk have their own request; any other
 		// certification type signs in by gsn alone.
-		if (certType == AccountCertificationType.KakaoTalk)
+		if (certType == AccountCertificationType.kakao)
 		{
 			yield return StartCoroutine(NetworkManager.instance.RequestLoginByKakao(
 				UserDB.instance.gsn,

@@ -313,7 +313,7 @@ public class MainmenuRewardSlot : MonoBehaviour
 	public void RequestFreeAP(UIPopupState state)
 	{
 		// The button is checked again because it may have been disabled while the popup was open.
-		if (state == UIPopupState.YES && EnableRcvBtn())
+		if (state == UIPopupState.SUBMIT && EnableRcvBtn())
 		{
 			StartCoroutine(NetworkManager.instance.RequestGatherFreeAP(OnGatherFreeAP));
 		}

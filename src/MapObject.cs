@@ -49,7 +49,7 @@ public class MapObject : Actor {
 
 		// Preset overrides apply only in PVE, found by matching this object's name to a preset
 		// key.
-		if(UserDB.instance.selectGameMode == GameDB.GameMode.PVE) { //파밍모드일 경우
+		if(UserDB.instance.selectGameMode == BattleSetupInfo.GameMode.PvE) { //파밍모드일 경우
 			GameDB.GamePvEBase gameInfo = GameDB.instance.GetPvEBaseInfo(BattleController.instance.baseID);
 			if(gameInfo != null)
 				datalist = gameInfo.GetAllMapObjectPresetInfo();
@@ -148,7 +148,7 @@ public class MapObject : Actor {
 		// Counted hits are used only when a goal is set and hits remain, only from an allowed side
 		// and, if a name is given, only from that object.
 		if(goalDestroyCount > 0 && currentDestroyCount > 0) {
-			if((destroyByComTeam && target.side == TeamSide.ComTeam) || (destroyByUserTeam && target.side == TeamSide.Mine)) {
+			if((destroyByComTeam && target.side == TeamSide.ComTeam) || (destroyByUserTeam && target.side == TeamSide.UserTeam)) {
 				if(destroyByObjectName != null && !destroyByObjectName.Equals("") && !destroyByObjectName.Equals(target.name)) {
 					return false;
 				}
@@ -348,7 +348,7 @@ public class MapObject : Actor {
 
 	public bool checkTornado() {
 		bool check = false;
-		if(UserDB.instance.selectGameMode == GameDB.GameMode.PVE) {
+		if(UserDB.instance.selectGameMode == BattleSetupInfo.GameMode.PvE) {
 			GameDB.MapFeatureInfo mapFeatureinfo = null;
 			GameDB.GamePvEBase gameInfo = GameDB.instance.GetPvEBaseInfo(BattleController.instance.baseID);
 			if(gameInfo != null)

@@ -61,14 +61,14 @@ public class MapObjectLongAttack : MapObject
     {
         float temp = (float)durability / 100.0f;
 
-        statsOriginal[(int)CharacterData.StatType.Power] = (int)((float)_power * temp);
-        statsOriginal[(int)CharacterData.StatType.Defense] = (int)((float)_defense * temp);
-        statsOriginal[(int)CharacterData.StatType.Move] = 1;
-        statsOriginal[(int)CharacterData.StatType.Resist] = 0;
-        statsOriginal[(int)CharacterData.StatType.HP] = (int)((float)_hp * temp);
+        statsOriginal[(int)eStatType.Power] = (int)((float)_power * temp);
+        statsOriginal[(int)eStatType.Defence] = (int)((float)_defense * temp);
+        statsOriginal[(int)eStatType.Speed] = 1;
+        statsOriginal[(int)eStatType.Mass] = 0;
+        statsOriginal[(int)eStatType.HP] = (int)((float)_hp * temp);
 
         maxHp = _hp;
-        hp = statsOriginal[(int)CharacterData.StatType.HP];
+        hp = statsOriginal[(int)eStatType.HP];
 
         fireCount = fire_count;
         // The cannon power arrives as a percent and is stored as the bomb damage percent passed to
@@ -76,7 +76,7 @@ public class MapObjectLongAttack : MapObject
         bombDamagePercent = _cannon_power;
         
         // The buffed stats start as a copy of the durability-scaled originals.
-        for (int ii = 0; ii < (int)CharacterData.StatType.MAX; ++ii)
+        for (int ii = 0; ii < (int)eStatType.Num; ++ii)
         {
             statsBuffed[ii] = statsOriginal[ii];
         }

@@ -22,7 +22,7 @@ public class MapObjectSwitchType : MonoBehaviour
     /// </summary>
     public void Init(TowerType type, TeamSide team)
     {
-        if (type == TowerType.Normal || team == TeamSide.NeutralTeam)
+        if (type == TowerType.Fix || team == TeamSide.NeutralTeam)
             return;
 
         _towerType = type;

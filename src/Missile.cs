@@ -26,7 +26,7 @@ public class Missile : MonoBehaviour
     TeamSide _side = TeamSide.NeutralTeam;
     private GameObject _dustEffect = null;
     public int speed = 40;
-    private AttackInfo.SubAttackType _subAttackType = AttackInfo.SubAttackType.NONE;
+    private AttackInfo.SubAttackType _subAttackType = AttackInfo.SubAttackType.None;
 
     public void SetSubAttackType(AttackInfo.SubAttackType subAttackType)
     {

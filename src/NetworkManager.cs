@@ -292,7 +292,7 @@ public class NetworkManager : MonoBehaviour
 			FETutorial.inst.tapLock.ReleaseTemporaryLock(false);
 		}
 		this.IsNotConnectedPopup = false;
-		if (state == UIPopupState.YES)
+		if (state == UIPopupState.SUBMIT)
 		{
 			base.StartCoroutine(this.RetryRequest());
 		}

@@ -259,9 +259,9 @@ public class OpenCharacterHilight : MonoBehaviour {
 		if (sender.name == "LeaderSkill") {
 			// The title is yellow NGUI markup, and leader skills get the localized LEADERSKILL tag
 			// added to the name.
-			ToolTipMessage.SetMessage(string.Format("[FFFF24]{0}[-]\n{1}", name + " [" + Localization.instance.Get("LEADERSKILL") + "]", desc), pos, UIWidget.Pivot.Left);
+			ToolTipMessage.SetMessage(string.Format("[FFFF24]{0}[-]\n{1}", name + " [" + Localization.instance.Get("LEADERSKILL") + "]", desc), pos, UIWidget.Pivot.Left, 400);
 		} else {
-			ToolTipMessage.SetMessage(string.Format("[FFFF24]{0}[-]\n{1}", name, desc), pos, UIWidget.Pivot.Left);
+			ToolTipMessage.SetMessage(string.Format("[FFFF24]{0}[-]\n{1}", name, desc), pos, UIWidget.Pivot.Left, 400);
 		}
 	}
 

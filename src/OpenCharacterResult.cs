@@ -31,7 +31,7 @@ public class OpenCharacterResult : MonoBehaviour {
         {
             multiOpenResultUI.gameObject.SetActive(false);
             CharacterResultUI.SetCloseDelegate(OnCloseResult);
-            CharacterResultUI.ShowCompositionUI(_openCharacterList[0]);
+            CharacterResultUI.ShowCompositionUI(_openCharacterList[0], 0);
 		}
 
         title.text = Localization.instance.Get("OPENCHARRESULT_TITLE");

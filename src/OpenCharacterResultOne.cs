@@ -124,7 +124,7 @@ public class OpenCharacterResultOne : MonoBehaviour {
 
 	void OnStopedRecording ()
 	{
-		OpenRecInstance.instance.ShowPopupUpload();
+		OpenRecInstance.instance.ShowPopupUpload(null);
 	}
 
 	void OnEndDramatic()
@@ -169,7 +169,7 @@ public class OpenCharacterResultOne : MonoBehaviour {
 	{
 		switch (state)
 		{
-		case UIPopupState.YES:
+		case UIPopupState.SUBMIT:
 		{			
 			// The re-roll always targets the first listed serial, the one this screen revealed.
 			StartCoroutine(NetworkManager.instance.RequestRefusion(_openCharacterList[0], OneMoreOpenCharacterResult));

@@ -61,7 +61,7 @@ public class OpenRecInstance : MonoBehaviour
 
 	public bool IsEnableRecord()
 	{
-		if(!enableRecord || UserDB.instance.recordControlType == RecordContolType.Record_None)
+		if(!enableRecord || UserDB.instance.recordControlType == RecordContolType.None)
 		{
 			return false;
 		}
@@ -383,7 +383,7 @@ public class OpenRecInstance : MonoBehaviour
 
     private void OnUploadRecording(UIPopupState state)
     {
-        if( state == UIPopupState.OK )
+        if( state == UIPopupState.SUBMIT )
         {
             instance.ShowVideoView();
         }

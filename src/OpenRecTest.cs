@@ -64,7 +64,7 @@ public class OpenRecTest : MonoBehaviour
 		RecxFaceCameraSettingHiddenEventArgs args = (RecxFaceCameraSettingHiddenEventArgs) e;
 		switch (args.recordFaceCameraSettingType)
 		{
-		case RECXFaceCameraSettingType.RECXFaceCameraSettingTypeNone:
+		case RECXFaceCameraSettingType.RECXFaceCameraSettingTypeVideo:
 			// Voice overlay and face camera are set as exclusive pairs, so at most one is on.
 			controller.SetVoiceOverlayEnabled(false);
 			controller.SetCameraEnabled(false, RECXCaptureViewPosition.RECXCaptureViewPositionLeftTop);

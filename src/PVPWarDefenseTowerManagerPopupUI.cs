@@ -103,7 +103,7 @@ public class PVPWarDefenseTowerManagerPopupUI : MonoBehaviour {
 	
 	private void OnRepairMessageBoxResult(UIPopupState state)
 	{
-		if(state == UIPopupState.OK)
+		if(state == UIPopupState.SUBMIT)
 		{
 			// Buttons are hidden during the request to stop repeated sends, and shown again
 			// however it ends.
@@ -162,7 +162,7 @@ public class PVPWarDefenseTowerManagerPopupUI : MonoBehaviour {
 		GameObject infoPrefab2 = Instantiate(preObject) as GameObject;
 		infoPrefab2.GetComponent<PVPWarDefenseTowerInfoPrefab>().SetInfo(upgrade);
 						
-		PVPWarUpgradeConfirmUI msg = PVPWarUpgradeConfirmUI.Show(upgrade.upgrade_cost, infoPrefab1, infoPrefab2, OnUpgradeMessageBoxResult);
+		PVPWarUpgradeConfirmUI msg = PVPWarUpgradeConfirmUI.Show(upgrade.upgrade_cost, infoPrefab1, infoPrefab2, OnUpgradeMessageBoxResult, null);
 	}
 	
 	private void OnUpgradeMessageBoxResult(object param)

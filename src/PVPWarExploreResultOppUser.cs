@@ -67,7 +67,7 @@ public class PVPWarExploreResultOppUser : MonoBehaviour
 
 	public void	OnExploreClose(UIPopupState state)
 	{
-		if(state == UIPopupState.Ok)
+		if(state == UIPopupState.SUBMIT)
 		{
 			OnClose();
 		}
@@ -286,7 +286,7 @@ public class PVPWarExploreResultOppUser : MonoBehaviour
 		}
 		else if(sender.name == "ButtonOk")
 		{
-			PVPWarMainScene.instance.BattleStart();
+			PVPWarMainScene.instance.BattleStart(false);
 		}
 		else if(sender.name == "ButtonAutoOk")
 		{
@@ -306,7 +306,7 @@ public class PVPWarExploreResultOppUser : MonoBehaviour
 	
 	private void OnExplorePopupDeligate(UIPopupState state)
 	{
-		if(state == UIPopupState.Ok)
+		if(state == UIPopupState.SUBMIT)
 		{
 			// This popup is closed before a new search starts.
 			Close();

@@ -268,7 +268,7 @@ public class PVPWarMainScene : MonoBehaviour
 
     void OnRecoveryFreeChanceByCrystal(UIPopupState state)
     {
-        if (state == UIPopupState.Ok)
+        if (state == UIPopupState.SUBMIT)
         {
             // Checked again at confirm time, because points may have regenerated while the prompt
             // was open.

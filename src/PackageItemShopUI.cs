@@ -157,7 +157,7 @@ public class PackageItemShopUI : MonoBehaviour {
         CommonTools.Log("OnBuyItemByCashResult result : " + _result.error);
         CommonTools.Log("OnBuyItemByCashResult isSaleEvent : " + _result.isSaleEvent);
 
-        if (EventRewardMgr.IsSaleEvent(mSelectedProductID) && _result.error == PurchaseManager.PURCHASE_ERROR.SUCCESS && _result.isSaleEvent == true)
+        if (EventRewardMgr.IsSaleEvent(mSelectedProductID) && _result.error == PurchaseManager.Error.None && _result.isSaleEvent == true)
         {
             string message = string.Format("{0}\n\n{1}", PurchaseManager.instance.GetErrorString(_result.error), Localization.instance.Get("EVENT_REWARD_DESC"));
             CommonTools.MessageBox(message, UIPopupType.OK, null, null);

@@ -778,7 +778,7 @@ public class PackageItemEventPopup : MonoBehaviour
 
 		// 결제한 상자 보여주기
 		DropBoxItem.DropBoxInfo packageInfo = new DropBoxItem.DropBoxInfo();
-		packageInfo.boxType = DropBoxItem.DropBoxType.PACKAGE;
+		packageInfo.boxType = (int)DropBoxItem.DropBoxInfo.eBoxType.Package;
 		packageInfo.rewardType = itemInfo.item_type;
 		packageInfo.rewardValue = itemInfo.item_id;
 		drops.Add(packageInfo);
@@ -788,7 +788,7 @@ public class PackageItemEventPopup : MonoBehaviour
 		{
 			Dictionary<string, object> item = list[i] as Dictionary<string, object>;
 			DropBoxItem.DropBoxInfo dropInfo = new DropBoxItem.DropBoxInfo();
-			dropInfo.boxType = DropBoxItem.DropBoxType.ITEM;
+			dropInfo.boxType = (int)DropBoxItem.DropBoxInfo.eBoxType.PackageReward;
 			dropInfo.rewardType = Convert.ToInt32(item["TYPE"]);
 			dropInfo.rewardValue = Convert.ToInt32(item["VALUE"]);
 			dropInfo.rewardNum = Convert.ToInt32(item["COUNT"]);
@@ -829,7 +829,7 @@ public class PackageItemEventPopup : MonoBehaviour
 		// sale-event purchase. Confirming it refetches sale-event info.
 		if(EventRewardMgr.IsSaleEvent(mSelectedProductID))
 		{
-			if(_result.error == PurchaseManager.Error.NONE && _result.isSaleEvent)
+			if(_result.error == PurchaseManager.Error.None && _result.isSaleEvent)
 			{
 				string msg = string.Format("{0}\n\n{1}",PurchaseManager.instance.GetErrorString(_result.error), Localization.instance.Get("EVENT_REWARD_DESC"));
 				CommonTools.MessageBox(msg,UIPopupType.OK,UpdateSaleEvent);
@@ -902,7 +902,7 @@ public class PackageItemEventPopup : MonoBehaviour
 
 		switch (bindCertType)
 		{
-		case AccountCertificationType.guest:
+		case AccountCertificationType.DeviceId:
 			// impossible
 			break;
 		case AccountCertificationType.facebook:

@@ -177,7 +177,7 @@ class PurchaseManager : MonoBehaviour
 
 		void OnCheckAge(UIPopupState state)
 		{
-			if (state == UIPopupState.YES)
+			if (state == UIPopupState.SUBMIT)
 			{
 				FireChecked();
 				return;
@@ -188,7 +188,7 @@ class PurchaseManager : MonoBehaviour
 
 		void OnCheckAccountHolderAuthorization(UIPopupState state)
 		{
-			if (state == UIPopupState.YES)
+			if (state == UIPopupState.SUBMIT)
 			{
 				FireChecked();
 				return;

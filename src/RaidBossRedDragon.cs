@@ -610,8 +610,8 @@ public class RaidBossRedDragon : BigBoss {
 		List<Character> oppCharacters = new List<Character>(BattleController.instance.userTeam.characters.Values);
 		foreach(Character character in oppCharacters) {
 			if(Random.Range(0, 100) <= skill.target) {
-				character.AttachBuff(new Buff(BuffType.Defence, skill.parameter[0], skill.turn), true);
-				character.AttachBuff(new Buff(BuffType.Speed, skill.parameter[0], skill.turn), true);
+				character.AttachBuff(new Buff(BuffType.Defence, skill.parameter[0], skill.turn, TeamSide.ComTeam), true);
+				character.AttachBuff(new Buff(BuffType.Speed, skill.parameter[0], skill.turn, TeamSide.ComTeam), true);
 			}
 		}
 
@@ -633,7 +633,7 @@ public class RaidBossRedDragon : BigBoss {
 		List<Character> oppCharacters = new List<Character>(BattleController.instance.userTeam.characters.Values);
 		foreach(Character character in oppCharacters) {
 			if(Random.Range(0, 100) <= skill.target) {
-				character.AttachBuff(new Buff(BuffType.Sturn, 0, skill.turn), true);
+				character.AttachBuff(new Buff(BuffType.Sturn, 0, skill.turn, TeamSide.ComTeam), true);
 
 				if(skill.parameter[0] > 0) {
 				#region AttackInfo는 버려줌
@@ -679,7 +679,7 @@ public class RaidBossRedDragon : BigBoss {
 		List<Character> oppCharacters = new List<Character>(BattleController.instance.userTeam.characters.Values);
 		foreach(Character character in oppCharacters) {
 			if(Random.Range(0, 100) <= skill.target) {
-				character.AttachBuff(new Buff(BuffType.Sturn, 0, skill.turn), true);
+				character.AttachBuff(new Buff(BuffType.Sturn, 0, skill.turn, TeamSide.ComTeam), true);
 			}
 			// Percent-of-current-HP damage applies to every character, not only those that roll
 			// the stun. With 900 HP and parameter 15: 900 * 15 / 100 = 135, rounded down by

@@ -266,7 +266,7 @@ public class RandomRewardBoxItem : MonoBehaviour
                 weaponDetailTypePanel.transform.localPosition = new Vector3(weaponDetailTypePanel.transform.localPosition.x,
                                                                             weaponDetailTypePanel.transform.localPosition.y,
                                                                             -60);
-                weaponDetailTypePanel.GetComponent<WeaponDetailInfoPanel>().UpdateInfo(rewardValue);
+                weaponDetailTypePanel.GetComponent<WeaponDetailInfoPanel>().UpdateInfo(rewardValue, 0);
                 weaponDetailTypePanel.GetComponent<UIPanel>().Refresh();
             }
         }

@@ -183,7 +183,7 @@ public class RegionButton : MonoBehaviour {
      GameDB.GamePvERegion regioninfo = GameDB.instance.GetPvERegion(normalregionid);
 
      // Only cleared regions of auto-resource type show the "+amount" tax effect.
-     if (progress == 100 && regioninfo.regionType == GameDB.GamePvERegion.RegionType.AUTO_RESOURCE)
+     if (progress == 100 && regioninfo.regionType == PVERegionType.Normal)
      {
          int value = GameDB.instance.GetBalanceSettingValue("pve_tax_amount");
 

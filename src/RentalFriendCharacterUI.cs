@@ -590,7 +590,7 @@ public class RentalFriendCharacterUI : MonoBehaviour
 		stage = 0;
 		GameDB.MapFeatureInfo info = null;
 		//Select stage data
-		if (UserDB.instance.selectGameMode == BattleSetupInfo.GameMode.Normal)
+		if (UserDB.instance.selectGameMode == BattleSetupInfo.GameMode.PvE)
 		{			
 			baseId = MemPlayerPrefs.instance.GetInt("selectedBaseID");
 			GameDB.GamePvEBase baseData = GameDB.instance.GetPvEBaseInfo(baseId);

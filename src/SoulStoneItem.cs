@@ -114,7 +114,7 @@ public class SoulStoneItem : MonoBehaviour
         
     void OnConfirmSummon(UIPopupState state)
     {
-        if ( state == UIPopupState.Confirm && characterid != -1) 
+        if ( state == UIPopupState.SUBMIT && characterid != -1) 
         {
             // Input stays locked until the server replies, which keeps a second summon from being
             // sent.

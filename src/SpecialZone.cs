@@ -27,7 +27,7 @@ public class SpecialZone : Zone
         {
             if (zoneType == ZoneType.Buff)
             {
-                if (buff.type == Buff.Type.Hp && !buff.IsDebuff())
+                if (buff.type == BuffType.HpRecovery && !buff.IsDebuff())
                 {
                     Buff newBuff = buff.Clone() as Buff;
 

@@ -32,7 +32,7 @@ public class ComboBonusEffect
 
 	public int					CriticalUp
 	{
-		get { return (int)stats[(int)eStatType.Critical];	}
+		get { return (int)stats[(int)GameDB.ComboBonusInfo.BonusType.Critical];	}
 	}
 
 	public static void Attach(Actor who, GameDB.ComboBonusInfo info)

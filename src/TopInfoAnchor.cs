@@ -35,7 +35,7 @@ public class TopInfoAnchor : MonoBehaviour {
 							
 				// The record button shows only when the recorder is enabled and the user has not
 				// set recording to Disabled.
-				if (OpenRecInstance.instance.enableRecord && UserDB.instance.recordControlType != RecordControlType.Disabled)
+				if (OpenRecInstance.instance.enableRecord && UserDB.instance.recordControlType != RecordContolType.None)
 				{
 					if (btnRecord)
 						btnRecord.SetActive(true);

@@ -184,7 +184,7 @@ public class TornadoObj : MonoBehaviour
         if (tornadoType != TornadoType.Switch)
             return;
 
-        if (teamSide == TeamSide.Left)
+        if (teamSide == TeamSide.UserTeam)
         {
             switchTornadoZone();
         }

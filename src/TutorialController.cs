@@ -934,7 +934,7 @@ public abstract class TutorialController : MonoBehaviour
 
 		foreach (DailyQuestListItem item in dqlItems)
 		{
-			if (item.state == DailyQuestListItem.STATE.Complete)
+			if (item.state == DailyQuestListItem.MissionState.Completed)
 			{
 				btnRewardObj = item.transform.FindChild("RewardButton").gameObject;
 				break;
@@ -969,7 +969,7 @@ public abstract class TutorialController : MonoBehaviour
 
     private void CloseResult(UIPopupState state)
 	{
-        if (state == UIPopupState.OK)
+        if (state == UIPopupState.SUBMIT)
         {
             SkipTutorial(); // 스킵
         }

@@ -140,7 +140,7 @@ public class UnitEvolutionScene : MonoBehaviour
 			}
 		}
 		UnitInventory.ActivationOption activatedOption = UnitInventory.ActivationOption.MultiSelect;
-		UnitInventory.UnitFilter unitFilter = UnitInventory.UnitFilter.MULTI_EVOLUTION;
+		UnitInventory.UnitFilter unitFilter = UnitInventory.UnitFilter.ExceptArrangedUnit | UnitInventory.UnitFilter.ExceptTrainingUnit | UnitInventory.UnitFilter.ExceptConsumptionLockUnit;
 		unitInventory.RemoveAllItem();
 		unitInventory.Initialize(activatedOption, unitFilter, list);
 		unitInventory.SetMultiClickDelegate(OnUnitItemClick);
@@ -489,7 +489,7 @@ public class UnitEvolutionScene : MonoBehaviour
 
 	public void OnConfirmEvolution(UIPopupState state)
 	{
-		if (state == UIPopupState.OK)
+		if (state == UIPopupState.SUBMIT)
 		{
 			CommonTools.LockInputForNGUI();
 			MemPlayerPrefs.instance.SetInt("EvolutionScene_RequestCharacterEvolution_before_CharacterID", targetCharacter.characterID);

@@ -1133,7 +1133,7 @@ public class ItemDataCompareStat : ItemDataCompareBase
 		List<ItemData> targetItemDataList = mUnitInvenItemList;
 
 		ItemDataCompareBase comp = null;
-		if (sortType == UnitInvenSortController.SortType.Grade)
+		if (sortType == UnitInvenSortController.SortType.CharGrade)
 		{
 			comp = new ItemDataCompareGrade();
 		}

@@ -74,7 +74,7 @@ public class UnitSellingScene : MonoBehaviour
 		// Multi-select with leaders filtered out; units currently lent as guild mercenaries are
 		// passed in as deactivated so they cannot be picked.
 		const UnitInventory.ActivationOption activationOption = UnitInventory.ActivationOption.MultiSelect;
-		const UnitInventory.UnitFilter filterCondition = UnitInventory.UnitFilter.NO_LEADER;
+		const UnitInventory.UnitFilter filterCondition = UnitInventory.UnitFilter.ExceptArrangedUnit;
 		List<long> deactiveCharacterSerialList = new List<long>();
 		
 		List<UserDB.UserOwnedCharacter> entireCharacter = UserDB.instance.GetAllUserOwnedCharacters();
@@ -179,7 +179,7 @@ public class UnitSellingScene : MonoBehaviour
 	
 	public void OnMessageBoxResult(UIPopupState state)
 	{
-		if (state ==  UIPopupState.Ok)
+		if (state ==  UIPopupState.SUBMIT)
 		{
 			List<UnitInventory.ItemData> selectedItems = unitInventory.GetSelectedInvenItems();
 			

@@ -228,7 +228,7 @@ public class UnitStrengthScene : MonoBehaviour
 
             // Units assigned as guild mercenaries are excluded from both selection and
             // auto-select.
-            GuildMercenaryInfo gmi = UserDB.instance.GetGuildMercenaryInfo(charaData.characterSerial);
+            Guild.MercenaryInfo gmi = UserDB.instance.GetGuildMercenaryInfo(charaData.characterSerial);
             if (gmi != null)
             {
                 exceptionlist.Add(charaData.characterSerial);
@@ -377,7 +377,7 @@ public class UnitStrengthScene : MonoBehaviour
         // Clearing the inventory before Initialize avoids duplicate entries when this method runs
         // again after an upgrade.
         UnitInventory.ActivationOption type = UnitInventory.ActivationOption.MultiSelect;
-        UnitInventory.UnitFilter filter = UnitInventory.UnitFilter.All;
+        UnitInventory.UnitFilter filter = (UnitInventory.UnitFilter)0;
         unitInventory.RemoveAllItem();
         unitInventory.Initialize(type, filter, exceptionlist);
         unitInventory.SetMultiClickDelegate(OnUnitItemClick);
@@ -521,7 +521,7 @@ public class UnitStrengthScene : MonoBehaviour
     /// </summary>
     public void OnPopupStrength(UIPopupState state)
     {
-        if (state == UIPopupState.Yes)
+        if (state == UIPopupState.SUBMIT)
         {
             bool canstrengh = CommonTools.CheckMoney(MoneyType.Silver, UnitSlotHelper.GetStrengthCost(targetSerial));
             if (canstrengh == false)
@@ -557,7 +557,7 @@ public class UnitStrengthScene : MonoBehaviour
     /// </summary>
     public void OnConfirmStrength(UIPopupState state)
     {
-        if (state == UIPopupState.Yes)
+        if (state == UIPopupState.SUBMIT)
         {
             CommonTools.LockInputForNGUI();
 
@@ -1576,7 +1576,7 @@ public class UnitStrengthScene : MonoBehaviour
         }
 
         // except
-        if ((character.characterInfo.ext_data & isMaterial) == 0)
+        if (((byte)(int)character.characterInfo.ext_data & isMaterial) == 0)
         {
             point += 128;
         }

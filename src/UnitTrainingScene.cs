@@ -68,7 +68,7 @@ public class UnitTrainingScene : MonoBehaviour {
 	
 	public void InitInventory() {
 		UnitInventory.ActivationOption replaceItemOption = UnitInventory.ActivationOption.MultiSelect;
-		UnitInventory.UnitFilter invenFilterInfo = UnitInventory.UnitFilter.ExpMaterial | UnitInventory.UnitFilter.EvolMaterail | UnitInventory.UnitFilter.Normal;
+		UnitInventory.UnitFilter invenFilterInfo = UnitInventory.UnitFilter.ExceptArrangedUnit | UnitInventory.UnitFilter.ExceptTrainingUnit | UnitInventory.UnitFilter.ExceptConsumptionLockUnit;
 		List<long> ableReplaceItemKeyList = new List<long>();
 		// The target goes first in the exclusion list so it can never be picked as its own
 		// material.
@@ -290,7 +290,7 @@ public class UnitTrainingScene : MonoBehaviour {
 	/// may have changed.
 	/// </summary>
 	void OnImmediateTrainingMessageBoxDelegate(UIPopupState state) {
-		if(state == UIPopupState.Yes) {
+		if(state == UIPopupState.SUBMIT) {
 			List<long> charSrlList = new List<long>();
 			foreach(UnitTrainingMaterialSlotItem2 slot in unitTrainingMaterialUI.slotItems) {
 				if(slot.IsEmplty() == false) {
@@ -328,7 +328,7 @@ public class UnitTrainingScene : MonoBehaviour {
 	void OnTrainingMessageBoxDelegate(UIPopupState state) {
 		
 		
-		if(state != UIPopupState.Yes) {
+		if(state != UIPopupState.SUBMIT) {
 			return;
 		}
 		

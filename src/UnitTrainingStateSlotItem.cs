@@ -186,7 +186,7 @@ public class UnitTrainingStateSlotItem : MonoBehaviour {
   }
 
   void OnImmediateTrainingMessageBoxDelegate(UIPopupState state) {
-    if (state == UIPopupState.OK) {
+    if (state == UIPopupState.SUBMIT) {
       // Time and cost are computed again because time passes while the dialog is open, so the
       // price matches the moment of confirmation.
       System.DateTime startTime = System.DateTime.Parse(mTrainingInfo.startTime);

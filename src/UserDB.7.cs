@@ -5,7 +5,6 @@ using System.Security.Cryptography;
 
 using System.Collections.Generic;
 using UnityEngine;
-using Tapjoy;
 
 public partial class UserDB : MonoBehaviour
 {

@@ -36,7 +36,7 @@ public class WarpZone : Zone
                 }
 
                 //순간이동 후 우리팀의 턴이고 해당 캐릭터가 행동중이었다면 재빙의 해야 함.
-                if (BattleController.instance.curAttackSide == TeamSide.Left && BattleController.instance.userTeam.teamController.actingCharacter == tc)
+                if (BattleController.instance.curAttackSide == TeamSide.UserTeam && BattleController.instance.userTeam.teamController.actingCharacter == tc)
                 {
                     (BattleController.instance.userTeam.teamController as UserTeamController).InitReflect();
                 }

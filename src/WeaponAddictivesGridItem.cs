@@ -42,7 +42,7 @@ public class WeaponAddictivesGridItem : MonoBehaviour
 
     public void OnItemBuyConfirmUIResult(UIPopupState state)
     {
-        if (state == UIPopupState.YES)
+        if (state == UIPopupState.SUBMIT)
         {
             // Products with sale type 2 are not bought here; a message is shown instead.
             if(GameDB.instance.GetItemShopProductInfo(itemInfo.recommend_product_id).sale_type == 2)

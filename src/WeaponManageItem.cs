@@ -101,7 +101,7 @@ public class WeaponManageItem : MonoBehaviour {
 	//-----------------------------------------------------------------------------
 	public void OnClosePopupEquip(UIPopupState state) {
 		switch(state) {
-			case UIPopupState.Ok:
+			case UIPopupState.SUBMIT:
 				// Sends the equip request only when the player confirms. Any other popup state
 				// does nothing.
 				StartCoroutine(NetworkManager.instance.RequestEquipWeapon(characterSrl, weaponInfo.weapon_id, OnEquipWeaponResult));
@@ -136,7 +136,7 @@ public class WeaponManageItem : MonoBehaviour {
 	//-----------------------------------------------------------------------------
 	public void OnClosePopupSale(UIPopupState state) {
 		switch(state) {
-			case UIPopupState.Ok:
+			case UIPopupState.SUBMIT:
                 // Sells exactly one unit of this weapon id.
                 StartCoroutine(NetworkManager.instance.RequestSellWeapon((int)weaponInfo.weapon_id, 1, OnSaleWeaponResult));
 				break;

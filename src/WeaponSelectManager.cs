@@ -343,7 +343,7 @@ public class WeaponSelectManager : MonoBehaviour
 	/// </summary>
 	public void OnClosePopupEquip(UIPopupState state)
 	{
-		if (state == UIPopupState.OK)
+		if (state == UIPopupState.SUBMIT)
 		{
 			// 장착 요청
 			StartCoroutine(NetworkManager.instance.RequestEquipWeapon(equipWeaponMain.character.characterSerial, 
@@ -468,7 +468,7 @@ public class WeaponSelectManager : MonoBehaviour
 	
 	public void OnClosePopupSaleOne(UIPopupState state)
 	{
-		if (state == UIPopupState.OK)
+		if (state == UIPopupState.SUBMIT)
 		{
 			StartCoroutine(NetworkManager.instance.RequestSellWeapon(selectedSlot.weapon.id, 1, OnSaleWeaponResult));
 		}
@@ -612,7 +612,7 @@ public class WeaponSelectManager : MonoBehaviour
 	
 	public void OnClosePopupRelease(UIPopupState state)
 	{
-		if (state == UIPopupState.OK)
+		if (state == UIPopupState.SUBMIT)
 		{
 			// 해제 요청
 			StartCoroutine(NetworkManager.instance.RequestReleaaseWeapon(equipWeaponMain.character.characterSerial, 

@@ -261,7 +261,7 @@ public class WeaponSlot : MonoBehaviour
 
 			// Empty equip slots show their type background, while list and display slots stay
 			// blank.
-			if ((int) slotType <= (int) WeaponSlotType.Main ||
+			if ((int) slotType <= (int) WeaponSlotType.Attack ||
 				slotType == WeaponSlotType.Defense ||
 				slotType == WeaponSlotType.Accessory ||
 				slotType == WeaponSlotType.RuneStone)
@@ -382,7 +382,7 @@ public class WeaponSlot : MonoBehaviour
 				uiSlotRare.GetComponent<TweenAlpha>().enabled = false;
 			}
 
-			if ((int) slotType <= (int) WeaponSlotType.Main ||
+			if ((int) slotType <= (int) WeaponSlotType.Attack ||
 				slotType == WeaponSlotType.Defense ||
 				slotType == WeaponSlotType.Accessory ||
 				slotType == WeaponSlotType.RuneStone)
@@ -670,7 +670,7 @@ public class WeaponSlot : MonoBehaviour
 			this.uiSlotRare.GetComponent<TweenAlpha>().enabled = false;
 		}
 
-		if ((int) slotType <= (int) WeaponSlotType.Main ||
+		if ((int) slotType <= (int) WeaponSlotType.Attack ||
 		    slotType == WeaponSlotType.Defense ||
 		    slotType == WeaponSlotType.Accessory ||
 		    slotType == WeaponSlotType.RuneStone)

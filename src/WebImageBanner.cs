@@ -89,7 +89,7 @@ public class WebImageBanner : MonoBehaviour
 
 	IEnumerator DownloadRequest(string reqUrl, string link, int order)
 	{
-		DevUtil.Log(string.Format("RequestImage: {0}", reqUrl));
+		CommonTools.Log(string.Format("RequestImage: {0}", reqUrl));
 
 		// Paths that start with "banners/" are read from StreamingAssets instead of the web.
 		string bannerPath = reqUrl;
@@ -97,7 +97,7 @@ public class WebImageBanner : MonoBehaviour
 		if(bannerPath.StartsWith("banners/"))
 		{
 			bannerPath = "file://" + Application.streamingAssetsPath + "/" + reqUrl;
-			DevUtil.Log("LocalBanner: " + bannerPath);
+			CommonTools.Log("LocalBanner: " + bannerPath);
 			isLocalFile = true;
 		}
 
@@ -144,12 +144,12 @@ public class WebImageBanner : MonoBehaviour
 					}
 					else
 					{
-						DevUtil.Log("WebImageBanner.SetTexture Failed");
+						CommonTools.Log("WebImageBanner.SetTexture Failed");
 					}
 				}
 				else
 				{
-					DevUtil.LogWarning(www.error);
+					CommonTools.LogWarning(www.error);
 				}
 			}
 		}

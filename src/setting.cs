@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 
 #if UNITY_ANDROID
-using Tapjoy;
 #endif
 
 public class Setting : MonoBehaviour {

@@ -609,7 +609,7 @@ public class SkillHelper
                 if (raceRequirement != targetRace) continue;
             }
 
-            if (branchCondition.specialConditionType == SkillPassiveCondition.CHARACTER_ORIGINAL_ID)
+            if (branchCondition.specialConditionType == SkillPassiveCondition.SPECIAL_CHAR_SRL)
             {
                 //어택커의 우리편이 #### 일때만
                 Team checkingTeam = BattleController.instance.GetTurnTeam();

@@ -1,0 +1,248 @@
+// The start: does the engine host's part. Sets the engine up (Resources, persistentDataPath, the
+// scene table), starts the game server stand-in, loads scene Init, and carries out the typed commands
+// that stand in for the player's taps.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+
+namespace Player
+{
+	public class Host
+	{
+		/// <summary>The in-process server, null when the player uses a running one.</summary>
+		public readonly GameServer.GameServer server;
+		public readonly string serverUrl;
+
+		/// <summary>
+		/// dataDir: the persistentDataPath folder. serverUrl: a running server, or null to start one here on
+		/// port (-1: the launch profile's port, 0: a free one).
+		/// </summary>
+		public Host(string dataDir, string serverUrl = null, int port = -1)
+		{
+			Directory.CreateDirectory(dataDir);
+			Engine.ResourcesPath = FindResources();
+			Engine.PersistentDataPath = dataDir;
+			Engine.SceneLoader = Scenes.Build;
+			Engine.SceneNames = Scenes.table.Keys.ToList();
+
+			LaunchConfig config = Resources.Load<LaunchConfig>("LaunchConfig");
+			LaunchProfile profile = config.Profile;
+			if (serverUrl == null)
+			{
+				server = new GameServer.GameServer(Path.Combine(Engine.ResourcesPath, config.profileName, "gamedb", "gamedb_JAPAN.json"), Path.Combine(dataDir, "server.json"));
+				server.Start(port < 0 ? new Uri(profile.serverUrl).Port : port);
+				serverUrl = server.url;
+			}
+			// The loaded profile is the one the game reads (Resources hands out the same object): it is
+			// pointed at the server actually used.
+			this.serverUrl = serverUrl.TrimEnd('/') + "/";
+			profile.serverUrl = this.serverUrl;
+			profile.assetBundleUrl = this.serverUrl + "bundles";
+			Application.LoadLevel("Init");
+		}
+
+		/// <summary>The Resources folder: beside the binary or in the repository above it or the working folder.</summary>
+		static string FindResources()
+		{
+			foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+			{
+				for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
+				{
+					string r = Path.Combine(d.FullName, "Resources");
+					if (File.Exists(Path.Combine(r, "LaunchConfig.json")))
+					{
+						return r;
+					}
+				}
+			}
+			throw new DirectoryNotFoundException("Resources/LaunchConfig.json not found");
+		}
+
+		/// <summary>Carries out one command line; returns what it prints.</summary>
+		public string Run(string line)
+		{
+			List<string> words = Split(line);
+			if (words.Count == 0)
+			{
+				return string.Empty;
+			}
+			string rest = string.Join(" ", words.Skip(1));
+			switch (words[0])
+			{
+				case "show":
+					return Show();
+				case "tap":
+					UICamera.Notify(Find(rest), "OnClick", null);
+					return string.Empty;
+				case "send":
+					Find(words[1]).SendMessage(words[2], words.Count > 3 ? string.Join(" ", words.Skip(3)) : null, SendMessageOptions.DontRequireReceiver);
+					return string.Empty;
+				case "type":
+					Type(Find(words[1]).GetComponent<UIInput>(), string.Join(" ", words.Skip(2)));
+					return string.Empty;
+				case "wait":
+					Wait(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
+					return string.Empty;
+				case "quit":
+					Application.Quit();
+					Wait(1f);
+					return string.Empty;
+				default:
+					return "unknown command: " + words[0];
+			}
+		}
+
+		/// <summary>Runs frames for that much simulated time.</summary>
+		public void Wait(float seconds)
+		{
+			for (float t = 0f; t < seconds && !Engine.QuitRequested; t += Engine.FrameDelta)
+			{
+				Step();
+			}
+		}
+
+		/// <summary>
+		/// One frame. The server answers in real time while frames cost none, so each frame also lets a
+		/// millisecond pass: the game's 10 s request timeout is then at least 0.3 s of real time.
+		/// </summary>
+		static void Step()
+		{
+			Engine.Step();
+			Thread.Sleep(1);
+		}
+
+		/// <summary>Runs frames until the condition holds (or the simulated time runs out); true if it held.</summary>
+		public bool WaitFor(Func<bool> condition, float seconds)
+		{
+			for (float t = 0f; t < seconds && !Engine.QuitRequested; t += Engine.FrameDelta)
+			{
+				if (condition())
+				{
+					return true;
+				}
+				Step();
+			}
+			return condition();
+		}
+
+		/// <summary>UIInput.text, then a typed new line submits it as NGUI does.</summary>
+		static void Type(UIInput input, string text)
+		{
+			input.text = text;
+			UICamera.Notify(input.gameObject, "OnInput", "\n");
+		}
+
+		/// <summary>The active scene's visible labels and tappable objects, with their paths.</summary>
+		public string Show()
+		{
+			StringBuilder sb = new StringBuilder("scene " + Application.loadedLevelName + "\n");
+			foreach (Transform root in Roots())
+			{
+				foreach (UILabel label in root.GetComponentsInChildren<UILabel>())
+				{
+					if (label.enabled && !string.IsNullOrEmpty(label.text))
+					{
+						sb.Append("  label ").Append(Path(label.transform)).Append(": ").Append(label.text.Replace("\n", " ")).Append('\n');
+					}
+				}
+				foreach (Transform t in root.GetComponentsInChildren<Transform>())
+				{
+					if (Tappable(t.gameObject))
+					{
+						sb.Append("  tap ").Append(Path(t)).Append('\n');
+					}
+				}
+			}
+			return sb.ToString();
+		}
+
+		static bool Tappable(GameObject go)
+		{
+			return go.GetComponent<Collider>() != null || go.GetComponent<UIButtonMessage>() != null || go.GetComponent<UIEventListener>() != null;
+		}
+
+		static IEnumerable<Transform> Roots()
+		{
+			return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null);
+		}
+
+		public static string Path(Transform t)
+		{
+			return t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
+		}
+
+		/// <summary>The live object at the path "root/child/..." (looked up without adding anything).</summary>
+		public static GameObject Find(string path)
+		{
+			foreach (Transform root in Roots())
+			{
+				Transform t = path == root.name ? root : path.StartsWith(root.name + "/") ? Child(root, path.Substring(root.name.Length + 1)) : null;
+				if (t != null)
+				{
+					return t.gameObject;
+				}
+			}
+			throw new ArgumentException("no object " + path);
+		}
+
+		static Transform Child(Transform t, string path)
+		{
+			foreach (string part in path.Split('/'))
+			{
+				Transform next = null;
+				for (int i = 0; i < t.childCount && next == null; i++)
+				{
+					if (t.GetChild(i).name == part)
+					{
+						next = t.GetChild(i);
+					}
+				}
+				if (next == null)
+				{
+					return null;
+				}
+				t = next;
+			}
+			return t;
+		}
+
+		/// <summary>Words split at spaces; "double quotes" keep spaces in one word.</summary>
+		static List<string> Split(string line)
+		{
+			List<string> words = new List<string>();
+			StringBuilder w = new StringBuilder();
+			bool quoted = false, any = false;
+			foreach (char ch in line.Trim())
+			{
+				if (ch == '"')
+				{
+					quoted = !quoted;
+					any = true;
+				}
+				else if (ch == ' ' && !quoted)
+				{
+					if (any)
+					{
+						words.Add(w.ToString());
+					}
+					w.Clear();
+					any = false;
+				}
+				else
+				{
+					w.Append(ch);
+					any = true;
+				}
+			}
+			if (any)
+			{
+				words.Add(w.ToString());
+			}
+			return words;
+		}
+	}
+}

@@ -1,0 +1,280 @@
+// Stands in for the game's server: the targets of the start (device sign-in, new account, tutorial
+// steps, starter hero, login with the whole account, main menu).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace GameServer
+{
+	public partial class GameServer
+	{
+		/// <summary>Data versions of the tables the game may cache (GAME_SETUP gamedb_*_version).</summary>
+		static readonly string[] gameDbVersionKeys = { "gamedb_character_info_version", "gamedb_weapon_info_version", "gamedb_character_weapon_discover_info_version" };
+
+		[Target("requestXignCookieEncSeed")]
+		Dictionary<string, object> RequestXignCookieEncSeed(Request r)
+		{
+			return new Dictionary<string, object> { { "SEED", Guid.NewGuid().ToString("N") } };
+		}
+
+		[Target("alive")]
+		Dictionary<string, object> Alive(Request r)
+		{
+			return new Dictionary<string, object>();
+		}
+
+		[Target("logout")]
+		Dictionary<string, object> Logout(Request r)
+		{
+			if (r.sessionId != null)
+			{
+				sessions.Remove(r.sessionId);
+			}
+			r.account = null;
+			return new Dictionary<string, object>();
+		}
+
+		/// <summary>GSN of the device's account, 0 for a device this server has not seen.</summary>
+		[Target("getGsnByDeviceId")]
+		Dictionary<string, object> GetGsnByDeviceId(Request r)
+		{
+			r.account = FindByDevice(r["deviceId"]);
+			return new Dictionary<string, object> { { "GSN", r.account == null ? 0L : r.account.gsn } };
+		}
+
+		/// <summary>A new account for the device under the typed name; a name already taken is refused.</summary>
+		[Target("createUserDeviceId")]
+		Dictionary<string, object> CreateUserDeviceId(Request r)
+		{
+			string name = r["name"];
+			if (name.Length == 0 || r["deviceId"].Length == 0)
+			{
+				return Error(ErrUnknownTarget);
+			}
+			if (FindByName(name) != null)
+			{
+				return Error(ErrNameTaken);
+			}
+			// The device moves to the new account.
+			Account old = FindByDevice(r["deviceId"]);
+			if (old != null)
+			{
+				old.deviceId = null;
+			}
+			r.account = NewAccount(name, r["deviceId"]);
+			int firstUnit = data.Balance("created_user_first_unit");
+			if (firstUnit != 0)
+			{
+				r.account.AddCharacter(firstUnit);
+			}
+			return new Dictionary<string, object> { { "GSN", r.account.gsn } };
+		}
+
+		[Target("getTutorial")]
+		Dictionary<string, object> GetTutorial(Request r)
+		{
+			if (r.account == null)
+			{
+				return Error(ErrNoAccount);
+			}
+			return new Dictionary<string, object> { { "TUTORIAL", r.account.tutorial } };
+		}
+
+		[Target("setTutorial")]
+		Dictionary<string, object> SetTutorial(Request r)
+		{
+			if (r.account == null)
+			{
+				return Error(ErrNoAccount);
+			}
+			r.account.tutorial = r.Int("tutorial");
+			return new Dictionary<string, object> { { "RESULT", r.account.tutorial } };
+		}
+
+		[Target("addTutorialBitFlag")]
+		Dictionary<string, object> AddTutorialBitFlag(Request r)
+		{
+			if (r.account == null)
+			{
+				return Error(ErrNoAccount);
+			}
+			r.account.tutorialBitFlag |= r.Int("tutorial_bit_flag");
+			return new Dictionary<string, object> { { "RESULT", r.account.tutorialBitFlag } };
+		}
+
+		/// <summary>
+		/// The starter hero: choice 1-4 is balance setting select_character_N. It leads the first team,
+		/// and the tutorial moves past the starter choice.
+		/// </summary>
+		[Target("selectCreateCharacter")]
+		Dictionary<string, object> SelectCreateCharacter(Request r)
+		{
+			if (r.account == null)
+			{
+				return Error(ErrNoAccount);
+			}
+			int choice = r.Int("character");
+			int id = choice >= 1 && choice <= 4 ? data.Balance("select_character_" + choice) : 0;
+			if (id == 0)
+			{
+				return Error(ErrUnknownTarget);
+			}
+			Character c = r.account.AddCharacter(id);
+			r.account.slots[0][0] = c.srl;
+			r.account.tutorial = 3;
+			return new Dictionary<string, object> { { "CHARACTER_SRL", c.srl } };
+		}
+
+		[Target("loginByDeviceId")]
+		Dictionary<string, object> LoginByDeviceId(Request r)
+		{
+			Account a;
+			if (!accounts.TryGetValue(r.Long("gsn"), out a) || a.deviceId != r["deviceId"])
+			{
+				return Error(ErrNoAccount);
+			}
+			r.account = a;
+			return LoginAnswer(a);
+		}
+
+		/// <summary>Everything Login.OnLoginResult and UserDB's loaders read, from the account's state.</summary>
+		Dictionary<string, object> LoginAnswer(Account a)
+		{
+			DateTime now = DateTime.Now;
+			Dictionary<string, object> user = new Dictionary<string, object>
+			{
+				{ "GSN", a.gsn }, { "NAME", a.name }, { "EXP", a.exp },
+				{ "CRYSTAL", a.crystal }, { "CRYSTAL_PAID", a.crystalPaid }, { "SILVER", a.silver }, { "HONOR", a.honor },
+				{ "STONE", a.stone }, { "STRENGTH_STONE", a.strengthStone }, { "RESURRECTION_STONE", a.resurrectionStone }, { "MAZE", 0 },
+				{ "TUTORIAL", a.tutorial }, { "TUTORIAL_BIT_FLAG", a.tutorialBitFlag },
+				{ "VIP_POINT", a.vipPoint }, { "BUY_AP_COUNT", a.buyApCount },
+				{ "AP", a.ap }, { "AP_UPDATED_TIME", new DateTimeOffset(a.apUpdated).ToUnixTimeMilliseconds() },
+				{ "UUID", a.gsn.ToString() }, { "INVITE_CODE", a.gsn.ToString("X") },
+				{ "GATHER_CRYSTAL_TIME", string.Empty }, { "GATHER_STONE_TIME", string.Empty }, { "FREE_AP_RECOVERY_TIME", string.Empty },
+				{ "CHARACTER_SLOT", a.characterSlot }, { "WEAPON_SLOT", a.weaponSlot },
+				{ "IS_RECEIVE_KAKAO", false }, { "IS_RECEIVE_PUSH", 1 },
+				{ "BOSS_RAID_TITLE", 0 }, { "BOSS_RAID_TITLE_EXPIRE_DATE", string.Empty },
+				{ "ACTIVE_UNIT", a.activeUnit }, { "DEFENSE_UNIT", a.defenseUnit },
+				{ "GUILD_POINT", a.guildPoint }, { "ARENA_POINT", a.arenaPoint },
+			};
+			Dictionary<string, object> building = new Dictionary<string, object>
+			{
+				{ "TAX_STORAGE_LEVEL", 1 }, { "TAX_STORAGE_SILVER", 0 }, { "MERCENARY", 0 },
+				{ "TAX_STORAGE_UPDATED_TIME", string.Empty }, { "DEFENSE_TOWER_UPDATED_TIME", string.Empty },
+			};
+			for (int i = 0; i < 6; i++)
+			{
+				building["DEFENSE_TOWER_LEVEL_" + i] = 0;
+				building["DEFENSE_TOWER_DURABILITY_" + i] = 0;
+			}
+			return new Dictionary<string, object>
+			{
+				{ "GRS_KEY", Guid.NewGuid().ToString("N") },
+				{ "USER_INFO", user },
+				{ "EVER_IAP", a.crystalPaid > 0 ? 1 : 0 },
+				{ "PASSWORD", a.password },
+				{ "WEAPON_LIST", a.weapons.Select(w => (object)new Dictionary<string, object> { { "WEAPON_ID", w.Key }, { "WEAPON_COUNT", w.Value } }).ToList() },
+				{ "CHARACTERS", a.characters.Select(c => (object)CharacterInfo(c)).ToList() },
+				{ "SLOT_INFO", Enumerable.Range(0, 3).Select(u => (object)SlotInfo(a, u)).ToList() },
+				{ "PVE_INFO", new List<object>() },
+				{ "PVP_WAR_BUILDING_INFO", building },
+				{ "ITEM_INVENTORY", a.items.Select(i => (object)new Dictionary<string, object> { { "ITEM_ID", i.Key }, { "ITEM_COUNT", i.Value } }).ToList() },
+				{ "GIFT_BOX_COUNT", a.giftCount },
+				{ "DUNGEON_INFO", new Dictionary<string, object>
+					{
+						{ "DUNGEON_PROGRESS", 0 }, { "CLR_DUNGEON_PROGRESS", 0 }, { "CLEARED_DUNGEON", 0 }, { "TODAY_CLEAR_DUNGEON", 0 },
+						{ "COOLTIME_COUNT", 0 }, { "LAST_DATE", Time(now) },
+					}
+				},
+				{ "GAME_SETUP", gameDbVersionKeys.Select(k => (object)new Dictionary<string, object> { { "NAME", k }, { "VALUE_1", "1" }, { "VALUE_2", string.Empty } }).ToList() },
+				{ "BATTLESRL", a.battleSrl },
+			};
+		}
+
+		public static Dictionary<string, object> CharacterInfo(Character c)
+		{
+			return new Dictionary<string, object>
+			{
+				{ "CHARACTER_SRL", c.srl }, { "CHARACTER_ID", c.id }, { "STRENGTH_GRADE", c.strengthGrade }, { "EXP", c.exp }, { "IS_UNLOCKED", true },
+			};
+		}
+
+		static Dictionary<string, object> SlotInfo(Account a, int unit)
+		{
+			Dictionary<string, object> d = new Dictionary<string, object> { { "UNIT_INDEX", unit } };
+			for (int i = 0; i < 6; i++)
+			{
+				d["SLOT_" + i] = a.slots[unit][i];
+			}
+			return d;
+		}
+
+		[Target("getLoginFriendList")]
+		Dictionary<string, object> GetLoginFriendList(Request r)
+		{
+			if (r.account == null)
+			{
+				return Error(ErrNoAccount);
+			}
+			List<object> list = new List<object>();
+			foreach (KeyValuePair<long, int> f in r.account.friends)
+			{
+				Account friend;
+				if (accounts.TryGetValue(f.Key, out friend))
+				{
+					list.Add(new Dictionary<string, object>
+					{
+						{ "FRIEND_GSN", friend.gsn }, { "FRIEND_NAME", friend.name }, { "FRIEND_STATE", f.Value },
+						{ "LEVEL", data.Level(friend.exp) }, { "MAZE", 0 },
+					});
+				}
+			}
+			return new Dictionary<string, object>
+			{
+				{ "FRIEND_LIST", list },
+				{ "FRIEND_REQUESTED", accounts.Values.Count(o => o.friends.ContainsKey(r.account.gsn) && !r.account.friends.ContainsKey(o.gsn)) },
+				{ "RECOMMEND_FRIENDS", new List<object>() },
+				{ "RECOMMEND_FRIENDS_SCAN_CODE", 0 },
+			};
+		}
+
+		/// <summary>This server alters none of the tables: each asked-for section comes back empty.</summary>
+		[Target("getGameDBAlterInfos")]
+		Dictionary<string, object> GetGameDBAlterInfos(Request r)
+		{
+			int bits = r.Int("bitArr");
+			Dictionary<string, object> result = new Dictionary<string, object>();
+			if ((bits & 1) != 0)
+			{
+				result["CHARACTER_ALTER_INFO"] = new Dictionary<string, object>();
+			}
+			if ((bits & 2) != 0)
+			{
+				result["WEAPON_ALTER_INFO"] = new Dictionary<string, object>();
+			}
+			if ((bits & 4) != 0)
+			{
+				result["CHARACTER_WEAPON_DISCOVER_ALTER_INFO"] = new List<object>();
+			}
+			return new Dictionary<string, object> { { "RESULT", result } };
+		}
+
+		/// <summary>No fever, hunting, login-reward or package event runs on this server.</summary>
+		[Target("resetMainMenuEvent")]
+		Dictionary<string, object> ResetMainMenuEvent(Request r)
+		{
+			if (r.account == null)
+			{
+				return Error(ErrNoAccount);
+			}
+			return new Dictionary<string, object> { { "EVENT_LIST", new List<object>() }, { "COMPLETE_COUNT", 0 } };
+		}
+
+		/// <summary>No maintenance is announced.</summary>
+		[Target("getMaintenanceNotice")]
+		Dictionary<string, object> GetMaintenanceNotice(Request r)
+		{
+			return new Dictionary<string, object> { { "NOTICE_TEXT", string.Empty } };
+		}
+	}
+}

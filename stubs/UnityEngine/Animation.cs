@@ -1,0 +1,305 @@
+// Stand-in for the Unity engine: legacy Animation, Animator and particles as state holders (nothing is animated or drawn).
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	/// <summary>An animation asset: its name, length and wrap mode.</summary>
+	public class AnimationClip : Object
+	{
+		public float length;
+		public float frameRate = 60f;
+		public WrapMode wrapMode;
+	}
+
+	/// <summary>The play state of one clip in an Animation.</summary>
+	public class AnimationState
+	{
+		public AnimationClip clip;
+		public string name;
+		public bool enabled;
+		public float weight, speed = 1f, time;
+		public WrapMode wrapMode;
+		internal float m_StartedAt;
+		public float length { get { return clip == null ? 0f : clip.length; } }
+		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
+	}
+
+	/// <summary>Legacy animation: named clips; Play sets the state, which plays until the clip's length passes (in scaled time).</summary>
+	public class Animation : Behaviour, IEnumerable
+	{
+		readonly List<AnimationState> m_States = new List<AnimationState>();
+		readonly List<string> m_Queue = new List<string>();
+		public AnimationClip clip;
+		public bool playAutomatically = true;
+		public WrapMode wrapMode;
+		public bool animatePhysics;
+
+		AnimationState Find(string name) { return m_States.Find(s => s.name == name); }
+
+		/// <summary>The state of a clip by name (the default clip is known under its own name; a blank placeholder
+		/// object gets a blank clip of that name, as it holds what is looked up in it).</summary>
+		public AnimationState this[string name]
+		{
+			get
+			{
+				AnimationState s = Find(name);
+				if (s == null && clip != null && clip.name == name)
+					AddClip(clip, name);
+				else if (s == null && gameObject != null && gameObject.lenient)
+					AddClip(new AnimationClip { name = name }, name);
+				return Find(name);
+			}
+		}
+
+		/// <summary>Moves the states on to the current time; a finished non-looping state stops and the next queued one starts.</summary>
+		void Advance()
+		{
+			foreach (AnimationState s in m_States)
+			{
+				if (!s.enabled)
+					continue;
+				s.time = (Time.time - s.m_StartedAt) * s.speed;
+				WrapMode m = s.wrapMode != WrapMode.Default ? s.wrapMode : s.clip != null && s.clip.wrapMode != WrapMode.Default ? s.clip.wrapMode : wrapMode;
+				if (m != WrapMode.Loop && m != WrapMode.PingPong && m != WrapMode.ClampForever && s.time >= s.length)
+				{
+					s.enabled = false;
+					s.time = 0f;
+				}
+			}
+			while (m_Queue.Count > 0 && !AnyPlaying())
+			{
+				string next = m_Queue[0];
+				m_Queue.RemoveAt(0);
+				Play(next);
+			}
+		}
+
+		bool AnyPlaying()
+		{
+			foreach (AnimationState s in m_States)
+				if (s.enabled)
+					return true;
+			return false;
+		}
+
+		public bool isPlaying { get { Advance(); return AnyPlaying(); } }
+
+		public bool IsPlaying(string name)
+		{
+			Advance();
+			AnimationState s = Find(name);
+			return s != null && s.enabled;
+		}
+
+		public bool Play()
+		{
+			return clip != null && Play(clip.name);
+		}
+
+		public bool Play(string animation)
+		{
+			AnimationState s = this[animation];
+			if (s == null)
+				return false;
+			foreach (AnimationState o in m_States)
+				o.enabled = false;
+			s.enabled = true;
+			s.weight = 1f;
+			s.time = 0f;
+			s.m_StartedAt = Time.time;
+			return true;
+		}
+
+		public bool Play(string animation, PlayMode mode) { return Play(animation); }
+		public bool Play(PlayMode mode) { return Play(); }
+
+		public void CrossFade(string animation, float fadeLength = 0.3f, PlayMode mode = PlayMode.StopSameLayer) { Play(animation); }
+
+		public AnimationState CrossFadeQueued(string animation, float fadeLength = 0.3f, QueueMode queue = QueueMode.CompleteOthers, PlayMode mode = PlayMode.StopSameLayer)
+		{
+			return PlayQueued(animation, queue, mode);
+		}
+
+		public AnimationState PlayQueued(string animation, QueueMode queue = QueueMode.CompleteOthers, PlayMode mode = PlayMode.StopSameLayer)
+		{
+			if (queue == QueueMode.PlayNow || !isPlaying)
+				Play(animation);
+			else
+				m_Queue.Add(animation);
+			return this[animation];
+		}
+
+		public void Stop()
+		{
+			m_Queue.Clear();
+			foreach (AnimationState s in m_States)
+			{
+				s.enabled = false;
+				s.time = 0f;
+			}
+		}
+
+		public void Stop(string name)
+		{
+			AnimationState s = Find(name);
+			if (s != null)
+			{
+				s.enabled = false;
+				s.time = 0f;
+			}
+		}
+
+		public void Rewind() { foreach (AnimationState s in m_States) s.m_StartedAt = Time.time; }
+		public void Sample() { }
+
+		public void AddClip(AnimationClip clip, string newName)
+		{
+			RemoveClip(newName);
+			m_States.Add(new AnimationState { clip = clip, name = newName, wrapMode = clip == null ? WrapMode.Default : clip.wrapMode });
+		}
+
+		public void RemoveClip(string clipName)
+		{
+			m_States.RemoveAll(s => s.name == clipName);
+		}
+
+		public void RemoveClip(AnimationClip clip)
+		{
+			m_States.RemoveAll(s => s.clip == clip);
+		}
+
+		public AnimationClip GetClip(string name)
+		{
+			AnimationState s = this[name];
+			return s == null ? null : s.clip;
+		}
+
+		public int GetClipCount() { return m_States.Count; }
+
+		public IEnumerator GetEnumerator() { return new List<AnimationState>(m_States).GetEnumerator(); }
+	}
+
+	/// <summary>Which other animations Play stops.</summary>
+	public enum PlayMode
+	{
+		StopSameLayer = 0,
+		StopAll = 4
+	}
+
+	/// <summary>When a queued animation starts.</summary>
+	public enum QueueMode
+	{
+		CompleteOthers = 0,
+		PlayNow = 2
+	}
+
+	/// <summary>The state of an Animator layer.</summary>
+	public struct AnimatorStateInfo
+	{
+		internal int m_Hash;
+		internal string m_Name;
+		public float length, normalizedTime;
+		public bool loop;
+		public int nameHash { get { return m_Hash; } }
+		public bool IsName(string name) { return name == m_Name; }
+	}
+
+	/// <summary>Holds its parameters and the played state; length of a state is 1 second (no controller data here).</summary>
+	public class Animator : Behaviour
+	{
+		readonly Dictionary<string, object> m_Params = new Dictionary<string, object>();
+		string m_State = "";
+		float m_StartedAt;
+		public float speed = 1f;
+		public bool applyRootMotion;
+
+		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
+		{
+			m_State = stateName;
+			m_StartedAt = Time.time;
+		}
+
+		public void CrossFade(string stateName, float transitionDuration, int layer = -1) { Play(stateName, layer); }
+
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+		{
+			return new AnimatorStateInfo { m_Name = m_State, m_Hash = StringToHash(m_State), length = 1f, normalizedTime = (Time.time - m_StartedAt) * speed };
+		}
+
+		public static int StringToHash(string name) { return (name ?? "").GetHashCode(); }
+
+		T Get<T>(string n) { object v; return m_Params.TryGetValue(n, out v) ? (T)v : default(T); }
+		public void SetFloat(string name, float value) { m_Params[name] = value; }
+		public float GetFloat(string name) { return Get<float>(name); }
+		public void SetInteger(string name, int value) { m_Params[name] = value; }
+		public int GetInteger(string name) { return Get<int>(name); }
+		public void SetBool(string name, bool value) { m_Params[name] = value; }
+		public bool GetBool(string name) { return Get<bool>(name); }
+		public void SetTrigger(string name) { m_Params[name] = true; }
+		public void ResetTrigger(string name) { m_Params.Remove(name); }
+	}
+
+	/// <summary>A particle system: play state and settings only.</summary>
+	public class ParticleSystem : Component
+	{
+		bool m_Playing, m_Paused;
+		float m_StartedAt;
+		public bool enableEmission = true;
+		public bool loop = true;
+		public bool playOnAwake = true;
+		public float duration = 5f;
+		public float startDelay, startLifetime = 5f, startSpeed = 5f, startSize = 1f, startRotation, playbackSpeed = 1f, emissionRate = 10f, gravityModifier;
+		public Color startColor = Color.white;
+		public int maxParticles = 1000;
+		public float time;
+		public int particleCount { get { return isPlaying ? 1 : 0; } }
+
+		public bool isPlaying
+		{
+			get
+			{
+				if (m_Playing && !loop && Time.time - m_StartedAt >= duration + startLifetime)
+					m_Playing = false;
+				return m_Playing && !m_Paused;
+			}
+		}
+
+		public bool isStopped { get { return !isPlaying && !m_Paused; } }
+		public bool isPaused { get { return m_Paused; } }
+
+		IEnumerable<ParticleSystem> Tree(bool withChildren)
+		{
+			return withChildren ? (IEnumerable<ParticleSystem>)GetComponentsInChildren<ParticleSystem>() : new[] { this };
+		}
+
+		public void Play(bool withChildren = true)
+		{
+			foreach (ParticleSystem p in Tree(withChildren))
+			{
+				if (!p.m_Paused)
+					p.m_StartedAt = Time.time;
+				p.m_Playing = true;
+				p.m_Paused = false;
+			}
+		}
+
+		public void Stop(bool withChildren = true) { foreach (ParticleSystem p in Tree(withChildren)) p.m_Playing = p.m_Paused = false; }
+		public void Pause(bool withChildren = true) { foreach (ParticleSystem p in Tree(withChildren)) p.m_Paused = p.m_Playing; }
+		public void Clear(bool withChildren = true) { }
+		public void Simulate(float t, bool withChildren = true, bool restart = true) { }
+		public void Emit(int count) { }
+		public bool IsAlive(bool withChildren = true) { return isPlaying; }
+	}
+
+	/// <summary>Legacy particle emitter: its emit switch.</summary>
+	public class ParticleEmitter : Component
+	{
+		public bool emit = true;
+		public bool enabled = true;
+		public float minSize, maxSize, minEnergy, maxEnergy, minEmission, maxEmission;
+		public void Emit() { }
+		public void Emit(int count) { }
+		public void ClearParticles() { }
+	}
+}
