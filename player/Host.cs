@@ -33,7 +33,7 @@ namespace Player
 			LaunchProfile profile = config.Profile;
 			if (serverUrl == null)
 			{
-				server = new GameServer.GameServer(Path.Combine(Engine.ResourcesPath, config.profileName, "gamedb", "gamedb_JAPAN.json"), Path.Combine(dataDir, "server.json"));
+				server = new GameServer.GameServer(System.IO.Path.Combine(Engine.ResourcesPath, config.profileName, "gamedb", "gamedb_JAPAN.json"), System.IO.Path.Combine(dataDir, "server.json"));
 				server.Start(port < 0 ? new Uri(profile.serverUrl).Port : port);
 				serverUrl = server.url;
 			}
@@ -52,8 +52,8 @@ namespace Player
 			{
 				for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
 				{
-					string r = Path.Combine(d.FullName, "Resources");
-					if (File.Exists(Path.Combine(r, "LaunchConfig.json")))
+					string r = System.IO.Path.Combine(d.FullName, "Resources");
+					if (File.Exists(System.IO.Path.Combine(r, "LaunchConfig.json")))
 					{
 						return r;
 					}

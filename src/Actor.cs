@@ -179,7 +179,8 @@ public class Actor : MonoBehaviour
             }
             hud_y = ActorHud.transform.localPosition.y;
 
-            if (ActorHud.gameObject.GetComponent<ActorHud>() == null)
+            actorHUD = ActorHud.gameObject.GetComponent<ActorHud>();
+            if (actorHUD == null)
                 actorHUD = ActorHud.gameObject.AddComponent<ActorHud>();
 
             actorHUD.SetActor(this);

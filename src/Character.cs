@@ -311,14 +311,16 @@ public class Character : Actor
 				aniSprite.Pause();
 			controlState = ControlState.End;
 		}
-		else if (buff.type == BuffType.MaxHp)
-		{
-			maxHp = maxHp * (100 + buff.value) / 100;
-			hp = Mathf.Min(hp, maxHp);
-		}
 
 		if (buff.turn_duration > 0)
+		{
 			buffList.Add(buff.type, buff);
+			if (buff.type == BuffType.MaxHp)
+			{
+				maxHp = statsOriginal[(int)eStatType.HP] * (100 + buff.value) / 100;
+				hp = Mathf.Min(hp, maxHp);
+			}
+		}
 		UpdateBuffedStats();
 	}
 
@@ -420,8 +422,9 @@ public class Character : Actor
 			return;
 		hp = Mathf.Clamp(hp + deltaHp, 0, maxHp);
 		base.RecoveryHp(deltaHp, isPoison, isEffect);
+		// As in Damage, the death runs later in the frame, outside the caller's loop over the team.
 		if (hp <= 0)
-			Die();
+			Invoke("Die", 0.0f);
 	}
 
 	/// <summary>The leader skill can be used unless stunned or blocked.</summary>
@@ -633,7 +636,7 @@ public class Character : Actor
 		{
 			lastposition = transform.localPosition;
 			if (stopAction != null && !ultimateSkill.ReplaceAction(stopAction, dir))
-				stopAction.DoAction(this, null, dir);
+				stopAction.DoAction(this, FindNearestEnemy(stopAction.range), dir);
 			// Missiles still in flight end the action when they land, or after MissileWait seconds.
 			float waited = 0;
 			while (FindObjectsOfType<Missile>().Length > 0 && waited < MissileWait)
@@ -643,6 +646,26 @@ public class Character : Actor
 			}
 		}
 		controlState = ControlState.End;
+	}
+
+	/// <summary>The nearest living enemy within range of this body, for an action at rest.</summary>
+	Actor FindNearestEnemy(float range)
+	{
+		TeamController controller = teamController;
+		if (controller == null)
+			return null;
+		Actor nearest = null;
+		float nearestDist = range;
+		foreach (var pair in controller.GetOppTeam().characters)
+		{
+			float dist = (pair.Value.centerPos - centerPos).magnitude;
+			if (pair.Value.hp > 0 && dist <= nearestDist)
+			{
+				nearest = pair.Value;
+				nearestDist = dist;
+			}
+		}
+		return nearest;
 	}
 
 	/// <summary>A push by a storm or a boss: the character slides, no action.</summary>

@@ -376,16 +376,18 @@ public static class CommonTools
 
 	#region GameObject and NGUI
 	/// <summary>
-	/// Like NGUITools.AddChild: an instance of prefab under parent with the parent's layer and
-	/// identity local transform; allLayers gives every child that layer too.
+	/// Like NGUITools.AddChild: an instance of prefab (named "...(Clone)") under parent with the
+	/// parent's layer and identity local transform, or null without a prefab; allLayers gives every
+	/// child that layer too.
 	/// </summary>
 	public static GameObject AddChild(GameObject parent, GameObject prefab, bool allLayers = false)
 	{
+		if (prefab == null)
+			return null;
 		GameObject go = Object.Instantiate(prefab) as GameObject;
-		if (go == null || parent == null)
+		if (parent == null)
 			return go;
 
-		go.name = prefab.name;
 		Transform t = go.transform;
 		t.parent = parent.transform;
 		t.localPosition = Vector3.zero;
@@ -482,23 +484,31 @@ public static class CommonTools
 		return pos;
 	}
 
+	static GameObject inputLock;
+
 	/// <summary>
-	/// Input is blocked by switching the UI cameras off until UnlockInputForNGUI.
+	/// Blocks taps on the UI while a request runs: a screen-wide collider in front of the UI
+	/// camera swallows them until UnlockInputForNGUI (or the next scene). A popup opened meanwhile
+	/// unlocks, so it can be answered.
 	/// </summary>
 	public static void LockInputForNGUI()
 	{
-		SetNGUIInput(false);
+		Camera uiCamera = UICamera.mainCamera;
+		if (inputLock != null || uiCamera == null)
+			return;
+
+		inputLock = new GameObject("InputLock");
+		inputLock.layer = uiCamera.gameObject.layer;
+		inputLock.transform.parent = uiCamera.transform;
+		inputLock.transform.localPosition = new Vector3(0f, 0f, -1000f);
+		inputLock.AddComponent<BoxCollider>().size = new Vector3(100000f, 100000f, 1f);
 	}
 
 	public static void UnlockInputForNGUI()
 	{
-		SetNGUIInput(true);
-	}
-
-	static void SetNGUIInput(bool enable)
-	{
-		foreach (UICamera uiCamera in Object.FindObjectsOfType(typeof(UICamera)))
-			uiCamera.enabled = enable;
+		if (inputLock != null)
+			Object.Destroy(inputLock);
+		inputLock = null;
 	}
 
 	/// <summary>

@@ -98,7 +98,7 @@ public class EventNotice : MonoBehaviour
 		bool exists = File.Exists(e.datapath);
 		if(exists == false)
 		{
-			using(WWW www = new WWW(e.image_url))
+			using(WWW www = new WWW(e.imageUrl))
 			{
 				yield return www;
 				

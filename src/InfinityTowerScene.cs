@@ -23,7 +23,7 @@ public class InfinityTowerScene : MonoBehaviour
 	public int selectedLevel = 1;
 	public UIFont lockedFont;
 	public UIFont openedFont;
-	public GameObject signRoot;
+	public Transform signRoot;
 	public InfinityTowerLevelUi levelUi;
 	public UILabel ticketLabel;
 
@@ -85,7 +85,7 @@ public class InfinityTowerScene : MonoBehaviour
 		signs.Clear();
 		for (int index = 0; index < levelCount; ++index)
 		{
-			InfinityTowerLevelSign sign = CommonTools.AddChild(signRoot, signPrefab).GetComponent<InfinityTowerLevelSign>();
+			InfinityTowerLevelSign sign = CommonTools.AddChild(signRoot.gameObject, signPrefab).GetComponent<InfinityTowerLevelSign>();
 			sign.Reposition(index);
 			signs.Add(sign);
 		}

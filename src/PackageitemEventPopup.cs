@@ -73,8 +73,8 @@ public class PackageItemEventPopup : MonoBehaviour
 		{
 			// The cache file name is the last URL segment, so two images with the same file name
 			// under different paths share one cache entry.
-			string[] filenameArr = info.packageEventInfos.event_image.Split('/');
-			string filename = (filenameArr.Length > 0) ? filenameArr[filenameArr.Length - 1] : info.packageEventInfos.event_image;
+			string[] filenameArr = info.packageEventInfos.image_url.Split('/');
+			string filename = (filenameArr.Length > 0) ? filenameArr[filenameArr.Length - 1] : info.packageEventInfos.image_url;
 			string path = "";
 
 			path = Path.Combine(Application.temporaryCachePath, filename);
@@ -112,7 +112,7 @@ public class PackageItemEventPopup : MonoBehaviour
 			}
 			else
 			{
-				WWW download = new WWW(info.packageEventInfos.event_image);
+				WWW download = new WWW(info.packageEventInfos.image_url);
 
 				yield return download;
 

@@ -10,14 +10,14 @@ public class PvEManager : MonoBehaviour
 {
 	public static PvEManager instance;
 
-	public GameObject regionRoot;
-	public GameObject baseListPanel;
+	public Transform regionRoot;
+	public Transform baseListPanel;
 	public UILabel regionNameLabel;
 	public UIGrid baseGrid;
 	public Difficultlist difficultlist;
 	public AncientWarzoneButton ancientWarzoneButton;
 	public EventRegionButton eventRegionButton;
-	public GameObject guideArrow;
+	public Transform guideArrow;
 
 	Difficultlist.GameDifficult difficult;
 
@@ -42,13 +42,9 @@ public class PvEManager : MonoBehaviour
 		difficultlist.SetItemClickDelegate(OnDifficultSelected);
 		difficultlist.SetDifficult(difficult);
 		difficultlist.Reset();
-		CommonTools.SafeSetActive(baseListPanel, false);
-		CommonTools.SafeSetActive(guideArrow, false);
+		CommonTools.SafeSetActive(baseListPanel.gameObject, false);
+		CommonTools.SafeSetActive(guideArrow.gameObject, false);
 		BuildRegions();
-		ancientWarzoneButton.Init();
-		eventRegionButton.Init();
-		CommonTools.SafeSetActive(eventRegionButton.gameObject, UserDB.instance.eventdungeonList.Count > 0);
-		FETutorial.TutorialStart();
 
 		int lastRegion = MemPlayerPrefs.instance.GetInt("LastBattleRegion", 0);
 		int openMap = MemPlayerPrefs.instance.GetInt("OpenMap", 0);
@@ -62,6 +58,11 @@ public class PvEManager : MonoBehaviour
 		GameDB.GamePvEBase retryBase = GameDB.instance.GetPvEBaseInfo(openMap);
 		if (retry && retryBase != null)
 			AttackStage(retryBase.pveRegionID, openMap, null);
+
+		eventRegionButton.Init();
+		CommonTools.SafeSetActive(eventRegionButton.gameObject, UserDB.instance.eventdungeonList.Count > 0);
+		ancientWarzoneButton.Init();
+		FETutorial.TutorialStart();
 	}
 
 	/// <summary>
@@ -70,7 +71,7 @@ public class PvEManager : MonoBehaviour
 	/// </summary>
 	void BuildRegions()
 	{
-		foreach (Transform child in regionRoot.transform)
+		foreach (Transform child in regionRoot)
 			Destroy(child.gameObject);
 
 		GameObject regionPrefab = Resources.Load("Prefabs/UI/PvE/RegionButton") as GameObject;
@@ -80,13 +81,13 @@ public class PvEManager : MonoBehaviour
 			GameObject go;
 			if (region.regionType == PVERegionType.Normal && region.level_mode == (int)difficult + 1)
 			{
-				go = CommonTools.AddChild(regionRoot, regionPrefab);
+				go = CommonTools.AddChild(regionRoot.gameObject, regionPrefab);
 				go.name = "Region" + region.ui_region_id;
 				go.GetComponent<RegionButton>().Init(region.ui_region_id, difficult);
 			}
 			else if (region.regionType == PVERegionType.Week && region.id == 10000 + (int)System.DateTime.Now.DayOfWeek)
 			{
-				go = CommonTools.AddChild(regionRoot, weekPrefab);
+				go = CommonTools.AddChild(regionRoot.gameObject, weekPrefab);
 				go.name = "WeekRegion" + region.id;
 				go.GetComponent<WeekRegionButton>().Init(region.id);
 			}
@@ -103,8 +104,8 @@ public class PvEManager : MonoBehaviour
 		difficult = selected;
 		MemPlayerPrefs.instance.SetInt("world_difficult", (int)difficult);
 		difficultlist.SetDifficult(difficult);
-		CommonTools.SafeSetActive(baseListPanel, false);
-		CommonTools.SafeSetActive(guideArrow, false);
+		CommonTools.SafeSetActive(baseListPanel.gameObject, false);
+		CommonTools.SafeSetActive(guideArrow.gameObject, false);
 		BuildRegions();
 	}
 
@@ -121,8 +122,8 @@ public class PvEManager : MonoBehaviour
 	/// <summary>Points the tutorial guide arrow at a region button.</summary>
 	public void InitRegionBtnGuideArrow(GameObject regionButton)
 	{
-		CommonTools.SafeSetActive(guideArrow, true);
-		guideArrow.transform.position = regionButton.transform.position;
+		CommonTools.SafeSetActive(guideArrow.gameObject, true);
+		guideArrow.position = regionButton.transform.position;
 	}
 
 	/// <summary>
@@ -153,12 +154,12 @@ public class PvEManager : MonoBehaviour
 		}
 		baseGrid.Reposition();
 		regionNameLabel.text = region.name;
-		CommonTools.SafeSetActive(baseListPanel, true);
+		CommonTools.SafeSetActive(baseListPanel.gameObject, true);
 	}
 
 	void OnCloseBaseList()
 	{
-		CommonTools.SafeSetActive(baseListPanel, false);
+		CommonTools.SafeSetActive(baseListPanel.gameObject, false);
 		MemPlayerPrefs.instance.DeleteKey("LastBattleRegion");
 	}
 
@@ -181,7 +182,7 @@ public class PvEManager : MonoBehaviour
 		MemPlayerPrefs.instance.SetInt("selectedDifficult", (int)difficult);
 		MemPlayerPrefs.instance.SetInt("LastBattleRegion", GameDB.instance.GetPvERegion(regionId).ui_region_id);
 
-		if (!InvadeHelper.IsInvadableState(GameDB.instance.GetPvEBaseInfo(baseId).ap, 0, 0, BattleSetupInfo.GameMode.PvE))
+		if (!InvadeHelper.IsInvadableState(GameDB.instance.GetPvEBaseInfo(baseId).ap, 2, 2, BattleSetupInfo.GameMode.PvE))
 			return;
 
 		if (CommonHelper.IsEnterLimitBaseId(baseId))

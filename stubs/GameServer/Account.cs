@@ -22,6 +22,8 @@ namespace GameServer
 		public string name;
 		public string deviceId;
 		public string password = string.Empty;
+		/// <summary>gsn of the account that referred this one, 0 for none.</summary>
+		public long recommender;
 
 		public int exp;
 		public int crystal;

@@ -70,6 +70,31 @@ namespace GameServer
 			return new Dictionary<string, object> { { "GSN", r.account.gsn } };
 		}
 
+		/// <summary>The account's password (for moving it to another device).</summary>
+		[Target("setPassword")]
+		Dictionary<string, object> SetPassword(Request r)
+		{
+			if (r.account == null)
+			{
+				return Error(ErrNoAccount);
+			}
+			r.account.password = r["password"];
+			return new Dictionary<string, object>();
+		}
+
+		/// <summary>The referrer the new player names: another account of this server.</summary>
+		[Target("recommenduser")]
+		Dictionary<string, object> RecommendUser(Request r)
+		{
+			Account referrer = FindByName(r["name"]);
+			if (r.account == null || referrer == null || referrer == r.account)
+			{
+				return Error(ErrNoAccount);
+			}
+			r.account.recommender = referrer.gsn;
+			return new Dictionary<string, object>();
+		}
+
 		[Target("getTutorial")]
 		Dictionary<string, object> GetTutorial(Request r)
 		{

@@ -235,8 +235,6 @@ namespace UnityEngine
 		public void Set<T>(string fieldName, T val) { SetMember(fieldName, false, val); }
 		public T GetStatic<T>(string fieldName) { return Result<T>(GetMember(fieldName, true)); }
 		public void SetStatic<T>(string fieldName, T val) { SetMember(fieldName, true, val); }
-		public IntPtr GetRawObject() { return IntPtr.Zero; }
-		public IntPtr GetRawClass() { return IntPtr.Zero; }
 		public void Dispose() { }
 	}
 

@@ -8,7 +8,6 @@ namespace UnityEngine
 	public class AnimationClip : Object
 	{
 		public float length;
-		public float frameRate = 60f;
 		public WrapMode wrapMode;
 	}
 
@@ -33,7 +32,6 @@ namespace UnityEngine
 		public AnimationClip clip;
 		public bool playAutomatically = true;
 		public WrapMode wrapMode;
-		public bool animatePhysics;
 
 		AnimationState Find(string name) { return m_States.Find(s => s.name == name); }
 
@@ -150,9 +148,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void Rewind() { foreach (AnimationState s in m_States) s.m_StartedAt = Time.time; }
-		public void Sample() { }
-
 		public void AddClip(AnimationClip clip, string newName)
 		{
 			RemoveClip(newName);
@@ -197,47 +192,18 @@ namespace UnityEngine
 	/// <summary>The state of an Animator layer.</summary>
 	public struct AnimatorStateInfo
 	{
-		internal int m_Hash;
-		internal string m_Name;
 		public float length, normalizedTime;
-		public bool loop;
-		public int nameHash { get { return m_Hash; } }
-		public bool IsName(string name) { return name == m_Name; }
 	}
 
-	/// <summary>Holds its parameters and the played state; length of a state is 1 second (no controller data here).</summary>
+	/// <summary>Has no controller data here: its default state lasts 1 second and plays from when the Animator was made.</summary>
 	public class Animator : Behaviour
 	{
-		readonly Dictionary<string, object> m_Params = new Dictionary<string, object>();
-		string m_State = "";
-		float m_StartedAt;
-		public float speed = 1f;
-		public bool applyRootMotion;
-
-		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
-		{
-			m_State = stateName;
-			m_StartedAt = Time.time;
-		}
-
-		public void CrossFade(string stateName, float transitionDuration, int layer = -1) { Play(stateName, layer); }
+		float m_StartedAt = Time.time;
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
-			return new AnimatorStateInfo { m_Name = m_State, m_Hash = StringToHash(m_State), length = 1f, normalizedTime = (Time.time - m_StartedAt) * speed };
+			return new AnimatorStateInfo { length = 1f, normalizedTime = Time.time - m_StartedAt };
 		}
-
-		public static int StringToHash(string name) { return (name ?? "").GetHashCode(); }
-
-		T Get<T>(string n) { object v; return m_Params.TryGetValue(n, out v) ? (T)v : default(T); }
-		public void SetFloat(string name, float value) { m_Params[name] = value; }
-		public float GetFloat(string name) { return Get<float>(name); }
-		public void SetInteger(string name, int value) { m_Params[name] = value; }
-		public int GetInteger(string name) { return Get<int>(name); }
-		public void SetBool(string name, bool value) { m_Params[name] = value; }
-		public bool GetBool(string name) { return Get<bool>(name); }
-		public void SetTrigger(string name) { m_Params[name] = true; }
-		public void ResetTrigger(string name) { m_Params.Remove(name); }
 	}
 
 	/// <summary>A particle system: play state and settings only.</summary>
@@ -247,26 +213,17 @@ namespace UnityEngine
 		float m_StartedAt;
 		public bool enableEmission = true;
 		public bool loop = true;
-		public bool playOnAwake = true;
 		public float duration = 5f;
-		public float startDelay, startLifetime = 5f, startSpeed = 5f, startSize = 1f, startRotation, playbackSpeed = 1f, emissionRate = 10f, gravityModifier;
-		public Color startColor = Color.white;
-		public int maxParticles = 1000;
-		public float time;
-		public int particleCount { get { return isPlaying ? 1 : 0; } }
 
 		public bool isPlaying
 		{
 			get
 			{
-				if (m_Playing && !loop && Time.time - m_StartedAt >= duration + startLifetime)
+				if (m_Playing && !loop && Time.time - m_StartedAt >= duration)
 					m_Playing = false;
 				return m_Playing && !m_Paused;
 			}
 		}
-
-		public bool isStopped { get { return !isPlaying && !m_Paused; } }
-		public bool isPaused { get { return m_Paused; } }
 
 		IEnumerable<ParticleSystem> Tree(bool withChildren)
 		{
@@ -286,20 +243,11 @@ namespace UnityEngine
 
 		public void Stop(bool withChildren = true) { foreach (ParticleSystem p in Tree(withChildren)) p.m_Playing = p.m_Paused = false; }
 		public void Pause(bool withChildren = true) { foreach (ParticleSystem p in Tree(withChildren)) p.m_Paused = p.m_Playing; }
-		public void Clear(bool withChildren = true) { }
-		public void Simulate(float t, bool withChildren = true, bool restart = true) { }
-		public void Emit(int count) { }
-		public bool IsAlive(bool withChildren = true) { return isPlaying; }
 	}
 
 	/// <summary>Legacy particle emitter: its emit switch.</summary>
 	public class ParticleEmitter : Component
 	{
 		public bool emit = true;
-		public bool enabled = true;
-		public float minSize, maxSize, minEnergy, maxEnergy, minEmission, maxEmission;
-		public void Emit() { }
-		public void Emit(int count) { }
-		public void ClearParticles() { }
 	}
 }

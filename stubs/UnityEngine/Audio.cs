@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: audio. No sound: sources keep their clip, volume and play state.
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -7,8 +6,6 @@ namespace UnityEngine
 	public class AudioClip : Object
 	{
 		public float length;
-		public int samples, channels = 2, frequency = 44100;
-		public bool isReadyToPlay { get { return true; } }
 	}
 
 	/// <summary>Plays clips in simulated time: isPlaying until the clip's length has passed (looping clips until stopped).</summary>
@@ -16,18 +13,11 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f;
-		public float pitch = 1f;
-		public float pan;
 		public bool loop;
-		public bool mute;
-		public bool playOnAwake = true;
-		public bool ignoreListenerVolume, ignoreListenerPause, bypassEffects;
-		public int priority = 128;
-		public float minDistance = 1f, maxDistance = 500f;
 		bool m_Playing, m_Paused;
-		float m_StartedAt, m_PausedAt;
+		float m_StartedAt;
 
-		float Length { get { return clip == null ? 0f : clip.length / Mathf.Max(Mathf.Abs(pitch), 0.01f); } }
+		float Length { get { return clip == null ? 0f : clip.length; } }
 
 		public bool isPlaying
 		{
@@ -39,12 +29,6 @@ namespace UnityEngine
 			}
 		}
 
-		public float time
-		{
-			get { return !m_Playing ? 0f : (m_Paused ? m_PausedAt : Time.time) - m_StartedAt; }
-			set { m_StartedAt = (m_Paused ? m_PausedAt : Time.time) - value; }
-		}
-
 		public void Play()
 		{
 			m_Playing = true;
@@ -52,25 +36,9 @@ namespace UnityEngine
 			m_StartedAt = Time.time;
 		}
 
-		public void Play(ulong delay) { Play(); }
-		public void PlayDelayed(float delay) { Play(); m_StartedAt += delay; }
-
 		public void Pause()
 		{
-			if (m_Playing && !m_Paused)
-			{
-				m_Paused = true;
-				m_PausedAt = Time.time;
-			}
-		}
-
-		public void UnPause()
-		{
-			if (m_Paused)
-			{
-				m_Paused = false;
-				m_StartedAt += Time.time - m_PausedAt;
-			}
+			m_Paused = m_Playing;
 		}
 
 		public void Stop()

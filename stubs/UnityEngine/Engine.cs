@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 
 namespace UnityEngine
 {
@@ -48,9 +49,25 @@ namespace UnityEngine
 				Step();
 		}
 
+		static int s_Downloads;
+
+		/// <summary>WWW counts its requests in flight: a frame first waits (in real time, 30 s at most) until they are answered, so the network answers within a frame of simulated time.</summary>
+		internal static void DownloadStarted()
+		{
+			Interlocked.Increment(ref s_Downloads);
+		}
+
+		internal static void DownloadFinished()
+		{
+			Interlocked.Decrement(ref s_Downloads);
+		}
+
 		/// <summary>One frame.</summary>
 		public static void Step()
 		{
+			var waited = System.Diagnostics.Stopwatch.StartNew();
+			while (Volatile.Read(ref s_Downloads) > 0 && waited.Elapsed.TotalSeconds < 30)
+				Thread.Sleep(1);
 			s_InFrame = true;
 			try
 			{

@@ -52,9 +52,6 @@ namespace UnityEngine
 		public static Vector3 mousePosition;
 		public static Vector3 acceleration = new Vector3(0f, 0f, -1f);
 		public static bool multiTouchEnabled = true;
-		public static bool simulateMouseWithTouches = true;
-		public static bool touchSupported = true;
-		public static string inputString { get { return ""; } }
 
 		/// <summary>The frame a change set now belongs to.</summary>
 		static int NextFrame { get { return Time.frameCount + 1; } }
@@ -71,10 +68,8 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return s_KeysHeld.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { int f; return s_KeyDown.TryGetValue(key, out f) && f == Time.frameCount; }
 		public static bool GetKeyUp(KeyCode key) { int f; return s_KeyUp.TryGetValue(key, out f) && f == Time.frameCount; }
-		public static bool anyKey { get { return s_KeysHeld.Count > 0 || s_Held[0] || s_Held[1] || s_Held[2]; } }
 
 		public static float GetAxis(string axisName) { float v; return s_Axes.TryGetValue(axisName, out v) ? v : 0f; }
-		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 
 		/// <summary>Stand-in only: the pointer position in screen pixels.</summary>
 		public static void SetMousePosition(Vector3 position) { mousePosition = position; }

@@ -163,21 +163,22 @@ namespace UnityEngine
 			get
 			{
 				// rotation matrix elements of R = Ry * Rx * Rz
-				float m12 = 2f * (y * z - w * x);
-				float ex, ey, ez;
-				if (Math.Abs(m12) < 0.99999f)
+				double qx = x, qy = y, qz = z, qw = w;
+				double m12 = 2 * (qy * qz - qw * qx), m10 = 2 * (qx * qy + qw * qz), m11 = 1 - 2 * (qx * qx + qz * qz), ex, ey, ez;
+				double cx = Math.Sqrt(m10 * m10 + m11 * m11);
+				if (cx > 1E-04)
 				{
-					ex = (float)Math.Asin(-m12);
-					ey = (float)Math.Atan2(2f * (x * z + w * y), 1f - 2f * (x * x + y * y));
-					ez = (float)Math.Atan2(2f * (x * y + w * z), 1f - 2f * (x * x + z * z));
+					ex = Math.Atan2(-m12, cx);
+					ey = Math.Atan2(2 * (qx * qz + qw * qy), 1 - 2 * (qx * qx + qy * qy));
+					ez = Math.Atan2(m10, m11);
 				}
 				else
 				{
-					ex = m12 < 0f ? Mathf.PI / 2f : -Mathf.PI / 2f;
-					ey = (float)Math.Atan2(-2f * (x * z - w * y), 1f - 2f * (y * y + z * z));
-					ez = 0f;
+					ex = m12 < 0 ? Math.PI / 2 : -Math.PI / 2;
+					ey = Math.Atan2(-2 * (qx * qz - qw * qy), 1 - 2 * (qy * qy + qz * qz));
+					ez = 0;
 				}
-				return new Vector3(Mathf.Repeat(ex * Mathf.Rad2Deg, 360f), Mathf.Repeat(ey * Mathf.Rad2Deg, 360f), Mathf.Repeat(ez * Mathf.Rad2Deg, 360f));
+				return new Vector3(Mathf.Repeat((float)(ex * Mathf.Rad2Deg), 360f), Mathf.Repeat((float)(ey * Mathf.Rad2Deg), 360f), Mathf.Repeat((float)(ez * Mathf.Rad2Deg), 360f));
 			}
 			set { this = Euler(value); }
 		}

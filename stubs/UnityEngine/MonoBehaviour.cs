@@ -127,8 +127,9 @@ namespace UnityEngine
 	internal static class Messages
 	{
 		static readonly Dictionary<Type, Dictionary<string, MethodInfo[]>> s_Cache = new Dictionary<Type, Dictionary<string, MethodInfo[]>>();
+		static readonly Dictionary<MethodInfo, Type> s_Param = new Dictionary<MethodInfo, Type>();
 
-		/// <summary>The methods of the name, most derived first, private ones of base classes too.</summary>
+		/// <summary>The methods of the name taking at most one argument, most derived first, private ones of base classes too.</summary>
 		static MethodInfo[] All(Type type, string name)
 		{
 			Dictionary<string, MethodInfo[]> byName;
@@ -140,8 +141,14 @@ namespace UnityEngine
 				var list = new List<MethodInfo>();
 				for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
 					foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-						if (m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length <= 1 && list.TrueForAll(o => o.GetBaseDefinition() != m.GetBaseDefinition()))
+					{
+						ParameterInfo[] ps = m.GetParameters();
+						if (m.Name == name && !m.IsGenericMethodDefinition && ps.Length <= 1 && list.TrueForAll(o => o.GetBaseDefinition() != m.GetBaseDefinition()))
+						{
 							list.Add(m);
+							s_Param[m] = ps.Length == 0 ? null : ps[0].ParameterType;
+						}
+					}
 				byName[name] = found = list.ToArray();
 			}
 			return found;
@@ -152,7 +159,7 @@ namespace UnityEngine
 		{
 			MethodInfo[] all = All(type, name);
 			foreach (MethodInfo m in all)
-				if (m.GetParameters().Length == argCount)
+				if ((s_Param[m] == null ? 0 : 1) == argCount)
 					return m;
 			return all.Length > 0 ? all[0] : null;
 		}
@@ -163,11 +170,10 @@ namespace UnityEngine
 			MethodInfo m = Find(mb.GetType(), name, arg != null ? 1 : 0);
 			if (m == null)
 				return false;
-			ParameterInfo[] ps = m.GetParameters();
+			Type pt = s_Param[m];
 			object[] args = null;
-			if (ps.Length == 1)
+			if (pt != null)
 			{
-				Type pt = ps[0].ParameterType;
 				if (arg != null && !pt.IsInstanceOfType(arg))
 				{
 					Debug.LogError("Failed to call function " + name + " of class " + mb.GetType().Name + ": argument " + arg.GetType().Name + " is not " + pt.Name);

@@ -57,6 +57,7 @@ namespace UnityEngine
 				}
 			if (request.Content != null && !contentType)
 				request.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
+			Engine.DownloadStarted();
 			Task.Run(() => Send(request));
 		}
 
@@ -100,6 +101,7 @@ namespace UnityEngine
 			}
 			m_Progress = 1f;
 			m_Done = true;
+			Engine.DownloadFinished();
 		}
 
 		public string url { get { return m_Url; } }
@@ -109,14 +111,10 @@ namespace UnityEngine
 
 		public float progress { get { return m_Progress; } }
 
-		public float uploadProgress { get { return m_Done ? 1f : 0f; } }
-
 		/// <summary>Null, or what went wrong (an HTTP status of 400 and above, a failed connection, a missing file).</summary>
 		public string error { get { return m_Done ? m_Error : null; } }
 
 		public byte[] bytes { get { return m_Done && m_Bytes != null ? m_Bytes : new byte[0]; } }
-
-		public int bytesDownloaded { get { return bytes.Length; } }
 
 		/// <summary>The body as UTF-8 text (a byte order mark dropped).</summary>
 		public string text
@@ -142,8 +140,6 @@ namespace UnityEngine
 				return t;
 			}
 		}
-
-		public Texture2D textureNonReadable { get { return texture; } }
 
 		public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(bytes); }
 
@@ -291,12 +287,8 @@ namespace UnityEngine
 	public class AssetBundle : Object
 	{
 		internal byte[] m_Bytes;
-		public Object mainAsset { get { return null; } }
 		public bool Contains(string name) { return false; }
 		public Object Load(string name) { return null; }
-		public Object Load(string name, Type type) { return null; }
-		public Object[] LoadAll() { return new Object[0]; }
-		public Object[] LoadAll(Type type) { return new Object[0]; }
 		public void Unload(bool unloadAllLoadedObjects) { m_Bytes = null; }
 	}
 
@@ -305,11 +297,7 @@ namespace UnityEngine
 	{
 		internal static readonly HashSet<string> s_Cached = new HashSet<string>();
 		public static long maximumAvailableDiskSpace = 4L << 30;
-		public static int expirationDelay = 150 * 24 * 3600;
-		public static bool enabled = true;
 		public static bool ready { get { return true; } }
-		public static long spaceOccupied { get { return 0; } }
-		public static long spaceFree { get { return maximumAvailableDiskSpace; } }
 		public static bool IsVersionCached(string url, int version) { return s_Cached.Contains(url + "#" + version); }
 
 		public static bool CleanCache()

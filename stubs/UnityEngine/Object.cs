@@ -130,8 +130,7 @@ namespace UnityEngine
 				Object copy = (Object)original.MemberwiseClone();
 				copy.m_InstanceID = 0;
 				copy.name = original.name + "(Clone)";
-				if (copy is ScriptableObject)
-					Serialization.CopyFields(original, copy, null, typeof(ScriptableObject));
+				Serialization.CopyFields(original, copy, null, null);
 				return copy;
 			}
 			var map = new Dictionary<Object, Object>();

@@ -138,11 +138,7 @@ namespace UnityEngine
 			if (useGravity)
 				v += Physics.gravity * dt;
 			m_Acceleration = m_VelocityChange = Vector3.zero;
-			v *= Mathf.Clamp01(1f - drag * dt);
-			if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0f;
-			if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0f;
-			if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0f;
-			m_Velocity = v;
+			m_Velocity = Free(v * Mathf.Clamp01(1f - drag * dt));
 			Vector3 w = m_AngularVelocity * Mathf.Clamp01(1f - angularDrag * dt);
 			if ((constraints & RigidbodyConstraints.FreezeRotationX) != 0) w.x = 0f;
 			if ((constraints & RigidbodyConstraints.FreezeRotationY) != 0) w.y = 0f;
@@ -163,22 +159,31 @@ namespace UnityEngine
 				t.rotation = Quaternion.AngleAxis(a * dt * Mathf.Rad2Deg, m_AngularVelocity / a) * t.rotation;
 		}
 
-		/// <summary>Moves this body out by delta and bounces it off the other (elastic, mass-weighted).</summary>
+		/// <summary>The move without its frozen axes.</summary>
+		Vector3 Free(Vector3 d)
+		{
+			if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) d.x = 0f;
+			if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) d.y = 0f;
+			if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) d.z = 0f;
+			return d;
+		}
+
+		/// <summary>Pushes the two bodies apart along normal (a to b) by depth and bounces them (elastic, mass-weighted).</summary>
 		internal static void Resolve(Rigidbody a, Rigidbody b, Vector3 normal, float depth)
 		{
 			float ia = a == null ? 0f : a.InverseMass, ib = b == null ? 0f : b.InverseMass, sum = ia + ib;
 			if (sum <= 0f)
 				return;
 			// normal points from a to b
-			if (a != null) a.transform.position -= normal * (depth * ia / sum);
-			if (b != null) b.transform.position += normal * (depth * ib / sum);
+			if (a != null) a.transform.position += a.Free(-normal * (depth * ia / sum));
+			if (b != null) b.transform.position += b.Free(normal * (depth * ib / sum));
 			Vector3 va = a == null ? Vector3.zero : a.m_Velocity, vb = b == null ? Vector3.zero : b.m_Velocity;
 			float approach = Vector3.Dot(va - vb, normal);
 			if (approach <= 0f)
 				return;
 			float j = 2f * approach / sum;
-			if (a != null) a.m_Velocity -= normal * (j * ia);
-			if (b != null) b.m_Velocity += normal * (j * ib);
+			if (a != null && ia > 0f) a.velocity -= normal * (j * ia);
+			if (b != null && ib > 0f) b.velocity += normal * (j * ib);
 		}
 	}
 

@@ -2,6 +2,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
+using System.Text.Json.Serialization;
 
 namespace UnityEngine
 {
@@ -16,6 +17,7 @@ namespace UnityEngine
 			public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
 		}
 
+		static readonly JsonSerializerOptions s_Json = new JsonSerializerOptions { WriteIndented = true, NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals };
 		static Store s_Store;
 		static string s_Path;
 		static readonly object s_Lock = new object();
@@ -29,7 +31,7 @@ namespace UnityEngine
 				if (s_Store == null || path != s_Path)
 				{
 					s_Path = path;
-					s_Store = File.Exists(path) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(path)) ?? new Store() : new Store();
+					s_Store = File.Exists(path) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(path), s_Json) ?? new Store() : new Store();
 				}
 				return s_Store;
 			}
@@ -139,7 +141,7 @@ namespace UnityEngine
 			{
 				Store s = Current;
 				Directory.CreateDirectory(Path.GetDirectoryName(s_Path));
-				File.WriteAllText(s_Path, JsonSerializer.Serialize(s, new JsonSerializerOptions { WriteIndented = true }));
+				File.WriteAllText(s_Path, JsonSerializer.Serialize(s, s_Json));
 			}
 		}
 	}

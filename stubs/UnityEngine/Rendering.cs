@@ -28,7 +28,6 @@ namespace UnityEngine
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
 		public int cullingMask = -1;
-		public int eventMask = -1;
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
 		float m_Aspect = -1f;
 		RenderTexture m_Target;
@@ -66,11 +65,7 @@ namespace UnityEngine
 			}
 		}
 
-		public static Camera current { get { return main; } }
-
 		public static Camera[] allCameras { get { return Live().ToArray(); } }
-
-		public static int allCamerasCount { get { return Live().Count; } }
 
 		public Rect pixelRect
 		{
@@ -87,8 +82,6 @@ namespace UnityEngine
 			set { m_Aspect = value; }
 		}
 
-		public void ResetAspect() { m_Aspect = -1f; }
-		public void Render() { }
 
 		/// <summary>Half the view's height and width at the given distance in front of the camera.</summary>
 		Vector2 HalfExtents(float z)
@@ -151,10 +144,6 @@ namespace UnityEngine
 		Material[] m_Materials = new Material[0];
 		bool m_Enabled = true;
 		public int sortingOrder;
-		public string sortingLayerName = "Default";
-		public int sortingLayerID;
-		public bool castShadows, receiveShadows;
-		public bool isVisible { get { return m_Enabled && gameObject.activeInHierarchy; } }
 
 		public bool enabled
 		{
@@ -232,7 +221,6 @@ namespace UnityEngine
 	public class SkinnedMeshRenderer : Renderer
 	{
 		public Mesh sharedMesh;
-		public Transform[] bones = new Transform[0];
 	}
 
 	/// <summary>Holds the mesh a MeshRenderer draws.</summary>
@@ -253,13 +241,9 @@ namespace UnityEngine
 		public Vector3[] vertices = new Vector3[0];
 		public Vector3[] normals = new Vector3[0];
 		public Vector2[] uv = new Vector2[0];
-		public Vector2[] uv2 = new Vector2[0];
 		public Color[] colors = new Color[0];
-		public Color32[] colors32 = new Color32[0];
 		public Bounds bounds;
 		List<int[]> m_Triangles = new List<int[]> { new int[0] };
-
-		public int vertexCount { get { return vertices.Length; } }
 
 		public int subMeshCount
 		{
@@ -273,16 +257,14 @@ namespace UnityEngine
 			set { m_Triangles = new List<int[]> { value ?? new int[0] }; }
 		}
 
-		public int[] GetTriangles(int submesh) { return (int[])m_Triangles[submesh].Clone(); }
 		public void SetTriangles(int[] triangles, int submesh) { subMeshCount = Math.Max(subMeshCount, submesh + 1); m_Triangles[submesh] = triangles ?? new int[0]; }
 
 		public void Clear()
 		{
 			vertices = new Vector3[0];
 			normals = new Vector3[0];
-			uv = uv2 = new Vector2[0];
+			uv = new Vector2[0];
 			colors = new Color[0];
-			colors32 = new Color32[0];
 			m_Triangles = new List<int[]> { new int[0] };
 		}
 
@@ -315,17 +297,11 @@ namespace UnityEngine
 				n[i] = n[i].normalized;
 			normals = n;
 		}
-
-		public void MarkDynamic() { }
-		public void Optimize() { }
 	}
 
 	/// <summary>A shader, known by name only.</summary>
 	public class Shader : Object
 	{
-		public int maximumLOD = 1000;
-		public bool isSupported { get { return true; } }
-
 		/// <summary>The shader of that name (one instance per name).</summary>
 		public static Shader Find(string name)
 		{
@@ -334,8 +310,6 @@ namespace UnityEngine
 				s_Shaders[name ?? ""] = s = new Shader { name = name };
 			return s;
 		}
-
-		public static int PropertyToID(string name) { return name.GetHashCode(); }
 
 		static readonly Dictionary<string, Shader> s_Shaders = new Dictionary<string, Shader>();
 	}
@@ -371,22 +345,16 @@ namespace UnityEngine
 		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
 		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
-		public bool HasProperty(string n) { return m_Props.ContainsKey(n); }
 		public void SetFloat(string n, float value) { m_Props[n] = value; }
 		public float GetFloat(string n) { return Get(n, 0f); }
-		public void SetInt(string n, int value) { m_Props[n] = (float)value; }
-		public int GetInt(string n) { return (int)Get(n, 0f); }
 		public void SetColor(string n, Color value) { m_Props[n] = value; }
 		public Color GetColor(string n) { return Get(n, Color.white); }
-		public void SetVector(string n, Vector4 value) { m_Props[n] = value; }
-		public Vector4 GetVector(string n) { return Get(n, Vector4.zero); }
 		public void SetTexture(string n, Texture value) { m_Props[n] = value; }
 		public Texture GetTexture(string n) { return Get<Texture>(n, null); }
 		public void SetTextureOffset(string n, Vector2 value) { m_Props[n + "_ST.offset"] = value; }
 		public Vector2 GetTextureOffset(string n) { return Get(n + "_ST.offset", Vector2.zero); }
 		public void SetTextureScale(string n, Vector2 value) { m_Props[n + "_ST.scale"] = value; }
 		public Vector2 GetTextureScale(string n) { return Get(n + "_ST.scale", Vector2.one); }
-		public void CopyPropertiesFromMaterial(Material m) { foreach (var kv in m.m_Props) m_Props[kv.Key] = kv.Value; }
 	}
 
 	/// <summary>How a texture repeats outside 0..1.</summary>
@@ -454,49 +422,6 @@ namespace UnityEngine
 			this.format = format;
 			this.mipmap = mipmap;
 			m_Pixels = new Color32[Math.Max(0, width * height)];
-		}
-
-		public static Texture2D whiteTexture
-		{
-			get { var t = new Texture2D(4, 4); t.SetPixels32(Array.ConvertAll(t.m_Pixels, p => new Color32(255, 255, 255, 255))); return t; }
-		}
-
-		public static Texture2D blackTexture { get { return new Texture2D(4, 4); } }
-
-		public Color GetPixel(int x, int y)
-		{
-			x = Mathf.Clamp(x, 0, m_Width - 1);
-			y = Mathf.Clamp(y, 0, m_Height - 1);
-			return m_Pixels.Length == 0 ? Color.clear : (Color)m_Pixels[y * m_Width + x];
-		}
-
-		public void SetPixel(int x, int y, Color color)
-		{
-			if (x >= 0 && y >= 0 && x < m_Width && y < m_Height)
-				m_Pixels[y * m_Width + x] = color;
-		}
-
-		public Color[] GetPixels() { return Array.ConvertAll(m_Pixels, p => (Color)p); }
-		public void SetPixels(Color[] colors) { m_Pixels = Array.ConvertAll(colors, c => (Color32)c); }
-		public Color32[] GetPixels32() { return (Color32[])m_Pixels.Clone(); }
-		public void SetPixels32(Color32[] colors) { m_Pixels = (Color32[])colors.Clone(); }
-		public void Apply() { }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
-
-		public bool Resize(int width, int height)
-		{
-			m_Width = width;
-			m_Height = height;
-			m_Pixels = new Color32[width * height];
-			return true;
-		}
-
-		/// <summary>Copies the screen area into the pixels: there is no picture here, so they become clear.</summary>
-		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
-		{
-			for (int y = 0; y < (int)source.height; y++)
-				for (int x = 0; x < (int)source.width; x++)
-					SetPixel(destX + x, destY + y, Color.clear);
 		}
 
 		/// <summary>Takes the size from a PNG or JPEG header; the bytes are kept for EncodeToPNG of a PNG.</summary>
@@ -619,7 +544,6 @@ namespace UnityEngine
 		public Color color = Color.white;
 		public float intensity = 1f;
 		public float range = 10f;
-		public float spotAngle = 30f;
 		public int cullingMask = -1;
 	}
 
@@ -703,12 +627,9 @@ namespace UnityEngine
 		public static ScreenOrientation orientation = ScreenOrientation.LandscapeLeft;
 		public static int sleepTimeout = SleepTimeout.SystemSetting;
 		public static bool fullScreen = true;
-		public static bool autorotateToPortrait, autorotateToPortraitUpsideDown;
-		public static bool autorotateToLandscapeLeft = true, autorotateToLandscapeRight = true;
 		public static int width { get { return s_Width; } }
 		public static int height { get { return s_Height; } }
 		public static Resolution currentResolution { get { return new Resolution { width = s_Width, height = s_Height, refreshRate = 60 }; } }
-		public static Resolution[] resolutions { get { return new[] { currentResolution }; } }
 
 		public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate = 0)
 		{
@@ -723,8 +644,6 @@ namespace UnityEngine
 	{
 		static int s_Level = 2;
 		public static string[] names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
-		public static int antiAliasing;
-		public static int vSyncCount = 1;
 		public static int GetQualityLevel() { return s_Level; }
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) { s_Level = Mathf.Clamp(index, 0, names.Length - 1); }
 	}

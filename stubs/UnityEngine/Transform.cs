@@ -93,6 +93,11 @@ namespace UnityEngine
 			return m_Parent == null ? p : m_Parent.TransformPoint(p);
 		}
 
+		public Vector3 TransformPoint(float x, float y, float z)
+		{
+			return TransformPoint(new Vector3(x, y, z));
+		}
+
 		public Vector3 InverseTransformPoint(Vector3 position)
 		{
 			Vector3 p = m_Parent == null ? position : m_Parent.InverseTransformPoint(position);

@@ -1,0 +1,105 @@
+using System;
+using System.IO;
+using System.Linq;
+using Player;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The start, in-process: the engine stand-in, the player's scene table and the server stand-in on a
+/// free loopback port, with a fresh persistentDataPath.
+/// </summary>
+public class StartTests
+{
+	static bool Live(string path)
+	{
+		try
+		{
+			return Host.Find(path).activeInHierarchy;
+		}
+		catch (ArgumentException)
+		{
+			return false;
+		}
+	}
+
+	static void Reach(Host host, Func<bool> condition, string what)
+	{
+		Assert.True(host.WaitFor(condition, 120f), "did not reach " + what + "\n" + host.Show());
+	}
+
+	[Fact]
+	public void NewAccountReachesTheMainMenuAndTheNextStartLogsStraightIn()
+	{
+		string data = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
+		Engine.Reset();
+		Host host = new Host(data, null, 0);
+		GameServer.GameServer server = host.server;
+
+		// Consent: both boxes ticked, then OK.
+		Reach(host, () => Live("Init/AgreeProvision/Ok"), "the consent panel");
+		host.Run("tap Init/AgreeProvision/CheckPersonalInfo");
+		host.Run("tap Init/AgreeProvision/CheckUseAgreement");
+		host.Run("tap Init/AgreeProvision/Ok");
+
+		// Login with this device: the server has not seen it, so a new account is made.
+		Reach(host, () => Live("Init/Login/LoginButton"), "the login panel");
+		host.Run("tap Init/Login/LoginButton");
+		Reach(host, () => Application.loadedLevelName == "CreateUser", "CreateUser");
+
+		// An empty name is refused on the spot; a name makes the account (with a password when the
+		// balance setting shows the password popup).
+		host.Wait(1f);
+		string popup = Live("CreateUser/PasswordPopup/NameInput") ? "CreateUser/PasswordPopup" : "CreateUser/Popup";
+		host.Run("type " + popup + "/NameInput \"\"");
+		host.Run("tap " + popup + "/ConfirmBtn");
+		host.Wait(1f);
+		Assert.DoesNotContain(server.received, r => r.Key == "createUserDeviceId");
+		host.Run("type " + popup + "/NameInput Hero");
+		if (popup.EndsWith("PasswordPopup"))
+		{
+			host.Run("type " + popup + "/PasswordInput pass1234");
+		}
+		host.Run("tap " + popup + "/ConfirmBtn");
+		Reach(host, () => Application.loadedLevelName == "Intro" || Application.loadedLevelName == "RecommendUserScene", "the intro");
+		if (Application.loadedLevelName == "RecommendUserScene")
+		{
+			host.Run("tap RecommendUser/CancelBtn");
+			Reach(host, () => Application.loadedLevelName == "Intro", "the intro");
+		}
+		host.Run("tap Intro/SkipBtn");
+
+		// The starter choice, then the login and the main menu.
+		Reach(host, () => Application.loadedLevelName == "SelectCharacter" && Live("UI Root (2D)/Camera/Anchor/Panel/Character2"), "SelectCharacter");
+		host.Run("tap \"UI Root (2D)/Camera/Anchor/Panel/Character2\"");
+		host.Run("tap \"UI Root (2D)/Camera/Anchor/Panel/ConfirmBtn\"");
+		Reach(host, () => Application.loadedLevelName == "MainMenu", "MainMenu");
+		host.Wait(2f);
+
+		GameServer.Account account = server.accounts.Values.Single();
+		Assert.Equal("Hero", account.name);
+		Assert.Equal(3, account.tutorial);
+		Assert.Equal(account.characters.Last().srl, account.slots[0][0]);
+		Assert.Equal(account.gsn, UserDB.instance.gsn);
+		Assert.Equal("Hero", UserDB.instance.nick);
+		Assert.Equal(account.crystal, UserDB.instance.crystal);
+		Assert.Equal(account.silver, UserDB.instance.silver);
+		Assert.Contains("Hero", host.Show());
+		Assert.Contains(server.received, r => r.Key == "loginByDeviceId");
+
+		// The second start on the same device and data folder logs straight into the main menu.
+		Engine.Reset();
+		server.received.Clear();
+		host = new Host(data, host.serverUrl);
+		Reach(host, () => Live("Init/Login/LoginButton"), "the login panel");
+		Assert.False(Live("Init/AgreeProvision/Ok"));
+		host.Run("tap Init/Login/LoginButton");
+		Reach(host, () => Application.loadedLevelName == "MainMenu", "MainMenu");
+		Assert.DoesNotContain(server.received, r => r.Key == "createUserDeviceId");
+		Assert.Equal(account.gsn, UserDB.instance.gsn);
+
+		Engine.Reset();
+		server.Stop();
+		Directory.Delete(data, true);
+	}
+}
