@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using UnityEngine;
@@ -34,7 +35,15 @@ namespace Player
 			if (serverUrl == null)
 			{
 				server = new GameServer.GameServer(System.IO.Path.Combine(Engine.ResourcesPath, config.profileName, "gamedb", "gamedb_JAPAN.json"), System.IO.Path.Combine(dataDir, "server.json"));
-				server.Start(port < 0 ? new Uri(profile.serverUrl).Port : port);
+				try
+				{
+					server.Start(port < 0 ? new Uri(profile.serverUrl).Port : port);
+				}
+				catch (System.Net.HttpListenerException)
+				{
+					// The profile's port is taken: a free one instead.
+					server.Start(0);
+				}
 				serverUrl = server.url;
 			}
 			// The loaded profile is the one the game reads (Resources hands out the same object): it is
@@ -45,10 +54,10 @@ namespace Player
 			Application.LoadLevel("Init");
 		}
 
-		/// <summary>The Resources folder: beside the binary or in the repository above it or the working folder.</summary>
-		static string FindResources()
+		/// <summary>The Resources folder: beside the binary, above it, above the working folder, or in the repository this file was built from.</summary>
+		static string FindResources([CallerFilePath] string source = "")
 		{
-			foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+			foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory(), System.IO.Path.GetDirectoryName(source) })
 			{
 				for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
 				{
@@ -82,14 +91,18 @@ namespace Player
 					Find(words[1]).SendMessage(words[2], words.Count > 3 ? string.Join(" ", words.Skip(3)) : null, SendMessageOptions.DontRequireReceiver);
 					return string.Empty;
 				case "type":
-					Type(Find(words[1]).GetComponent<UIInput>(), string.Join(" ", words.Skip(2)));
+					Type(Find(words[1]), string.Join(" ", words.Skip(2)));
 					return string.Empty;
 				case "wait":
 					Wait(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
 					return string.Empty;
 				case "quit":
+					// A second of frames after the quit lets the logout it sends go out.
 					Application.Quit();
-					Wait(1f);
+					for (int i = 0; i < 30; i++)
+					{
+						Step();
+					}
 					return string.Empty;
 				default:
 					return "unknown command: " + words[0];
@@ -130,8 +143,16 @@ namespace Player
 		}
 
 		/// <summary>UIInput.text, then a typed new line submits it as NGUI does.</summary>
-		static void Type(UIInput input, string text)
+		static void Type(GameObject go, string text)
 		{
+			// A label the code reads as the field (no UIInput of its own) gets an input writing to it.
+			UIInput input = go.GetComponents<UIInput>().FirstOrDefault();
+			if (input == null)
+			{
+				UILabel label = go.GetComponents<UILabel>().FirstOrDefault();
+				input = go.AddComponent<UIInput>();
+				input.label = label ?? input.label;
+			}
 			input.text = text;
 			UICamera.Notify(input.gameObject, "OnInput", "\n");
 		}
@@ -162,7 +183,8 @@ namespace Player
 
 		static bool Tappable(GameObject go)
 		{
-			return go.GetComponent<Collider>() != null || go.GetComponent<UIButtonMessage>() != null || go.GetComponent<UIEventListener>() != null;
+			// GetComponents: a lenient object's GetComponent would add what it looks for.
+			return go.GetComponents<Collider>().Length + go.GetComponents<UIButtonMessage>().Length + go.GetComponents<UIEventListener>().Length > 0;
 		}
 
 		static IEnumerable<Transform> Roots()

@@ -1,5 +1,5 @@
 // The start: the program the engine host would be.
-// dotnet run --project player [-- --script FILE] [--server URL] [--data DIR]
+// dotnet run --project player [-- --script FILE] [--server URL] [--data DIR (default: the temp folder's player-data)]
 using System;
 using System.IO;
 using UnityEngine;
@@ -11,7 +11,7 @@ namespace Player
 		public static int Main(string[] args)
 		{
 			string script = null, server = null;
-			string data = Path.Combine(Directory.GetCurrentDirectory(), "playerdata");
+			string data = Path.Combine(Path.GetTempPath(), "player-data");
 			for (int i = 0; i + 1 < args.Length; i += 2)
 			{
 				switch (args[i])

@@ -213,6 +213,10 @@ public class Login : MonoBehaviour
 			UserDB.instance.LoadGameEvent(eventNotice);
 		}
 
+		// The cross promotion behind a type 2 event notice.
+		if (result.ContainsKey("CROSS_PROMOTION"))
+			UserDB.instance.LoadCrossPromotion(result);
+
 		// 게임 쿠폰 이벤트
 		if (result.ContainsKey("COUPON_EVENT"))
 		{

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace GameServer
 {
 	/// <summary>One hero the account owns.</summary>
-	public class Character
+	public partial class Character
 	{
 		public long srl;
 		public int id;
@@ -16,7 +16,7 @@ namespace GameServer
 	/// <summary>
 	/// An account: who it is, its currencies, progress, heroes, teams, items and friends.
 	/// </summary>
-	public class Account
+	public partial class Account
 	{
 		public long gsn;
 		public string name;

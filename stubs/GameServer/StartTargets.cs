@@ -79,6 +79,7 @@ namespace GameServer
 				return Error(ErrNoAccount);
 			}
 			r.account.password = r["password"];
+			RewardPassword(r.account);
 			return new Dictionary<string, object>();
 		}
 
@@ -92,6 +93,7 @@ namespace GameServer
 				return Error(ErrNoAccount);
 			}
 			r.account.recommender = referrer.gsn;
+			RewardReferral(r.account);
 			return new Dictionary<string, object>();
 		}
 
@@ -159,7 +161,7 @@ namespace GameServer
 				return Error(ErrNoAccount);
 			}
 			r.account = a;
-			return LoginAnswer(a);
+			return ShopLogin(a, LoginAnswer(a));
 		}
 
 		/// <summary>Everything Login.OnLoginResult and UserDB's loaders read, from the account's state.</summary>
@@ -175,9 +177,10 @@ namespace GameServer
 				{ "VIP_POINT", a.vipPoint }, { "BUY_AP_COUNT", a.buyApCount },
 				{ "AP", a.ap }, { "AP_UPDATED_TIME", new DateTimeOffset(a.apUpdated).ToUnixTimeMilliseconds() },
 				{ "UUID", a.gsn.ToString() }, { "INVITE_CODE", a.gsn.ToString("X") },
-				{ "GATHER_CRYSTAL_TIME", string.Empty }, { "GATHER_STONE_TIME", string.Empty }, { "FREE_AP_RECOVERY_TIME", string.Empty },
+				{ "GATHER_CRYSTAL_TIME", Time(a.gatherCrystalTime) }, { "GATHER_STONE_TIME", string.Empty }, { "FREE_AP_RECOVERY_TIME", Time(a.freeApTime) },
+				{ "REWARD_QUICKBATTLE_TICKET", VipRewardTaken(a, "reward_quickbattle_ticket") }, { "REWARD_RESURRECTION", VipRewardTaken(a, "reward_resurrection") },
 				{ "CHARACTER_SLOT", a.characterSlot }, { "WEAPON_SLOT", a.weaponSlot },
-				{ "IS_RECEIVE_KAKAO", false }, { "IS_RECEIVE_PUSH", 1 },
+				{ "IS_RECEIVE_KAKAO", false }, { "IS_RECEIVE_PUSH", a.receivePush },
 				{ "BOSS_RAID_TITLE", 0 }, { "BOSS_RAID_TITLE_EXPIRE_DATE", string.Empty },
 				{ "ACTIVE_UNIT", a.activeUnit }, { "DEFENSE_UNIT", a.defenseUnit },
 				{ "GUILD_POINT", a.guildPoint }, { "ARENA_POINT", a.arenaPoint },
@@ -198,13 +201,19 @@ namespace GameServer
 				{ "USER_INFO", user },
 				{ "EVER_IAP", a.crystalPaid > 0 ? 1 : 0 },
 				{ "PASSWORD", a.password },
+				{ "PASSWORD_REGISTRATION_REWARD", !a.passwordRewarded },
+				{ "EVENT_NOTICE", EventNoticeList() },
+				{ "CROSS_PROMOTION", CrossPromotionList() },
 				{ "WEAPON_LIST", a.weapons.Select(w => (object)new Dictionary<string, object> { { "WEAPON_ID", w.Key }, { "WEAPON_COUNT", w.Value } }).ToList() },
 				{ "CHARACTERS", a.characters.Select(c => (object)CharacterInfo(c)).ToList() },
 				{ "SLOT_INFO", Enumerable.Range(0, 3).Select(u => (object)SlotInfo(a, u)).ToList() },
-				{ "PVE_INFO", new List<object>() },
+				{ "PVE_INFO", PveInfo(a) },
 				{ "PVP_WAR_BUILDING_INFO", building },
 				{ "ITEM_INVENTORY", a.items.Select(i => (object)new Dictionary<string, object> { { "ITEM_ID", i.Key }, { "ITEM_COUNT", i.Value } }).ToList() },
 				{ "GIFT_BOX_COUNT", a.giftCount },
+				{ "DAILY_QUEST", DailyQuests(a) },
+				{ "COUPON_EVENT", CouponEventList() },
+				{ "LOGIN_REWARD_EVENT", LoginRewardEvent(a) }, { "CUSTOM_EVENT", CustomEventList() }, { "MONSTER_HUNTING_EVENT", MonsterHuntingEvent() },
 				{ "DUNGEON_INFO", new Dictionary<string, object>
 					{
 						{ "DUNGEON_PROGRESS", 0 }, { "CLR_DUNGEON_PROGRESS", 0 }, { "CLEARED_DUNGEON", 0 }, { "TODAY_CLEAR_DUNGEON", 0 },
@@ -213,15 +222,18 @@ namespace GameServer
 				},
 				{ "GAME_SETUP", gameDbVersionKeys.Select(k => (object)new Dictionary<string, object> { { "NAME", k }, { "VALUE_1", "1" }, { "VALUE_2", string.Empty } }).ToList() },
 				{ "BATTLESRL", a.battleSrl },
+				{ "SOULSTONE_INFO", a.soulstones.Select(s => (object)new Dictionary<string, object> { { "CHARACTER_ID", s.Key }, { "NUM", s.Value } }).ToList() },
 			};
 		}
 
 		public static Dictionary<string, object> CharacterInfo(Character c)
 		{
-			return new Dictionary<string, object>
+			Dictionary<string, object> d = new Dictionary<string, object>
 			{
 				{ "CHARACTER_SRL", c.srl }, { "CHARACTER_ID", c.id }, { "STRENGTH_GRADE", c.strengthGrade }, { "EXP", c.exp }, { "IS_UNLOCKED", true },
 			};
+			c.AddUnitInfo(d);
+			return d;
 		}
 
 		static Dictionary<string, object> SlotInfo(Account a, int unit)
@@ -284,7 +296,7 @@ namespace GameServer
 			return new Dictionary<string, object> { { "RESULT", result } };
 		}
 
-		/// <summary>No fever, hunting, login-reward or package event runs on this server.</summary>
+		/// <summary>No fever or package event runs on this server; the login reward and monster-hunting events do.</summary>
 		[Target("resetMainMenuEvent")]
 		Dictionary<string, object> ResetMainMenuEvent(Request r)
 		{
@@ -292,14 +304,18 @@ namespace GameServer
 			{
 				return Error(ErrNoAccount);
 			}
-			return new Dictionary<string, object> { { "EVENT_LIST", new List<object>() }, { "COMPLETE_COUNT", 0 } };
+			return new Dictionary<string, object>
+			{
+				{ "EVENT_LIST", new List<object>() }, { "COMPLETE_COUNT", r.account.huntRewards.Count },
+				{ "LOGIN_REWARD_EVENT", LoginRewardEvent(r.account) }, { "MONSTER_HUNTING_EVENT", MonsterHuntingEvent() },
+			};
 		}
 
-		/// <summary>No maintenance is announced.</summary>
+		/// <summary>The notice set on the server (maintenanceNotice); empty: no maintenance is announced.</summary>
 		[Target("getMaintenanceNotice")]
 		Dictionary<string, object> GetMaintenanceNotice(Request r)
 		{
-			return new Dictionary<string, object> { { "NOTICE_TEXT", string.Empty } };
+			return new Dictionary<string, object> { { "NOTICE_TEXT", maintenanceNotice } };
 		}
 	}
 }

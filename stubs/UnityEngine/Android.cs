@@ -25,14 +25,32 @@ namespace UnityEngine
 	/// <summary>What the Java side calls back into the engine.</summary>
 	public static class AndroidJavaHost
 	{
-		/// <summary>Delivers the message at once to the named live object (no error when nobody receives it).</summary>
+		static readonly Queue<string[]> s_Messages = new Queue<string[]>();
+
+		/// <summary>Queues the message for the named object; as in Unity it arrives at the start of the next frame.</summary>
 		public static void UnitySendMessage(string gameObjectName, string methodName, string message)
 		{
-			GameObject go = GameObject.Find(gameObjectName);
-			if (go == null)
-				Debug.Log("UnitySendMessage: no object " + gameObjectName + " for " + methodName);
-			else
-				go.SendMessage(methodName, message, SendMessageOptions.DontRequireReceiver);
+			lock (s_Messages)
+				s_Messages.Enqueue(new[] { gameObjectName, methodName, message });
+		}
+
+		/// <summary>Delivers the queued messages to the named live objects (no error when nobody receives one).</summary>
+		internal static void DeliverMessages()
+		{
+			string[][] messages;
+			lock (s_Messages)
+			{
+				messages = s_Messages.ToArray();
+				s_Messages.Clear();
+			}
+			foreach (string[] m in messages)
+			{
+				GameObject go = GameObject.Find(m[0]);
+				if (go == null)
+					Debug.Log("UnitySendMessage: no object " + m[0] + " for " + m[1]);
+				else
+					go.SendMessage(m[1], m[2], SendMessageOptions.DontRequireReceiver);
+			}
 		}
 	}
 

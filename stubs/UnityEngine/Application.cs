@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: Application, the level loads and this (Android) player's settings.
-using System;
 using System.IO;
 
 namespace UnityEngine

@@ -7,6 +7,8 @@ namespace UnityEngine
 	public class Component : Object
 	{
 		internal GameObject m_GameObject;
+		/// <summary>Its blank fields have been filled (lenient objects only, once).</summary>
+		internal bool m_Filled;
 
 		public GameObject gameObject { get { return m_GameObject; } }
 

@@ -72,6 +72,7 @@ namespace UnityEngine
 			try
 			{
 				Time.BeginFrame(FrameDelta);
+				AndroidJavaHost.DeliverMessages();
 				RunStarts();
 				Each("Update");
 				Scheduler.Resume(Scheduler.Phase.Update);
@@ -256,6 +257,10 @@ namespace UnityEngine
 			}
 			if (!ok)
 				Debug.LogError("Level '" + level + "' couldn't be loaded because it has not been added to the build settings.");
+			foreach (GameObject go in s_Objects.ToArray())
+				if (go.lenient && !go.m_Destroyed && go.m_Transform.root.m_GameObject.m_InScene)
+					foreach (Component c in go.m_Components.ToArray())
+						Serialization.FillOnce(c);
 			foreach (GameObject go in s_Objects.ToArray())
 				if (go.m_Transform.m_Parent == null && go.isLive)
 					go.ActivateTree(true);

@@ -159,7 +159,7 @@ namespace UnityEngine
 			return (T)AddComponent(typeof(T));
 		}
 
-		/// <summary>Adds a component (and the ones it requires); Awake/OnEnable at once when live.</summary>
+		/// <summary>Adds a component (and the ones it requires); Awake/OnEnable at once when live (a lenient asset template's gets its blank fields now, a scene object's before its Awake).</summary>
 		public Component AddComponent(Type componentType)
 		{
 			if (componentType == typeof(Transform))
@@ -174,8 +174,8 @@ namespace UnityEngine
 			c.Register();
 			if (isLive && c is MonoBehaviour)
 				((MonoBehaviour)c).Activate();
-			else if (lenient)
-				Serialization.Fill(c, m_LenientDepth);
+			else if (lenient && !m_Transform.root.m_GameObject.m_InScene)
+				Serialization.FillOnce(c);
 			return c;
 		}
 

@@ -18,8 +18,7 @@ namespace UnityEngine
 			if (!m_Awoken)
 			{
 				m_Awoken = true;
-				if (m_GameObject.lenient)
-					Serialization.Fill(this, m_GameObject.m_LenientDepth);
+				Serialization.FillOnce(this);
 				Engine.s_Behaviours.Add(this);
 				Message("Awake");
 				if (m_Destroyed || !m_GameObject.isLive)
@@ -85,7 +84,7 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(string methodName, object value = null)
 		{
-			MethodInfo m = Messages.Find(GetType(), methodName, value == null ? 0 : 1);
+			MethodInfo m = Messages.Find(GetType(), methodName, value);
 			if (m == null)
 			{
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
@@ -154,12 +153,15 @@ namespace UnityEngine
 			return found;
 		}
 
-		/// <summary>The method to call with argCount arguments (0 or 1; one taking none also takes a dropped argument).</summary>
-		internal static MethodInfo Find(Type type, string name, int argCount)
+		/// <summary>The method to call with the argument (null: none): the overload taking it, else one taking none, else the first.</summary>
+		internal static MethodInfo Find(Type type, string name, object arg)
 		{
 			MethodInfo[] all = All(type, name);
 			foreach (MethodInfo m in all)
-				if ((s_Param[m] == null ? 0 : 1) == argCount)
+				if (arg == null ? s_Param[m] == null : s_Param[m] != null && s_Param[m].IsInstanceOfType(arg))
+					return m;
+			foreach (MethodInfo m in all)
+				if (s_Param[m] == null)
 					return m;
 			return all.Length > 0 ? all[0] : null;
 		}
@@ -167,7 +169,7 @@ namespace UnityEngine
 		/// <summary>Calls the method on one script; an IEnumerator result runs as a coroutine. False when it has none.</summary>
 		internal static bool Call(MonoBehaviour mb, string name, object arg)
 		{
-			MethodInfo m = Find(mb.GetType(), name, arg != null ? 1 : 0);
+			MethodInfo m = Find(mb.GetType(), name, arg);
 			if (m == null)
 				return false;
 			Type pt = s_Param[m];

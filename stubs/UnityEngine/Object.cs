@@ -1,9 +1,6 @@
 // Stand-in for the Unity engine: UnityEngine.Object, the base of everything the engine holds.
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {

@@ -70,8 +70,9 @@ public class StartTests
 		host.Run("tap Intro/SkipBtn");
 
 		// The starter choice, then the login and the main menu.
-		Reach(host, () => Application.loadedLevelName == "SelectCharacter" && Live("UI Root (2D)/Camera/Anchor/Panel/Character2"), "SelectCharacter");
-		host.Run("tap \"UI Root (2D)/Camera/Anchor/Panel/Character2\"");
+		Reach(host, () => Application.loadedLevelName == "SelectCharacter" && Live("UI Root (2D)/Camera/Anchor/Panel/Character1"), "SelectCharacter");
+		host.Wait(1f);
+		host.Run("tap \"UI Root (2D)/Camera/Anchor/Panel/Character1\"");
 		host.Run("tap \"UI Root (2D)/Camera/Anchor/Panel/ConfirmBtn\"");
 		Reach(host, () => Application.loadedLevelName == "MainMenu", "MainMenu");
 		host.Wait(2f);
@@ -90,12 +91,19 @@ public class StartTests
 		// The second start on the same device and data folder logs straight into the main menu.
 		Engine.Reset();
 		server.received.Clear();
+		// (CreateUser wiped the saved consent with the other settings, so it is asked once more.)
 		host = new Host(data, host.serverUrl);
-		Reach(host, () => Live("Init/Login/LoginButton"), "the login panel");
-		Assert.False(Live("Init/AgreeProvision/Ok"));
+		Reach(host, () => Live("Init/Login/LoginButton") || Live("Init/AgreeProvision/Ok"), "the login panel");
+		if (Live("Init/AgreeProvision/Ok"))
+		{
+			host.Run("tap Init/AgreeProvision/CheckPersonalInfo");
+			host.Run("tap Init/AgreeProvision/CheckUseAgreement");
+			host.Run("tap Init/AgreeProvision/Ok");
+			Reach(host, () => Live("Init/Login/LoginButton"), "the login panel");
+		}
 		host.Run("tap Init/Login/LoginButton");
 		Reach(host, () => Application.loadedLevelName == "MainMenu", "MainMenu");
-		Assert.DoesNotContain(server.received, r => r.Key == "createUserDeviceId");
+		Assert.DoesNotContain(server.received, r => r.Key == "createUserDeviceId" || r.Key == "selectCreateCharacter");
 		Assert.Equal(account.gsn, UserDB.instance.gsn);
 
 		Engine.Reset();

@@ -1,0 +1,101 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The friend jobs, from the main menu's friend button (Friend scene): requests sent by name and from the
+/// recommended players, requests received from other accounts of the server, accepted or turned away.
+/// </summary>
+public class FriendTests
+{
+	const string Popup = "UI Root (2D)/Camera/UIPopup(Clone)";
+	const string FriendButton = "\"UI Root (2D)/Camera/AnchorBottom/NavigationMenu/MenuPanel/Grid/Friend\"";
+
+	static void Submit(LoggedIn game)
+	{
+		game.Reach(() => LoggedIn.Live(Popup + "/submitButton"), "a popup");
+		game.Tap(Popup + "/submitButton");
+		game.host.Wait(1f);
+	}
+
+	/// <summary>Another account of the server, with a hero leading its first team.</summary>
+	static GameServer.Account Other(LoggedIn game, string name)
+	{
+		lock (game.server.sync)
+		{
+			GameServer.Account a = game.server.NewAccount(name, name + "-device");
+			a.slots[0][0] = a.AddCharacter(102).srl;
+			return a;
+		}
+	}
+
+	[Fact]
+	public void RequestByNameAndAcceptAReceivedRequest()
+	{
+		using var game = new LoggedIn("Alice");
+		GameServer.Account bob = Other(game, "Bob");
+		GameServer.Account carol = Other(game, "Carol");
+		lock (game.server.sync)
+		{
+			carol.friends[game.account.gsn] = 0;
+		}
+
+		game.Tap(FriendButton);
+		game.Reach(() => Application.loadedLevelName == "Friend" && game.server.received.Any(r => r.Key == "getRecommendEventInfo"), "the friend scene");
+		game.Tap("@FriendScene/Tabs/TabBtn3");
+		game.host.Wait(1f);
+
+		// An unknown name is found by no one: no request goes out.
+		game.host.Run("type @FriendScene/MakeFriend/AddFriend/NameInput Nobody");
+		game.Tap("@FriendScene/MakeFriend/AddFriend/AddBtn");
+		game.host.Wait(1f);
+		Assert.Contains(game.server.received, r => r.Key == "findFriend");
+		Assert.DoesNotContain(game.server.received, r => r.Key == "friendRequest");
+
+		// Bob is found and asked: the request waits on Bob's side until he answers.
+		game.host.Run("type @FriendScene/MakeFriend/AddFriend/NameInput Bob");
+		game.Tap("@FriendScene/MakeFriend/AddFriend/AddBtn");
+		Submit(game);
+		Submit(game);
+		Assert.Equal(0, game.account.friends[bob.gsn]);
+		Assert.False(bob.friends.ContainsKey(game.account.gsn));
+
+		// Carol's request is on the list; accepting it makes the two friends both ways.
+		FriendRequestGridItem row = Assert.Single(Object.FindObjectsOfType<FriendRequestGridItem>());
+		Assert.Equal("Carol", row.uiName.text);
+		row.SendMessage("OnAcceptButton");
+		game.Reach(() => carol.friends[game.account.gsn] == 2, "Carol a friend");
+		Assert.Equal(2, game.account.friends[carol.gsn]);
+		Assert.True(UserDB.instance.friendList.ContainsKey(carol.gsn));
+	}
+
+	[Fact]
+	public void RequestFromTheRecommendedAndTurnAwayARequest()
+	{
+		using var game = new LoggedIn("Alice");
+		GameServer.Account bob = Other(game, "Bob");
+		GameServer.Account dave = Other(game, "Dave");
+		lock (game.server.sync)
+		{
+			dave.friends[game.account.gsn] = 0;
+		}
+
+		game.Tap(FriendButton);
+		game.Reach(() => Application.loadedLevelName == "Friend" && game.server.received.Any(r => r.Key == "getRecommendEventInfo"), "the friend scene");
+		game.Tap("@FriendScene/Tabs/TabBtn3");
+		game.host.Wait(1f);
+
+		// Only Bob is recommended: Dave has already asked.
+		RecommendFriendItem recommended = Assert.Single(Object.FindObjectsOfType<RecommendFriendItem>());
+		Assert.Equal("Bob", recommended.uiName.text);
+		recommended.SendMessage("OnRequestButton");
+		Submit(game);
+		Assert.Equal(0, game.account.friends[bob.gsn]);
+
+		// Dave's request is turned away: gone from both sides.
+		Assert.Single(Object.FindObjectsOfType<FriendRequestGridItem>()).SendMessage("OnRejectButton");
+		game.Reach(() => !dave.friends.ContainsKey(game.account.gsn), "Dave's request dropped");
+		Assert.False(game.account.friends.ContainsKey(dave.gsn));
+		Assert.Empty(Object.FindObjectsOfType<FriendRequestGridItem>());
+	}
+}
