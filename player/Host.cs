@@ -51,6 +51,9 @@ namespace Player
 			this.serverUrl = serverUrl.TrimEnd('/') + "/";
 			profile.serverUrl = this.serverUrl;
 			profile.assetBundleUrl = this.serverUrl + "bundles";
+			// A start is a fresh process: the game's settings cache is read from this data folder (Init.Awake
+			// only reads it when no earlier start in this process has).
+			PlayerPrefsWrapper.Create();
 			Application.LoadLevel("Init");
 		}
 

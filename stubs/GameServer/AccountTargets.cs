@@ -49,13 +49,16 @@ namespace GameServer
 			return notices;
 		}
 
-		/// <summary>EVENT_NOTICE: each banner with the address its image is fetched from.</summary>
+		/// <summary>
+		/// EVENT_NOTICE: each banner with the address its image is fetched from. IMAGE_NAME is event_&lt;srl&gt;, the
+		/// file EventNotice caches the image in, so the banner shows what was fetched.
+		/// </summary>
 		List<object> EventNoticeList()
 		{
 			return Notices().Select(n => (object)new Dictionary<string, object>
 			{
 				{ "SRL", n.srl }, { "NAME", n.name }, { "IMAGE_URL", n.image.Length > 0 ? url + "bundles/Notices/" + n.image : string.Empty },
-				{ "IMAGE_NAME", n.image }, { "WEB_URL", n.webUrl }, { "NOTICE_TEXT", n.text }, { "PRIORITY", n.priority }, { "NOTICE_TYPE", n.type },
+				{ "IMAGE_NAME", n.image.Length > 0 ? "event_" + n.srl : string.Empty }, { "WEB_URL", n.webUrl }, { "NOTICE_TEXT", n.text }, { "PRIORITY", n.priority }, { "NOTICE_TYPE", n.type },
 			}).ToList();
 		}
 

@@ -190,6 +190,11 @@ namespace GameServer
 					gsn = r.Long("gsn");
 				}
 				accounts.TryGetValue(gsn, out r.account);
+				// Battle results report the account's team power; guild and friend lists show the last one.
+				if (r.account != null && r.form.ContainsKey("myteampower"))
+				{
+					r.account.teamPower = r.Int("myteampower");
+				}
 
 				MethodInfo m;
 				answer = targets.TryGetValue(path, out m)

@@ -25,6 +25,19 @@ namespace GameServer
 		/// <summary>Exp of the season before weekExpSeason.</summary>
 		public int prevExp;
 		public long masterGsn;
+		/// <summary>Guild dungeon hunting points and score of this season.</summary>
+		public int huntingPoint;
+		public int dungeonScore;
+		public int dungeonSeason;
+	}
+
+	/// <summary>A hero's state in the guild dungeon: hp and death carry over between battles.</summary>
+	public class GuildDungeonHero
+	{
+		public int hp;
+		public bool dead;
+		public DateTime deadTime;
+		public bool joined;
 	}
 
 	/// <summary>A hero the account lends to its guild.</summary>
@@ -56,6 +69,15 @@ namespace GameServer
 		public DateTime praiseDay;
 		public List<long> praisedToday = new List<long>();
 		public List<GuildMercenary> guildMercenaries = new List<GuildMercenary>();
+		/// <summary>The guild dungeon stage to play next (1 first), the season it belongs to, the score and the team.</summary>
+		public int guildDungeonProgress = 1;
+		public int guildDungeonSeason;
+		public int guildDungeonScore;
+		public DateTime guildDungeonLastDate;
+		public long[] guildDungeonSlots = { -1, -1, -1, -1, -1, -1 };
+		public Dictionary<long, GuildDungeonHero> guildDungeonHeroes = new Dictionary<long, GuildDungeonHero>();
+		/// <summary>The stage of the battle started, 0 for none.</summary>
+		public int guildDungeonBattle;
 	}
 
 	public partial class GameServer
@@ -68,6 +90,8 @@ namespace GameServer
 		const int GuildPage = 4;
 		/// <summary>Heroes one member may lend to the guild (the panel has two slots).</summary>
 		const int MercenarySlots = 2;
+		/// <summary>ERRORs of the guild dungeon: not the stage to play, no living hero placed, no battle started.</summary>
+		public const int ErrGuildDungeonStage = 821, ErrGuildDungeonTeam = 822, ErrGuildDungeonBattle = 823;
 		/// <summary>Monday the first guild season began; each season is a week.</summary>
 		static readonly DateTime seasonStart = new DateTime(2026, 1, 5);
 
@@ -92,7 +116,7 @@ namespace GameServer
 			return accounts.Values.Where(a => a.guildSrl == g.srl && a.guildJoinStatus == 2);
 		}
 
-		static int Season()
+		public static int Season()
 		{
 			return (int)((DateTime.Today - seasonStart).TotalDays / 7) + 1;
 		}
@@ -378,6 +402,10 @@ namespace GameServer
 				answer["LEVEL_UP"] = new Dictionary<string, object> { { "BEFORE_LEVEL", r.account.guildLevelSeen }, { "AFTER_LEVEL", g.level } };
 			}
 			r.account.guildLevelSeen = g.level;
+			foreach (KeyValuePair<string, object> shop in ShopInfo(r, true))
+			{
+				answer[shop.Key] = shop.Value;
+			}
 			return answer;
 		}
 
@@ -790,6 +818,250 @@ namespace GameServer
 			{
 				{ "RANK", rank }, { "PAGE", page },
 				{ "GUILD_RANK_LIST", order.Skip((page - 1) * GuildPage).Take(GuildPage).Select(o => (object)GuildRankInfo(o)).ToList() },
+			};
+		}
+
+		/// <summary>The row of GuildDungeon.txt, or null.</summary>
+		Dictionary<string, string> GuildDungeonRow(int id)
+		{
+			return data.Table("GuildDungeon.txt").FirstOrDefault(x => x["dungeon_id"] == id.ToString());
+		}
+
+		/// <summary>Starts the account's and its guild's dungeon over when a new season begins.</summary>
+		static void GuildDungeonSeason(Account a, GuildState g)
+		{
+			if (a.guildDungeonSeason != Season())
+			{
+				a.guildDungeonSeason = Season();
+				a.guildDungeonProgress = 1;
+				a.guildDungeonScore = 0;
+				a.guildDungeonHeroes.Clear();
+			}
+			if (g.dungeonSeason != Season())
+			{
+				g.dungeonSeason = Season();
+				g.huntingPoint = 0;
+				g.dungeonScore = 0;
+			}
+		}
+
+		Dictionary<string, object> GuildDungeonMember(Account a)
+		{
+			Character leader = Leader(a);
+			return new Dictionary<string, object>
+			{
+				{ "GSN", a.gsn }, { "NAME", a.name }, { "LEADER_CHARACTER_ID", leader == null ? 0 : leader.id }, { "LEVEL", data.Level(a.exp) },
+				{ "SCORE", a.guildDungeonSeason == Season() ? a.guildDungeonScore : 0 }, { "PROGRESS_DUNGEON_ID", a.guildDungeonSeason == Season() ? a.guildDungeonProgress : 1 },
+			};
+		}
+
+		/// <summary>The heroes placed or fought with, as CHARACTER_LIST, and the six slots as SLOT_INFO.</summary>
+		void GuildDungeonTeam(Account a, Dictionary<string, object> answer)
+		{
+			answer["CHARACTER_LIST"] = a.guildDungeonHeroes.Select(h => (object)new Dictionary<string, object>
+			{
+				{ "CHARACTER_SRL", h.Key }, { "CURRENT_HP", h.Value.hp }, { "IS_DEAD", h.Value.dead },
+				{ "DEAD_TIME", h.Value.dead ? Time(h.Value.deadTime) : null }, { "IS_JOINED_BATTLE", h.Value.joined },
+			}).ToList();
+			Dictionary<string, object> slots = new Dictionary<string, object>();
+			for (int i = 0; i < 6; i++)
+			{
+				slots["SLOT_" + i] = a.guildDungeonSlots[i];
+			}
+			answer["SLOT_INFO"] = slots;
+		}
+
+		/// <summary>
+		/// The guild dungeon: the guild's hunting points and score, the account's stage, team and heroes, and
+		/// the members' progress. Enemies start whole each battle (the result reports no enemy state).
+		/// </summary>
+		[Target("enterGuildDungeon")]
+		Dictionary<string, object> EnterGuildDungeon(Request r)
+		{
+			GuildState g = GuildOf(r.account);
+			if (g == null)
+			{
+				return Error(r.account == null ? ErrNoAccount : ErrNoGuild);
+			}
+			GuildDungeonSeason(r.account, g);
+			Dictionary<string, object> answer = new Dictionary<string, object>
+			{
+				{ "GUILD_INFO", new Dictionary<string, object> { { "GUILD_SRL", g.srl }, { "NAME", g.name }, { "HUNTING_POINT", g.huntingPoint }, { "SCORE", g.dungeonScore } } },
+				{ "GUILD_DUNGEON_PROGRESS_INFO", new Dictionary<string, object> { { "PROGRESS_DUNGEON_ID", r.account.guildDungeonProgress }, { "LAST_DATE", Time(r.account.guildDungeonLastDate) } } },
+				{ "CLEAR_LIST", Members(g).Select(m => (object)GuildDungeonMember(m)).ToList() },
+			};
+			GuildDungeonTeam(r.account, answer);
+			return answer;
+		}
+
+		/// <summary>
+		/// The team for the guild dungeon: six hero serials (-1 empty), the account's own. A hero new to the
+		/// dungeon starts at its table hp.
+		/// </summary>
+		[Target("setGuildDungeonCharacterSlot")]
+		Dictionary<string, object> SetGuildDungeonCharacterSlot(Request r)
+		{
+			GuildState g = GuildOf(r.account);
+			if (g == null)
+			{
+				return Error(r.account == null ? ErrNoAccount : ErrNoGuild);
+			}
+			long[] slots;
+			try
+			{
+				slots = System.Text.Json.JsonSerializer.Deserialize<long[]>(r["slots"]);
+			}
+			catch (System.Text.Json.JsonException)
+			{
+				return Error(ErrUnknownTarget);
+			}
+			if (slots == null || slots.Length != 6 || slots.Any(s => s != -1 && !r.account.characters.Any(c => c.srl == s)))
+			{
+				return Error(ErrUnknownTarget);
+			}
+			GuildDungeonSeason(r.account, g);
+			// A season's team counts every hero placed in it (mercenarydungeon_max_char at most).
+			if (r.account.guildDungeonHeroes.Keys.Union(slots.Where(s => s != -1)).Count() > data.Balance("mercenarydungeon_max_char"))
+			{
+				return Error(ErrGuildDungeonTeam);
+			}
+			r.account.guildDungeonSlots = slots;
+			foreach (long srl in slots.Where(s => s != -1 && !r.account.guildDungeonHeroes.ContainsKey(s)))
+			{
+				int id = r.account.characters.First(c => c.srl == srl).id;
+				r.account.guildDungeonHeroes[srl] = new GuildDungeonHero { hp = Cell(data.Table("CharacterInfo.txt").FirstOrDefault(x => x["character_id"] == id.ToString()), "hp") };
+			}
+			Dictionary<string, object> answer = new Dictionary<string, object>();
+			GuildDungeonTeam(r.account, answer);
+			return answer;
+		}
+
+		/// <summary>Starts the battle of the account's current stage, with at least one living hero placed.</summary>
+		[Target("startUserGuildDungeon")]
+		Dictionary<string, object> StartUserGuildDungeon(Request r)
+		{
+			GuildState g = GuildOf(r.account);
+			if (g == null)
+			{
+				return Error(r.account == null ? ErrNoAccount : ErrNoGuild);
+			}
+			GuildDungeonSeason(r.account, g);
+			int id = r.Int("dungeonId");
+			if (id != r.account.guildDungeonProgress || GuildDungeonRow(id) == null)
+			{
+				return Error(ErrGuildDungeonStage);
+			}
+			if (!r.account.guildDungeonSlots.Any(s => s != -1 && r.account.guildDungeonHeroes.TryGetValue(s, out GuildDungeonHero h) && !h.dead))
+			{
+				return Error(ErrGuildDungeonTeam);
+			}
+			r.account.guildDungeonBattle = id;
+			r.account.guildDungeonLastDate = DateTime.Now;
+			return new Dictionary<string, object>();
+		}
+
+		/// <summary>
+		/// The end of a guild dungeon battle: the heroes keep the hp and deaths reported, the score counts
+		/// for the account and the guild; a win clears the stage, for its hunting_point, guild_exp and
+		/// guild_point (GUILD_POINT, added to the account).
+		/// </summary>
+		[Target("userGuildDungeonResult")]
+		Dictionary<string, object> UserGuildDungeonResult(Request r)
+		{
+			GuildState g = GuildOf(r.account);
+			if (g == null)
+			{
+				return Error(r.account == null ? ErrNoAccount : ErrNoGuild);
+			}
+			Account a = r.account;
+			Dictionary<string, string> row = GuildDungeonRow(a.guildDungeonBattle);
+			if (row == null)
+			{
+				return Error(ErrGuildDungeonBattle);
+			}
+			a.guildDungeonBattle = 0;
+			long[] srls;
+			int[] hps, dead;
+			try
+			{
+				srls = System.Text.Json.JsonSerializer.Deserialize<long[]>(r["srl"]) ?? new long[0];
+				hps = System.Text.Json.JsonSerializer.Deserialize<int[]>(r["hp"]) ?? new int[0];
+				dead = System.Text.Json.JsonSerializer.Deserialize<int[]>(r["dead"]) ?? new int[0];
+			}
+			catch (System.Text.Json.JsonException)
+			{
+				return Error(ErrUnknownTarget);
+			}
+			for (int i = 0; i < srls.Length && i < hps.Length && i < dead.Length; i++)
+			{
+				GuildDungeonHero h;
+				if (a.guildDungeonHeroes.TryGetValue(srls[i], out h))
+				{
+					h.hp = hps[i];
+					h.joined = true;
+					if (dead[i] == 1 && !h.dead)
+					{
+						h.dead = true;
+						h.deadTime = DateTime.Now;
+					}
+				}
+			}
+			int score = Math.Max(0, r.Int("score"));
+			a.guildDungeonScore += score;
+			g.dungeonScore += score;
+			Dictionary<string, object> answer = new Dictionary<string, object>();
+			if (r.Int("win") == 1)
+			{
+				a.guildDungeonProgress++;
+				g.huntingPoint += Cell(row, "hunting_point");
+				AddGuildExp(g, Cell(row, "guild_exp"));
+				a.contributiveness += Cell(row, "guild_exp");
+				a.weekContributiveness += Cell(row, "guild_exp");
+				a.guildPoint += Cell(row, "guild_point");
+				answer["GUILD_POINT"] = Cell(row, "guild_point");
+			}
+			return answer;
+		}
+
+		/// <summary>The guild's members by this season's guild dungeon score.</summary>
+		[Target("getGuildDungeonUserList")]
+		Dictionary<string, object> GetGuildDungeonUserList(Request r)
+		{
+			GuildState g = GuildOf(r.account);
+			if (g == null)
+			{
+				return Error(r.account == null ? ErrNoAccount : ErrNoGuild);
+			}
+			return new Dictionary<string, object>
+			{
+				{ "USER_LIST", Members(g).Select(m => GuildDungeonMember(m)).OrderByDescending(m => (int)m["SCORE"]).Select(m => (object)m).ToList() },
+			};
+		}
+
+		/// <summary>The guilds by this season's guild dungeon score.</summary>
+		[Target("getGuildDungeonGuildList")]
+		Dictionary<string, object> GetGuildDungeonGuildList(Request r)
+		{
+			return new Dictionary<string, object>
+			{
+				{ "GUILD_LIST", Guilds().Select(o => new Dictionary<string, object> { { "SRL", o.srl }, { "NAME", o.name }, { "SCORE", o.dungeonSeason == Season() ? o.dungeonScore : 0 } })
+					.OrderByDescending(o => (int)o["SCORE"]).Select(o => (object)o).ToList() },
+			};
+		}
+
+		/// <summary>The members who cleared the stage (their progress is past it).</summary>
+		[Target("getGuildDungeonClearUserList")]
+		Dictionary<string, object> GetGuildDungeonClearUserList(Request r)
+		{
+			GuildState g = GuildOf(r.account);
+			if (g == null)
+			{
+				return Error(r.account == null ? ErrNoAccount : ErrNoGuild);
+			}
+			int id = r.Int("dungeonId");
+			return new Dictionary<string, object>
+			{
+				{ "CLEAR_LIST", Members(g).Where(m => m.guildDungeonSeason == Season() && m.guildDungeonProgress > id).Select(m => (object)GuildDungeonMember(m)).ToList() },
 			};
 		}
 	}

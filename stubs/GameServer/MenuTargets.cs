@@ -101,8 +101,8 @@ namespace GameServer
 		/// <summary>The coupon events this server runs: a one-code welcome coupon and a many-code gift coupon.</summary>
 		public readonly List<CouponEventInfo> couponEvents = new List<CouponEventInfo>
 		{
-			new CouponEventInfo { srl = 1, type = 6, name = "Welcome coupon", desc = "Enter your welcome code.", codes = { "WELCOME", "HELLO" }, rewards = { new[] { 2, 100, 1 }, new[] { 1, 5000, 1 } } },
-			new CouponEventInfo { srl = 2, type = 9, name = "Gift coupons", desc = "Each gift code once.", codes = { "GIFT1", "GIFT2" }, rewards = { new[] { 4, 10000, 3 } } },
+			new CouponEventInfo { srl = 2, type = 6, name = "Welcome coupon", desc = "Enter your welcome code.", codes = { "WELCOME", "HELLO" }, rewards = { new[] { 2, 100, 1 }, new[] { 1, 5000, 1 } } },
+			new CouponEventInfo { srl = 1, type = 9, name = "Gift coupons", desc = "Each gift code once.", codes = { "GIFT1", "GIFT2" }, rewards = { new[] { 4, 10000, 3 } } },
 		};
 
 		/// <summary>The MainmenuReward row of the key, null if the table has none.</summary>

@@ -17,6 +17,19 @@ namespace GameServer
 		/// <summary>Entries of the limited bases today, and the day they count for.</summary>
 		public int pveEnterCount;
 		public DateTime pveEnterDay;
+		/// <summary>Ancient war zone: the frontier (dungeon id * 100 + stage entered, 0 before its first stage), a replay of a cleared dungeon (the same, 0 for none), the cleared dungeons and today's as bits (dungeon id - 1), the resets bought today.</summary>
+		public int dungeonProgress = 100;
+		public int clrDungeonProgress;
+		public int clearedDungeon;
+		public int todayClearDungeon;
+		public int resetDungeon;
+		public DateTime dungeonDay;
+		/// <summary>Infinity tower: the highest level cleared, the team power of each clear, today's battles and ticket resets.</summary>
+		public int towerClearLevel;
+		public Dictionary<int, int> towerClearPower = new Dictionary<int, int>();
+		public int towerUsed;
+		public int towerResets;
+		public DateTime towerDay;
 	}
 
 	public partial class GameServer
@@ -139,17 +152,15 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The result of a started battle: a win credits user exp and each team hero's exp (ten a spent AP),
-		/// grants the rewards (silver into SILVER, the others as RANDOM_REWARD) and keeps the best score and
-		/// grade; a loss only ends the battle.
+		/// The result of a started battle: a win credits the exp to the user and each team hero and grants
+		/// the rewards (silver into SILVER, the others as RANDOM_REWARD); a loss only ends the battle.
 		/// </summary>
-		Dictionary<string, object> BattleResult(Account a, int ap, IEnumerable<int[]> rewards, bool win)
+		Dictionary<string, object> BattleResult(Account a, int gain, IEnumerable<int[]> rewards, bool win)
 		{
 			a.battleBase = 0;
 			Dictionary<string, object> answer = new Dictionary<string, object>();
 			if (win)
 			{
-				int gain = ap * 10;
 				a.exp += gain;
 				List<object> exps = new List<object>();
 				foreach (long srl in a.slots[a.activeUnit].Where(s => s > 0))
@@ -203,7 +214,8 @@ namespace GameServer
 			}
 			IEnumerable<int[]> rewards = new[] { "display_reward", "display_reward1", "display_reward2", "display_reward3" }
 				.Select(k => new[] { Cell(pveBase, k + "_type"), Cell(pveBase, k + "_value"), 1 });
-			return BattleResult(a, Cell(pveBase, "ap"), rewards, win);
+			// Ten exp a spent AP.
+			return BattleResult(a, Cell(pveBase, "ap") * 10, rewards, win);
 		}
 
 		/// <summary>Giving up ends the started battle with nothing credited.</summary>
@@ -247,6 +259,370 @@ namespace GameServer
 			}
 			a.crystal -= cost;
 			return new Dictionary<string, object> { { "CRYSTAL", a.crystal } };
+		}
+
+		Dictionary<string, string> DungeonStage(int dungeonId, int stage)
+		{
+			return data.Table("DungeonStageInfo.txt").FirstOrDefault(row => Cell(row, "dungeon_id") == dungeonId && Cell(row, "stage_index") == stage);
+		}
+
+		/// <summary>The dungeon progress as the login's DUNGEON_INFO and getDungeonInfo give it; today's clears and resets start over each day.</summary>
+		public Dictionary<string, object> DungeonInfo(Account a)
+		{
+			if (a.dungeonDay != DateTime.Today)
+			{
+				a.dungeonDay = DateTime.Today;
+				a.clearedDungeon |= a.todayClearDungeon;
+				a.todayClearDungeon = 0;
+				a.resetDungeon = 0;
+			}
+			return new Dictionary<string, object>
+			{
+				{ "DUNGEON_PROGRESS", a.dungeonProgress }, { "CLR_DUNGEON_PROGRESS", a.clrDungeonProgress }, { "CLEARED_DUNGEON", a.clearedDungeon },
+				{ "TODAY_CLEAR_DUNGEON", a.todayClearDungeon }, { "COOLTIME_COUNT", 0 }, { "LAST_DATE", Time(a.dungeonDay) },
+			};
+		}
+
+		[Target("getDungeonInfo")]
+		Dictionary<string, object> GetDungeonInfo(Request r)
+		{
+			return r.account == null ? Error(ErrNoAccount) : DungeonInfo(r.account);
+		}
+
+		/// <summary>
+		/// Enters a dungeon at its first stage: the frontier dungeon (DUNGEON_PROGRESS), or a replay of one
+		/// cleared before today (CLR_DUNGEON_PROGRESS); a dungeon cleared today waits for a reset.
+		/// </summary>
+		[Target("enterUserDungeon")]
+		Dictionary<string, object> EnterUserDungeon(Request r)
+		{
+			Account a = r.account;
+			if (a == null)
+			{
+				return Error(ErrNoAccount);
+			}
+			DungeonInfo(a);
+			int id = r.Int("dungeonId");
+			if (DungeonStage(id, 1) == null)
+			{
+				return Error(ErrUnknownTarget);
+			}
+			if (id == a.dungeonProgress / 100)
+			{
+				a.dungeonProgress = Math.Max(a.dungeonProgress, id * 100 + 1);
+				return new Dictionary<string, object> { { "DUNGEON_PROGRESS", a.dungeonProgress } };
+			}
+			int bit = 1 << (id - 1);
+			if ((a.clearedDungeon & bit) == 0 || (a.todayClearDungeon & bit) != 0 || a.clrDungeonProgress / 100 != 0 && a.clrDungeonProgress / 100 != id)
+			{
+				return Error(ErrBaseLocked);
+			}
+			a.clrDungeonProgress = Math.Max(a.clrDungeonProgress, id * 100 + 1);
+			return new Dictionary<string, object> { { "CLR_DUNGEON_PROGRESS", a.clrDungeonProgress } };
+		}
+
+		/// <summary>Replays a dungeon cleared today for dungeon_count_crystal crystals.</summary>
+		[Target("reenterUserDungeonByCrystal")]
+		Dictionary<string, object> ReenterUserDungeonByCrystal(Request r)
+		{
+			Account a = r.account;
+			if (a == null)
+			{
+				return Error(ErrNoAccount);
+			}
+			int id = r.Int("dungeonId");
+			int cost = data.Balance("dungeon_count_crystal");
+			if (DungeonStage(id, 1) == null || ((a.clearedDungeon | a.todayClearDungeon) & (1 << (id - 1))) == 0 || a.clrDungeonProgress != 0)
+			{
+				return Error(ErrBaseLocked);
+			}
+			if (a.crystal < cost)
+			{
+				return Error(ErrCrystalLack);
+			}
+			a.crystal -= cost;
+			a.clrDungeonProgress = id * 100 + 1;
+			return new Dictionary<string, object> { { "CRYSTAL_COUNT", a.crystal }, { "CLR_DUNGEON_PROGRESS", a.clrDungeonProgress } };
+		}
+
+		/// <summary>Gives up the replay in progress for dungeon_giveup_crystal crystals.</summary>
+		[Target("giveupDungeon")]
+		Dictionary<string, object> GiveupDungeon(Request r)
+		{
+			Account a = r.account;
+			if (a == null)
+			{
+				return Error(ErrNoAccount);
+			}
+			int cost = data.Balance("dungeon_giveup_crystal");
+			if (a.crystal < cost)
+			{
+				return Error(ErrCrystalLack);
+			}
+			a.crystal -= cost;
+			a.clrDungeonProgress = 0;
+			return new Dictionary<string, object> { { "CRYSTAL_COUNT", a.crystal } };
+		}
+
+		/// <summary>Today's clears count as before today again, for dungeon_count_reset_crystal_N (N the reset bought, 10 past the fifth); the VIP row's reward_dungeon_reset caps them.</summary>
+		[Target("dungeonResetByCrystal")]
+		Dictionary<string, object> DungeonResetByCrystal(Request r)
+		{
+			Account a = r.account;
+			if (a == null)
+			{
+				return Error(ErrNoAccount);
+			}
+			DungeonInfo(a);
+			int next = a.resetDungeon + 1 <= 5 ? a.resetDungeon + 1 : 10;
+			int cost = data.Balance("dungeon_count_reset_crystal_" + next);
+			if (a.resetDungeon >= Cell(VipRow(a), "reward_dungeon_reset"))
+			{
+				return Error(ErrBaseLocked);
+			}
+			if (a.crystal < cost)
+			{
+				return Error(ErrCrystalLack);
+			}
+			a.crystal -= cost;
+			a.resetDungeon++;
+			a.clearedDungeon |= a.todayClearDungeon;
+			a.todayClearDungeon = 0;
+			return new Dictionary<string, object> { { "RESET_DUNGEON", a.resetDungeon }, { "CRYSTAL", a.crystal } };
+		}
+
+		/// <summary>
+		/// Starts the stage the dungeon run stands at; a dungeon cleared before costs no AP. A quick battle
+		/// (isAuto) is paid with the VIP row's reward_quickbattle_crystal crystals.
+		/// </summary>
+		[Target("startUserDungeon")]
+		Dictionary<string, object> StartUserDungeon(Request r)
+		{
+			Account a = r.account;
+			if (a == null)
+			{
+				return Error(ErrNoAccount);
+			}
+			int id = r.Int("dungeonId"), stage = r.Int("dungeonStage");
+			Dictionary<string, string> row = DungeonStage(id, stage);
+			int at = a.dungeonProgress / 100 == id ? a.dungeonProgress : a.clrDungeonProgress / 100 == id ? a.clrDungeonProgress : 0;
+			if (row == null || at != id * 100 + stage)
+			{
+				return Error(ErrBaseLocked);
+			}
+			int crystal = r.Int("isAuto") == 1 ? Cell(VipRow(a), "reward_quickbattle_crystal") : 0;
+			if (r.Int("isAuto") == 1 && r.Int("byCrystal") != 1)
+			{
+				return Error(ErrUnknownTarget);
+			}
+			if (a.crystal < crystal)
+			{
+				return Error(ErrCrystalLack);
+			}
+			bool cleared = ((a.clearedDungeon | a.todayClearDungeon) & (1 << (id - 1))) != 0;
+			Dictionary<string, object> answer = StartBattle(r, cleared ? 0 : Cell(row, "ap"), at);
+			if (!answer.ContainsKey("ERROR") && crystal > 0)
+			{
+				a.crystal -= crystal;
+				answer["CRYSTAL"] = a.crystal;
+			}
+			answer["RENTAL_MERCENARY_SUCCESS"] = false;
+			return answer;
+		}
+
+		/// <summary>
+		/// The result of the started stage (a quick battle sends no win and is won): a win grants the stage's
+		/// silver, exp and rewards and moves the run on; the last stage clears the dungeon (today's bit, and
+		/// the frontier moves to the next dungeon) and ends the run. DUNGEON_REWARD_RESULT lists the rewards.
+		/// </summary>
+		[Target("userDungeonResult")]
+		Dictionary<string, object> UserDungeonResult(Request r)
+		{
+			Account a = r.account;
+			if (a == null)
+			{
+				return Error(ErrNoAccount);
+			}
+			int id = r.Int("dungeonId"), stage = r.Int("dungeonStage");
+			Dictionary<string, string> row = DungeonStage(id, stage);
+			if (row == null || a.battleBase != id * 100 + stage)
+			{
+				return Error(ErrNoBattle);
+			}
+			bool win = !r.form.ContainsKey("win") || r.Int("win") == 1;
+			bool frontier = a.dungeonProgress == id * 100 + stage;
+			List<int[]> rewards = Enumerable.Range(1, 4).Select(i => new[] { Cell(row, "reward" + i + "_type"), Cell(row, "reward" + i + "_value"), 1 }).ToList();
+			rewards.Add(new[] { 1, Cell(row, "reward_money"), 1 });
+			Dictionary<string, object> answer = BattleResult(a, Cell(row, "reward_exp"), rewards, win);
+			bool clear = false;
+			if (win)
+			{
+				clear = DungeonStage(id, stage + 1) == null;
+				if (clear)
+				{
+					a.todayClearDungeon |= 1 << (id - 1);
+					if (frontier)
+					{
+						a.dungeonProgress = DungeonStage(id + 1, 1) != null ? (id + 1) * 100 : a.dungeonProgress;
+					}
+					else
+					{
+						a.clrDungeonProgress = 0;
+					}
+				}
+				else if (frontier)
+				{
+					a.dungeonProgress++;
+				}
+				else
+				{
+					a.clrDungeonProgress++;
+				}
+			}
+			answer[frontier ? "DUNGEON_PROGRESS" : "CLR_DUNGEON_PROGRESS"] = frontier ? a.dungeonProgress : a.clrDungeonProgress;
+			answer["TODAY_CLEAR_DUNGEON"] = a.todayClearDungeon;
+			answer["CLEAR_DUNGEON"] = clear;
+			answer["TRYCLEAR"] = clear;
+			answer["DUNGEON_REWARD_RESULT"] = new Dictionary<string, object>
+			{
+				{ "DUNGEON_REWARD", win ? rewards.Where(x => x[0] > 0 && x[1] > 0).Select(x => (object)new Dictionary<string, object> { { "TYPE", x[0] }, { "VALUE", x[1] } }).ToList() : new List<object>() },
+			};
+			return answer;
+		}
+
+		/// <summary>The battle mark of a tower level (the started battle is its level plus this).</summary>
+		const int TowerBattle = 900000;
+		/// <summary>Crystals of a tower ticket reset (the VIP row's reward_InfinityTower_reset counts the resets a day).</summary>
+		public const int TowerResetCrystal = 10;
+		/// <summary>ERROR: no reset left today at the account's VIP level.</summary>
+		public const int ErrNoReset = 504;
+
+		/// <summary>The tower's daily tickets (infinityTowerInfo.ticketCountPerDay of the game's asset).</summary>
+		const int TowerTicketsPerDay = 3;
+
+		Dictionary<string, string> TowerLevel(int level)
+		{
+			return data.Table("InfinityTowerInfo.txt").FirstOrDefault(row => Cell(row, "level") == level);
+		}
+
+		/// <summary>Today's tower battles (they start over each day).</summary>
+		static int TowerUsed(Account a)
+		{
+			if (a.towerDay != DateTime.Today)
+			{
+				a.towerDay = DateTime.Today;
+				a.towerUsed = 0;
+				a.towerResets = 0;
+			}
+			return a.towerUsed;
+		}
+
+		/// <summary>
+		/// The account's clear level and battles today, and per level (from 0, the tower as a whole) the
+		/// players who cleared it with the lowest and mean team power of their clears.
+		/// </summary>
+		[Target("infinityTower/stats")]
+		Dictionary<string, object> InfinityTowerStats(Request r)
+		{
+			if (r.account == null)
+			{
+				return Error(ErrNoAccount);
+			}
+			List<object> stats = new List<object>();
+			foreach (Dictionary<string, string> row in data.Table("InfinityTowerInfo.txt"))
+			{
+				int level = Cell(row, "level");
+				List<Account> clear = accounts.Values.Where(o => level == 0 ? o.towerClearLevel > 0 : o.towerClearPower.ContainsKey(level)).ToList();
+				Account min = clear.OrderBy(o => level == 0 ? 0 : o.towerClearPower[level]).FirstOrDefault();
+				stats.Add(new Dictionary<string, object>
+				{
+					{ "CLEAR_USER_COUNT", clear.Count },
+					{ "TEAM_POWER_MIN", min == null || level == 0 ? 0 : min.towerClearPower[level] },
+					{ "TEAM_POWER_AVG", clear.Count == 0 || level == 0 ? 0 : (int)clear.Average(o => o.towerClearPower[level]) },
+					{ "TEAM_POWER_MIN_NAME", min == null || level == 0 ? string.Empty : min.name },
+				});
+			}
+			return new Dictionary<string, object>
+			{
+				{ "CLEAR_LEVEL", r.account.towerClearLevel }, { "INFINITY_TOWER_TODAY_BATTLE_COUNT", TowerUsed(r.account) }, { "STATS", stats },
+			};
+		}
+
+		/// <summary>Spends a daily ticket on a level open to the account (cleared, or the next one) and starts its battle.</summary>
+		[Target("infinityTower/enter")]
+		Dictionary<string, object> InfinityTowerEnter(Request r)
+		{
+			Account a = r.account;
+			if (a == null)
+			{
+				return Error(ErrNoAccount);
+			}
+			int level = r.Int("level");
+			if (level < 1 || TowerLevel(level) == null || level > a.towerClearLevel + 1)
+			{
+				return Error(ErrBaseLocked);
+			}
+			if (TowerUsed(a) >= TowerTicketsPerDay)
+			{
+				return Error(ErrNoReset);
+			}
+			a.towerUsed++;
+			a.battleBase = TowerBattle + level;
+			return new Dictionary<string, object> { { "INFINITY_TOWER_TODAY_BATTLE_COUNT", a.towerUsed } };
+		}
+
+		/// <summary>
+		/// The result of a tower level: a win grants the level's reward (and its first-clear reward the first
+		/// time), and a first clear raises the clear level and keeps the team power for the stats.
+		/// </summary>
+		[Target("infinityTower/clear")]
+		Dictionary<string, object> InfinityTowerClear(Request r)
+		{
+			Account a = r.account;
+			if (a == null)
+			{
+				return Error(ErrNoAccount);
+			}
+			// The form names no level: it is the one entered.
+			int level = a.battleBase - TowerBattle;
+			Dictionary<string, string> row = a.battleBase > TowerBattle ? TowerLevel(level) : null;
+			if (row == null)
+			{
+				return Error(ErrNoBattle);
+			}
+			bool win = r.Int("win") == 1;
+			List<int[]> rewards = new List<int[]> { new[] { Cell(row, "reward1_type"), Cell(row, "reward1_value"), Cell(row, "reward1_count") } };
+			if (win && level > a.towerClearLevel)
+			{
+				rewards.Add(new[] { Cell(row, "first_reward1_type"), Cell(row, "first_reward1_value"), Cell(row, "first_reward1_count") });
+				a.towerClearLevel = level;
+				a.towerClearPower[level] = r.Int("myteampower");
+			}
+			return BattleResult(a, 0, rewards, win);
+		}
+
+		/// <summary>Buys back today's tickets for TowerResetCrystal crystals, as many times a day as the VIP row's reward_InfinityTower_reset.</summary>
+		[Target("infinityTower/resetTicket")]
+		Dictionary<string, object> InfinityTowerResetTicket(Request r)
+		{
+			Account a = r.account;
+			if (a == null)
+			{
+				return Error(ErrNoAccount);
+			}
+			TowerUsed(a);
+			if (a.towerResets >= Cell(VipRow(a), "reward_InfinityTower_reset"))
+			{
+				return Error(ErrNoReset);
+			}
+			if (a.crystal < TowerResetCrystal)
+			{
+				return Error(ErrCrystalLack);
+			}
+			a.crystal -= TowerResetCrystal;
+			a.towerResets++;
+			a.towerUsed = 0;
+			return new Dictionary<string, object> { { "INFINITY_TOWER_TODAY_BATTLE_COUNT", a.towerUsed }, { "CRYSTAL", a.crystal } };
 		}
 
 		/// <summary>Entries of the limited bases left today.</summary>

@@ -28,6 +28,8 @@ namespace GameServer
 		public DateTime passLastSpecial;
 		public int passDays;
 		public int passSpecialDays;
+		/// <summary>Package event product id -> times bought.</summary>
+		public Dictionary<int, int> packagesBought = new Dictionary<int, int>();
 
 		/// <summary>Today's crystal to silver exchanges, started over on a new day.</summary>
 		public int ExchangeToday()
@@ -69,13 +71,17 @@ namespace GameServer
 		/// <summary>ERROR answered when the monthly pass is still held (buying) or not held (claiming).</summary>
 		public const int ErrPassHeld = 516;
 
-		const int CategoryCrystal = 0, CategorySilver = 1, CategoryGuild = 6, CategoryArena = 8;
+		const int CategoryGuild = 6, CategoryArena = 8;
 		const int SaleSilver = 0, SaleCrystal = 1, SaleCash = 2, SaleHonor = 3, SaleGuild = 4, SaleArena = 5;
 		const int ItemAp = 0, ItemRevival = 1, ItemStone = 2, ItemMoney = 3, ItemCrystal = 6, ItemStrengthStone = 8, ItemMonthlyPass = 14;
 
 		/// <summary>The sale event this server runs: a bonus (gift type, value, count) in the gift box for each product bought.</summary>
 		public readonly Dictionary<int, int[]> saleRewards = new Dictionary<int, int[]> { { 31, new[] { 1, 500, 1 } } };
 		public const long SaleEventSrl = 1;
+		/// <summary>Whether the package event (packageProducts, each bought once) runs; off unless turned on.</summary>
+		public bool packageEventOpen;
+		public readonly int[] packageProducts = { 91, 92, 93 };
+		public const long PackageEventSrl = 2;
 
 		Dictionary<string, string> Product(int productId)
 		{
@@ -109,6 +115,49 @@ namespace GameServer
 			};
 		}
 
+		/// <summary>The package event as login and the purchase answers carry it (PACKAGEITEM), with what the account bought.</summary>
+		List<object> PackageEventList(Account a)
+		{
+			if (!packageEventOpen)
+			{
+				return new List<object>();
+			}
+			Dictionary<string, object> info = new Dictionary<string, object>
+			{
+				{ "EVENT_SRL", PackageEventSrl }, { "PACKAGE_TYPE", 1 }, { "USE_POPUP", 0 }, { "IMAGE_URL", url + "bundles/Android/PackageEvent_Img.png" },
+			};
+			for (int i = 0; i < packageProducts.Length; i++)
+			{
+				info["PRODUCT_ID_" + (i + 1)] = packageProducts[i];
+				info["BUY_COUNT_" + (i + 1)] = 1;
+			}
+			DateTime today = DateTime.Today;
+			return new List<object>
+			{
+				new Dictionary<string, object>
+				{
+					{ "EVENT_NAME", "Packages" }, { "START_DATE", Time(today) }, { "END_DATE", Time(today.AddDays(7)) }, { "CYCLE", 0 },
+					{ "START_TIME", "00:00:00" }, { "END_TIME", "23:59:59" }, { "GIFT_MSG", "Packages" }, { "PACKAGEITEM_INFOS", info },
+					{ "USER_PACKAGE_EVENT_INFO", a.packagesBought.Select(b => (object)new Dictionary<string, object> { { "EVENT_SRL", PackageEventSrl }, { "EVENT_SUB_TYPE", b.Key }, { "EVENTCOUNT", b.Value } }).ToList() },
+				},
+			};
+		}
+
+		/// <summary>Refuses a package product already bought (null when it may be bought), else counts the purchase.</summary>
+		Dictionary<string, object> BuyPackage(Account a, int productId)
+		{
+			if (!packageProducts.Contains(productId))
+			{
+				return null;
+			}
+			if (!packageEventOpen || a.packagesBought.ContainsKey(productId))
+			{
+				return Error(ErrSoldOut);
+			}
+			a.packagesBought[productId] = 1;
+			return null;
+		}
+
 		/// <summary>The monthly pass as the game's LoadMonthlyFixedAmountInfo reads it, with the crystal total.</summary>
 		static Dictionary<string, object> PassInfo(Account a)
 		{
@@ -129,6 +178,7 @@ namespace GameServer
 			{
 				((Dictionary<string, object>)user)["EXCHANGE_SILVER"] = a.ExchangeToday();
 				answer["SALE_EVENT"] = SaleEventList();
+				answer["PACKAGEITEM"] = PackageEventList(a);
 				if (a.passEnd != default(DateTime))
 				{
 					answer["MONTHLY_FIXED_AMOUNT"] = PassInfo(a);
@@ -158,8 +208,8 @@ namespace GameServer
 		/// <summary>
 		/// Buys an item shop product (product_id) with silver, crystals, honor, guild or arena points:
 		/// refused for a store product, too little of the currency, or a guild/arena product already
-		/// bought since the shop's reset. Answers each currency's change as *_COST (a silver product
-		/// has a negative SILVER_COST), the item (ITEM, or RECOVERY_AP for AP) and the sale bonus.
+		/// bought since the shop's reset. Answers what each currency cost (*_COST), the item (ITEM, or
+		/// RECOVERY_AP for AP; a silver pouch is its silver) and the sale bonus.
 		/// </summary>
 		[Target("buyItem")]
 		Dictionary<string, object> BuyItem(Request r)
@@ -172,7 +222,7 @@ namespace GameServer
 			Account a = r.account;
 			int id = Cell(p, "product_id"), price = Cell(p, "price"), guage = Cell(p, "guage"), category = Cell(p, "category_id");
 			Dictionary<int, DateTime> bought = category == CategoryGuild ? a.guildShopBought : category == CategoryArena ? a.arenaShopBought : null;
-			if (bought != null && bought.ContainsKey(id))
+			if (bought != null && bought.ContainsKey(id) || packageProducts.Contains(id) && (!packageEventOpen || a.packagesBought.ContainsKey(id)))
 			{
 				return Error(ErrSoldOut);
 			}
@@ -210,14 +260,10 @@ namespace GameServer
 				default:
 					return Error(ErrUnknownTarget);
 			}
+			BuyPackage(a, id);
 
 			Dictionary<string, string> item = ItemRow(Cell(p, "item_id"));
-			if (item == null && category == CategorySilver)
-			{
-				a.silver += guage;
-				answer["SILVER_COST"] = (int)answer["SILVER_COST"] - guage;
-			}
-			else if (item != null && Cell(item, "item_type") == ItemAp)
+			if (item != null && Cell(item, "item_type") == ItemAp)
 			{
 				a.ap += Cell(item, "param1") * guage;
 				answer["RECOVERY_AP"] = new Dictionary<string, object> { { "AP", a.ap }, { "AP_UPDATED_TIME", new DateTimeOffset(a.apUpdated).ToUnixTimeMilliseconds() } };
@@ -241,6 +287,7 @@ namespace GameServer
 			}
 			answer["NEW_GIFT_BOX"] = a.gifts.Count > 0 ? 1 : 0;
 			answer["SALE_EVENT"] = SaleEventList();
+			answer["PACKAGEITEM"] = PackageEventList(a);
 			return answer;
 		}
 
@@ -407,6 +454,12 @@ namespace GameServer
 			{
 				return answer;
 			}
+			Dictionary<string, object> soldOut = BuyPackage(a, Cell(p, "product_id"));
+			if (soldOut != null)
+			{
+				return soldOut;
+			}
+			answer["PACKAGEITEM"] = PackageEventList(a);
 			Dictionary<string, string> item = ItemRow(Cell(p, "item_id"));
 			if (item != null && Cell(item, "item_type") == ItemMonthlyPass)
 			{
@@ -422,21 +475,22 @@ namespace GameServer
 				a.crystalPaid += Cell(card, "immediate_reward_crystal");
 				answer["MONTHLY_FIXED_AMOUNT"] = PassInfo(a);
 			}
-			else if (item != null)
+			else if (item != null && Cell(item, "item_type") != ItemCrystal)
 			{
 				GiveItem(a, item, Cell(p, "guage"));
 				answer["ITEM"] = new Dictionary<string, object> { { "ITEM_ID", Cell(item, "item_id") }, { "ITEM_CNT", Cell(p, "guage") } };
 			}
 			else
 			{
+				int crystals = Cell(item, "param1");
 				if (a.orders.Count == 0)
 				{
 					answer["FIRST_IAP"] = Cell(p, "price");
 				}
-				a.crystal += Cell(p, "guage");
-				a.crystalPaid += Cell(p, "guage");
-				a.vipPoint += Cell(p, "guage");
-				answer["crystal"] = Cell(p, "guage");
+				a.crystal += crystals;
+				a.crystalPaid += crystals;
+				a.vipPoint += crystals;
+				answer["crystal"] = crystals;
 				answer["VIP_POINT"] = a.vipPoint;
 			}
 			a.orders.Add(orderId);

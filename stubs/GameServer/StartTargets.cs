@@ -87,7 +87,8 @@ namespace GameServer
 		[Target("recommenduser")]
 		Dictionary<string, object> RecommendUser(Request r)
 		{
-			Account referrer = FindByName(r["name"]);
+			// The referrer's name, or the invite code (INVITE_CODE) the invitation carried.
+			Account referrer = FindByName(r["name"]) ?? accounts.Values.FirstOrDefault(a => a.gsn.ToString("X") == r["name"]);
 			if (r.account == null || referrer == null || referrer == r.account)
 			{
 				return Error(ErrNoAccount);
@@ -185,16 +186,7 @@ namespace GameServer
 				{ "ACTIVE_UNIT", a.activeUnit }, { "DEFENSE_UNIT", a.defenseUnit },
 				{ "GUILD_POINT", a.guildPoint }, { "ARENA_POINT", a.arenaPoint },
 			};
-			Dictionary<string, object> building = new Dictionary<string, object>
-			{
-				{ "TAX_STORAGE_LEVEL", 1 }, { "TAX_STORAGE_SILVER", 0 }, { "MERCENARY", 0 },
-				{ "TAX_STORAGE_UPDATED_TIME", string.Empty }, { "DEFENSE_TOWER_UPDATED_TIME", string.Empty },
-			};
-			for (int i = 0; i < 6; i++)
-			{
-				building["DEFENSE_TOWER_LEVEL_" + i] = 0;
-				building["DEFENSE_TOWER_DURABILITY_" + i] = 0;
-			}
+			Dictionary<string, object> building = BuildingInfo(a);
 			return new Dictionary<string, object>
 			{
 				{ "GRS_KEY", Guid.NewGuid().ToString("N") },
@@ -214,12 +206,7 @@ namespace GameServer
 				{ "DAILY_QUEST", DailyQuests(a) },
 				{ "COUPON_EVENT", CouponEventList() },
 				{ "LOGIN_REWARD_EVENT", LoginRewardEvent(a) }, { "CUSTOM_EVENT", CustomEventList() }, { "MONSTER_HUNTING_EVENT", MonsterHuntingEvent() },
-				{ "DUNGEON_INFO", new Dictionary<string, object>
-					{
-						{ "DUNGEON_PROGRESS", 0 }, { "CLR_DUNGEON_PROGRESS", 0 }, { "CLEARED_DUNGEON", 0 }, { "TODAY_CLEAR_DUNGEON", 0 },
-						{ "COOLTIME_COUNT", 0 }, { "LAST_DATE", Time(now) },
-					}
-				},
+				{ "DUNGEON_INFO", DungeonInfo(a) },
 				{ "GAME_SETUP", gameDbVersionKeys.Select(k => (object)new Dictionary<string, object> { { "NAME", k }, { "VALUE_1", "1" }, { "VALUE_2", string.Empty } }).ToList() },
 				{ "BATTLESRL", a.battleSrl },
 				{ "SOULSTONE_INFO", a.soulstones.Select(s => (object)new Dictionary<string, object> { { "CHARACTER_ID", s.Key }, { "NUM", s.Value } }).ToList() },

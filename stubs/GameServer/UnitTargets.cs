@@ -896,7 +896,9 @@ namespace GameServer
 			}
 			r.account.soulstones[id] -= need;
 			Character made = GiveHero(r.account, id);
-			return new Dictionary<string, object> { { "NEWCHAR", CharacterInfo(made) }, { "SOULSTONE_NUM", r.account.soulstones[id] } };
+			Dictionary<string, object> hero = CharacterInfo(made);
+			hero["LEVEL"] = 1;
+			return new Dictionary<string, object> { { "NEWCHAR", hero }, { "SOULSTONE_NUM", r.account.soulstones[id] } };
 		}
 
 		/// <summary>The illustrated book: every hero the account has owned, and whether it has one at max level.</summary>

@@ -14,8 +14,11 @@ public class FriendTests
 	static void Submit(LoggedIn game)
 	{
 		game.Reach(() => LoggedIn.Live(Popup + "/submitButton"), "a popup");
+		// The popup wires its buttons in Start.
+		game.host.Wait(0.5f);
+		GameObject button = Player.Host.Find(Popup + "/submitButton");
 		game.Tap(Popup + "/submitButton");
-		game.host.Wait(1f);
+		game.Reach(() => button == null || !button.activeInHierarchy, "the popup closed");
 	}
 
 	/// <summary>Another account of the server, with a hero leading its first team.</summary>
@@ -42,6 +45,7 @@ public class FriendTests
 
 		game.Tap(FriendButton);
 		game.Reach(() => Application.loadedLevelName == "Friend" && game.server.received.Any(r => r.Key == "getRecommendEventInfo"), "the friend scene");
+		game.host.Wait(1f);
 		game.Tap("@FriendScene/Tabs/TabBtn3");
 		game.host.Wait(1f);
 
@@ -69,6 +73,46 @@ public class FriendTests
 		Assert.True(UserDB.instance.friendList.ContainsKey(carol.gsn));
 	}
 
+	/// <summary>
+	/// Invitations: the invite code goes out through the SNS stand-in; a code or name that is nobody's is
+	/// refused, and the inviter's code names the referrer.
+	/// </summary>
+	[Fact]
+	public void InviteBySnsThenNameTheReferrerByCode()
+	{
+		using var game = new LoggedIn("Alice");
+		GameServer.Account bob = Other(game, "Bob");
+		game.Tap(FriendButton);
+		game.Reach(() => Application.loadedLevelName == "Friend" && game.server.received.Any(r => r.Key == "getRecommendEventInfo"), "the friend scene");
+		game.host.Wait(1f);
+		game.Tap("@FriendScene/Tabs/TabBtn4", "@FriendScene/Recommend/Invite/InviteBtn");
+		game.Reach(() => LoggedIn.Live("@FriendScene/Recommend/InvitePopup/Grid/LINE"), "the invite popup");
+		var shared = new System.IO.StringWriter();
+		System.IO.TextWriter stdout = System.Console.Out;
+		System.Console.SetOut(shared);
+		try
+		{
+			game.Tap("@FriendScene/Recommend/InvitePopup/Grid/LINE");
+		}
+		finally
+		{
+			System.Console.SetOut(stdout);
+		}
+		Assert.Contains("[Share LINE]", shared.ToString());
+		Assert.Contains(game.account.gsn.ToString("X"), shared.ToString());
+
+		game.Tap("@FriendScene/Recommend/RecommendBtn");
+		game.host.Run("type @FriendScene/Recommend/RecommendPopup/NameInput Nobody");
+		game.Tap("@FriendScene/Recommend/RecommendPopup/ConfirmBtn");
+		Submit(game);
+		Assert.Equal(0, game.account.recommender);
+		game.Tap("@FriendScene/Recommend/RecommendBtn");
+		game.host.Run("type @FriendScene/Recommend/RecommendPopup/NameInput " + bob.gsn.ToString("X"));
+		game.Tap("@FriendScene/Recommend/RecommendPopup/ConfirmBtn");
+		Submit(game);
+		Assert.Equal(bob.gsn, game.account.recommender);
+	}
+
 	[Fact]
 	public void RequestFromTheRecommendedAndTurnAwayARequest()
 	{
@@ -82,6 +126,7 @@ public class FriendTests
 
 		game.Tap(FriendButton);
 		game.Reach(() => Application.loadedLevelName == "Friend" && game.server.received.Any(r => r.Key == "getRecommendEventInfo"), "the friend scene");
+		game.host.Wait(1f);
 		game.Tap("@FriendScene/Tabs/TabBtn3");
 		game.host.Wait(1f);
 

@@ -14,8 +14,11 @@ public class GuildTests
 	static void Submit(LoggedIn game)
 	{
 		game.Reach(() => LoggedIn.Live(Popup + "/submitButton"), "a popup");
+		// The popup wires its buttons in Start.
+		game.host.Wait(0.5f);
+		GameObject button = Player.Host.Find(Popup + "/submitButton");
 		game.Tap(Popup + "/submitButton");
-		game.host.Wait(1f);
+		game.Reach(() => button == null || !button.activeInHierarchy, "the popup closed");
 	}
 
 	static string Label(string path)
@@ -28,6 +31,7 @@ public class GuildTests
 	{
 		game.Tap("\"UI Root (2D)/Camera/Menu/GuildBtn\"");
 		game.Reach(() => Application.loadedLevelName == "GuildScene", "GuildScene");
+		game.host.Wait(1f);
 		game.Tap("GuildScene/Tabs/Create");
 		game.host.Wait(1f);
 	}
@@ -70,6 +74,7 @@ public class GuildTests
 		lock (game.server.sync)
 		{
 			bob = game.server.NewAccount("Bob", "bob-device");
+			bob.slots[0][0] = bob.AddCharacter(103).srl;
 			bob.guildSrl = guild.srl;
 			bob.guildJoinStatus = 1;
 		}
@@ -86,6 +91,69 @@ public class GuildTests
 		Submit(game);
 		Assert.Equal((guild.srl, 2), (game.account.guildSrl, game.account.guildJoinStatus));
 		Assert.Equal("GuildMain", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void GuildDungeonTeamThenBattle()
+	{
+		using var game = new LoggedIn("Alice");
+		const string Arrange = "\"UI Root (2D)/Camera/GuildDungeonArrangeUnitPanel(Clone)";
+		lock (game.server.sync)
+		{
+			game.account.foundedGuilds.Add(new GameServer.GuildState { srl = game.account.gsn * 100 + 1, name = "Knights", masterGsn = game.account.gsn });
+			game.account.guildSrl = game.account.gsn * 100 + 1;
+			game.account.guildJoinStatus = 2;
+		}
+		game.Tap("\"UI Root (2D)/Camera/Menu/GuildBtn\"");
+		game.Reach(() => Application.loadedLevelName == "GuildMain", "GuildMain");
+		game.Tap("GuildMain/DungeonBtn");
+		game.Reach(() => LoggedIn.Live("GuildDungeon/Stages/Stage1/titleLable") && Label("GuildDungeon/GuildName") == "Knights", "the guild dungeon");
+		game.Tap("GuildDungeon/Stages/Stage1");
+		game.Reach(() => Application.loadedLevelName == "GuildDungeonInfo", "GuildDungeonInfo");
+		game.host.Wait(1f);
+
+		// A team without a hero cannot start: the game asks for the team again.
+		game.Tap("GuildDungeonInfo/StartBtn");
+		game.host.Wait(1f);
+		game.host.Run("send " + Arrange + "\" OnSaveSlot");
+		Submit(game);
+		Assert.DoesNotContain(game.server.received, r => r.Key == "startUserGuildDungeon");
+
+		// One hero placed: the team is stored, the hero starts at full hp and the battle of stage 1 loads.
+		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/GuildDungeonArrangeUnitPanel(Clone)/Scroll/Grid/gridItemPrefab(Clone)"), "the team panel again");
+		game.Tap(Arrange + "/Scroll/Grid/gridItemPrefab(Clone)\"");
+		game.host.Run("send " + Arrange + "\" OnSaveSlot");
+		game.Reach(() => !LoggedIn.Live("UI Root (2D)/Camera/GuildDungeonArrangeUnitPanel(Clone)"), "the team saved");
+		game.Tap("GuildDungeonInfo/StartBtn");
+		game.host.Wait(1f);
+		game.host.Run("send " + Arrange + "\" OnSaveSlot");
+		game.Reach(() => Application.loadedLevelName == "BattleTestScene", "the battle");
+		long hero = game.account.guildDungeonSlots[0];
+		Assert.Contains(game.account.characters, c => c.srl == hero);
+		Assert.Equal(new long[] { -1, -1, -1, -1, -1 }, game.account.guildDungeonSlots.Skip(1));
+		Assert.False(game.account.guildDungeonHeroes[hero].dead);
+		Assert.Equal(1, game.account.guildDungeonBattle);
+	}
+
+	/// <summary>A guild ranked first last season: its member gets the GuildRankingReward row once, in the gift box.</summary>
+	[Fact]
+	public void LastSeasonsRankRewardOnEnteringTheGuild()
+	{
+		using var game = new LoggedIn("Alice");
+		int season = GameServer.GameServer.Season();
+		int gifts = game.account.gifts.Count;
+		lock (game.server.sync)
+		{
+			game.account.foundedGuilds.Add(new GameServer.GuildState { srl = game.account.gsn * 100 + 1, name = "Knights", masterGsn = game.account.gsn, weekExp = 50, weekExpSeason = season - 1 });
+			game.account.guildSrl = game.account.gsn * 100 + 1;
+			game.account.guildJoinStatus = 2;
+			game.account.guildSeasonId = season - 1;
+			game.account.guildDungeonSeasonId = season;
+		}
+		game.Tap("\"UI Root (2D)/Camera/Menu/GuildBtn\"");
+		game.Reach(() => game.account.guildSeasonId == season, "the season reward");
+		Assert.Equal(new[] { (2, 300), (15, 300) }, game.account.gifts.Skip(gifts).Select(g => (g.type, g.value)));
+		Assert.Equal(season, UserDB.instance.userGuildInfo.seasonId);
 	}
 
 	[Fact]
@@ -106,6 +174,7 @@ public class GuildTests
 		// A guild that asks for approval: the request is pending; the search shows a single row.
 		game.Tap("\"UI Root (2D)/Camera/Menu/GuildBtn\"");
 		game.Reach(() => Application.loadedLevelName == "GuildScene", "GuildScene");
+		game.host.Wait(1f);
 		game.Tap("GuildScene/Tabs/Search");
 		game.host.Run("type GuildScene/SearchGuild/NameInput Asked");
 		game.Tap("GuildScene/SearchGuild/SearchBtn");

@@ -45,6 +45,7 @@ public sealed class LoggedIn : IDisposable
 		}
 		Tap("Intro/SkipBtn");
 		Reach(() => Application.loadedLevelName == "SelectCharacter" && Live("UI Root (2D)/Camera/Anchor/Panel/Character2"), "SelectCharacter");
+		host.Wait(1f);
 		Tap("\"UI Root (2D)/Camera/Anchor/Panel/Character2\"", "\"UI Root (2D)/Camera/Anchor/Panel/ConfirmBtn\"");
 		Reach(() => Application.loadedLevelName == "MainMenu", "MainMenu");
 		host.Wait(2f);

@@ -1,0 +1,282 @@
+using System.Linq;
+using Player;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The main menu's jobs, in-process from a fresh account at the main menu: the hub, the free rewards,
+/// the gift box, the daily quests, the coupons, the events and the maintenance notice.
+/// </summary>
+public class MenuTests
+{
+	const string Camera = "UI Root (2D)/Camera/";
+	const string Nav = Camera + "AnchorBottom/NavigationMenu/MenuPanel/Grid/";
+	const string Popup = Camera + "UIPopup(Clone)";
+
+	static int Received(LoggedIn game, string target)
+	{
+		lock (game.server.sync)
+		{
+			return game.server.received.Count(r => r.Key == target);
+		}
+	}
+
+	/// <summary>The text of the open message boxes.</summary>
+	static string Messages()
+	{
+		return string.Join("\n", Object.FindObjectsOfType<UILabel>().Where(l => l.name == "content").Select(l => l.text));
+	}
+
+	[Fact]
+	public void HubShowsTheAccountAndEveryButtonLeadsAwayAndHome()
+	{
+		using var game = new LoggedIn("Hub");
+		Assert.Equal("Hub", Host.Find(Camera + "MyInfoPanel/InfoPanel/UserNameLabel").GetComponent<UILabel>().text);
+		Assert.Equal("1", Host.Find(Camera + "MyInfoPanel/InfoPanel/Lv/LabelLv").GetComponent<UILabel>().text);
+
+		game.Tap(Nav + "GiftBox");
+		game.Reach(() => Application.loadedLevelName == "GiftBox", "the gift box");
+		game.Tap(Nav + "Home");
+		game.Reach(() => Application.loadedLevelName == "MainMenu", "the main menu again");
+		game.host.Wait(1f);
+
+		// The links: the cafe from the menu, the support page from the options.
+		game.Tap(Camera + "CafeBtn");
+		Assert.Equal("http://community.example/cafe", Application.lastOpenedURL);
+		game.Tap(Camera + "TopSlide/Menu/SETTING");
+		game.Reach(() => LoggedIn.Live(Camera + "Config(Clone)"), "the options");
+		game.host.Run("send \"" + Camera + "Config(Clone)\" OnCustomerCenter");
+		Assert.Equal(GameDB.instance.GetBalanceSettingStrValue("support_link"), Application.lastOpenedURL);
+	}
+
+	[Fact]
+	public void FreeRewardsAreTakenOnceADayAndFullApIsRefused()
+	{
+		using var game = new LoggedIn();
+		int crystal = game.account.crystal;
+		string panel = Camera + "MainmenuRewardPenel(Clone)";
+		game.Tap(Camera + "TopSlide/Menu/FREE_REWARD");
+		game.Reach(() => LoggedIn.Live(panel + "/rcvAllBtn"), "the reward panel");
+		game.host.Wait(1.5f);
+
+		// A new account's AP is full: the free AP (first slot) is refused on the spot.
+		game.Tap(panel + "/gridView/MainmenuRewardSlot(Clone)/rcvBtn");
+		game.Reach(() => Messages().Contains("Your AP is already full."), "the full AP refused");
+		Assert.Equal(0, Received(game, "gatherFreeAP"));
+
+		// Receive all: the crystals and the VIP 0 ticket; the resurrection stones need VIP 1.
+		game.Tap(panel + "/rcvAllBtn");
+		game.Reach(() => UserDB.instance.crystal == crystal + 10 && UserDB.instance.rewardQuickbattleTicket == 1, "the rewards credited");
+		Assert.Equal(crystal + 10, game.account.crystal);
+		Assert.Equal(1, game.account.items[10000]);
+		Assert.Equal(1, Received(game, "gatherVipReward"));
+
+		// The same day again: the buttons are off, nothing is asked; the server refuses it too.
+		game.host.Wait(1.5f);
+		game.Tap(panel + "/rcvAllBtn");
+		game.host.Wait(1f);
+		Assert.Equal(1, Received(game, "gatherCrystal"));
+		Assert.Equal(crystal + 10, game.account.crystal);
+	}
+
+	[Fact]
+	public void GiftBoxCreditsOneGiftThenAllTheRest()
+	{
+		using var game = new LoggedIn();
+		int crystal = game.account.crystal, heroes = game.account.characters.Count;
+		lock (game.server.sync)
+		{
+			game.account.AddGift(2, 30, 1, "Welcome", "GM");
+			game.account.AddGift(4, 100, 2, "Potions", "GM");
+			game.account.AddGift(6, 103, 1, "A hero", "GM");
+		}
+		game.Tap(Nav + "GiftBox");
+		game.Reach(() => Object.FindObjectsOfType<GiftBoxGridItem>().Length == 3, "three gifts");
+
+		GiftBoxGridItem first = Object.FindObjectsOfType<GiftBoxGridItem>().First(g => g.giftType == 2);
+		first.SendMessage("OnGetGiftItem");
+		game.Reach(() => UserDB.instance.crystal == crystal + 30, "the crystals credited");
+		Assert.Equal(crystal + 30, game.account.crystal);
+
+		game.Tap("GiftBox/GetAllBtn");
+		game.Reach(() => game.account.gifts.Count == 0 && Object.FindObjectsOfType<GiftBoxGridItem>().Length == 0, "every gift taken");
+		Assert.Equal(2, game.account.items[100]);
+		Assert.Equal(heroes + 1, game.account.characters.Count);
+		Assert.Equal(heroes + 1, UserDB.instance.userOwnedCharacterCount);
+		Assert.Equal(2, UserDB.instance.GetItemCount(100));
+	}
+
+	[Fact]
+	public void GiftTakenTwiceIsRefusedByTheServer()
+	{
+		using var game = new LoggedIn();
+		int crystal = game.account.crystal;
+		lock (game.server.sync)
+		{
+			game.account.AddGift(2, 30, 1, "Welcome", "GM");
+		}
+		game.Tap(Nav + "GiftBox");
+		game.Reach(() => Object.FindObjectsOfType<GiftBoxGridItem>().Length == 1, "the gift");
+		GiftBoxGridItem gift = Object.FindObjectOfType<GiftBoxGridItem>();
+		gift.SendMessage("OnGetGiftItem");
+		gift.SendMessage("OnGetGiftItem");
+		game.Reach(() => Received(game, "getGiftItem") == 2 && Messages().Contains("This reward is not available yet."), "the second refused");
+		Assert.Equal(crystal + 30, game.account.crystal);
+		Assert.Equal(crystal + 30, UserDB.instance.crystal);
+	}
+
+	[Fact]
+	public void DailyQuestsAreFinishedForCrystalsAndTheirRewardsTaken()
+	{
+		using var game = new LoggedIn();
+		int crystal = game.account.crystal, silver = game.account.silver;
+		game.Tap(Camera + "TopSlide/Menu/MISSION");
+		game.Reach(() => Object.FindObjectsOfType<DailyQuestListItem>().Length == 2, "the quests");
+
+		// Not done yet: refused on the spot.
+		Object.FindObjectsOfType<DailyQuestListItem>().First(q => q.mQuestID == 1).GetReward();
+		game.Reach(() => Messages().Contains("Press the Receive button"), "the unfinished quest refused");
+		Assert.Equal(0, Received(game, "getDailyQuestReward"));
+		game.Tap(Popup + "/submitButton");
+		game.host.Wait(0.5f);
+
+		// Finished at once for the balance setting's crystals; the scene reloads with them done.
+		int price = GameDB.instance.GetBalanceSettingValue("quest_complet_crystal");
+		game.Tap("Mission/Daily/Entire/CommitBtn");
+		game.host.Wait(0.5f);
+		game.Tap(Camera + "UIPopupCost(Clone)/submitButton");
+		game.Reach(() => Messages().Contains("The quest has been completed."), "the quests done");
+		Assert.Equal(crystal - price, game.account.crystal);
+		game.Tap(Popup + "/submitButton");
+		game.Reach(() => Object.FindObjectsOfType<DailyQuestListItem>().Count(q => q.state == DailyQuestListItem.MissionState.Completed) == 2, "the reloaded quests");
+
+		foreach (int id in new[] { 1, 8 })
+		{
+			Object.FindObjectsOfType<DailyQuestListItem>().First(q => q.mQuestID == id).GetReward();
+			game.Reach(() => UserDB.instance.HaveGivenUserQuestReward(id), "quest " + id + " rewarded");
+		}
+		game.Tap("Mission/Daily/Entire/RewardBtn");
+		game.Reach(() => UserDB.instance.HaveGivenUserQuestReward(9), "the all-day reward");
+		Assert.Equal(silver + 500, game.account.silver);
+		Assert.Equal(crystal - price + 5 + 20, game.account.crystal);
+		Assert.Equal(crystal - price + 5 + 20, UserDB.instance.crystal);
+	}
+
+	[Fact]
+	public void CouponCodeFillsTheGiftBoxOnceAndAnEmptyCodeIsRefused()
+	{
+		using var game = new LoggedIn();
+		game.Tap(Camera + "CouponBtn");
+		game.Reach(() => Object.FindObjectsOfType<CouponEventItem>().Length == 2, "the coupon events");
+
+		// The welcome event (srl 2) is listed first.
+		game.Tap("CouponEvent/Panel/Grid/CouponEventItem(Clone)");
+		game.Reach(() => LoggedIn.Live("CouponEvent/CouponInput(Clone)/EnterBtn"), "the code input");
+		game.host.Run("type \"CouponEvent/CouponInput(Clone)/couponKey\" \"\"");
+		game.Tap("CouponEvent/CouponInput(Clone)/EnterBtn");
+		game.Reach(() => Messages().Contains("That coupon code is not valid."), "the empty code refused");
+		Assert.Empty(game.account.gifts);
+
+		game.host.Run("type \"CouponEvent/CouponInput(Clone)/couponKey\" welcome");
+		game.Tap("CouponEvent/CouponInput(Clone)/EnterBtn");
+		game.Reach(() => game.account.gifts.Count == 2 && !LoggedIn.Live("CouponEvent/CouponInput(Clone)"), "the coupon rewards");
+		Assert.Equal(new[] { 2, 1 }, game.account.gifts.Select(g => g.type));
+		Assert.True(UserDB.instance.newGift);
+
+		// The other code of the same one-code event is refused.
+		game.Tap("CouponEvent/Panel/Grid/CouponEventItem(Clone)");
+		game.Reach(() => LoggedIn.Live("CouponEvent/CouponInput(Clone)/EnterBtn"), "the code input again");
+		game.host.Run("type \"CouponEvent/CouponInput(Clone)/couponKey\" HELLO");
+		game.Tap("CouponEvent/CouponInput(Clone)/EnterBtn");
+		game.Reach(() => Messages().Contains("That coupon has already been used."), "the second code refused");
+		Assert.Equal(2, game.account.gifts.Count);
+	}
+
+	const string Events = Camera + "EventGrid/EventBtn(Clone)/";
+
+	[Fact]
+	public void LoginRewardOfTheDayGoesToTheGiftBoxAndTheVipBonusNeedsVip()
+	{
+		using var game = new LoggedIn();
+		game.Tap(Events + "btnPos2/LoginRewardEventBtn(Clone)");
+		game.Reach(() => Object.FindObjectsOfType<LoginRewardEventItem>().Length == 7, "the seven days");
+		string days = "UI Root (2D)/LoginRewardEventPanel(Clone)/itemGrid/";
+
+		// VIP 0: the VIP bonus is refused on the spot; day 2 is not reached yet (the server refuses it).
+		game.host.Run("send \"" + days + "001\" ClickVipBtn");
+		game.Reach(() => Messages().Contains("The VIP bonus is for VIP 1 and above."), "the VIP bonus refused");
+		Assert.Equal(0, Received(game, "getLoginRewardEventGetVipReward"));
+		game.host.Run("send \"" + days + "002\" ClickGetRewardBtn");
+		game.Reach(() => Messages().Contains("This reward is not available yet.") && !LoggedIn.Live("UI Root (2D)/LoginRewardEventPanel(Clone)"), "day 2 refused");
+
+		game.Tap(Events + "btnPos2/LoginRewardEventBtn(Clone)");
+		game.Reach(() => LoggedIn.Live(days + "001"), "the days again");
+		game.host.Run("send \"" + days + "001\" ClickGetRewardBtn");
+		game.Reach(() => Messages().Contains("The day 1 reward has been sent to your gift box."), "day 1 taken");
+		Assert.Equal(new[] { 1 }, game.account.gifts.Select(g => g.type));
+		Assert.Equal(1000, game.account.gifts[0].value);
+		Assert.Equal(0, game.account.loginRewards[1]);
+		Assert.True(EventRewardMgr.loginRewardEventInfo.getInfos.ContainsKey(1));
+	}
+
+	[Fact]
+	public void CustomEventScoreRewardsAreTakenOnceReached()
+	{
+		using var game = new LoggedIn();
+		lock (game.server.sync)
+		{
+			game.account.customEventScore = 150;
+		}
+		game.Tap(Events + "btnPos3/CustomEventBtn(Clone)");
+		game.Reach(() => Application.loadedLevelName == "CustomEventScene" && Host.Find("CustomEventScene/Score").GetComponent<UILabel>().text == "150", "the event with the score");
+		Assert.Equal("Rank 1", Host.Find("CustomEventScene/Rank").GetComponent<UILabel>().text);
+
+		game.Tap("CustomEventScene/ScoreRewardBtn");
+		game.Reach(() => Object.FindObjectsOfType<CustomEventRewardListItem>().Length == 2, "the score rewards");
+		CustomEventRewardListItem[] items = Object.FindObjectsOfType<CustomEventRewardListItem>();
+		// 300 points are not reached: the server refuses; 100 points are, once.
+		items[1].SendMessage("OnReward");
+		game.Reach(() => Messages().Contains("This reward is not available yet."), "300 points refused");
+		items[0].SendMessage("OnReward");
+		game.Reach(() => UserDB.instance.isCustomEventRewardReceived(100), "100 points taken");
+		Assert.Equal(new[] { 100 }, game.account.customEventRewards);
+		Assert.Equal(1000, game.account.gifts.Single().value);
+
+		game.Tap("CustomEventScene/TotalRankBtn");
+		game.Reach(() => Object.FindObjectOfType<CustomEventRankingListItem>() != null, "the ranking");
+		Assert.Equal(1, Received(game, "getCustomEventRankPerPage"));
+	}
+
+	[Fact]
+	public void HuntedGroupRewardGoesToTheGiftBoxAndAnUnfinishedOneIsRefused()
+	{
+		using var game = new LoggedIn();
+		lock (game.server.sync)
+		{
+			game.account.huntCounts[0] = 5;
+		}
+		game.Tap(Events + "btnPos0/MonsterHuntEvent(Clone)");
+		game.Reach(() => Application.loadedLevelName == "EventScene" && Host.Find("EventScene/Group0/huntingCount").GetComponent<UILabel>().text == "5 / 5", "the hunting groups");
+
+		game.Tap("EventScene/Group1/RewardBtn");
+		game.Reach(() => Messages().Contains("This reward cannot be received yet."), "group 1 refused");
+		Assert.Equal(0, Received(game, "getMonsterHuntingEventReward"));
+
+		game.Tap("EventScene/Group0/RewardBtn");
+		game.Reach(() => Messages().Contains("The reward has been sent to your gift box."), "group 0 taken");
+		Assert.Equal(new[] { 0 }, game.account.huntRewards);
+		Assert.Equal(new[] { 1, 2 }, game.account.gifts.Select(g => g.type));
+		Assert.True(UserDB.instance.newGift);
+	}
+
+	[Fact]
+	public void MaintenanceNoticeSetOnTheServerScrollsWithinAMinute()
+	{
+		using var game = new LoggedIn();
+		game.server.maintenanceNotice = "Maintenance tonight at 03:00.";
+		game.Reach(() => Object.FindObjectOfType<MaintenanceNotice>()?.GetComponentInChildren<UILabel>().text == "Maintenance tonight at 03:00.", "the notice");
+		UILabel label = Object.FindObjectOfType<MaintenanceNotice>().GetComponentInChildren<UILabel>();
+		// It moves left from the mask's right edge.
+		game.Reach(() => label.transform.localPosition.x < 0f, "the notice scrolling");
+	}
+}

@@ -1,0 +1,270 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The player-versus-player jobs: the arena (opponents above the account's rank, a server-simulated fight
+/// replayed in AutoBattleScene, ranks swapped on a win), the team-power ranking and a player's units seen
+/// from it.
+/// </summary>
+public class PvpTests
+{
+	const string Popup = "UI Root (2D)/Camera/UIPopup(Clone)";
+	const string Nav = "\"UI Root (2D)/Camera/AnchorBottom/NavigationMenu/MenuPanel/Grid/";
+
+	/// <summary>Another account of the server with heroes filling the first slots of its first team.</summary>
+	static GameServer.Account Other(LoggedIn game, string name, int heroes = 1)
+	{
+		lock (game.server.sync)
+		{
+			GameServer.Account a = game.server.NewAccount(name, name + "-device");
+			for (int i = 0; i < heroes; i++)
+			{
+				a.slots[0][i] = a.AddCharacter(101).srl;
+			}
+			return a;
+		}
+	}
+
+	static ArenaOppUserItem Opponent()
+	{
+		return Player.Host.Find("@ArenaMainScene/OppUsers/Grid/ArenaOppUserItem(Clone)").GetComponent<ArenaOppUserItem>();
+	}
+
+	static void EnterArena(LoggedIn game)
+	{
+		game.Tap(Nav + "Arena\"");
+		game.Reach(() => Application.loadedLevelName == "ArenaMainScene" && game.server.received.Any(r => r.Key == "getArenaShopInfo"), "the arena");
+		game.host.Wait(1f);
+	}
+
+	[Fact]
+	public void ArenaFightReplayedAndTheWinnerTakesTheRank()
+	{
+		using var game = new LoggedIn("Alice");
+		GameServer.Account rival = Other(game, "Rival");
+		lock (game.server.sync)
+		{
+			rival.arenaRank = rival.arenaMaxRank = 1;
+		}
+		EnterArena(game);
+		Assert.Equal(2, game.account.arenaRank);
+		ArenaOppUserItem opp = Opponent();
+		Assert.Equal("Rival", opp.userName.text);
+
+		opp.SendMessage("OnClickChallengeBtn");
+		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/ArenaReadyPopup(Clone)"), "the ready popup");
+		game.host.Run("send \"UI Root (2D)/Camera/ArenaReadyPopup(Clone)\" OnClickBattleStart");
+		game.Reach(() => Application.loadedLevelName == "AutoBattleScene", "the replay");
+		game.host.Wait(5f);
+		game.Tap("AutoBattleScene/skipUi");
+		game.Reach(() => LoggedIn.Live("AutoBattleScene/resultUi"), "the result");
+
+		// Mirror teams: the attacker strikes first and wins; the ranks are swapped and both sides keep the fight.
+		Assert.Equal(1, game.account.arenaRank);
+		Assert.Equal(2, rival.arenaRank);
+		Assert.Equal(1, game.account.arenaTodayCount);
+		Assert.True(game.account.arenaFights.Single().isWin);
+		Assert.False(rival.arenaFights.Single().isWin);
+		Assert.Equal(1, UserDB.instance.arenaUserInfo.rank);
+	}
+
+	[Fact]
+	public void ArenaRefusesPastTheDailyFightsAndTheCoolTimeResetNeedsCrystals()
+	{
+		using var game = new LoggedIn("Alice");
+		GameServer.Account rival = Other(game, "Rival");
+		lock (game.server.sync)
+		{
+			rival.arenaRank = 1;
+		}
+		EnterArena(game);
+		lock (game.server.sync)
+		{
+			game.account.arenaTodayCount = GameDB.instance.GetBalanceSettingValue("arena_enter_count_default");
+			game.account.arenaDay = System.DateTime.Today;
+		}
+		Opponent().SendMessage("OnClickChallengeBtn");
+		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/ArenaReadyPopup(Clone)"), "the ready popup");
+		game.host.Run("send \"UI Root (2D)/Camera/ArenaReadyPopup(Clone)\" OnClickBattleStart");
+		game.Reach(() => LoggedIn.Live(Popup), "the error popup");
+		Assert.Equal("ArenaMainScene", Application.loadedLevelName);
+		Assert.Equal(2, game.account.arenaRank);
+
+		// With too few crystals the client refuses the cool-time reset before asking the server.
+		game.Tap(Popup + "/submitButton");
+		UserDB.instance.crystal = 0;
+		Opponent().SendMessage("OnClickCoolTimeBtn");
+		game.host.Wait(1f);
+		Assert.DoesNotContain(game.server.received, r => r.Key == "resetArenaCoolTime");
+		Assert.Equal(0, game.account.arenaIgnoreCoolTime);
+	}
+
+	[Fact]
+	public void TeamPowerRankingListsTheStrongestFirstAndARowShowsThatPlayersUnits()
+	{
+		using var game = new LoggedIn("Alice");
+		GameServer.Account strong = Other(game, "Strong", 6);
+		game.Tap("\"UI Root (2D)/Camera/Menu/RankingBtn\"");
+		game.Reach(() => Application.loadedLevelName == "Ranking", "the ranking");
+		game.host.Wait(1f);
+
+		RankingGridItem[] rows = Object.FindObjectsOfType<RankingGridItem>();
+		Assert.Equal(2, rows.Length);
+		RankingGridItem first = rows.Single(r => r.rankspr.spriteName == "icon_score_rank_0");
+		Assert.Equal("Strong", first.nameLabel.text);
+		Ranking ranking = Object.FindObjectOfType<Ranking>();
+		Assert.Equal(string.Format(Localization.instance.Get("RANK"), 2), ranking.myrankLabel.text);
+
+		first.SendMessage("OnVisit");
+		game.Reach(() => Object.FindObjectOfType<FriendInfoPanel>() != null, "the player's units");
+		Assert.Equal("Strong", Object.FindObjectOfType<FriendInfoPanel>().friendName.text);
+		Assert.Equal(1, strong.visitorCount);
+	}
+	static void EnterWar(LoggedIn game)
+	{
+		game.Tap(Nav + "PvPWar\"");
+		game.Reach(() => Application.loadedLevelName == "PVPWarMainScene" && game.server.received.Any(r => r.Key == "getFeverEventInfo"), "the PvP war");
+		game.host.Wait(1f);
+	}
+
+	[Fact]
+	public void WarAutoAttackTakesTheTaxAndALand()
+	{
+		using var game = new LoggedIn("Alice");
+		GameServer.Account rival = Other(game, "Rival");
+		lock (game.server.sync)
+		{
+			rival.pvpWar = true;
+			rival.taxSilver = 800;
+		}
+		EnterWar(game);
+		Assert.True(game.account.pvpWar);
+		int silver = game.account.silver;
+
+		game.Tap("PVPWarMainScene/ExploreBtn");
+		game.Reach(() => game.server.received.Any(r => r.Key == "pvpWarOppUserInfo"), "the opponent's base");
+		game.host.Wait(1f);
+		Assert.Equal(rival.gsn, MemPlayerPrefs.instance.GetInt64("PvPOppUserGsn"));
+		Assert.Equal(4, game.account.pvpAttackAp);
+		game.Tap("\"UI Root (2D)/Camera/PVPWarExploreResultOppUser(Clone)/ButtonAutoOk\"");
+		game.Reach(() => Application.loadedLevelName == "AutoBattleScene", "the replay");
+		game.host.Wait(5f);
+		game.Tap("AutoBattleScene/skipUi");
+		game.Reach(() => game.server.received.Any(r => r.Key == "pvpWarResult"), "the result");
+		game.host.Wait(1f);
+
+		// The server played the fight (the attacker strikes first in a mirror): half the stored tax, a land, honor.
+		Assert.Equal(1, game.account.pvpLand);
+		Assert.Equal(silver + 400, game.account.silver);
+		Assert.Equal(400, rival.taxSilver);
+		Assert.Equal(GameDB.instance.GetBalanceSettingValue("pvp_ranking_event_honorpoint"), game.account.honor);
+		Assert.Equal(1, rival.pvpDefenseLost);
+		Assert.True(rival.pvpRecords.Single().oppWin);
+		Assert.Equal(silver + 400, UserDB.instance.silver);
+	}
+
+	[Fact]
+	public void WarRefillOfAttackApNeedsVipAndTheBaseMapNeedsItsLevel()
+	{
+		using var game = new LoggedIn("Alice");
+		EnterWar(game);
+		lock (game.server.sync)
+		{
+			game.account.pvpAttackAp = 0;
+			game.account.pvpApUpdated = System.DateTime.Now;
+		}
+		UserDB.instance.pvpWarUserInfo.attack_ap = 0;
+
+		// Out of attack AP, a VIP 0 player is told the refill needs VIP: nothing is asked of the server.
+		game.Tap("PVPWarMainScene/ExploreBtn");
+		game.Reach(() => LoggedIn.Live(Popup + "/submitButton"), "the VIP notice");
+		game.Tap(Popup + "/submitButton");
+		Assert.DoesNotContain(game.server.received, r => r.Key == "pvpWarExplore" || r.Key == "pvpWarRecoveryAPByCrystal");
+		Assert.Equal(0, game.account.pvpAttackAp);
+
+		// The second base map needs level 5: a level-1 player's choice is refused and the first stays.
+		game.Tap("PVPWarMainScene/BaseMapBtn");
+		game.Reach(() => Application.loadedLevelName == "PVPWarBaseSelectScene", "the base maps");
+		game.host.Wait(1f);
+		PVPWarBaseSelectMapItem[] maps = Object.FindObjectsOfType<PVPWarBaseSelectMapItem>();
+		Assert.Equal(2, maps.Length);
+		Assert.True(maps.Single(m => m.mMapID == 1).LockPanel.activeSelf);
+		maps.Single(m => m.mMapID == 1).SendMessage("OnClick");
+		Assert.Equal(0, Object.FindObjectOfType<PVPWarBaseSelectScene>().mSelectedBaseIndex);
+
+		// At level 5 it is chosen; leaving the scene stores it on the server.
+		lock (game.server.sync)
+		{
+			game.account.exp = 1000;
+		}
+		UserDB.instance.exp = 1000;
+		game.Tap(Nav + "Home\"");
+		game.Reach(() => Application.loadedLevelName == "MainMenu", "the main menu");
+		game.Tap(Nav + "PvPWar\"", "PVPWarMainScene/BaseMapBtn");
+		game.Reach(() => Application.loadedLevelName == "PVPWarBaseSelectScene", "the base maps");
+		game.host.Wait(1f);
+		Object.FindObjectsOfType<PVPWarBaseSelectMapItem>().Single(m => m.mMapID == 1).SendMessage("OnClick");
+		game.Tap(Nav + "Home\"");
+		game.Reach(() => game.account.baseMap == 1, "the base map stored");
+		Assert.Equal(1, UserDB.instance.pvpWarBuildingInfo.myBaseID);
+	}
+	[Fact]
+	public void FriendGetsAStoneOnceADayAndIsFoughtThenDeleted()
+	{
+		using var game = new LoggedIn("Alice");
+		GameServer.Account bob = Other(game, "Bob");
+		lock (game.server.sync)
+		{
+			bob.friends[game.account.gsn] = 2;
+			game.account.friends[bob.gsn] = 2;
+		}
+		game.Tap(Nav + "Friend\"");
+		game.Reach(() => Application.loadedLevelName == "Friend" && game.server.received.Any(r => r.Key == "getRecommendEventInfo"), "the friend scene");
+		game.host.Wait(1f);
+		game.Tap("@FriendScene/Tabs/TabBtn1");
+		game.Reach(() => Object.FindObjectOfType<FriendGridItem>() != null, "the friend list");
+		FriendGridItem row = Object.FindObjectOfType<FriendGridItem>();
+		int stone = game.account.stone;
+
+		// A summon stone: into Bob's gift box, one for Alice; a second the same day is refused by the server.
+		row.SendMessage("OnGiftStone");
+		game.Reach(() => bob.gifts.Count == 1, "Bob's gift");
+		Assert.Equal(3, bob.gifts.Single().type);
+		Assert.Equal(stone + 1, game.account.stone);
+		row.SendMessage("OnGiftStone");
+		game.Reach(() => LoggedIn.Live(Popup), "the refusal");
+		Assert.Single(bob.gifts);
+		game.Tap(Popup + "/submitButton");
+
+		// The battle against Bob's team spends the friend-battle AP and loads the battle.
+		int ap = game.account.ap;
+		row.SendMessage("OnBattleButton");
+		game.Reach(() => Application.loadedLevelName == "BattleTestScene", "the battle");
+		Assert.Equal(bob.gsn, game.account.friendBattleOpp);
+		Assert.Equal(ap - GameDB.instance.GetBalanceSettingValue("friend_attack_ap"), game.account.ap);
+	}
+
+	[Fact]
+	public void DeletingAFriendEndsItOnBothSides()
+	{
+		using var game = new LoggedIn("Alice");
+		GameServer.Account bob = Other(game, "Bob");
+		lock (game.server.sync)
+		{
+			bob.friends[game.account.gsn] = 2;
+			game.account.friends[bob.gsn] = 2;
+		}
+		game.Tap(Nav + "Friend\"");
+		game.Reach(() => Application.loadedLevelName == "Friend" && game.server.received.Any(r => r.Key == "getRecommendEventInfo"), "the friend scene");
+		game.host.Wait(1f);
+		game.Tap("@FriendScene/Tabs/TabBtn1");
+		game.Reach(() => Object.FindObjectOfType<FriendGridItem>() != null, "the friend list");
+		Object.FindObjectOfType<FriendGridItem>().SendMessage("OnDeleteButton");
+		game.Reach(() => LoggedIn.Live(Popup + "/submitButton"), "the question");
+		game.Tap(Popup + "/submitButton");
+		game.Reach(() => !bob.friends.ContainsKey(game.account.gsn), "the friendship ended");
+		Assert.False(game.account.friends.ContainsKey(bob.gsn));
+		Assert.False(UserDB.instance.friendList.ContainsKey(bob.gsn));
+	}
+}

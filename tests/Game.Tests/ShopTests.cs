@@ -1,0 +1,300 @@
+using System.Linq;
+using Player;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The shop jobs from the main menu: the item shop (49), packages (50), the monthly pass (51), the
+/// crystal to silver exchange (52) and purchases restored at login (53).
+/// </summary>
+public class ShopTests
+{
+	const string Camera = "\"UI Root (2D)/Camera/";
+	const string Shop = Camera + "ItemShopUI(Clone)/Anchor/";
+	const string Cell = Shop + "ItemShopPanel/ShopPanel/Scroll/Grid/ItemShopGridItem(Clone)\"";
+	const string CostOk = Camera + "UIPopupCost(Clone)/submitButton\"";
+	const string Ok = Camera + "UIPopup(Clone)/submitButton\"";
+
+	static int Sent(LoggedIn game, string target)
+	{
+		lock (game.server.sync)
+		{
+			return game.server.received.Count(r => r.Key == target);
+		}
+	}
+
+	/// <summary>Opens the tab and buys its first product, answering the price popup.</summary>
+	static void Buy(LoggedIn game, string tab)
+	{
+		game.Tap(Shop + "Tabs/" + tab + "\"");
+		game.host.Wait(0.5f);
+		BuyCell(game);
+	}
+
+	/// <summary>Taps the first product and answers its price popup.</summary>
+	static void BuyCell(LoggedIn game)
+	{
+		game.Tap(Cell);
+		game.Reach(() => LoggedIn.Live(CostOk.Trim('"')), "the price popup");
+		game.host.Wait(0.5f);
+		game.Tap(CostOk);
+		game.host.Wait(2f);
+	}
+
+	[Fact]
+	public void ItemShopBuysWithEachCurrencyAndACashProductOnlyWhenPaid()
+	{
+		using var game = new LoggedIn();
+		GameServer.Account a = game.account;
+		Assert.Equal(0, Sent(game, "buyItemIAB"));
+		game.Tap(Camera + "AnchorBottom/NavigationMenu/MenuPanel/Grid/ItemShop\"");
+		game.Reach(() => LoggedIn.Live(Shop.Trim('"') + "Tabs/SILVER"), "the item shop");
+		game.host.Wait(1f);
+		int crystal = a.crystal, silver = a.silver;
+
+		// A silver pouch for 10 crystals, a resurrection stone for 500 silver, an AP potion (on sale:
+		// its bonus goes to the gift box) for 5 crystals.
+		Buy(game, "SILVER");
+		Buy(game, "ITEM");
+		Buy(game, "AP");
+		Assert.Contains("The event bonus has been sent to your gift box.", game.host.Show());
+		game.Tap(Ok);
+		Assert.Equal(crystal - 15, a.crystal);
+		Assert.Equal(silver + 1000 - 500, a.silver);
+		Assert.Equal(1, a.resurrectionStone);
+		Assert.Single(a.gifts);
+		Assert.Equal(a.crystal, UserDB.instance.crystal);
+		Assert.Equal(a.silver, UserDB.instance.silver);
+		Assert.Equal(a.ap, UserDB.instance.ap);
+
+		// Honor is short: the game refuses before asking the server.
+		Buy(game, "HONOR_SHOP");
+		Assert.Contains("Not enough honor", game.host.Show());
+		Assert.Equal(3, Sent(game, "buyItem"));
+		game.Tap(Ok);
+
+		// A cash product: the store answers cancelled, nothing is credited.
+		crystal = a.crystal;
+		Buy(game, "CRYSTAL");
+		game.Tap(Ok);
+		game.host.Wait(1f);
+		Assert.True(game.host.Show().Contains("The purchase was cancelled."), game.host.Show());
+		Assert.Equal(0, Sent(game, "buyItemIAB"));
+		Assert.Equal(crystal, a.crystal);
+		game.Tap(Ok);
+
+		// Paid (the test's own call): buyItemIAB credits the crystals once.
+		AndroidPlugins.Billing.SetPaidForTest("crystal_10");
+		Buy(game, "CRYSTAL");
+		game.Tap(Ok);
+		game.host.Wait(2f);
+		Assert.Equal(1, Sent(game, "buyItemIAB"));
+		Assert.Equal(crystal + 10, a.crystal);
+		Assert.Equal(10, a.crystalPaid);
+		Assert.Equal(a.crystal, UserDB.instance.crystal);
+	}
+
+	[Fact]
+	public void GuildShopSellsOnceUntilReset()
+	{
+		using var game = new LoggedIn();
+		GameServer.Account a = game.account;
+		a.guildPoint = 150;
+		a.crystal = 100;
+		lock (game.server.sync)
+		{
+			a.foundedGuilds.Add(new GameServer.GuildState { srl = a.gsn * 100 + 1, name = "Shoppers", masterGsn = a.gsn });
+			a.guildSrl = a.gsn * 100 + 1;
+			a.guildJoinStatus = 2;
+		}
+		game.Tap(Camera + "Menu/GuildBtn\"");
+		game.Reach(() => Application.loadedLevelName == "GuildMain", "the guild");
+		game.host.Wait(1f);
+		game.Tap(Camera + "AnchorBottom/NavigationMenu/MenuPanel/Grid/GuildShop\"");
+		game.Reach(() => LoggedIn.Live(Shop.Trim('"') + "Tabs/GUILD"), "the guild shop");
+		game.host.Wait(1f);
+		BuyCell(game);
+		Assert.Equal(50, a.guildPoint);
+		Assert.True(UserDB.instance.guildShopPurchaseInfoList.ContainsKey(61));
+
+		// Bought: the cell is sold out and opens no popup.
+		game.Tap(Cell);
+		Assert.False(LoggedIn.Live(CostOk.Trim('"')));
+
+		// The reset (no free ones at VIP 0: it costs crystals) makes it buyable again.
+		game.Tap(Shop + "GuildPanel/ResetBtn\"");
+		game.host.Wait(0.5f);
+		game.Tap(CostOk);
+		game.host.Wait(2f);
+		Assert.Empty(a.guildShopBought);
+		Assert.Equal(90, a.crystal);
+		Assert.Empty(UserDB.instance.guildShopPurchaseInfoList);
+
+		// Now short of guild points: the server refuses (517) and the game shows it.
+		BuyCell(game);
+		Assert.Equal(50, a.guildPoint);
+		Assert.Equal(2, Sent(game, "buyItem"));
+		Assert.Contains("Not enough guild points.", game.host.Show());
+	}
+
+	[Fact]
+	public void PackageEventOffersEachPackOnceOnTheMainMenu()
+	{
+		using var game = new LoggedIn();
+		GameServer.Account a = game.account;
+		game.server.packageEventOpen = true;
+		Restart(game);
+		const string Popup = Camera + "PackageItemEventPopup(Clone)/";
+		Assert.True(LoggedIn.Live(Popup.Trim('"') + "Btn2"), game.host.Show());
+		int crystal = a.crystal;
+
+		// The stone pack for 30 crystals, once; a second tap is refused by the game (sold out).
+		game.Tap(Popup + "Btn2\"");
+		game.host.Wait(0.5f);
+		game.Tap(CostOk);
+		game.host.Wait(2f);
+		Assert.Equal(crystal - 30, a.crystal);
+		Assert.Equal(5, a.strengthStone);
+		Assert.Equal(a.crystal, UserDB.instance.crystal);
+		game.Tap(Popup + "Btn2\"");
+		game.host.Wait(0.5f);
+		Assert.Contains("This package is sold out.", Host.Find("UI Root (2D)/Camera").GetComponentsInChildren<UILabel>().Select(l => l.text));
+		Assert.Equal(1, Sent(game, "buyItem"));
+		game.Tap(Ok);
+
+		// The starter pack is a store product: cancelled by the store, nothing credited.
+		game.host.Wait(0.5f);
+		game.Tap(Popup + "Btn1\"");
+		game.host.Wait(0.5f);
+		game.Tap(CostOk);
+		game.host.Wait(0.5f);
+		game.Tap(Ok);
+		game.host.Wait(1f);
+		Assert.Contains("The purchase was cancelled.", game.host.Show());
+		Assert.Equal(crystal - 30, a.crystal);
+		Assert.Empty(a.orders);
+	}
+
+	[Fact]
+	public void MonthlyPassBoughtPaysItsCrystalsOnceADay()
+	{
+		using var game = new LoggedIn();
+		GameServer.Account a = game.account;
+		int crystal = a.crystal;
+		const string MonthCard = Camera + "EventGrid/BenefitBtn(Clone)/btnPos0/_5_MonthCard\"";
+		const string Reward = Camera + "ChargeEventPopupUI(Clone)/RewardBtn\"";
+
+		// Without a pass the popup offers it: the crystal shop, where the pass (third) is a store product.
+		game.Tap(MonthCard);
+		game.host.Wait(0.5f);
+		game.Tap(Camera + "ChargeEventPopupUI(Clone)/PurchaseBtn\"");
+		game.host.Wait(1f);
+		AndroidPlugins.Billing.SetPaidForTest("monthly_pass");
+		UICamera.Notify(Host.Find(Cell.Trim('"')).transform.parent.GetChild(2).gameObject, "OnClick", null);
+		game.host.Wait(0.5f);
+		game.Tap(CostOk);
+		game.host.Wait(0.5f);
+		game.Tap(Ok);
+		game.host.Wait(2f);
+		Assert.True(a.HoldsPass());
+		Assert.Equal(crystal + 100, a.crystal);
+		Assert.True(UserDB.instance.IsValidMonthlyFixedAmount());
+		Assert.Equal(a.crystal, UserDB.instance.crystal);
+		game.Tap(Ok);
+
+		// Holding it: today's crystals once; then the game greys the button out for the day.
+		game.Tap(MonthCard);
+		game.host.Wait(0.5f);
+		game.Tap(Reward);
+		game.host.Wait(2f);
+		Assert.Equal(crystal + 110, a.crystal);
+		Assert.Equal(1, a.passDays);
+		Assert.Equal(a.crystal, UserDB.instance.crystal);
+		game.Tap(Ok);
+		Assert.False(Host.Find(Reward.Trim('"')).GetComponent<UIImageButton>().isEnabled);
+		Assert.Contains("(30 days left)", game.host.Show());
+	}
+
+	[Fact]
+	public void RecordButtonRecordsNothingWhileTheRecorderIsOff()
+	{
+		using var game = new LoggedIn();
+		game.Tap(Camera + "TopSlide/RecordBtn\"");
+		game.host.Wait(2f);
+		Assert.False(OpenRecInstance.instance.IsEnableRecord());
+		Assert.False(OpenRecInstance.instance.IsRecording());
+		Assert.Equal("btn_rec_up", Host.Find("UI Root (2D)/Camera/TopSlide/RecordBtn").GetComponent<UIImageButton>().normalSprite);
+		Assert.Equal(0, Sent(game, "uploadVideoResult"));
+	}
+
+	[Fact]
+	public void SilverExchangeStepsItsPriceAndStopsAtTheVipLimit()
+	{
+		using var game = new LoggedIn();
+		GameServer.Account a = game.account;
+		a.crystal = 1000;
+		game.Tap(Camera + "TopInfo/Silver\"");
+		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/SilverShopUI(Clone)/OkBtn"), "the silver shop");
+		int silver = a.silver;
+		for (int i = 0; i < 10; i++)
+		{
+			game.Tap(Camera + "SilverShopUI(Clone)/OkBtn\"");
+			game.host.Wait(1f);
+		}
+		// 10, 10, 10, 20, 20, 20, 30, 30, 30, 40 crystals for 10,000 silver each.
+		Assert.Equal(1000 - 220, a.crystal);
+		Assert.Equal(silver + 100000, a.silver);
+		Assert.Equal(a.silver, UserDB.instance.silver);
+		Assert.Contains("Exchanges left today: 0", game.host.Show());
+
+		// Past the VIP 0 limit of ten the game offers the VIP page instead of sending.
+		game.Tap(Camera + "SilverShopUI(Clone)/OkBtn\"");
+		game.host.Wait(1f);
+		Assert.Equal(10, Sent(game, "exchangeCrystalToSilver"));
+		Assert.Contains("No exchanges left today.", game.host.Show());
+	}
+
+	[Fact]
+	public void APaidPurchaseLeftUnconsumedIsCreditedAtTheNextLogin()
+	{
+		using var game = new LoggedIn();
+		GameServer.Account a = game.account;
+		int crystal = a.crystal;
+		game.Tap(Camera + "AnchorBottom/NavigationMenu/MenuPanel/Grid/ItemShop\"");
+		game.Reach(() => LoggedIn.Live(Shop.Trim('"') + "Tabs/CRYSTAL"), "the item shop");
+		game.host.Wait(1f);
+		AndroidPlugins.Billing.SetPaidForTest("crystal_10");
+		BuyCell(game);
+		// The store takes the payment, and the game is closed before it hears back.
+		game.Tap(Ok);
+		Assert.Equal(0, Sent(game, "buyItemIAB"));
+		Restart(game);
+		lock (game.server.sync)
+		{
+			Assert.Equal("1", game.server.received.Single(r => r.Key == "buyItemIAB").Value["onlogin"]);
+		}
+		Assert.Equal(crystal + 10, a.crystal);
+		Assert.Equal(a.crystal, UserDB.instance.crystal);
+	}
+
+	/// <summary>Closes the game at once (no further frame) and starts it again on the same device: the login.</summary>
+	static void Restart(LoggedIn game)
+	{
+		string data = Application.persistentDataPath;
+		Engine.Reset();
+		Host host = new Host(data, game.host.serverUrl);
+		Assert.True(host.WaitFor(() => LoggedIn.Live("Init/Login/LoginButton") || LoggedIn.Live("Init/AgreeProvision/Ok"), 60f), host.Show());
+		if (LoggedIn.Live("Init/AgreeProvision/Ok"))
+		{
+			host.Run("tap Init/AgreeProvision/CheckPersonalInfo");
+			host.Run("tap Init/AgreeProvision/CheckUseAgreement");
+			host.Run("tap Init/AgreeProvision/Ok");
+			Assert.True(host.WaitFor(() => LoggedIn.Live("Init/Login/LoginButton"), 60f), host.Show());
+		}
+		host.Run("tap Init/Login/LoginButton");
+		Assert.True(host.WaitFor(() => Application.loadedLevelName == "MainMenu", 60f), host.Show());
+		host.Wait(3f);
+		// The game's settings cache outlives the engine in this process (a real restart clears it).
+		PlayerPrefsWrapper.DeleteAll();
+	}
+}

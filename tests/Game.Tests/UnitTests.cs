@@ -1,0 +1,293 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The unit jobs from the main menu: the teams and the hero inventory (32), summons (41) and selling
+/// heroes (34).
+/// </summary>
+public class UnitTests
+{
+	const string Nav = "\"UI Root (2D)/Camera/AnchorBottom/NavigationMenu/MenuPanel/Grid/";
+	const string Mgr = "UnitManagerScene/";
+	const string Ok = "\"UI Root (2D)/Camera/UIPopup(Clone)/submitButton\"";
+	const string CostOk = "\"UI Root (2D)/Camera/UIPopupCost(Clone)/submitButton\"";
+
+	static int Sent(LoggedIn game, string target)
+	{
+		lock (game.server.sync)
+		{
+			return game.server.received.Count(r => r.Key == target);
+		}
+	}
+
+	/// <summary>Posts a request as the account's session would, and answers the reply text.</summary>
+	static string Post(LoggedIn game, string target, Dictionary<string, string> form)
+	{
+		form["gsn"] = game.account.gsn.ToString();
+		using HttpClient http = new HttpClient();
+		return http.PostAsync(game.server.url + target, new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result;
+	}
+
+	/// <summary>From the summon screen: the single crystal summon, through the reveal to the hero list.</summary>
+	static void SummonOne(LoggedIn game)
+	{
+		game.Tap("RandomCharacterMgr/openUiByCrystal/Single");
+		game.Reach(() => Application.loadedLevelName == "OpenCharacterResultOne", "the summon result");
+		game.host.Wait(1f);
+		game.Tap("OpenCharacterResultOne/bgBoxCollider");
+		game.Reach(() => LoggedIn.Live("OpenCharacterResultOne/unitmgrBtn"), "the result buttons");
+		game.Tap("OpenCharacterResultOne/unitmgrBtn");
+		game.Reach(() => Application.loadedLevelName == "UnitMgrScene" && LoggedIn.Live(Mgr + "unitInventory/listView/" + UserDB.instance.GetAllUserOwnedCharacters().Last().characterSerial), "the hero list");
+	}
+
+	[Fact]
+	public void TeamArrangementPlacesAHeroAndTheInventoryGrowsForCrystals()
+	{
+		using var game = new LoggedIn();
+		GameServer.Account a = game.account;
+		long knight = a.characters.First(c => !a.InParty(c.srl)).srl;
+		game.Tap(Nav + "UnitMgr\"");
+		game.Reach(() => LoggedIn.Live(Mgr + "unitInventory/listView/" + knight), "the hero list");
+
+		// The hero's card, its arrange button, then team slot 2.
+		game.Tap(Mgr + "unitInventory/listView/" + knight, "\"UI Root (2D)/Camera/CharacterInfoUI(Clone)/Buttons/arrange\"", Mgr + "unitArrangeUI/1");
+		game.Reach(() => a.slots[0][1] == knight && LoggedIn.Live(Mgr + "unitArrangeUI/1/charNameLabel"), "the hero in slot 2");
+		Assert.Equal(knight, UserDB.instance.GetCharacterSlotInfo(0)[1]);
+		Assert.Contains("Knight", game.host.Show());
+
+		// The second team is locked until its stage is cleared: the game says so and asks nothing.
+		game.Tap(Mgr + "unitArrangeUI/unitSelectTab/Unit_1");
+		game.Reach(() => game.host.Show().Contains("Stage 1-3[-] must be cleared first."), "the locked team's message");
+		game.Tap(Ok);
+		Assert.Equal(0, Sent(game, "setUserActiveUnit"));
+
+		// Five more hero slots for character_slot_expand_crystal.
+		int crystal = a.crystal;
+		game.Tap(Mgr + "invenExpandUI/expandButton");
+		game.Reach(() => LoggedIn.Live(CostOk.Trim('"')), "the price popup");
+		game.host.Wait(1f);
+		game.Tap(CostOk);
+		game.Reach(() => UserDB.instance.characterSlotCount == 105, "the larger inventory");
+		Assert.Equal(105, a.characterSlot);
+		Assert.Equal(crystal - 10, a.crystal);
+		Assert.Equal(a.crystal, UserDB.instance.crystal);
+		Assert.Contains("2/105", game.host.Show());
+
+		// A team naming a hero the account does not own is refused whole.
+		Assert.Contains("\"ERROR\":121", Post(game, "setUserCharacterSlotInfo", new Dictionary<string, string> { { "unitIdx", "0" }, { "slots", "[" + knight + ",42]" } }));
+		Assert.Equal(knight, a.slots[0][1]);
+	}
+
+	[Fact]
+	public void SummonGivesTheDailyFreeHeroThenAPaidOneAndRefusesWhatCrystalsCannotPay()
+	{
+		using var game = new LoggedIn();
+		GameServer.Account a = game.account;
+		int crystal = a.crystal, heroes = a.characters.Count;
+		game.Tap(Nav + "RandomCharacter\"");
+		game.Reach(() => Sent(game, "getNewCharacterInfo") == 1 && LoggedIn.Live("RandomCharacterMgr/openUiByCrystal/Single"), "the summon screen");
+		game.host.Wait(1f);
+
+		// The first single crystal summon of the day is free.
+		SummonOne(game);
+		Assert.Equal(crystal, a.crystal);
+		Assert.Equal(heroes + 1, a.characters.Count);
+		Assert.True(UserDB.instance.GetUserOwnedCharacter(a.characters.Last().srl) != null);
+		Assert.Contains(a.characters.Last().id, a.collected);
+
+		// The next one costs randomcharacter_crystal_1.
+		game.Tap(Nav + "RandomCharacter\"");
+		game.Reach(() => Sent(game, "getNewCharacterInfo") == 2, "the summon screen");
+		game.host.Wait(1f);
+		SummonOne(game);
+		Assert.Equal(crystal - 30, a.crystal);
+		Assert.Equal(a.crystal, UserDB.instance.crystal);
+		Assert.Equal(heroes + 2, a.characters.Count);
+
+		// Eleven heroes for 270 crystals are more than the account has, and summon stones it has none of:
+		// the game refuses both before asking the server.
+		game.Tap(Nav + "RandomCharacter\"");
+		game.Reach(() => Sent(game, "getNewCharacterInfo") == 3, "the summon screen");
+		game.host.Wait(1f);
+		game.Tap("RandomCharacterMgr/openUiByCrystal/Multi");
+		game.Reach(() => game.host.Show().Contains("Not enough crystals"), "the crystal shortage");
+		game.Tap("\"UI Root (2D)/Camera/UIPopup(Clone)/cancelButton\"");
+		game.Tap("RandomCharacterMgr/openUiBySummonstone/Single");
+		game.Reach(() => game.host.Show().Contains("Not enough summon stones"), "the stone shortage");
+		Assert.Equal(2, Sent(game, "getNewCharacter"));
+
+		// The server holds the same line, and a second free summon the same day is refused.
+		Assert.Contains("\"ERROR\":7", Post(game, "getNewCharacter", new Dictionary<string, string> { { "summonType", "Crystal" }, { "isMulti", "true" }, { "isFree", "false" } }));
+		Assert.Contains("\"ERROR\":1", Post(game, "getNewCharacter", new Dictionary<string, string> { { "summonType", "Crystal" }, { "isMulti", "false" }, { "isFree", "true" } }));
+		Assert.Equal(heroes + 2, a.characters.Count);
+	}
+
+	[Fact]
+	public void SellingSeveralHeroesCreditsTheirSilverAndHonorButNotATeamMember()
+	{
+		using var game = new LoggedIn();
+		GameServer.Account a = game.account;
+		game.Tap(Nav + "RandomCharacter\"");
+		game.Reach(() => LoggedIn.Live("RandomCharacterMgr/openUiByCrystal/Single") && Sent(game, "getNewCharacterInfo") == 1, "the summon screen");
+		game.host.Wait(1f);
+		SummonOne(game);
+		List<GameServer.Character> sold = a.characters.Where(c => !a.InParty(c.srl)).ToList();
+		long leader = a.slots[0][0];
+		Assert.Equal(2, sold.Count);
+
+		game.Tap(Mgr + "invenExpandUI/sellButton");
+		game.Reach(() => Application.loadedLevelName == "UnitSellingScene", "the selling screen");
+		game.host.Wait(1f);
+		// The team's hero is not offered; nothing chosen sells nothing.
+		Assert.False(LoggedIn.Live("UnitSellingScene/unitInventory/listView/" + leader));
+		game.Tap("UnitSellingScene/SellBtn");
+		Assert.Equal(0, Sent(game, "sellCharacter"));
+
+		int silver = a.silver, honor = a.honor;
+		foreach (GameServer.Character c in sold)
+		{
+			game.Tap("UnitSellingScene/unitInventory/listView/" + c.srl);
+		}
+		Assert.Contains("2 selected", game.host.Show());
+		game.Tap("UnitSellingScene/SellBtn");
+		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/UIPopupWarning(Clone)/submitButton") || LoggedIn.Live("UI Root (2D)/Camera/UIPopup(Clone)/submitButton"), "the sale's popup");
+		game.host.Wait(1f);
+		string popup = LoggedIn.Live("UI Root (2D)/Camera/UIPopupWarning(Clone)/submitButton") ? "UIPopupWarning" : "UIPopup";
+		game.Tap("\"UI Root (2D)/Camera/" + popup + "(Clone)/submitButton\"");
+		game.Reach(() => UserDB.instance.GetUserOwnedCharacter(sold[0].srl) == null, "the sale");
+
+		// CharacterSell at strength 0: grade_N is 100 (N + 1) silver and 10 (N + 1) honor for class grade N.
+		int grades = sold.Sum(c => GameDB.instance.GetCharacterInfo(c.id).grade + 1);
+		Assert.Equal(silver + 100 * grades, a.silver);
+		Assert.Equal(honor + 10 * grades, a.honor);
+		Assert.Equal(a.silver, UserDB.instance.silver);
+		Assert.Single(a.characters);
+		Assert.Null(UserDB.instance.GetUserOwnedCharacter(sold[0].srl));
+
+		// Asked directly, the server refuses the team's hero and sells nothing.
+		Assert.Contains("\"ERROR\":123", Post(game, "sellCharacter", new Dictionary<string, string> { { "characterSrlList", "[" + leader + "]" } }));
+		Assert.Single(a.characters);
+	}
+
+	/// <summary>Opens the team leader's card from the hero list and taps one of its buttons.</summary>
+	static void LeaderCard(LoggedIn game, string button)
+	{
+		long leader = game.account.slots[0][0];
+		game.Tap(Nav + "UnitMgr\"");
+		game.Reach(() => LoggedIn.Live(Mgr + "unitInventory/listView/" + leader), "the hero list");
+		game.Tap(Mgr + "unitInventory/listView/" + leader, "\"UI Root (2D)/Camera/CharacterInfoUI(Clone)/Buttons/" + button + "\"");
+	}
+
+	[Fact]
+	public void TrainingFeedsAHeroToTheLeaderForSilver()
+	{
+		using var game = new LoggedIn();
+		GameServer.Account a = game.account;
+		GameServer.Character leader = a.Find(a.slots[0][0]);
+		GameServer.Character food = a.characters.First(c => c != leader);
+		int silver = a.silver;
+		LeaderCard(game, "training");
+		game.Reach(() => LoggedIn.Live("UnitTrainingScene/unitInventory/listView/" + food.srl), "the training screen");
+
+		// Nothing to feed: the game says so.
+		game.Tap("UnitTrainingScene/ImmediateBtn");
+		Assert.Equal(0, Sent(game, "setUserTrainingCharacter"));
+
+		// TrainingSetting: 200 silver for a grade 2 target and 50 for a grade 1 material, which gives 100 exp.
+		game.Tap("UnitTrainingScene/unitInventory/listView/" + food.srl, "UnitTrainingScene/ImmediateBtn");
+		game.Reach(() => LoggedIn.Live(CostOk.Trim('"')), "the price popup");
+		game.host.Wait(1f);
+		game.Tap(CostOk);
+		game.Reach(() => UserDB.instance.GetUserOwnedCharacter(food.srl) == null, "the training");
+		Assert.Equal(silver - 250, a.silver);
+		Assert.Equal(100, leader.exp);
+		Assert.Single(a.characters);
+		Assert.Equal(a.silver, UserDB.instance.silver);
+		Assert.Equal(100, UserDB.instance.GetUserOwnedCharacter(leader.srl).exp);
+
+		// A hero in the team cannot be fed, and a timed training waits for its time.
+		GameServer.Character other = a.AddCharacter(101);
+		Assert.Contains("\"ERROR\":123", Post(game, "setUserTrainingCharacter", new Dictionary<string, string> { { "targetSrl", other.srl.ToString() }, { "materials", "[" + leader.srl + "]" }, { "immediate", "0" } }));
+		GameServer.Character third = a.AddCharacter(101);
+		Assert.Contains("\"PERIOD\":60", Post(game, "setUserTrainingCharacter", new Dictionary<string, string> { { "targetSrl", other.srl.ToString() }, { "materials", "[" + third.srl + "]" }, { "immediate", "0" } }));
+		Assert.Contains("\"ERROR\":1", Post(game, "trainingComplete", new Dictionary<string, string> { { "characterSrl", other.srl.ToString() }, { "immediate", "0" } }));
+		int crystal = a.crystal;
+		Assert.Contains("\"COST_CRYSTAL\":6", Post(game, "trainingComplete", new Dictionary<string, string> { { "characterSrl", other.srl.ToString() }, { "immediate", "1" } }));
+		Assert.Equal(crystal - 6, a.crystal);
+		Assert.Equal(100, other.exp);
+	}
+
+	[Fact]
+	public void StrengthenConsumesTheMaterialHeroAndRaisesTheGrade()
+	{
+		using var game = new LoggedIn();
+		GameServer.Account a = game.account;
+		GameServer.Character leader = a.Find(a.slots[0][0]);
+		// A second hero of the leader's kind: CharacterStrength grade 0 asks for one and 1000 silver.
+		GameServer.Character twin = a.AddCharacter(leader.id);
+		UserDB.instance.AddUserOwnedCharacter(new UserDB.UserOwnedCharacter(twin.srl, twin.id, 0, 0), false);
+		a.silver = 1500;
+		UserDB.instance.silver = 1500;
+		LeaderCard(game, "strength");
+		game.Reach(() => LoggedIn.Live("UnitStrengthScene/unitInventory/listView/" + twin.srl), "the strengthen screen");
+		game.Tap("UnitStrengthScene/unitInventory/listView/" + twin.srl, "UnitStrengthScene/StartBtn");
+		game.Reach(() => LoggedIn.Live(Ok.Trim('"')), "the confirmation");
+		game.host.Wait(1f);
+		game.Tap(Ok);
+		game.Reach(() => UserDB.instance.GetUserOwnedCharacter(twin.srl) == null, "the strengthening");
+		Assert.Equal(1, leader.strengthGrade);
+		Assert.Equal(500, a.silver);
+		Assert.Null(a.Find(twin.srl));
+		Assert.Equal(1, UserDB.instance.GetUserOwnedCharacter(leader.srl).strengthGrade);
+
+		// The next grade costs 2000, more than is left, and no grade comes without its material.
+		GameServer.Character twin2 = a.AddCharacter(leader.id);
+		Assert.Contains("\"ERROR\":124", Post(game, "characterStrength", new Dictionary<string, string> { { "dest_csn", leader.srl.ToString() }, { "material_1", "[" + twin2.srl + "]" }, { "material_2", "[]" }, { "material_3", "[]" } }));
+		Assert.Contains("\"ERROR\":127", Post(game, "characterStrength", new Dictionary<string, string> { { "dest_csn", leader.srl.ToString() }, { "material_1", "[]" }, { "material_2", "[]" }, { "material_3", "[]" } }));
+		Assert.Equal(1, leader.strengthGrade);
+	}
+
+	[Fact]
+	public void SoulStonesSummonTheirHeroAndTheBookListsEveryHeroOwned()
+	{
+		using var game = new LoggedIn();
+		GameServer.Account a = game.account;
+		// Ten soul stones of the knight (its soulstone_count) and three of the wizard.
+		a.soulstones[101] = 10;
+		a.soulstones[104] = 3;
+		UserDB.instance.UpdateSoulStoneInfo(101, 10);
+		UserDB.instance.UpdateSoulStoneInfo(104, 3);
+		int heroes = a.characters.Count;
+		game.Tap(Nav + "SoulStone\"");
+		game.Reach(() => Application.loadedLevelName == "SoulStone", "the soul stone screen");
+		game.Reach(() => LoggedIn.Live("SoulStone/itemListview/SoulStoneItem(Clone)"), "the knights' stones");
+		game.host.Run("send \"SoulStone/itemListview/SoulStoneItem(Clone)\" OnClickItem");
+		game.Reach(() => LoggedIn.Live(Ok.Trim('"')), "the summon question");
+		game.host.Wait(1f);
+		game.Tap(Ok);
+		game.Reach(() => Application.loadedLevelName == "OpenCharacterResultOne", "the new hero");
+		Assert.Equal(heroes + 1, a.characters.Count);
+		Assert.Equal(101, a.characters.Last().id);
+		Assert.Equal(0, a.soulstones[101]);
+		Assert.Equal(0, UserDB.instance.soulstoneinfo[101]);
+		Assert.NotNull(UserDB.instance.GetUserOwnedCharacter(a.characters.Last().srl));
+
+		// Three wizard stones are not ten.
+		Assert.Contains("\"ERROR\":127", Post(game, "soulstonesummon", new Dictionary<string, string> { { "characterid", "104" } }));
+
+		// The book: every hero the account has had; no collection event runs.
+		game.Tap("OpenCharacterResultOne/bgBoxCollider");
+		game.Reach(() => LoggedIn.Live("OpenCharacterResultOne/unitmgrBtn"), "the result buttons");
+		game.Tap("OpenCharacterResultOne/unitmgrBtn");
+		game.Reach(() => LoggedIn.Live(Mgr + "IllustBookBtn"), "the hero list");
+		game.Tap(Mgr + "IllustBookBtn");
+		game.Reach(() => Sent(game, "getCharacterIllustBook") == 1 && UserDB.instance.GetUserCharacterIllustBook(101) != null, "the book");
+		Assert.Equal(2, a.characters.Select(c => c.id).Distinct().Count(id => UserDB.instance.GetUserCharacterIllustBook(id) != null));
+		Assert.Null(UserDB.instance.GetUserCharacterIllustBook(105));
+		Assert.Equal(1, Sent(game, "getIllustBookEvent"));
+		Assert.False(LoggedIn.Live("IllustBookScene/Tabs/ILLUST_BOOK_EVENT"));
+	}
+}
