@@ -78,6 +78,8 @@ namespace GameServer
 		public Dictionary<long, GuildDungeonHero> guildDungeonHeroes = new Dictionary<long, GuildDungeonHero>();
 		/// <summary>The stage of the battle started, 0 for none.</summary>
 		public int guildDungeonBattle;
+		/// <summary>The current stage's enemies as a lost battle left them: team index -> hp (0 dead).</summary>
+		public Dictionary<int, int> guildDungeonEnemies = new Dictionary<int, int>();
 	}
 
 	public partial class GameServer
@@ -836,6 +838,7 @@ namespace GameServer
 				a.guildDungeonProgress = 1;
 				a.guildDungeonScore = 0;
 				a.guildDungeonHeroes.Clear();
+				a.guildDungeonEnemies.Clear();
 			}
 			if (g.dungeonSeason != Season())
 			{
@@ -889,6 +892,8 @@ namespace GameServer
 				{ "GUILD_INFO", new Dictionary<string, object> { { "GUILD_SRL", g.srl }, { "NAME", g.name }, { "HUNTING_POINT", g.huntingPoint }, { "SCORE", g.dungeonScore } } },
 				{ "GUILD_DUNGEON_PROGRESS_INFO", new Dictionary<string, object> { { "PROGRESS_DUNGEON_ID", r.account.guildDungeonProgress }, { "LAST_DATE", Time(r.account.guildDungeonLastDate) } } },
 				{ "CLEAR_LIST", Members(g).Select(m => (object)GuildDungeonMember(m)).ToList() },
+				{ "ENEMY_CHARACTER_LIST", r.account.guildDungeonEnemies.Select(e => (object)new Dictionary<string, object>
+					{ { "DUNGEON_ID", r.account.guildDungeonProgress }, { "CHARACTER_INDEX", e.Key }, { "HP", e.Value }, { "IS_DEAD", e.Value <= 0 } }).ToList() },
 			};
 			GuildDungeonTeam(r.account, answer);
 			return answer;
@@ -961,9 +966,10 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The end of a guild dungeon battle: the heroes keep the hp and deaths reported, the score counts
-		/// for the account and the guild; a win clears the stage, for its hunting_point, guild_exp and
-		/// guild_point (GUILD_POINT, added to the account).
+		/// The end of a guild dungeon battle: the heroes keep the hp and deaths reported, and a lost battle's
+		/// enemies theirs (enemyindex/enemyhp/enemydead) for the next try; the score counts for the account and
+		/// the guild; a win clears the stage, for its hunting_point, guild_exp and guild_point (GUILD_POINT,
+		/// added to the account).
 		/// </summary>
 		[Target("userGuildDungeonResult")]
 		Dictionary<string, object> UserGuildDungeonResult(Request r)
@@ -981,12 +987,15 @@ namespace GameServer
 			}
 			a.guildDungeonBattle = 0;
 			long[] srls;
-			int[] hps, dead;
+			int[] hps, dead, enemies, enemyHps, enemyDead;
 			try
 			{
 				srls = System.Text.Json.JsonSerializer.Deserialize<long[]>(r["srl"]) ?? new long[0];
 				hps = System.Text.Json.JsonSerializer.Deserialize<int[]>(r["hp"]) ?? new int[0];
 				dead = System.Text.Json.JsonSerializer.Deserialize<int[]>(r["dead"]) ?? new int[0];
+				enemies = System.Text.Json.JsonSerializer.Deserialize<int[]>(r["enemyindex"]) ?? new int[0];
+				enemyHps = System.Text.Json.JsonSerializer.Deserialize<int[]>(r["enemyhp"]) ?? new int[0];
+				enemyDead = System.Text.Json.JsonSerializer.Deserialize<int[]>(r["enemydead"]) ?? new int[0];
 			}
 			catch (System.Text.Json.JsonException)
 			{
@@ -1010,8 +1019,14 @@ namespace GameServer
 			a.guildDungeonScore += score;
 			g.dungeonScore += score;
 			Dictionary<string, object> answer = new Dictionary<string, object>();
+			a.guildDungeonEnemies.Clear();
+			for (int i = 0; i < enemies.Length && i < enemyHps.Length && i < enemyDead.Length; i++)
+			{
+				a.guildDungeonEnemies[enemies[i]] = enemyDead[i] == 1 ? 0 : enemyHps[i];
+			}
 			if (r.Int("win") == 1)
 			{
+				a.guildDungeonEnemies.Clear();
 				a.guildDungeonProgress++;
 				g.huntingPoint += Cell(row, "hunting_point");
 				AddGuildExp(g, Cell(row, "guild_exp"));

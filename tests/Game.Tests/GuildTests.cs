@@ -94,7 +94,7 @@ public class GuildTests
 	}
 
 	[Fact]
-	public void GuildDungeonTeamThenBattle()
+	public void GuildDungeonTeamThenBattleAndResult()
 	{
 		using var game = new LoggedIn("Alice");
 		const string Arrange = "\"UI Root (2D)/Camera/GuildDungeonArrangeUnitPanel(Clone)";
@@ -133,6 +133,32 @@ public class GuildTests
 		Assert.Equal(new long[] { -1, -1, -1, -1, -1 }, game.account.guildDungeonSlots.Skip(1));
 		Assert.False(game.account.guildDungeonHeroes[hero].dead);
 		Assert.Equal(1, game.account.guildDungeonBattle);
+
+		// The battle, left to the auto button: a win clears stage 1 for the guild, a loss keeps where it stood.
+		GameServer.GuildState guild = game.account.foundedGuilds[0];
+		game.Reach(() => LoggedIn.Live("HUD/UI Camera/ReadyUI/AnchorBottomCenter/Panel/ReadyComplete"), "the ready panel");
+		game.Tap("\"HUD/UI Camera/ReadyUI/AnchorBottomCenter/Panel/ReadyComplete\"", "\"HUD/UI Camera/PlayUI/AnchorBottomRight/Panel/UserAiButton\"");
+		game.Reach(() => game.server.received.Any(r => r.Key == "userGuildDungeonResult"), "the battle's end");
+		var result = game.server.received.Last(r => r.Key == "userGuildDungeonResult").Value;
+		Assert.Equal(0, game.account.guildDungeonBattle);
+		Assert.True(game.account.guildDungeonHeroes[hero].joined);
+		Assert.Equal(int.Parse(result["score"]), guild.dungeonScore);
+		if (result["win"] == "1")
+		{
+			Assert.Equal((2, 10, 10, 10), (game.account.guildDungeonProgress, guild.huntingPoint, guild.exp, game.account.guildPoint));
+		}
+		else
+		{
+			Assert.Equal((1, 0), (game.account.guildDungeonProgress, guild.huntingPoint));
+			Assert.NotEmpty(game.account.guildDungeonEnemies);
+		}
+		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/objGameResultPrefab(Clone)"), "the result screen");
+		game.host.Wait(5f);
+		game.host.Run("send \"UI Root (2D)/Camera/objGameResultPrefab(Clone)\" OnCloseResult");
+		game.host.Wait(3f);
+		game.host.Run("send \"UI Root (2D)/Camera/objGameResultPrefab(Clone)\" OnCloseCharacterEXP");
+		game.Reach(() => Application.loadedLevelName == "GuildDungeon" && LoggedIn.Live("GuildDungeon/HuntingPoint"), "the guild dungeon again");
+		Assert.Equal(guild.huntingPoint + "pts", Label("GuildDungeon/HuntingPoint"));
 	}
 
 	/// <summary>A guild ranked first last season: its member gets the GuildRankingReward row once, in the gift box.</summary>
@@ -151,9 +177,9 @@ public class GuildTests
 			game.account.guildDungeonSeasonId = season;
 		}
 		game.Tap("\"UI Root (2D)/Camera/Menu/GuildBtn\"");
-		game.Reach(() => game.account.guildSeasonId == season, "the season reward");
+		game.Reach(() => UserDB.instance.userGuildInfo.seasonId == season, "the season reward");
+		Assert.Equal(season, game.account.guildSeasonId);
 		Assert.Equal(new[] { (2, 300), (15, 300) }, game.account.gifts.Skip(gifts).Select(g => (g.type, g.value)));
-		Assert.Equal(season, UserDB.instance.userGuildInfo.seasonId);
 	}
 
 	[Fact]

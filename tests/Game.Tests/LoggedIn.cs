@@ -17,8 +17,9 @@ public sealed class LoggedIn : IDisposable
 	public readonly GameServer.GameServer server;
 	public readonly GameServer.Account account;
 	readonly string data;
+	public const string TapLock = "UI Root (2D)/Camera/TapLockObject(Clone)", Popup = "UI Root (2D)/Camera/UIPopup(Clone)";
 
-	public LoggedIn(string name = "Hero")
+	public LoggedIn(string name = "Hero", bool skipTutorial = true)
 	{
 		data = Path.Combine(Path.GetTempPath(), "job-" + Guid.NewGuid().ToString("N"));
 		Engine.Reset();
@@ -50,6 +51,16 @@ public sealed class LoggedIn : IDisposable
 		Reach(() => Application.loadedLevelName == "MainMenu", "MainMenu");
 		host.Wait(2f);
 		account = server.accounts[UserDB.instance.gsn];
+		if (skipTutorial)
+		{
+			// A new account meets the tutorial here: skipped as a user does, a tap on the locked screen, then OK.
+			Reach(() => Live(TapLock), "the tutorial");
+			Tap(TapLock);
+			Reach(() => Live(Popup + "/submitButton"), "the skip popup");
+			Tap(Popup + "/submitButton");
+			Reach(() => !FETutorial.inst.IsPlaying(), "the tutorial's end");
+			host.Wait(1f);
+		}
 	}
 
 	/// <summary>Whether the object at the path is live in the scene.</summary>

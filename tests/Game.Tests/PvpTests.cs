@@ -262,6 +262,7 @@ public class PvpTests
 		game.Reach(() => Object.FindObjectOfType<FriendGridItem>() != null, "the friend list");
 		Object.FindObjectOfType<FriendGridItem>().SendMessage("OnDeleteButton");
 		game.Reach(() => LoggedIn.Live(Popup + "/submitButton"), "the question");
+		game.host.Wait(1f);
 		game.Tap(Popup + "/submitButton");
 		game.Reach(() => !bob.friends.ContainsKey(game.account.gsn), "the friendship ended");
 		Assert.False(game.account.friends.ContainsKey(bob.gsn));

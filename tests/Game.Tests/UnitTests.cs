@@ -290,4 +290,102 @@ public class UnitTests
 		Assert.Equal(1, Sent(game, "getIllustBookEvent"));
 		Assert.False(LoggedIn.Live("IllustBookScene/Tabs/ILLUST_BOOK_EVENT"));
 	}
+
+	[Fact]
+	public void SkillsLevelUpForSilverAndASlotOpensOnlyWhenPaid()
+	{
+		using var game = new LoggedIn();
+		GameServer.Account a = game.account;
+		GameServer.Character leader = a.Find(a.slots[0][0]);
+		int silver = a.silver;
+		LeaderCard(game, "skill");
+		string row = "UI Root (2D)/Camera/CharacterSkillMgrUI(Clone)/SkillListView_addType/SkillListItemTemplate(Clone)";
+		game.Reach(() => LoggedIn.Live(row), "the skill list");
+
+		// The leader skill from level 1 to 2 for SkillStrength's 100 silver, confirmed in its popup.
+		game.host.Run("send \"" + row + "\" OnLevelUpBtnClick");
+		game.Reach(() => Object.FindObjectOfType<CharacterSkillLevelUpConfirmUI>() != null, "the level-up popup");
+		Object.FindObjectOfType<CharacterSkillLevelUpConfirmUI>().SendMessage("OnOk");
+		game.Reach(() => UserDB.instance.GetUserOwnedCharacter(leader.srl).leader_skill_lv == 2, "the level-up");
+		Assert.Equal(2, leader.leaderSkillLv);
+		Assert.Equal(silver - 100, a.silver);
+		Assert.Equal(a.silver, UserDB.instance.silver);
+
+		// Opening the second skill slot costs skill2_unlockcost_silver (1000): too much now.
+		Assert.Contains("\"ERROR\":124", Post(game, "openSkill", new Dictionary<string, string> { { "character_srl", leader.srl.ToString() }, { "skill_slot_idx", "0" } }));
+		a.silver += 1000;
+		Assert.Contains("\"ADDED_SKILL_SLOT_INDEX\":0", Post(game, "openSkill", new Dictionary<string, string> { { "character_srl", leader.srl.ToString() }, { "skill_slot_idx", "0" } }));
+		Assert.Equal(new[] { 2, 1 }, new[] { leader.addedSkillId[0], leader.addedSkillLv[0] });
+
+		// A changed skill is rolled for crystals and only taken on the decision.
+		int crystal = a.crystal;
+		Post(game, "changeSkillSlot", new Dictionary<string, string> { { "character_srl", leader.srl.ToString() }, { "skill_slot_idx", "0" } });
+		Assert.Equal(crystal - 50, a.crystal);
+		Assert.Equal(2, leader.addedSkillId[0]);
+		Assert.Contains("\"ADDED_SKILL_ID\":1", Post(game, "changeSkillSlotDecide", new Dictionary<string, string>()));
+		Assert.Equal(1, leader.addedSkillId[0]);
+	}
+
+	[Fact]
+	public void RefusionRerollsTheSummonedHeroForCrystals()
+	{
+		using var game = new LoggedIn();
+		GameServer.Account a = game.account;
+		game.Tap(Nav + "RandomCharacter\"");
+		game.Reach(() => LoggedIn.Live("RandomCharacterMgr/openUiByCrystal/Single") && Sent(game, "getNewCharacterInfo") == 1, "the summon screen");
+		game.host.Wait(1f);
+		game.Tap("RandomCharacterMgr/openUiByCrystal/Single");
+		game.Reach(() => Application.loadedLevelName == "OpenCharacterResultOne", "the summon result");
+		GameServer.Character summoned = a.characters.Last();
+		game.host.Wait(1f);
+		game.Tap("OpenCharacterResultOne/bgBoxCollider");
+
+		// Another hero of its grade costs 6randomcharacter_crystal (150): more than the account has.
+		game.Tap("OpenCharacterResultOne/OneMoreOpenCharacterBtn");
+		game.Reach(() => game.host.Show().Contains("Not enough crystals"), "the crystal shortage");
+		game.Tap("\"UI Root (2D)/Camera/UIPopup(Clone)/cancelButton\"");
+		Assert.Equal(0, Sent(game, "getCharacterRefusion"));
+
+		a.crystal = 200;
+		UserDB.instance.crystal = 200;
+		game.Tap("OpenCharacterResultOne/OneMoreOpenCharacterBtn");
+		game.Reach(() => LoggedIn.Live(CostOk.Trim('"')), "the price popup");
+		game.host.Wait(1f);
+		game.Tap(CostOk);
+		game.Reach(() => UserDB.instance.GetUserOwnedCharacter(summoned.srl) == null, "the new hero");
+		Assert.Null(a.Find(summoned.srl));
+		GameServer.Character made = a.characters.Last();
+		Assert.Equal(GameDB.instance.GetCharacterInfo(summoned.id).grade, GameDB.instance.GetCharacterInfo(made.id).grade);
+		Assert.Equal(50, a.crystal);
+		Assert.Equal(50, UserDB.instance.crystal);
+		Assert.NotNull(UserDB.instance.GetUserOwnedCharacter(made.srl));
+	}
+
+	[Fact]
+	public void FusionMakesAHeroOfTheNextGradeFromTwo()
+	{
+		using var game = new LoggedIn();
+		GameServer.Account a = game.account;
+		GameServer.Character leader = a.Find(a.slots[0][0]);
+		GameServer.Character other = a.characters.First(c => c != leader);
+		// The target comes from the hero card, as its training and strengthen buttons leave it.
+		MemPlayerPrefs.instance.SetInt64("UnitTrainingScene.TrainingCharacterSrl", leader.srl);
+		game.Tap(Nav + "CharacterFusion\"");
+		game.Reach(() => LoggedIn.Live("CompositionScene/unitInventory/listView/" + other.srl), "the fusion screen");
+		game.Tap("CompositionScene/unitInventory/listView/" + other.srl, "CompositionScene/compositionButton");
+		game.Reach(() => LoggedIn.Live(Ok.Trim('"')), "the confirmation");
+		game.host.Wait(1f);
+		game.Tap(Ok);
+		game.Reach(() => UserDB.instance.GetUserOwnedCharacter(leader.srl) == null, "the fused hero");
+
+		// Both gone, one hero of class grade 3 in the leader's team slot.
+		GameServer.Character made = a.characters.Single();
+		Assert.Equal(3, GameDB.instance.GetCharacterInfo(made.id).grade);
+		Assert.Equal(made.srl, a.slots[0][0]);
+		Assert.Equal(made.srl, UserDB.instance.GetCharacterSlotInfo(0)[0]);
+		Assert.NotNull(UserDB.instance.GetUserOwnedCharacter(made.srl));
+
+		// One hero alone fuses into nothing.
+		Assert.Contains("\"ERROR\":127", Post(game, "getCharacterFusion", new Dictionary<string, string> { { "materials", "[" + made.srl + "]" } }));
+	}
 }

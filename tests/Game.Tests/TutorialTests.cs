@@ -1,0 +1,85 @@
+using System.Linq;
+using Player;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Job 14: the main-menu tutorial of a new account (FETutorial over the TutorialTable rows), saved step by step, and its skip.</summary>
+public class TutorialTests
+{
+	const string Secretary = "UI Root (2D)/Camera/Secretary(Clone)/content";
+
+	/// <summary>A tap anywhere on the screen (the mouse pressed and let go), which a Click chapter waits for.</summary>
+	static void TapScreen(LoggedIn game)
+	{
+		Input.SetMouseButton(0, true);
+		game.host.Wait(0.1f);
+		Input.SetMouseButton(0, false);
+		game.host.Wait(0.5f);
+	}
+
+	static string Says()
+	{
+		return Host.Find(Secretary).GetComponent<UILabel>().text;
+	}
+
+	static int[] SavedSteps(LoggedIn game)
+	{
+		return game.server.received.Where(p => p.Key.EndsWith("setTutorial")).Select(p => int.Parse(p.Value["tutorial"])).ToArray();
+	}
+
+	[Fact]
+	public void NewAccountWalksTheTutorialAndEachStepIsSaved()
+	{
+		using var game = new LoggedIn(skipTutorial: false);
+		Assert.Equal(3, game.account.tutorial);
+		game.Reach(() => FETutorial.inst.IsPlaying(3) && LoggedIn.Live(Secretary), "tutorial 3");
+		Assert.StartsWith("Welcome, commander!", Says());
+
+		// The first chapter waits for a tap; the second for the top menu to slide open.
+		TapScreen(game);
+		game.Reach(() => Says().StartsWith("Open the top menu"), "the second chapter");
+		Assert.Equal(3, game.account.tutorial);
+		game.host.Run("send \"UI Root (2D)/Camera/TopSlide/Menu\" LoadMenuList");
+
+		// Step 3 ends: saved as 4, and its last chapter reloads the main menu, where step 4 begins.
+		game.Reach(() => game.account.tutorial == 4, "step 4 saved");
+		game.Reach(() => Application.loadedLevelName == "MainMenu" && FETutorial.inst.IsPlaying(4) && LoggedIn.Live(Secretary) && Says().StartsWith("Your team"), "tutorial 4");
+		TapScreen(game);
+		game.Reach(() => Says().StartsWith("That is all"), "the last chapter");
+		TapScreen(game);
+		game.Reach(() => game.account.tutorial == 5, "step 5 saved");
+		Assert.False(FETutorial.inst.IsPlaying());
+		Assert.Equal(new[] { 4, 5 }, SavedSteps(game).SkipWhile(s => s < 4).ToArray());
+
+		// Past the last step the main menu starts no tutorial.
+		game.host.Run("send Tutorial LoadMainMenu");
+		game.Reach(() => Application.loadedLevelName == "MainMenu" && GameObject.Find("MainMenu") != null, "the main menu again");
+		game.host.Wait(2f);
+		Assert.False(FETutorial.IsActive());
+		Assert.Equal(5, UserDB.instance.GetCurrentTutorialID());
+	}
+
+	[Fact]
+	public void SkipAsksFirstAndSavesTheSkipStep()
+	{
+		using var game = new LoggedIn(skipTutorial: false);
+		game.Reach(() => FETutorial.inst.IsPlaying(3) && LoggedIn.Live(LoggedIn.TapLock), "tutorial 3");
+
+		// A tap on the locked screen offers the skip; No keeps the tutorial where it was.
+		game.Tap(LoggedIn.TapLock);
+		game.Reach(() => LoggedIn.Live(LoggedIn.Popup + "/cancelButton"), "the skip popup");
+		Assert.Equal("Skip the tutorial?", Host.Find(LoggedIn.Popup + "/_messageBox/content").GetComponent<UILabel>().text);
+		game.Tap(LoggedIn.Popup + "/cancelButton");
+		game.host.Wait(1f);
+		Assert.True(FETutorial.inst.IsPlaying(3));
+		Assert.Equal(3, game.account.tutorial);
+
+		// Yes: the row's skip step is saved and the tutorial ends.
+		game.Tap(LoggedIn.TapLock);
+		game.Reach(() => LoggedIn.Live(LoggedIn.Popup + "/submitButton"), "the skip popup");
+		game.Tap(LoggedIn.Popup + "/submitButton");
+		game.Reach(() => game.account.tutorial == 5, "the skip saved");
+		Assert.False(FETutorial.inst.IsPlaying());
+		Assert.Equal(new[] { 5 }, SavedSteps(game).SkipWhile(s => s < 3).ToArray());
+	}
+}
