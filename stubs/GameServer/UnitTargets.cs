@@ -747,9 +747,18 @@ namespace GameServer
 			return 0;
 		}
 
+		/// <summary>Whether the hero is at its max_level (CharacterExp of its class grade) and strength grade 10 (class grade + 1).</summary>
+		bool Maxed(Character c)
+		{
+			Dictionary<string, string> hero = HeroRow(c.id);
+			int grade = UnitCell(hero, "class_grade");
+			Dictionary<string, string> need = UnitRow("CharacterExp.txt", "level", UnitCell(hero, "max_level"));
+			return need != null && c.exp >= UnitCell(need, "grade_" + grade) && c.strengthGrade == (grade + 1) * 10;
+		}
+
 		/// <summary>
-		/// Fuses the heroes (the first is the target) into a new hero one class grade higher; the materials
-		/// and the weapons they wore are gone.
+		/// Fuses the heroes (the first is the target) into a new hero one class grade higher: all of one
+		/// class grade, each at max level and strength. The materials and the weapons they wore are gone.
 		/// </summary>
 		[Target("getCharacterFusion")]
 		Dictionary<string, object> GetCharacterFusion(Request r)
@@ -767,6 +776,10 @@ namespace GameServer
 			if (materials.Any(m => m.trainingEnd != null) || materials.Skip(1).Any(m => r.account.InParty(m.srl)))
 			{
 				return Error(ErrInParty);
+			}
+			if (materials.Any(m => !Maxed(m) || UnitCell(HeroRow(m.id), "class_grade") != UnitCell(HeroRow(materials[0].id), "class_grade")))
+			{
+				return Error(ErrMaterial);
 			}
 			int id = HeroOfGrade(Math.Min(4, UnitCell(HeroRow(materials[0].id), "class_grade") + 1));
 			if (id == 0)

@@ -226,6 +226,7 @@ public class AccountTests
 		game.Reach(() => Application.loadedLevelName == "MainMenu", "MainMenu");
 		Assert.Equal(old.gsn, UserDB.instance.gsn);
 		Assert.Equal("Oldie", UserDB.instance.nick);
+		Assert.True(UserDB.instance.canGetPasswordRegistrationReward);
 		Assert.Equal(3, old.tutorial);
 		Assert.Equal(old.characters.Single().srl, old.slots[0][0]);
 	}

@@ -137,8 +137,9 @@ public class GuildTests
 		// The battle, left to the auto button: a win clears stage 1 for the guild, a loss keeps where it stood.
 		GameServer.GuildState guild = game.account.foundedGuilds[0];
 		game.Reach(() => LoggedIn.Live("HUD/UI Camera/ReadyUI/AnchorBottomCenter/Panel/ReadyComplete"), "the ready panel");
+		game.host.Wait(3f);
 		game.Tap("\"HUD/UI Camera/ReadyUI/AnchorBottomCenter/Panel/ReadyComplete\"", "\"HUD/UI Camera/PlayUI/AnchorBottomRight/Panel/UserAiButton\"");
-		game.Reach(() => game.server.received.Any(r => r.Key == "userGuildDungeonResult"), "the battle's end");
+		Assert.True(game.host.WaitFor(() => game.server.received.Any(r => r.Key == "userGuildDungeonResult"), 600f), "the battle's end\n" + game.host.Show());
 		var result = game.server.received.Last(r => r.Key == "userGuildDungeonResult").Value;
 		Assert.Equal(0, game.account.guildDungeonBattle);
 		Assert.True(game.account.guildDungeonHeroes[hero].joined);

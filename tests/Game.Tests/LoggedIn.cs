@@ -57,6 +57,9 @@ public sealed class LoggedIn : IDisposable
 			Reach(() => Live(TapLock), "the tutorial");
 			Tap(TapLock);
 			Reach(() => Live(Popup + "/submitButton"), "the skip popup");
+			host.Wait(0.5f);
+			// The popup wires its buttons in Start, a frame after it shows.
+			host.Wait(0.5f);
 			Tap(Popup + "/submitButton");
 			Reach(() => !FETutorial.inst.IsPlaying(), "the tutorial's end");
 			host.Wait(1f);

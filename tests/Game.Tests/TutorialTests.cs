@@ -68,6 +68,7 @@ public class TutorialTests
 		// A tap on the locked screen offers the skip; No keeps the tutorial where it was.
 		game.Tap(LoggedIn.TapLock);
 		game.Reach(() => LoggedIn.Live(LoggedIn.Popup + "/cancelButton"), "the skip popup");
+		game.host.Wait(0.5f);
 		Assert.Equal("Skip the tutorial?", Host.Find(LoggedIn.Popup + "/_messageBox/content").GetComponent<UILabel>().text);
 		game.Tap(LoggedIn.Popup + "/cancelButton");
 		game.host.Wait(1f);
@@ -77,6 +78,7 @@ public class TutorialTests
 		// Yes: the row's skip step is saved and the tutorial ends.
 		game.Tap(LoggedIn.TapLock);
 		game.Reach(() => LoggedIn.Live(LoggedIn.Popup + "/submitButton"), "the skip popup");
+		game.host.Wait(0.5f);
 		game.Tap(LoggedIn.Popup + "/submitButton");
 		game.Reach(() => game.account.tutorial == 5, "the skip saved");
 		Assert.False(FETutorial.inst.IsPlaying());

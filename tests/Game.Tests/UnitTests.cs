@@ -367,7 +367,18 @@ public class UnitTests
 		using var game = new LoggedIn();
 		GameServer.Account a = game.account;
 		GameServer.Character leader = a.Find(a.slots[0][0]);
-		GameServer.Character other = a.characters.First(c => c != leader);
+		// Fusion takes heroes of one class grade at max level (30) and strength (30 for grade 2).
+		GameServer.Character other = a.AddCharacter(105);
+		UserDB.instance.AddUserOwnedCharacter(new UserDB.UserOwnedCharacter(other.srl, other.id, 0, 0), false);
+		Assert.Contains("\"ERROR\":127", Post(game, "getCharacterFusion", new Dictionary<string, string> { { "materials", "[" + leader.srl + "," + other.srl + "]" } }));
+		foreach (GameServer.Character c in new[] { leader, other })
+		{
+			c.exp = 130500;
+			c.strengthGrade = 30;
+			UserDB.UserOwnedCharacter own = UserDB.instance.GetUserOwnedCharacter(c.srl);
+			own.exp = c.exp;
+			own.strengthGrade = c.strengthGrade;
+		}
 		// The target comes from the hero card, as its training and strengthen buttons leave it.
 		MemPlayerPrefs.instance.SetInt64("UnitTrainingScene.TrainingCharacterSrl", leader.srl);
 		game.Tap(Nav + "CharacterFusion\"");
@@ -379,7 +390,8 @@ public class UnitTests
 		game.Reach(() => UserDB.instance.GetUserOwnedCharacter(leader.srl) == null, "the fused hero");
 
 		// Both gone, one hero of class grade 3 in the leader's team slot.
-		GameServer.Character made = a.characters.Single();
+		GameServer.Character made = a.characters.Last();
+		Assert.Equal(2, a.characters.Count);
 		Assert.Equal(3, GameDB.instance.GetCharacterInfo(made.id).grade);
 		Assert.Equal(made.srl, a.slots[0][0]);
 		Assert.Equal(made.srl, UserDB.instance.GetCharacterSlotInfo(0)[0]);
