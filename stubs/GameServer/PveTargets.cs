@@ -463,7 +463,7 @@ namespace GameServer
 					a.todayClearDungeon |= 1 << (id - 1);
 					if (frontier)
 					{
-						a.dungeonProgress = DungeonStage(id + 1, 1) != null ? (id + 1) * 100 : a.dungeonProgress;
+						a.dungeonProgress = (id + 1) * 100;
 					}
 					else
 					{

@@ -46,7 +46,7 @@ namespace GameServer
 		public bool pvpAutoWin;
 		public List<PvpRecord> pvpRecords = new List<PvpRecord>();
 		/// <summary>The base: tax storage level, its silver and clock, mercenary level, towers (-1 unbuilt), base map.</summary>
-		public int taxLevel = 1;
+		public int taxLevel;
 		public int taxSilver;
 		public DateTime taxUpdated = DateTime.Now;
 		public int mercenary = -1;
@@ -712,6 +712,21 @@ namespace GameServer
 				{ "LAND", a.pvpLand }, { "PRE_LAND", preLand }, { "GRADE", a.pvpGrade }, { "PRE_GRADE", preGrade }, { "DELTA_HONOR", honor },
 				{ "SILVER", a.silver }, { "STEALABLE_TAX_SILVER", stolen }, { "STREAK_COUNT", a.pvpStreak }, { "PVP_RECORD_ID", id },
 			};
+		}
+
+		/// <summary>
+		/// The war ranking by land, ten a page (RANK from 1): COUNT of war players and RANK_LIST, each row a
+		/// JSON text as PVPWarRankListView parses it.
+		/// </summary>
+		[Target("getPvPRank")]
+		Dictionary<string, object> GetPvPRank(Request r)
+		{
+			List<Account> ranked = accounts.Values.Where(o => o.pvpWar).OrderByDescending(o => o.pvpLand).ThenBy(o => o.gsn).ToList();
+			List<object> rows = ranked.Skip(Math.Max(0, r.Int("page")) * RankPage).Take(RankPage).Select(o => (object)System.Text.Json.JsonSerializer.Serialize(new Dictionary<string, object>
+			{
+				{ "RANK", ranked.IndexOf(o) + 1 }, { "NAME", o.name }, { "LAND", o.pvpLand }, { "EXP", o.exp }, { "GRADE", o.pvpGrade }, { "GSN", o.gsn },
+			})).ToList();
+			return new Dictionary<string, object> { { "COUNT", ranked.Count }, { "RANK_LIST", rows } };
 		}
 
 		/// <summary>Refills the attack AP for pvp_attack_count_crystal crystals (only when it is used up).</summary>

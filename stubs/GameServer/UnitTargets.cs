@@ -747,13 +747,18 @@ namespace GameServer
 			return 0;
 		}
 
-		/// <summary>Whether the hero is at its max_level (CharacterExp of its class grade) and strength grade 10 (class grade + 1).</summary>
-		bool Maxed(Character c)
+		/// <summary>Whether the hero has the exp of its max_level (CharacterExp of its class grade).</summary>
+		bool MaxLevel(Character c)
 		{
 			Dictionary<string, string> hero = HeroRow(c.id);
-			int grade = UnitCell(hero, "class_grade");
 			Dictionary<string, string> need = UnitRow("CharacterExp.txt", "level", UnitCell(hero, "max_level"));
-			return need != null && c.exp >= UnitCell(need, "grade_" + grade) && c.strengthGrade == (grade + 1) * 10;
+			return need != null && c.exp >= UnitCell(need, "grade_" + UnitCell(hero, "class_grade"));
+		}
+
+		/// <summary>Whether the hero is at its max level and strength grade 10 (class grade + 1).</summary>
+		bool Maxed(Character c)
+		{
+			return MaxLevel(c) && c.strengthGrade == (UnitCell(HeroRow(c.id), "class_grade") + 1) * 10;
 		}
 
 		/// <summary>
@@ -803,8 +808,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Evolves the hero along CharacterEvolve's path a, b or c (evolutionType 0-2) into the path's result
-		/// hero, for the row's silver and material heroes; its weapons go back to the inventory.
+		/// Evolves a hero at max level along CharacterEvolve's path a, b or c (evolutionType 0-2) into the
+		/// path's result hero, for the row's silver and material heroes; its weapons go back to the inventory.
 		/// </summary>
 		[Target("characterEvolution")]
 		Dictionary<string, object> CharacterEvolution(Request r)
@@ -815,6 +820,10 @@ namespace GameServer
 			if (rule == null || type < 0 || type > 2 || UnitCell(rule, "abc"[type] + "_result_id") == 0)
 			{
 				return Error(ErrNoHero);
+			}
+			if (!MaxLevel(target))
+			{
+				return Error(ErrMaterial);
 			}
 			string p = "abc"[type] + "_material_";
 			List<Character> materials = new List<Character>();

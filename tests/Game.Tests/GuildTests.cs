@@ -137,29 +137,50 @@ public class GuildTests
 		// The battle, left to the auto button: a win clears stage 1 for the guild, a loss keeps where it stood.
 		GameServer.GuildState guild = game.account.foundedGuilds[0];
 		game.Reach(() => LoggedIn.Live("HUD/UI Camera/ReadyUI/AnchorBottomCenter/Panel/ReadyComplete"), "the ready panel");
-		game.host.Wait(3f);
+		game.host.Wait(10f);
 		game.Tap("\"HUD/UI Camera/ReadyUI/AnchorBottomCenter/Panel/ReadyComplete\"", "\"HUD/UI Camera/PlayUI/AnchorBottomRight/Panel/UserAiButton\"");
-		Assert.True(game.host.WaitFor(() => game.server.received.Any(r => r.Key == "userGuildDungeonResult"), 600f), "the battle's end\n" + game.host.Show());
-		var result = game.server.received.Last(r => r.Key == "userGuildDungeonResult").Value;
+		const string Retreat = "HUD/UI Camera/DefeatUI/AnchorCenter/Panel/Retreat";
+		Assert.True(game.host.WaitFor(() => game.server.received.Any(r => r.Key == "userGuildDungeonResult") || LoggedIn.Live(Retreat), 600f), "the battle's end\n" + game.host.Show());
+		if (LoggedIn.Live(Retreat))
+		{
+			// Lost: no resurrection stone, so the player retreats (the Retreat button's handler).
+			game.host.Wait(1f);
+			game.host.Run("send BattleController DefeatRetreat");
+			game.Reach(() => game.server.received.Any(r => r.Key == "userGuildDungeonResult"), "the defeat reported");
+		}
+		System.Collections.Generic.Dictionary<string, string> result;
+		lock (game.server.sync)
+		{
+			// Taken once the server has finished the request.
+			result = game.server.received.Last(r => r.Key == "userGuildDungeonResult").Value;
+		}
 		Assert.Equal(0, game.account.guildDungeonBattle);
 		Assert.True(game.account.guildDungeonHeroes[hero].joined);
 		Assert.Equal(int.Parse(result["score"]), guild.dungeonScore);
-		if (result["win"] == "1")
+		bool win = result["win"] == "1";
+		if (win)
 		{
 			Assert.Equal((2, 10, 10, 10), (game.account.guildDungeonProgress, guild.huntingPoint, guild.exp, game.account.guildPoint));
 		}
 		else
 		{
+			// The enemies stay as the battle left them for the next try; the stage is still open.
 			Assert.Equal((1, 0), (game.account.guildDungeonProgress, guild.huntingPoint));
 			Assert.NotEmpty(game.account.guildDungeonEnemies);
 		}
-		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/objGameResultPrefab(Clone)"), "the result screen");
-		game.host.Wait(5f);
-		game.host.Run("send \"UI Root (2D)/Camera/objGameResultPrefab(Clone)\" OnCloseResult");
-		game.host.Wait(3f);
-		game.host.Run("send \"UI Root (2D)/Camera/objGameResultPrefab(Clone)\" OnCloseCharacterEXP");
-		game.Reach(() => Application.loadedLevelName == "GuildDungeon" && LoggedIn.Live("GuildDungeon/HuntingPoint"), "the guild dungeon again");
-		Assert.Equal(guild.huntingPoint + "pts", Label("GuildDungeon/HuntingPoint"));
+
+		// The result screen closes back to the dungeon map (won) or the stage (lost).
+		const string ResultScreen = "UI Root (2D)/Camera/objGameResultPrefab(Clone)";
+		string back = win ? "GuildDungeon" : "GuildDungeonInfo";
+		game.Reach(() => Application.loadedLevelName == back || LoggedIn.Live(ResultScreen), "the result");
+		if (LoggedIn.Live(ResultScreen))
+		{
+			game.host.Wait(5f);
+			game.host.Run("send \"" + ResultScreen + "\" OnCloseResult");
+			game.host.Wait(3f);
+			game.host.Run("send \"" + ResultScreen + "\" OnCloseCharacterEXP");
+		}
+		game.Reach(() => Application.loadedLevelName == back, back + " again");
 	}
 
 	/// <summary>A guild ranked first last season: its member gets the GuildRankingReward row once, in the gift box.</summary>

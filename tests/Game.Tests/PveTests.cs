@@ -2,17 +2,64 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The PvE world map: from the main menu to a base's battle.</summary>
+/// <summary>The PvE world map and its battle, the ancient war zone dungeons and the infinity tower.</summary>
 public class PveTests
 {
 	const string Nav = "\"UI Root (2D)/Camera/AnchorBottom/NavigationMenu/MenuPanel/Grid/";
+	const string Picker = "\"UI Root (2D)/Camera/RentalFriendCharacterUI(Clone)\"";
+	const string Result = "\"UI Root (2D)/Camera/objGameResultPrefab(Clone)\"";
+
+	/// <summary>
+	/// Starts from the helper picker: a new account's team has an empty slot, so the picker first offers to
+	/// fill it (both heroes go in), then the start loads the battle.
+	/// </summary>
+	static void StartFromPicker(LoggedIn game)
+	{
+		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/RentalFriendCharacterUI(Clone)"), "the helper picker");
+		game.host.Run("send " + Picker + " OnStartClick");
+		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/UIPopupXBtn(Clone)/submitButton"), "the empty slot prompt");
+		game.host.Wait(1f);
+		game.Tap("\"UI Root (2D)/Camera/UIPopupXBtn(Clone)/submitButton\"");
+		game.Reach(() => game.account.slots[0].Count(s => s > 0) == 2, "the filled team");
+		game.host.Run("send " + Picker + " OnStartClick");
+		game.Reach(() => Application.loadedLevelName == "BattleTestScene", "the battle");
+	}
+
+	/// <summary>Plays the battle with the auto button until its result request is sent (a lost battle is retreated from).</summary>
+	static System.Collections.Generic.Dictionary<string, string> AutoBattle(LoggedIn game, string target)
+	{
+		game.host.Wait(10f);
+		game.Tap("\"HUD/UI Camera/ReadyUI/AnchorBottomCenter/Panel/ReadyComplete\"");
+		game.host.Wait(3f);
+		game.Tap("\"HUD/UI Camera/PlayUI/AnchorBottomRight/Panel/UserAiButton\"");
+		bool sent() => game.server.received.Any(p => p.Key == target);
+		Assert.True(game.host.WaitFor(() => sent() || LoggedIn.Live("HUD/UI Camera/DefeatUI/AnchorCenter/Panel/Retreat"), 600f), "the battle did not end\n" + game.host.Show());
+		if (!sent())
+		{
+			game.host.Run("send BattleController DefeatRetreat");
+		}
+		game.Reach(sent, "the result request");
+		return game.server.received.Last(p => p.Key == target).Value;
+	}
+
+	/// <summary>Closes the result screen as its buttons do; the game goes back to the scene the battle came from.</summary>
+	static void LeaveResult(LoggedIn game, string scene)
+	{
+		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/objGameResultPrefab(Clone)"), "the result screen");
+		game.host.Wait(5f);
+		game.host.Run("send " + Result + " OnCloseResult");
+		game.host.Wait(3f);
+		game.host.Run("send " + Result + " OnCloseCharacterEXP");
+		game.Reach(() => Application.loadedLevelName == scene, scene + " again");
+	}
 
 	/// <summary>
 	/// The map lists the region's bases; a base whose previous one is not cleared only warns; the first
-	/// base, started from the helper picker, spends its AP on the server and loads the battle.
+	/// base spends its AP on the server, its battle plays to the result, which credits a win, and the map
+	/// comes back.
 	/// </summary>
 	[Fact]
-	public void StageStartsFromTheWorldMap()
+	public void StagePlaysFromTheWorldMapToItsResult()
 	{
 		using var game = new LoggedIn();
 		int ap = game.account.ap;
@@ -27,22 +74,13 @@ public class PveTests
 		Assert.DoesNotContain(game.server.received, p => p.Key == "startUserPvE");
 
 		game.Tap("PvEManager/baseGrid/Base101");
-		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/RentalFriendCharacterUI(Clone)"), "the helper picker");
-		game.host.Run("send \"UI Root (2D)/Camera/RentalFriendCharacterUI(Clone)\" OnStartClick");
-		game.Reach(() => Application.loadedLevelName == "BattleTestScene", "the battle");
-
-		var start = game.server.received.Last(p => p.Key == "startUserPvE").Value;
-		Assert.Equal("101", start["baseId"]);
-		Assert.Equal(101, game.account.battleBase);
+		StartFromPicker(game);
+		Assert.Equal("101", game.server.received.Last(p => p.Key == "startUserPvE").Value["baseId"]);
 		Assert.Equal(ap - 5, game.account.ap);
 		Assert.Equal(ap - 5, UserDB.instance.ap);
 
-		// The battle, left to the auto button, plays to its result and back to the map.
 		int silver = game.account.silver;
-		game.Reach(() => LoggedIn.Live("HUD/UI Camera/ReadyUI/AnchorBottomCenter/Panel/ReadyComplete"), "the ready panel");
-		game.Tap("\"HUD/UI Camera/ReadyUI/AnchorBottomCenter/Panel/ReadyComplete\"", "\"HUD/UI Camera/PlayUI/AnchorBottomRight/Panel/UserAiButton\"");
-		game.Reach(() => game.server.received.Any(p => p.Key == "userPvEResult"), "the battle's end");
-		var result = game.server.received.Last(p => p.Key == "userPvEResult").Value;
+		var result = AutoBattle(game, "userPvEResult");
 		Assert.Equal(0, game.account.battleBase);
 		if (result["win"] == "1")
 		{
@@ -54,11 +92,56 @@ public class PveTests
 		{
 			Assert.Empty(game.account.pveClears);
 		}
-		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/objGameResultPrefab(Clone)"), "the result screen");
-		game.host.Wait(5f);
-		game.host.Run("send \"UI Root (2D)/Camera/objGameResultPrefab(Clone)\" OnCloseResult");
-		game.host.Wait(3f);
-		game.host.Run("send \"UI Root (2D)/Camera/objGameResultPrefab(Clone)\" OnCloseCharacterEXP");
-		game.Reach(() => Application.loadedLevelName == "PvE" && LoggedIn.Live("PvEManager/baseGrid/Base101"), "the map again");
+		LeaveResult(game, "PvE");
+		game.Reach(() => LoggedIn.Live("PvEManager/baseGrid/Base101"), "the base list again");
+	}
+
+	/// <summary>
+	/// The war zone lists the first dungeon; entering it moves the frontier to its first stage, whose
+	/// battle result moves the run on (a win) and comes back to the stage screen.
+	/// </summary>
+	[Fact]
+	public void DungeonStagePlaysFromTheWarZone()
+	{
+		using var game = new LoggedIn();
+		game.Tap(Nav + "AncientWarZone\"");
+		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/Anchor/DungeonList/Region_1"), "the war zone");
+		game.host.Run("send \"UI Root (2D)/Camera/Anchor/DungeonList/Region_1\" OnOpenDungeon");
+		game.Reach(() => Application.loadedLevelName == "DungeonInfo", "the dungeon");
+		game.host.Run("send DungeonInfo OnOpenDungeonStage");
+		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/UIPopup(Clone)/submitButton"), "the entry prompt");
+		game.host.Wait(1f);
+		game.Tap("\"UI Root (2D)/Camera/UIPopup(Clone)/submitButton\"");
+		game.Reach(() => Application.loadedLevelName == "DungeonStage", "the first stage");
+		Assert.Equal(101, game.account.dungeonProgress);
+
+		game.host.Run("send DungeonStage OnStartDungeon");
+		StartFromPicker(game);
+		Assert.Equal(101, game.account.battleBase);
+		int silver = game.account.silver;
+		var result = AutoBattle(game, "userDungeonResult");
+		Assert.Equal(result["win"] == "1" ? 102 : 101, game.account.dungeonProgress);
+		Assert.Equal(result["win"] == "1" ? silver + 400 : silver, game.account.silver);
+		LeaveResult(game, "DungeonStage");
+	}
+
+	/// <summary>
+	/// The tower shows the daily tickets; entering level 1 spends one, and its result (a lost battle is
+	/// retreated from) comes back to the tower with one ticket fewer.
+	/// </summary>
+	[Fact]
+	public void TowerLevelSpendsADailyTicket()
+	{
+		using var game = new LoggedIn();
+		game.Tap(Nav + "InfinityTower\"");
+		game.Reach(() => LoggedIn.Live("InfinityTowerScene/ticketLabel") && game.host.Show().Contains("ticketLabel: 3/3"), "the tower");
+		game.host.Run("send InfinityTowerScene OnEnterClick");
+		game.Reach(() => Application.loadedLevelName == "BattleTestScene", "the battle");
+		Assert.Equal(1, game.account.towerUsed);
+
+		var result = AutoBattle(game, "infinityTower/clear");
+		Assert.Equal(result["win"] == "1" ? 1 : 0, game.account.towerClearLevel);
+		LeaveResult(game, "InfinityTower");
+		game.Reach(() => game.host.Show().Contains("ticketLabel: 2/3"), "one ticket fewer");
 	}
 }

@@ -223,8 +223,8 @@ public class PvpTests
 		game.Reach(() => Application.loadedLevelName == "Friend" && game.server.received.Any(r => r.Key == "getRecommendEventInfo"), "the friend scene");
 		game.host.Wait(1f);
 		game.Tap("@FriendScene/Tabs/TabBtn1");
-		game.Reach(() => Object.FindObjectOfType<FriendGridItem>() != null, "the friend list");
-		FriendGridItem row = Object.FindObjectOfType<FriendGridItem>();
+		game.Reach(() => LoggedIn.Live("@FriendScene/Friends/Grid/FriendGridItem(Clone)"), "the friend list");
+		FriendGridItem row = Player.Host.Find("@FriendScene/Friends/Grid/FriendGridItem(Clone)").GetComponent<FriendGridItem>();
 		int stone = game.account.stone;
 
 		// A summon stone: into Bob's gift box, one for Alice; a second the same day is refused by the server.
@@ -259,13 +259,41 @@ public class PvpTests
 		game.Reach(() => Application.loadedLevelName == "Friend" && game.server.received.Any(r => r.Key == "getRecommendEventInfo"), "the friend scene");
 		game.host.Wait(1f);
 		game.Tap("@FriendScene/Tabs/TabBtn1");
-		game.Reach(() => Object.FindObjectOfType<FriendGridItem>() != null, "the friend list");
-		Object.FindObjectOfType<FriendGridItem>().SendMessage("OnDeleteButton");
+		game.Reach(() => LoggedIn.Live("@FriendScene/Friends/Grid/FriendGridItem(Clone)"), "the friend list");
+		Player.Host.Find("@FriendScene/Friends/Grid/FriendGridItem(Clone)").SendMessage("OnDeleteButton");
 		game.Reach(() => LoggedIn.Live(Popup + "/submitButton"), "the question");
 		game.host.Wait(1f);
 		game.Tap(Popup + "/submitButton");
 		game.Reach(() => !bob.friends.ContainsKey(game.account.gsn), "the friendship ended");
 		Assert.False(game.account.friends.ContainsKey(bob.gsn));
 		Assert.False(UserDB.instance.friendList.ContainsKey(bob.gsn));
+	}
+	[Fact]
+	public void WarTaxIsCollectedOnlyFromAHalfFullStorage()
+	{
+		using var game = new LoggedIn("Alice");
+		lock (game.server.sync)
+		{
+			game.account.taxSilver = 300;
+		}
+		EnterWar(game);
+		int silver = game.account.silver;
+
+		// 300 of 1000: below half, the client only shows a tip.
+		game.Tap("PVPWarMainScene/taxStorage/CollectBtn");
+		game.host.Wait(1f);
+		Assert.DoesNotContain(game.server.received, r => r.Key == "pvpWarCollectTax");
+
+		lock (game.server.sync)
+		{
+			game.account.taxSilver = 700;
+		}
+		UserDB.instance.pvpWarBuildingInfo.tax_storage_silver = 700;
+		game.Tap("PVPWarMainScene/taxStorage/CollectBtn");
+		game.Reach(() => game.server.received.Any(r => r.Key == "pvpWarCollectTax"), "the collection");
+		game.host.Wait(1f);
+		Assert.True(game.account.silver >= silver + 700);
+		Assert.True(game.account.taxSilver < 100);
+		Assert.Equal(game.account.silver, UserDB.instance.silver);
 	}
 }

@@ -84,4 +84,35 @@ public class TutorialTests
 		Assert.False(FETutorial.inst.IsPlaying());
 		Assert.Equal(new[] { 5 }, SavedSteps(game).SkipWhile(s => s < 3).ToArray());
 	}
+
+	[Fact]
+	public void ConditionalTutorialRunsOnceItsConditionHoldsAndSavesItsBit()
+	{
+		using var game = new LoggedIn();
+
+		// Nine archer stones are one short of a summon: the soul stone tutorial (100003) does not start.
+		game.account.soulstones[102] = 9;
+		UserDB.instance.UpdateSoulStoneInfo(102, 9);
+		game.host.Run("send Tutorial LoadMainMenu");
+		game.Reach(() => Application.loadedLevelName == "MainMenu" && GameObject.Find("MainMenu") != null, "the main menu");
+		game.host.Wait(2f);
+		Assert.False(ConditionalTutorialController.inst.IsPlaying());
+
+		// Ten: it starts at the main menu, and its last chapter saves bit 4 (100003 - 100000 = 3, 2^(3-1)).
+		game.account.soulstones[102] = 10;
+		UserDB.instance.UpdateSoulStoneInfo(102, 10);
+		game.host.Run("send Tutorial LoadMainMenu");
+		game.Reach(() => ConditionalTutorialController.IsActive() && ConditionalTutorialController.inst.IsPlaying(100003) && LoggedIn.Live(Secretary), "the soul stone tutorial");
+		Assert.StartsWith("You have enough soul stones", Says());
+		TapScreen(game);
+		game.Reach(() => game.account.tutorialBitFlag == 4, "bit 4 saved");
+		Assert.Equal("4", game.server.received.Last(p => p.Key.EndsWith("addTutorialBitFlag")).Value["tutorial_bit_flag"]);
+		Assert.Equal(5, game.account.tutorial);
+
+		// Its bit set, it does not come back.
+		game.host.Run("send Tutorial LoadMainMenu");
+		game.Reach(() => Application.loadedLevelName == "MainMenu" && GameObject.Find("MainMenu") != null, "the main menu again");
+		game.host.Wait(2f);
+		Assert.False(ConditionalTutorialController.inst.IsPlaying());
+	}
 }

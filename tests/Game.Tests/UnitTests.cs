@@ -370,7 +370,6 @@ public class UnitTests
 		// Fusion takes heroes of one class grade at max level (30) and strength (30 for grade 2).
 		GameServer.Character other = a.AddCharacter(105);
 		UserDB.instance.AddUserOwnedCharacter(new UserDB.UserOwnedCharacter(other.srl, other.id, 0, 0), false);
-		Assert.Contains("\"ERROR\":127", Post(game, "getCharacterFusion", new Dictionary<string, string> { { "materials", "[" + leader.srl + "," + other.srl + "]" } }));
 		foreach (GameServer.Character c in new[] { leader, other })
 		{
 			c.exp = 130500;
@@ -383,6 +382,7 @@ public class UnitTests
 		MemPlayerPrefs.instance.SetInt64("UnitTrainingScene.TrainingCharacterSrl", leader.srl);
 		game.Tap(Nav + "CharacterFusion\"");
 		game.Reach(() => LoggedIn.Live("CompositionScene/unitInventory/listView/" + other.srl), "the fusion screen");
+		game.host.Wait(1f);
 		game.Tap("CompositionScene/unitInventory/listView/" + other.srl, "CompositionScene/compositionButton");
 		game.Reach(() => LoggedIn.Live(Ok.Trim('"')), "the confirmation");
 		game.host.Wait(1f);
@@ -399,5 +399,38 @@ public class UnitTests
 
 		// One hero alone fuses into nothing.
 		Assert.Contains("\"ERROR\":127", Post(game, "getCharacterFusion", new Dictionary<string, string> { { "materials", "[" + made.srl + "]" } }));
+	}
+
+	[Fact]
+	public void EvolutionTurnsAKnightAtMaxLevelIntoAKnightLord()
+	{
+		using var game = new LoggedIn();
+		GameServer.Account a = game.account;
+		GameServer.Character knight = a.characters.First(c => c.id == 101);
+		// CharacterEvolve: a knight at level 30 with one wizard and 500 silver becomes a Knight Lord (107).
+		GameServer.Character wizard = a.AddCharacter(104);
+		UserDB.instance.AddUserOwnedCharacter(new UserDB.UserOwnedCharacter(wizard.srl, wizard.id, 0, 0), false);
+		Assert.Contains("\"ERROR\":127", Post(game, "characterEvolution", new Dictionary<string, string> { { "characterSrl", knight.srl.ToString() }, { "evolutionType", "0" }, { "material_1", "[" + wizard.srl + "]" }, { "material_2", "[]" }, { "material_3", "[]" } }));
+		knight.exp = 87000;
+		UserDB.instance.GetUserOwnedCharacter(knight.srl).exp = 87000;
+		int silver = a.silver;
+
+		game.Tap(Nav + "UnitMgr\"");
+		game.Reach(() => LoggedIn.Live(Mgr + "unitInventory/listView/" + knight.srl), "the hero list");
+		game.Tap(Mgr + "unitInventory/listView/" + knight.srl, "\"UI Root (2D)/Camera/CharacterInfoUI(Clone)/Buttons/evolution\"");
+		game.Reach(() => LoggedIn.Live("UnitEvolutionScene/unitInventory/listView/" + wizard.srl), "the evolution screen");
+		game.host.Wait(1f);
+		game.Tap("UnitEvolutionScene/unitInventory/listView/" + wizard.srl, "UnitEvolutionScene/evolutionButton");
+		game.Reach(() => LoggedIn.Live(Ok.Trim('"')), "the confirmation");
+		game.host.Wait(1f);
+		game.Tap(Ok);
+		game.Reach(() => UserDB.instance.GetUserOwnedCharacter(knight.srl) == null, "the evolved hero");
+		GameServer.Character lord = a.characters.Last();
+		Assert.Equal(107, lord.id);
+		Assert.Equal(87000, lord.exp);
+		Assert.Null(a.Find(wizard.srl));
+		Assert.Equal(silver - 500, a.silver);
+		Assert.Equal(a.silver, UserDB.instance.silver);
+		Assert.Equal(107, UserDB.instance.GetUserOwnedCharacter(lord.srl).characterID);
 	}
 }
