@@ -243,6 +243,14 @@ public class PvpTests
 		game.Reach(() => Application.loadedLevelName == "BattleTestScene", "the battle");
 		Assert.Equal(bob.gsn, game.account.friendBattleOpp);
 		Assert.Equal(ap - GameDB.instance.GetBalanceSettingValue("friend_attack_ap"), game.account.ap);
+
+		// Left to the auto button, the battle plays to its end and the result is kept for the friend list.
+		game.Reach(() => LoggedIn.Live("HUD/UI Camera/ReadyUI/AnchorBottomCenter/Panel/ReadyComplete"), "the ready panel");
+		game.host.Wait(3f);
+		game.Tap("\"HUD/UI Camera/ReadyUI/AnchorBottomCenter/Panel/ReadyComplete\"", "\"HUD/UI Camera/PlayUI/AnchorBottomRight/Panel/UserAiButton\"");
+		game.Reach(() => game.server.received.Any(r => r.Key == "friendBattleResult"), "the battle's end");
+		Assert.Equal(0, game.account.friendBattleOpp);
+		Assert.Equal(game.server.received.Last(r => r.Key == "friendBattleResult").Value["win"] == "1", game.account.friendMatchWin[bob.gsn]);
 	}
 
 	[Fact]

@@ -188,6 +188,8 @@ public class UnitTests
 		GameServer.Account a = game.account;
 		GameServer.Character leader = a.Find(a.slots[0][0]);
 		GameServer.Character food = a.characters.First(c => c != leader);
+		GameServer.Character other = a.AddCharacter(101);
+		UserDB.instance.AddUserOwnedCharacter(new UserDB.UserOwnedCharacter(other.srl, other.id, 0, 0), false);
 		int silver = a.silver;
 		LeaderCard(game, "training");
 		game.Reach(() => LoggedIn.Live("UnitTrainingScene/unitInventory/listView/" + food.srl), "the training screen");
@@ -204,20 +206,36 @@ public class UnitTests
 		game.Reach(() => UserDB.instance.GetUserOwnedCharacter(food.srl) == null, "the training");
 		Assert.Equal(silver - 250, a.silver);
 		Assert.Equal(100, leader.exp);
-		Assert.Single(a.characters);
+		Assert.Equal(2, a.characters.Count);
 		Assert.Equal(a.silver, UserDB.instance.silver);
 		Assert.Equal(100, UserDB.instance.GetUserOwnedCharacter(leader.srl).exp);
 
-		// A hero in the team cannot be fed, and a timed training waits for its time.
-		GameServer.Character other = a.AddCharacter(101);
+		// A hero in the team cannot be fed.
 		Assert.Contains("\"ERROR\":123", Post(game, "setUserTrainingCharacter", new Dictionary<string, string> { { "targetSrl", other.srl.ToString() }, { "materials", "[" + leader.srl + "]" }, { "immediate", "0" } }));
-		GameServer.Character third = a.AddCharacter(101);
-		Assert.Contains("\"PERIOD\":60", Post(game, "setUserTrainingCharacter", new Dictionary<string, string> { { "targetSrl", other.srl.ToString() }, { "materials", "[" + third.srl + "]" }, { "immediate", "0" } }));
-		Assert.Contains("\"ERROR\":1", Post(game, "trainingComplete", new Dictionary<string, string> { { "characterSrl", other.srl.ToString() }, { "immediate", "0" } }));
+
+		// Timed: the leader trains for the 120 minutes of grade 2, then is finished early for a crystal a
+		// training_complete_crystal (10) minutes left.
+		game.host.Wait(2f);
+		game.Tap("\"UI Root (2D)/Camera/CharacterResultUINew(Clone)/bgBoxCollider\"");
+		game.Reach(() => !LoggedIn.Live("UI Root (2D)/Camera/CharacterResultUINew(Clone)"), "the result closed");
+		game.Reach(() => LoggedIn.Live("UnitTrainingScene/unitInventory/listView/" + other.srl), "the training screen");
+		game.host.Wait(1f);
+		game.Tap("UnitTrainingScene/unitInventory/listView/" + other.srl, "UnitTrainingScene/TrainingBtn");
+		game.Reach(() => LoggedIn.Live(Ok.Trim('"')), "the confirmation");
+		game.host.Wait(1f);
+		game.Tap(Ok);
+		game.Reach(() => LoggedIn.Live("UnitTrainingStateScene/slot0/ImmCompleteButton"), "the training state");
+		Assert.NotNull(leader.trainingEnd);
+		Assert.Equal(100, leader.exp);
+		Assert.Contains("\"ERROR\":1", Post(game, "trainingComplete", new Dictionary<string, string> { { "characterSrl", leader.srl.ToString() }, { "immediate", "0" } }));
 		int crystal = a.crystal;
-		Assert.Contains("\"COST_CRYSTAL\":6", Post(game, "trainingComplete", new Dictionary<string, string> { { "characterSrl", other.srl.ToString() }, { "immediate", "1" } }));
-		Assert.Equal(crystal - 6, a.crystal);
-		Assert.Equal(100, other.exp);
+		game.Tap("UnitTrainingStateScene/slot0/ImmCompleteButton");
+		game.Reach(() => LoggedIn.Live(CostOk.Trim('"')), "the price popup");
+		game.host.Wait(1f);
+		game.Tap(CostOk);
+		game.Reach(() => leader.trainingEnd == null && UserDB.instance.GetUserOwnedCharacter(leader.srl).exp == 200, "the finished training");
+		Assert.Equal(crystal - 12, a.crystal);
+		Assert.Equal(a.crystal, UserDB.instance.crystal);
 	}
 
 	[Fact]
