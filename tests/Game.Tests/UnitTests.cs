@@ -196,6 +196,9 @@ public class UnitTests
 
 		// Nothing to feed: the game says so.
 		game.Tap("UnitTrainingScene/ImmediateBtn");
+		game.Reach(() => LoggedIn.Live(Ok.Trim('"')), "the nothing-to-feed message");
+		game.host.Wait(1f);
+		game.Tap(Ok);
 		Assert.Equal(0, Sent(game, "setUserTrainingCharacter"));
 
 		// TrainingSetting: 200 silver for a grade 2 target and 50 for a grade 1 material, which gives 100 exp.
