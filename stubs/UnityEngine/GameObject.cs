@@ -174,7 +174,7 @@ namespace UnityEngine
 			c.Register();
 			if (isLive && c is MonoBehaviour)
 				((MonoBehaviour)c).Activate();
-			else if (lenient && !m_Transform.root.m_GameObject.m_InScene)
+			else if (lenient && !m_Transform.root.m_GameObject.m_InScene && Serialization.s_PrefabRefs == null)
 				Serialization.FillOnce(c);
 			return c;
 		}

@@ -6,8 +6,8 @@ using Xunit;
 public class PveTests
 {
 	const string Nav = "\"UI Root (2D)/Camera/AnchorBottom/NavigationMenu/MenuPanel/Grid/";
-	const string Picker = "\"UI Root (2D)/Camera/RentalFriendCharacterUI(Clone)\"";
-	const string Result = "\"UI Root (2D)/Camera/objGameResultPrefab(Clone)\"";
+	const string Start = "\"UI Root (2D)/Camera/RentalFriendCharacterUI(Clone)/RentalUI/MenuPanel/StartButton\"";
+	const string Result = "UI Root (2D)/Camera/objGameResultPrefab(Clone)/";
 
 	/// <summary>
 	/// Starts from the helper picker: a new account's team has an empty slot, so the picker first offers to
@@ -16,12 +16,12 @@ public class PveTests
 	static void StartFromPicker(LoggedIn game)
 	{
 		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/RentalFriendCharacterUI(Clone)"), "the helper picker");
-		game.host.Run("send " + Picker + " OnStartClick");
+		game.Tap(Start);
 		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/UIPopupXBtn(Clone)/submitButton"), "the empty slot prompt");
 		game.host.Wait(1f);
 		game.Tap("\"UI Root (2D)/Camera/UIPopupXBtn(Clone)/submitButton\"");
 		game.Reach(() => game.account.slots[0].Count(s => s > 0) == 2, "the filled team");
-		game.host.Run("send " + Picker + " OnStartClick");
+		game.Tap(Start);
 		game.Reach(() => Application.loadedLevelName == "BattleTestScene", "the battle");
 	}
 
@@ -31,12 +31,21 @@ public class PveTests
 		game.host.Wait(10f);
 		game.Tap("\"HUD/UI Camera/ReadyUI/AnchorBottomCenter/Panel/ReadyComplete\"");
 		game.host.Wait(3f);
+		System.Console.WriteLine("PROBE " + game.host.Show());
+		// A new account's first battle explains its classes, then the controls: each closes on a tap.
+		foreach (string help in new[] { "TutorialClassHelp(Clone)/CloseBtn", "TutorialTypeBControlHelp(Clone)" })
+		{
+			if (LoggedIn.Live("UI Root (2D)/Camera/" + help))
+			{
+				game.Tap("\"UI Root (2D)/Camera/" + help + "\"");
+			}
+		}
 		game.Tap("\"HUD/UI Camera/PlayUI/AnchorBottomRight/Panel/UserAiButton\"");
 		bool sent() => game.server.received.Any(p => p.Key == target);
 		Assert.True(game.host.WaitFor(() => sent() || LoggedIn.Live("HUD/UI Camera/DefeatUI/AnchorCenter/Panel/Retreat"), 600f), "the battle did not end\n" + game.host.Show());
 		if (!sent())
 		{
-			game.host.Run("send BattleController DefeatRetreat");
+			game.Tap("\"HUD/UI Camera/DefeatUI/AnchorCenter/Panel/Retreat\"");
 		}
 		game.Reach(sent, "the result request");
 		return game.server.received.Last(p => p.Key == target).Value;
@@ -45,11 +54,15 @@ public class PveTests
 	/// <summary>Closes the result screen as its buttons do; the game goes back to the scene the battle came from.</summary>
 	static void LeaveResult(LoggedIn game, string scene)
 	{
-		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/objGameResultPrefab(Clone)"), "the result screen");
-		game.host.Wait(5f);
-		game.host.Run("send " + Result + " OnCloseResult");
-		game.host.Wait(3f);
-		game.host.Run("send " + Result + " OnCloseCharacterEXP");
+		game.Reach(() => LoggedIn.Live(Result + "OkButton"), "the result screen");
+		game.Tap("\"" + Result + "OkButton\"");
+		game.Reach(() => new[] { "LevelUp/OkButton", "CharacterExp/OkButton", "DefeatAdvice/CloseButton" }.Any(b => LoggedIn.Live(Result + b)), "the next step");
+		if (LoggedIn.Live(Result + "LevelUp/OkButton"))
+		{
+			game.Tap("\"" + Result + "LevelUp/OkButton\"");
+			game.Reach(() => LoggedIn.Live(Result + "CharacterExp/OkButton"), "the exp screen");
+		}
+		game.Tap("\"" + Result + (LoggedIn.Live(Result + "DefeatAdvice") ? "DefeatAdvice/CloseButton" : "CharacterExp/OkButton") + "\"");
 		game.Reach(() => Application.loadedLevelName == scene, scene + " again");
 	}
 

@@ -220,6 +220,7 @@ public class UnitTests
 		// training_complete_crystal (10) minutes left.
 		game.host.Wait(2f);
 		game.Tap("\"UI Root (2D)/Camera/CharacterResultUINew(Clone)/bgBoxCollider\"");
+		game.host.Run("send \"UI Root (2D)/Camera/CharacterResultUINew(Clone)\" OnCloseBtnClick");
 		game.Reach(() => !LoggedIn.Live("UI Root (2D)/Camera/CharacterResultUINew(Clone)"), "the result closed");
 		game.Reach(() => LoggedIn.Live("UnitTrainingScene/unitInventory/listView/" + other.srl), "the training screen");
 		game.host.Wait(1f);
@@ -232,6 +233,7 @@ public class UnitTests
 		Assert.Equal(100, leader.exp);
 		Assert.Contains("\"ERROR\":1", Post(game, "trainingComplete", new Dictionary<string, string> { { "characterSrl", leader.srl.ToString() }, { "immediate", "0" } }));
 		int crystal = a.crystal;
+		game.host.Wait(1f);
 		game.Tap("UnitTrainingStateScene/slot0/ImmCompleteButton");
 		game.Reach(() => LoggedIn.Live(CostOk.Trim('"')), "the price popup");
 		game.host.Wait(1f);

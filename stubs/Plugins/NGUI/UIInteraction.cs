@@ -138,6 +138,9 @@ public class UICheckbox : MonoBehaviour
 
 	void Awake()
 	{
+		// A group root holds the group's boxes; the blank child a placeholder gets for the field stands for none (a plain checkbox).
+		if (radioButtonRoot != null && radioButtonRoot.parent == transform && radioButtonRoot.name == "radioButtonRoot")
+			radioButtonRoot = null;
 		mChecked = startsChecked;
 		if (checkSprite != null)
 			checkSprite.alpha = mChecked ? 1f : 0f;
