@@ -155,6 +155,9 @@ namespace GameServer
 				}
 				catch (Exception e)
 				{
+					// Stopped while answering: the response went with the listener.
+					if (!listener.IsListening)
+						return;
 					Console.Error.WriteLine("[GameServer] " + e);
 					ctx.Response.StatusCode = 500;
 				}

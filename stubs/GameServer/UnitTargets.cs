@@ -55,6 +55,8 @@ namespace GameServer
 		public Dictionary<int, int> soulstones = new Dictionary<int, int>();
 		/// <summary>Every hero id the account has ever owned (the illustrated book).</summary>
 		public HashSet<int> collected = new HashSet<int>();
+		/// <summary>Collection event milestones already rewarded.</summary>
+		public HashSet<int> bookRewards = new HashSet<int>();
 
 		public Character Find(long srl)
 		{
@@ -938,7 +940,19 @@ namespace GameServer
 			};
 		}
 
-		/// <summary>No collection event runs on this server: the book's counts with IS_EVENT NO.</summary>
+		/// <summary>
+		/// The collection event: milestones of { event serial, purpose (1 heroes owned, 2 heroes at max level),
+		/// count, gift type, value }. It runs to the end of each month.
+		/// </summary>
+		static readonly int[][] bookEvent =
+		{
+			new[] { 1, 1, 2, 1, 5000 }, new[] { 2, 1, 4, 2, 10 }, new[] { 3, 1, 6, 3, 5 },
+			new[] { 4, 2, 1, 2, 20 }, new[] { 5, 2, 3, 3, 10 },
+		};
+
+		/// <summary>
+		/// The collection event as the book's counts stand; each milestone reached is sent once to the gift box.
+		/// </summary>
 		[Target("getIllustBookEvent")]
 		Dictionary<string, object> GetIllustBookEvent(Request r)
 		{
@@ -946,9 +960,22 @@ namespace GameServer
 			{
 				return Error(ErrNoAccount);
 			}
+			int[] counts =
+			{
+				0, r.account.collected.Union(r.account.characters.Select(c => c.id)).Count(),
+				r.account.characters.Where(MaxLevel).Select(c => c.id).Distinct().Count(),
+			};
+			foreach (int[] m in bookEvent.Where(m => counts[m[1]] >= m[2] && r.account.bookRewards.Add(m[0])))
+			{
+				r.account.AddGift(m[3], m[4], 1, "Collection event " + m[2], "Illust Book");
+			}
+			DateTime today = DateTime.Today;
 			return new Dictionary<string, object>
 			{
-				{ "IS_EVENT", "NO" }, { "GET_COUNT", r.account.collected.Union(r.account.characters.Select(c => c.id)).Count() }, { "MAX_LEVEL_COUNT", 0 },
+				{ "IS_EVENT", "YES" }, { "GET_COUNT", counts[1] }, { "MAX_LEVEL_COUNT", counts[2] },
+				{ "REMAINDATE", DateTime.DaysInMonth(today.Year, today.Month) - today.Day },
+				{ "REWARD_LIST", bookEvent.Select(m => (object)new Dictionary<string, object>
+					{ { "EVENT_SRL", m[0] }, { "PURPOSE_TYPE", m[1] }, { "ACHIEVE_COUNT", m[2] }, { "REWARD_TYPE", m[3] }, { "REWARD_VALUE", m[4] } }).ToList() },
 			};
 		}
 	}

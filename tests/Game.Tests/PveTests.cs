@@ -25,19 +25,19 @@ public class PveTests
 		game.Reach(() => Application.loadedLevelName == "BattleTestScene", "the battle");
 	}
 
-	/// <summary>Plays the battle with the auto button until its result request is sent (a lost battle is retreated from).</summary>
+	/// <summary>Plays the battle with the auto button until its result is sent and shown (a lost battle is retreated from).</summary>
 	static System.Collections.Generic.Dictionary<string, string> AutoBattle(LoggedIn game, string target)
 	{
 		game.host.Wait(10f);
 		game.Tap("\"HUD/UI Camera/ReadyUI/AnchorBottomCenter/Panel/ReadyComplete\"");
 		game.host.Wait(3f);
-		System.Console.WriteLine("PROBE " + game.host.Show());
-		// A new account's first battle explains its classes, then the controls: each closes on a tap.
-		foreach (string help in new[] { "TutorialClassHelp(Clone)/CloseBtn", "TutorialTypeBControlHelp(Clone)" })
+		// A new account's first battle explains its classes (a page a tap), then the controls (a tap closes it).
+		foreach (string help in new[] { "TutorialClassHelp(Clone)/CloseBtn", "TutorialClassHelp(Clone)/CloseBtn", "TutorialTypeBControlHelp(Clone)" })
 		{
 			if (LoggedIn.Live("UI Root (2D)/Camera/" + help))
 			{
 				game.Tap("\"UI Root (2D)/Camera/" + help + "\"");
+				game.host.Wait(0.5f);
 			}
 		}
 		game.Tap("\"HUD/UI Camera/PlayUI/AnchorBottomRight/Panel/UserAiButton\"");
@@ -48,13 +48,13 @@ public class PveTests
 			game.Tap("\"HUD/UI Camera/DefeatUI/AnchorCenter/Panel/Retreat\"");
 		}
 		game.Reach(sent, "the result request");
+		game.Reach(() => LoggedIn.Live(Result + "OkButton"), "the result screen");
 		return game.server.received.Last(p => p.Key == target).Value;
 	}
 
 	/// <summary>Closes the result screen as its buttons do; the game goes back to the scene the battle came from.</summary>
 	static void LeaveResult(LoggedIn game, string scene)
 	{
-		game.Reach(() => LoggedIn.Live(Result + "OkButton"), "the result screen");
 		game.Tap("\"" + Result + "OkButton\"");
 		game.Reach(() => new[] { "LevelUp/OkButton", "CharacterExp/OkButton", "DefeatAdvice/CloseButton" }.Any(b => LoggedIn.Live(Result + b)), "the next step");
 		if (LoggedIn.Live(Result + "LevelUp/OkButton"))

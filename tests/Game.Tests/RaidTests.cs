@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -11,6 +12,9 @@ public class RaidTests
 {
 	const string Nav = "\"UI Root (2D)/Camera/AnchorBottom/NavigationMenu/MenuPanel/Grid/";
 	const string Arrange = "UI Root (2D)/Camera/UnitArrangeSmallUI(Clone)/StartButton";
+	const string Cost = "UI Root (2D)/Camera/UIPopupCost(Clone)/submitButton";
+	const string EndPopup = "UI Root (2D)/Camera/BossRaidEndResultUI(Clone)";
+	const string Result = "UI Root (2D)/Camera/objGameResultPrefab(Clone)/";
 
 	static void EnterRaid(LoggedIn game)
 	{
@@ -19,11 +23,35 @@ public class RaidTests
 		game.host.Wait(1f);
 	}
 
+	/// <summary>OK on the message popup (its buttons are wired a frame after it shows).</summary>
+	static void Close(LoggedIn game)
+	{
+		game.Reach(() => LoggedIn.Live(LoggedIn.Popup + "/submitButton"), "the message");
+		game.host.Wait(1f);
+		game.Tap(LoggedIn.Popup + "/submitButton");
+		game.Reach(() => !LoggedIn.Live(LoggedIn.Popup), "the message closed");
+	}
+
 	static int Today()
 	{
 		return (DateTime.Today - new DateTime(2026, 1, 1)).Days + 1;
 	}
 
+	/// <summary>The fight's report as the battle's result code sends it; the handler's answer and error.</summary>
+	static (Dictionary<string, object>, string) Report(LoggedIn game, int damage)
+	{
+		(Dictionary<string, object>, string) answer = (null, null);
+		bool done = false;
+		NetworkManager.instance.StartCoroutine(NetworkManager.instance.RequestRaidBossResult(true, damage, 100, 3, 0, (r, e) => { answer = (r, e); done = true; }));
+		game.Reach(() => done, "the raid result");
+		return answer;
+	}
+
+	/// <summary>
+	/// Another player has worn the boss down; the raid shows what is left and the ranking, the start takes
+	/// the day's ticket and loads the boss battle; the damage reported counts no more than the boss has left,
+	/// makes the account the slayer, and a second report without a fight is refused.
+	/// </summary>
 	[Fact]
 	public void RaidFightSpendsATicketAndCountsItsDamageToTheSharedBoss()
 	{
@@ -34,15 +62,37 @@ public class RaidTests
 			rival.raids.Add(new GameServer.RaidRecord { srl = Today(), best = 12000, accum = 20000 });
 		}
 		EnterRaid(game);
-		System.IO.File.WriteAllText("/tmp/raid/show1.txt", game.host.Show());
+		string screen = game.host.Show();
+		Assert.Contains("bossNameLabel: Red Dragon", screen);
+		Assert.Contains("rank0/userNameLabel: Rival", screen);
+		Assert.Contains("raidAPLabel: 1/", screen);
+
 		game.Tap("BossRaidScene/StartButton");
 		game.Reach(() => LoggedIn.Live(Arrange), "the team check");
 		game.Tap("\"" + Arrange + "\"");
 		game.Reach(() => Application.loadedLevelName == "BattleTestScene", "the battle");
 		game.host.Wait(3f);
-		System.IO.File.WriteAllText("/tmp/raid/show2.txt", game.host.Show());
+		Assert.Contains("RaidBossHp/raidBossHP: 10000", game.host.Show());
+		Assert.Equal(0, game.account.raidAp);
+		Assert.Equal(0, UserDB.instance.bossRaidUserInfo.raid_ap);
+
+		var (answer, error) = Report(game, 25000);
+		Assert.True(string.IsNullOrEmpty(error));
+		Assert.Equal(10000L, Convert.ToInt64(answer["SCORE"]));
+		GameServer.RaidRecord mine = game.account.raids.Single();
+		Assert.Equal(10000, mine.best);
+		Assert.True(mine.slayer);
+		Assert.Equal(0L, Convert.ToInt64(((Dictionary<string, object>)answer["BOSS_RAID_INFO"])["BOSS_HP"]));
+
+		(answer, error) = Report(game, 500);
+		Assert.False(string.IsNullOrEmpty(error));
+		Assert.Equal(10000, game.account.raids.Single().accum);
 	}
 
+	/// <summary>
+	/// Yesterday's raid ends in a popup whose rewards go to the gift box once; with no ticket left the start
+	/// offers tickets for crystals, refused while the crystals are too few and granted once they are enough.
+	/// </summary>
 	[Fact]
 	public void TicketsAreBoughtBackWithCrystalsAndAnEndedRaidPaysItsRewards()
 	{
@@ -54,10 +104,80 @@ public class RaidTests
 			game.account.crystal = 5;
 			game.account.raids.Add(new GameServer.RaidRecord { srl = Today() - 1, best = 700, accum = 900 });
 		}
+		int gifts = game.account.gifts.Count;
 		EnterRaid(game);
-		System.IO.File.WriteAllText("/tmp/raid/show3.txt", game.host.Show());
+		Assert.Contains("myRankLabel: Rank 1", game.host.Show());
+		game.Tap("\"" + EndPopup + "/RewardButton\"");
+		game.Reach(() => !LoggedIn.Live(EndPopup), "the rewards taken");
+		// Sole player of that raid: the top-3, everyone's and the top-damage rewards.
+		Assert.Equal(new[] { 2, 1, 2 }, game.account.gifts.Skip(gifts).Select(g => g.type).ToArray());
+		Assert.True(game.account.raids.Single().rewarded);
+		Close(game);
+
 		game.Tap("BossRaidScene/StartButton");
+		game.Reach(() => LoggedIn.Live(Cost), "the ticket offer");
 		game.host.Wait(1f);
-		System.IO.File.WriteAllText("/tmp/raid/show4.txt", game.host.Show());
+		game.Tap("\"" + Cost + "\"");
+		game.Reach(() => LoggedIn.Live(LoggedIn.Popup) && game.host.Show().Contains("Not enough crystals."), "the refusal");
+		Assert.Equal(0, game.account.raidAp);
+		Assert.Equal(5, game.account.crystal);
+		Close(game);
+
+		lock (game.server.sync)
+		{
+			game.account.crystal = 50;
+		}
+		game.Tap("BossRaidScene/StartButton");
+		game.Reach(() => LoggedIn.Live(Cost), "the ticket offer");
+		game.host.Wait(1f);
+		game.Tap("\"" + Cost + "\"");
+		game.Reach(() => game.host.Show().Contains("Your raid tickets are back."), "the tickets");
+		Assert.Equal(1, game.account.raidAp);
+		Assert.Equal(40, game.account.crystal);
+		Assert.Contains("raidAPLabel: 1/", game.host.Show());
+	}
+
+
+	/// <summary>
+	/// The PvP war fight played by hand (job 19): the explored base's Ok starts the battle, which plays to its
+	/// end; the lost fight is reported and counted, the defender keeps its tax, and the war screen comes back.
+	/// </summary>
+	[Fact]
+	public void WarBattlePlayedByHandIsReportedAndCounted()
+	{
+		using var game = new LoggedIn("Alice");
+		GameServer.Account rival;
+		lock (game.server.sync)
+		{
+			rival = game.server.NewAccount("Rival", "rival-device");
+			rival.slots[0][0] = rival.AddCharacter(101).srl;
+			rival.pvpWar = true;
+			rival.taxSilver = 800;
+		}
+		game.Tap(Nav + "PvPWar\"");
+		game.Reach(() => Application.loadedLevelName == "PVPWarMainScene" && game.server.received.Any(r => r.Key == "getFeverEventInfo"), "the PvP war");
+		game.host.Wait(1f);
+		game.Tap("PVPWarMainScene/ExploreBtn");
+		game.Reach(() => game.server.received.Any(r => r.Key == "pvpWarOppUserInfo"), "the opponent's base");
+		game.host.Wait(1f);
+		game.Tap("\"UI Root (2D)/Camera/PVPWarExploreResultOppUser(Clone)/ButtonOk\"");
+		game.Reach(() => Application.loadedLevelName == "BattleTestScene", "the battle");
+		game.host.Wait(10f);
+		game.Tap("\"HUD/UI Camera/ReadyUI/AnchorBottomCenter/Panel/ReadyComplete\"");
+		game.host.Wait(3f);
+		game.Tap("\"HUD/UI Camera/PlayUI/AnchorBottomRight/Panel/UserAiButton\"");
+		Assert.True(game.host.WaitFor(() => game.server.received.Any(r => r.Key == "pvpWarResult"), 600f), "the battle did not end\n" + game.host.Show());
+		game.Reach(() => LoggedIn.Live(Result + "OkButton"), "the result screen");
+
+		// The account's archer loses to the rival's knight.
+		Assert.Equal("0", game.server.received.Last(r => r.Key == "pvpWarResult").Value["win"]);
+		Assert.Equal(1, game.account.pvpAttackLost);
+		Assert.Equal(0, game.account.pvpLand);
+		Assert.Equal(800, rival.taxSilver);
+		Assert.Equal(1, rival.pvpDefenseWin);
+		game.Tap("\"" + Result + "OkButton\"");
+		game.Reach(() => LoggedIn.Live(Result + "DefeatAdvice/CloseButton"), "the defeat advice");
+		game.Tap("\"" + Result + "DefeatAdvice/CloseButton\"");
+		game.Reach(() => Application.loadedLevelName == "PVPWarMainScene", "the PvP war again");
 	}
 }

@@ -301,7 +301,7 @@ public class UnitTests
 		// Three wizard stones are not ten.
 		Assert.Contains("\"ERROR\":127", Post(game, "soulstonesummon", new Dictionary<string, string> { { "characterid", "104" } }));
 
-		// The book: every hero the account has had; no collection event runs.
+		// The book: every hero the account has had; the collection event tab stays hidden (IllustBookScene.Start).
 		game.Tap("OpenCharacterResultOne/bgBoxCollider");
 		game.Reach(() => LoggedIn.Live("OpenCharacterResultOne/unitmgrBtn"), "the result buttons");
 		game.Tap("OpenCharacterResultOne/unitmgrBtn");
