@@ -277,9 +277,11 @@ namespace UnityEngine
 		/// <summary>For tests: destroys every object, drops timers, coroutines, loads and cached assets, resets time.</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in s_Objects.ToArray())
-				if (!go.m_Destroyed && go.m_Transform.m_Parent == null)
-					go.DestroyNow();
+			// The scene's roots go before the ones kept by DontDestroyOnLoad (the managers their OnDestroy may still call).
+			foreach (bool kept in new[] { false, true })
+				foreach (GameObject go in s_Objects.ToArray())
+					if (!go.m_Destroyed && go.m_Transform.m_Parent == null && go.m_DontDestroy == kept)
+						go.DestroyNow();
 			s_Objects.Clear();
 			s_Behaviours.Clear();
 			s_Timers.Clear();
