@@ -764,6 +764,8 @@ public class Character : Actor
 			if (!pair.Value.IsUnbeatable() && pair.Value.hp > 0)
 				targets.Add(pair.Value);
 		}
+		foreach (var pair in oppTeam.bosses)
+			targets.AddRange(pair.Value.bosspartslist.ToArray());
 
 		foreach (Actor target in targets)
 		{

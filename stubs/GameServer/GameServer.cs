@@ -155,10 +155,10 @@ namespace GameServer
 				}
 				catch (Exception e)
 				{
-					// Stopped while answering: the response went with the listener.
-					if (!listener.IsListening)
-						return;
 					Console.Error.WriteLine("[GameServer] " + e);
+					// A response gone with the listener or the client (disposed, already sent) is dropped.
+					if (!listener.IsListening || e is ObjectDisposedException || e is InvalidOperationException)
+						continue;
 					ctx.Response.StatusCode = 500;
 				}
 				ctx.Response.Close();

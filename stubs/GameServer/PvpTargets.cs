@@ -508,7 +508,7 @@ namespace GameServer
 			}
 			return new Dictionary<string, object>
 			{
-				{ "RANK_EVENT_SRL", 0 }, { "LAND", a.pvpLand }, { "GRADE", a.pvpGrade }, { "RANK", 0 }, { "RANK_POINT", 0 },
+				{ "RANK_EVENT_SRL", a.rankEventSrl }, { "LAND", a.pvpLand }, { "GRADE", a.pvpGrade }, { "RANK", RankEventRank(a, a.rankEventSrl) }, { "RANK_POINT", a.rankEventSrl > 0 ? a.pvpLand : 0 },
 				{ "ATTACK_AP", a.pvpAttackAp }, { "ATTACK_AP_UPDATED_TIME", Time(a.pvpApUpdated) }, { "PROTECT_TIME", a.pvpProtect == default(DateTime) ? string.Empty : Time(a.pvpProtect) },
 				{ "ATTACK_WIN_COUNT", a.pvpAttackWin }, { "ATTACK_LOST_COUNT", a.pvpAttackLost }, { "DEFENSE_WIN_COUNT", a.pvpDefenseWin },
 				{ "DEFENSE_LOST_COUNT", a.pvpDefenseLost }, { "STREAK_COUNT", a.pvpStreak }, { "DAILY_SHIELD_COUNT", a.pvpShieldCount },
@@ -542,6 +542,7 @@ namespace GameServer
 			{
 				return Error(a == null ? ErrNoAccount : ErrPvpNoOpp);
 			}
+			JoinRankEvent(a);
 			List<object> records = new List<object>();
 			foreach (PvpRecord rec in a.pvpRecords)
 			{
@@ -558,7 +559,9 @@ namespace GameServer
 					});
 				}
 			}
-			return new Dictionary<string, object> { { "PVP_WAR_INFO", WarInfo(a) }, { "PVP_WAR_BUILDING_INFO", BuildingInfo(a) }, { "PVP_WAR_RECORD", records } };
+			Dictionary<string, object> answer = new Dictionary<string, object> { { "PVP_WAR_INFO", WarInfo(a) }, { "PVP_WAR_BUILDING_INFO", BuildingInfo(a) }, { "PVP_WAR_RECORD", records } };
+			AddRankEvent(a, answer);
+			return answer;
 		}
 
 		/// <summary>EVENT_LIST of the fever (bonus) events: none run on this server.</summary>

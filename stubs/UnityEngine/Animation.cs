@@ -4,11 +4,21 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	/// <summary>An animation asset: its name, length and wrap mode.</summary>
+	/// <summary>An animation asset: its name, length, wrap mode and the events it sends as it plays.</summary>
 	public class AnimationClip : Object
 	{
 		public float length;
 		public WrapMode wrapMode;
+		public AnimationEvent[] events = new AnimationEvent[0];
+	}
+
+	/// <summary>A message a clip sends to its GameObject when its time passes: functionName with stringParameter.</summary>
+	[System.Serializable]
+	public class AnimationEvent
+	{
+		public float time;
+		public string functionName;
+		public string stringParameter;
 	}
 
 	/// <summary>The play state of one clip in an Animation.</summary>
@@ -19,7 +29,7 @@ namespace UnityEngine
 		public bool enabled;
 		public float weight, speed = 1f, time;
 		public WrapMode wrapMode;
-		internal float m_StartedAt;
+		internal float m_StartedAt, m_EventTime;
 		public float length { get { return clip == null ? 0f : clip.length; } }
 		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
 	}
@@ -29,6 +39,9 @@ namespace UnityEngine
 	{
 		readonly List<AnimationState> m_States = new List<AnimationState>();
 		readonly List<string> m_Queue = new List<string>();
+		/// <summary>Animations playing clips with events, moved on each frame by the engine.</summary>
+		static readonly List<Animation> s_WithEvents = new List<Animation>();
+		[SerializeField] AnimationClip[] m_Animations = new AnimationClip[0];
 		public AnimationClip clip;
 		public bool playAutomatically = true;
 		public WrapMode wrapMode;
@@ -42,8 +55,11 @@ namespace UnityEngine
 			get
 			{
 				AnimationState s = Find(name);
+				AnimationClip own = s == null ? System.Array.Find(m_Animations, c => c != null && c.name == name) : null;
 				if (s == null && clip != null && clip.name == name)
 					AddClip(clip, name);
+				else if (own != null)
+					AddClip(own, name);
 				else if (s == null && gameObject != null && gameObject.lenient)
 					AddClip(new AnimationClip { name = name }, name);
 				return Find(name);
@@ -53,13 +69,16 @@ namespace UnityEngine
 		/// <summary>Moves the states on to the current time; a finished non-looping state stops and the next queued one starts.</summary>
 		void Advance()
 		{
-			foreach (AnimationState s in m_States)
+			foreach (AnimationState s in m_States.ToArray())
 			{
 				if (!s.enabled)
 					continue;
 				s.time = (Time.time - s.m_StartedAt) * s.speed;
 				WrapMode m = s.wrapMode != WrapMode.Default ? s.wrapMode : s.clip != null && s.clip.wrapMode != WrapMode.Default ? s.clip.wrapMode : wrapMode;
-				if (m != WrapMode.Loop && m != WrapMode.PingPong && m != WrapMode.ClampForever && s.time >= s.length)
+				bool loops = m == WrapMode.Loop || m == WrapMode.PingPong;
+				if (!SendEvents(s, loops) || !s.enabled)
+					continue;
+				if (!loops && m != WrapMode.ClampForever && s.time >= s.length)
 				{
 					s.enabled = false;
 					s.time = 0f;
@@ -71,6 +90,47 @@ namespace UnityEngine
 				m_Queue.RemoveAt(0);
 				Play(next);
 			}
+		}
+
+		/// <summary>Sends the clip's events whose time the state has passed since the last call (a looping clip's again each
+		/// round); false when an event played something else on this Animation.</summary>
+		bool SendEvents(AnimationState s, bool loops)
+		{
+			if (s.clip == null || s.clip.events.Length == 0)
+				return true;
+			float started = s.m_StartedAt, len = s.length;
+			float t = loops && len > 0f ? s.time % len : System.Math.Min(s.time, len);
+			if (loops && t < s.m_EventTime)
+			{
+				if (!SendEvents(s, s.m_EventTime, len + 1f, started))
+					return false;
+				s.m_EventTime = -1f;
+			}
+			float from = s.m_EventTime;
+			s.m_EventTime = t;
+			return SendEvents(s, from, t, started);
+		}
+
+		bool SendEvents(AnimationState s, float from, float to, float started)
+		{
+			foreach (AnimationEvent e in s.clip.events)
+			{
+				if (e.time <= from || e.time > to)
+					continue;
+				gameObject.SendMessage(e.functionName, e.stringParameter, SendMessageOptions.DontRequireReceiver);
+				if (!s.enabled || s.m_StartedAt != started)
+					return false;
+			}
+			return true;
+		}
+
+		/// <summary>Moves on every live Animation playing a clip with events (called each frame after Update).</summary>
+		internal static void SendAllEvents()
+		{
+			s_WithEvents.RemoveAll(a => a == null || !a.AnyPlaying());
+			foreach (Animation a in s_WithEvents.ToArray())
+				if (a.gameObject.isLive)
+					a.Advance();
 		}
 
 		bool AnyPlaying()
@@ -106,6 +166,9 @@ namespace UnityEngine
 			s.weight = 1f;
 			s.time = 0f;
 			s.m_StartedAt = Time.time;
+			s.m_EventTime = -1f;
+			if (s.clip != null && s.clip.events.Length > 0 && !s_WithEvents.Contains(this))
+				s_WithEvents.Add(this);
 			return true;
 		}
 

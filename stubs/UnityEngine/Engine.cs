@@ -75,6 +75,7 @@ namespace UnityEngine
 				AndroidJavaHost.DeliverMessages();
 				RunStarts();
 				Each("Update");
+				Animation.SendAllEvents();
 				Scheduler.Resume(Scheduler.Phase.Update);
 				RunTimers();
 				while (Time.NextFixedStep())

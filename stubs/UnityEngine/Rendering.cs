@@ -169,7 +169,7 @@ namespace UnityEngine
 			get
 			{
 				if (m_Materials.Length == 0)
-					m_Materials = new Material[] { new Material(Shader.Find("Diffuse")) { name = "Default-Material (Instance)" } };
+					m_Materials = new Material[] { new Material((Shader)null) { name = "Default-Material (Instance)" } };
 				else if (m_Materials[0] != null && !m_Materials[0].m_Instance)
 					m_Materials[0] = Instance(m_Materials[0]);
 				return m_Materials[0];
@@ -322,8 +322,8 @@ namespace UnityEngine
 		internal bool m_Instance;
 		readonly Dictionary<string, object> m_Props = new Dictionary<string, object>();
 
-		/// <summary>A blank material (a placeholder asset); a material always has a shader.</summary>
-		Material() { shader = Shader.Find("Diffuse"); }
+		/// <summary>A blank material (a placeholder asset).</summary>
+		Material() { }
 
 		public Material(Shader shader) { this.shader = shader; name = shader == null ? "" : shader.name; }
 

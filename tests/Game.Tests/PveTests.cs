@@ -48,14 +48,14 @@ public class PveTests
 			game.Tap("\"HUD/UI Camera/DefeatUI/AnchorCenter/Panel/Retreat\"");
 		}
 		game.Reach(sent, "the result request");
-		game.Reach(() => LoggedIn.Live(Result + "ResultCommon/OkButton"), "the result screen");
+		game.Reach(() => LoggedIn.Live(Result + "OkButton"), "the result screen");
 		return game.server.received.Last(p => p.Key == target).Value;
 	}
 
 	/// <summary>Closes the result screen as its buttons do; the game goes back to the scene the battle came from.</summary>
 	static void LeaveResult(LoggedIn game, string scene)
 	{
-		game.Tap("\"" + Result + "ResultCommon/OkButton\"");
+		game.Tap("\"" + Result + "OkButton\"");
 		game.Reach(() => new[] { "LevelUp/OkButton", "CharacterExp/OkButton", "DefeatAdvice/CloseButton" }.Any(b => LoggedIn.Live(Result + b)), "the next step");
 		if (LoggedIn.Live(Result + "LevelUp/OkButton"))
 		{

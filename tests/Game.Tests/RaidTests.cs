@@ -15,6 +15,7 @@ public class RaidTests
 	const string Cost = "UI Root (2D)/Camera/UIPopupCost(Clone)/submitButton";
 	const string EndPopup = "UI Root (2D)/Camera/BossRaidEndResultUI(Clone)";
 	const string Result = "UI Root (2D)/Camera/objGameResultPrefab(Clone)/";
+	const string Help = "UI Root (2D)/Camera/TutorialTypeBControlHelp(Clone)";
 
 	static void EnterRaid(LoggedIn game)
 	{
@@ -49,8 +50,9 @@ public class RaidTests
 
 	/// <summary>
 	/// Another player has worn the boss down; the raid shows what is left and the ranking, the start takes
-	/// the day's ticket and loads the boss battle; the damage reported counts no more than the boss has left,
-	/// makes the account the slayer, and a second report without a fight is refused.
+	/// the day's ticket and loads the boss battle, which the auto-battle plays against the dragon to its end; the
+	/// damage reported counts no more than the boss has left (its slayer takes the rest), and a second report
+	/// without a fight is refused.
 	/// </summary>
 	[Fact]
 	public void RaidFightSpendsATicketAndCountsItsDamageToTheSharedBoss()
@@ -76,17 +78,24 @@ public class RaidTests
 		Assert.Equal(0, game.account.raidAp);
 		Assert.Equal(0, UserDB.instance.bossRaidUserInfo.raid_ap);
 
-		var (answer, error) = Report(game, 25000);
-		Assert.True(string.IsNullOrEmpty(error));
-		Assert.Equal(10000L, Convert.ToInt64(answer["SCORE"]));
+		game.host.Wait(10f);
+		game.Tap("\"HUD/UI Camera/ReadyUI/AnchorBottomCenter/Panel/ReadyComplete\"");
+		game.Reach(() => LoggedIn.Live(Help), "the control help");
+		game.Tap("\"" + Help + "\"");
+		game.host.Wait(3f);
+		game.Tap("\"HUD/UI Camera/PlayUI/AnchorBottomRight/Panel/UserAiButton\"");
+		Assert.True(game.host.WaitFor(() => game.server.received.Any(r => r.Key == "userRaidBossResult"), 600f), "the fight did not end\n" + game.host.Show());
+		// The damage the fight dealt is reported; the server counts no more than the boss had left.
+		int dealt = int.Parse(game.server.received.Last(r => r.Key == "userRaidBossResult").Value["totaldamage"]);
+		Assert.Equal(UserDB.instance.totalRaidDamage, dealt);
 		GameServer.RaidRecord mine = game.account.raids.Single();
-		Assert.Equal(10000, mine.best);
-		Assert.True(mine.slayer);
-		Assert.Equal(0L, Convert.ToInt64(((Dictionary<string, object>)answer["BOSS_RAID_INFO"])["BOSS_HP"]));
+		Assert.Equal(Math.Min(dealt, 10000), mine.best);
+		game.Reach(() => game.host.Show().Contains(string.Format("Value_Attack_score: {0:n0}", mine.best)), "the result screen");
+		Assert.Equal(dealt >= 10000, mine.slayer);
 
-		(answer, error) = Report(game, 500);
+		var (answer, error) = Report(game, 500);
 		Assert.False(string.IsNullOrEmpty(error));
-		Assert.Equal(10000, game.account.raids.Single().accum);
+		Assert.Equal(mine.best, game.account.raids.Single().accum);
 	}
 
 	/// <summary>

@@ -1,0 +1,57 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The PvP ranking event popups: the reward of the event last joined claimed on entering the war, and the
+/// current event's board paged from the war screen's rank button.
+/// </summary>
+public class RankEventTests
+{
+	const string Board = "\"UI Root (2D)/Camera/PVPWarRankingEventRankUI(Clone)\"";
+
+	[Fact]
+	public void LastEventRewardedThenTheBoardPagedToItsEnd()
+	{
+		using var game = new LoggedIn("Rook");
+		GameServer.Account[] rivals;
+		lock (game.server.sync)
+		{
+			// Last week's event: Rook with the most land, eleven rivals behind it.
+			game.account.pvpWar = true;
+			game.account.pvpLand = 12;
+			game.account.rankEventSrl = 1;
+			rivals = Enumerable.Range(1, 11).Select(i => game.server.NewAccount("Rival" + i, "rival-" + i)).ToArray();
+			for (int i = 0; i < rivals.Length; i++)
+			{
+				rivals[i].pvpWar = true;
+				rivals[i].pvpLand = i + 1;
+				rivals[i].rankEventSrl = 1;
+			}
+		}
+		game.Tap("\"UI Root (2D)/Camera/AnchorBottom/NavigationMenu/MenuPanel/Grid/PvPWar\"");
+		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/PVPWarRankingResultUI(Clone)") && game.server.received.Any(r => r.Key == "getFeverEventInfo"), "the event result");
+		Assert.Equal(string.Format(Localization.instance.Get("PVP_RANK_2"), 1), Player.Host.Find("UI Root (2D)/Camera/PVPWarRankingResultUI(Clone)/rankLabel").GetComponent<UILabel>().text);
+		Assert.False(game.account.rankRewardDue);
+		Assert.Contains(game.account.gifts, g => g.type == 2 && g.value == 100);
+		Assert.Equal(1, UserDB.instance.pvpRankingEventPrevRecord.rank);
+
+		lock (game.server.sync)
+		{
+			// The rivals join this week's event too.
+			foreach (GameServer.Account o in rivals)
+			{
+				o.rankEventSrl = game.account.rankEventSrl;
+			}
+		}
+		game.Tap("PVPWarMainScene/RankBtn");
+		game.Reach(() => Object.FindObjectsOfType<PVPWarRankingEventRankItem>().Length == 10, "the board");
+		game.host.Run("send " + Board + " OnNext");
+		game.Reach(() => Object.FindObjectsOfType<PVPWarRankingEventRankItem>().Length == 2, "the second page");
+		// A next page past the last (12 players) asks nothing.
+		game.host.Run("send " + Board + " OnNext");
+		game.host.Wait(1f);
+		Assert.Equal(2, Object.FindObjectsOfType<PVPWarRankingEventRankItem>().Length);
+		Assert.Equal(new[] { "1" }, game.server.received.Where(r => r.Key == "getPvpRankingEventRankPerPage").Select(r => r.Value["rankpage"]));
+	}
+}
