@@ -272,9 +272,9 @@ public class PvpTests
 		game.Reach(() => LoggedIn.Live(Popup + "/submitButton"), "the question");
 		game.host.Wait(1f);
 		game.Tap(Popup + "/submitButton");
-		game.Reach(() => !bob.friends.ContainsKey(game.account.gsn), "the friendship ended");
+		game.Reach(() => !UserDB.instance.friendList.ContainsKey(bob.gsn), "the friendship ended");
+		Assert.False(bob.friends.ContainsKey(game.account.gsn));
 		Assert.False(game.account.friends.ContainsKey(bob.gsn));
-		Assert.False(UserDB.instance.friendList.ContainsKey(bob.gsn));
 	}
 	[Fact]
 	public void WarTaxIsCollectedOnlyFromAHalfFullStorage()
