@@ -68,9 +68,9 @@ public class FriendTests
 		FriendRequestGridItem row = Assert.Single(Object.FindObjectsOfType<FriendRequestGridItem>());
 		Assert.Equal("Carol", row.uiName.text);
 		row.SendMessage("OnAcceptButton");
-		game.Reach(() => carol.friends[game.account.gsn] == 2, "Carol a friend");
+		game.Reach(() => UserDB.instance.friendList.ContainsKey(carol.gsn), "Carol a friend");
+		Assert.Equal(2, carol.friends[game.account.gsn]);
 		Assert.Equal(2, game.account.friends[carol.gsn]);
-		Assert.True(UserDB.instance.friendList.ContainsKey(carol.gsn));
 	}
 
 	/// <summary>
