@@ -67,6 +67,14 @@ namespace GameServer
 			return d;
 		}
 
+		/// <summary>The form's hero and what it wears in the slot of weapon row w, when that is the form's weapon.</summary>
+		bool Worn(Request r, Dictionary<string, string> w, out Character c, out int[] on)
+		{
+			c = r.account.Find(r.Long("characterSrl"));
+			on = null;
+			return c != null && w != null && c.equip.TryGetValue(UnitCell(w, "slot_type"), out on) && on[0] == r.Int("weaponID");
+		}
+
 		/// <summary>Takes the weapon off the hero back into the inventory; its strength is lost.</summary>
 		[Target("releaseWeapon")]
 		Dictionary<string, object> ReleaseWeapon(Request r)
@@ -75,10 +83,9 @@ namespace GameServer
 			{
 				return Error(ErrNoAccount);
 			}
-			Character c = r.account.Find(r.Long("characterSrl"));
 			int id = r.Int("weaponID");
 			Dictionary<string, string> w = WeaponRow(id);
-			if (c == null || w == null || !c.equip.TryGetValue(UnitCell(w, "slot_type"), out int[] on) || on[0] != id)
+			if (!Worn(r, w, out Character c, out int[] on))
 			{
 				return Error(ErrNoHero);
 			}
@@ -118,10 +125,9 @@ namespace GameServer
 			{
 				return Error(ErrNoAccount);
 			}
-			Character c = r.account.Find(r.Long("characterSrl"));
 			int id = r.Int("weaponID");
 			Dictionary<string, string> w = WeaponRow(id);
-			if (c == null || w == null || !c.equip.TryGetValue(UnitCell(w, "slot_type"), out int[] on) || on[0] != id)
+			if (!Worn(r, w, out Character c, out int[] on))
 			{
 				return Error(ErrNoHero);
 			}

@@ -13,6 +13,23 @@ public class PvpTests
 	const string Nav = "\"UI Root (2D)/Camera/AnchorBottom/NavigationMenu/MenuPanel/Grid/";
 
 	/// <summary>Another account of the server with heroes filling the first slots of its first team.</summary>
+	/// <summary>Alice and Bob friends on the server; Alice's friend list open with Bob's row.</summary>
+	static GameServer.Account FriendListWithBob(LoggedIn game)
+	{
+		GameServer.Account bob = Other(game, "Bob");
+		lock (game.server.sync)
+		{
+			bob.friends[game.account.gsn] = 2;
+			game.account.friends[bob.gsn] = 2;
+		}
+		game.Tap(Nav + "Friend\"");
+		game.Reach(() => Application.loadedLevelName == "Friend" && game.server.received.Any(r => r.Key == "getRecommendEventInfo"), "the friend scene");
+		game.host.Wait(1f);
+		game.Tap("@FriendScene/Tabs/TabBtn1");
+		game.Reach(() => LoggedIn.Live("@FriendScene/Friends/Grid/FriendGridItem(Clone)"), "the friend list");
+		return bob;
+	}
+
 	static GameServer.Account Other(LoggedIn game, string name, int heroes = 1)
 	{
 		lock (game.server.sync)
@@ -213,17 +230,7 @@ public class PvpTests
 	public void FriendGetsAStoneOnceADayAndIsFoughtThenDeleted()
 	{
 		using var game = new LoggedIn("Alice");
-		GameServer.Account bob = Other(game, "Bob");
-		lock (game.server.sync)
-		{
-			bob.friends[game.account.gsn] = 2;
-			game.account.friends[bob.gsn] = 2;
-		}
-		game.Tap(Nav + "Friend\"");
-		game.Reach(() => Application.loadedLevelName == "Friend" && game.server.received.Any(r => r.Key == "getRecommendEventInfo"), "the friend scene");
-		game.host.Wait(1f);
-		game.Tap("@FriendScene/Tabs/TabBtn1");
-		game.Reach(() => LoggedIn.Live("@FriendScene/Friends/Grid/FriendGridItem(Clone)"), "the friend list");
+		GameServer.Account bob = FriendListWithBob(game);
 		FriendGridItem row = Player.Host.Find("@FriendScene/Friends/Grid/FriendGridItem(Clone)").GetComponent<FriendGridItem>();
 		int stone = game.account.stone;
 
@@ -257,17 +264,7 @@ public class PvpTests
 	public void DeletingAFriendEndsItOnBothSides()
 	{
 		using var game = new LoggedIn("Alice");
-		GameServer.Account bob = Other(game, "Bob");
-		lock (game.server.sync)
-		{
-			bob.friends[game.account.gsn] = 2;
-			game.account.friends[bob.gsn] = 2;
-		}
-		game.Tap(Nav + "Friend\"");
-		game.Reach(() => Application.loadedLevelName == "Friend" && game.server.received.Any(r => r.Key == "getRecommendEventInfo"), "the friend scene");
-		game.host.Wait(1f);
-		game.Tap("@FriendScene/Tabs/TabBtn1");
-		game.Reach(() => LoggedIn.Live("@FriendScene/Friends/Grid/FriendGridItem(Clone)"), "the friend list");
+		GameServer.Account bob = FriendListWithBob(game);
 		Player.Host.Find("@FriendScene/Friends/Grid/FriendGridItem(Clone)").SendMessage("OnDeleteButton");
 		game.Reach(() => LoggedIn.Live(Popup + "/submitButton"), "the question");
 		game.host.Wait(1f);
