@@ -139,8 +139,8 @@ public class FriendTests
 
 		// Dave's request is turned away: gone from both sides.
 		Assert.Single(Object.FindObjectsOfType<FriendRequestGridItem>()).SendMessage("OnRejectButton");
-		game.Reach(() => !dave.friends.ContainsKey(game.account.gsn), "Dave's request dropped");
+		game.Reach(() => Object.FindObjectsOfType<FriendRequestGridItem>().Length == 0, "Dave's request dropped");
+		Assert.False(dave.friends.ContainsKey(game.account.gsn));
 		Assert.False(game.account.friends.ContainsKey(dave.gsn));
-		Assert.Empty(Object.FindObjectsOfType<FriendRequestGridItem>());
 	}
 }
