@@ -96,6 +96,8 @@ namespace Player
 				case "type":
 					Type(Find(words[1]), string.Join(" ", words.Skip(2)));
 					return string.Empty;
+				case "flick":
+					return Flick(Find(words[1]), float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture), float.Parse(words[3], System.Globalization.CultureInfo.InvariantCulture));
 				case "wait":
 					Wait(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
 					return string.Empty;
@@ -143,6 +145,28 @@ namespace Player
 				Step();
 			}
 			return condition();
+		}
+
+		/// <summary>
+		/// A finger pressed on the object's screen point (the main camera's view of it), dragged by (dx, dy)
+		/// pixels over a few frames and lifted; returns where it pressed and lifted.
+		/// </summary>
+		static string Flick(GameObject go, float dx, float dy)
+		{
+			Vector3 from = Camera.main.WorldToScreenPoint(go.transform.position);
+			from.z = 0f;
+			const int moves = 5;
+			for (int i = 0; i <= moves + 1; i++)
+			{
+				Vector3 at = from + new Vector3(dx, dy, 0f) * Mathf.Min(i, moves) / moves;
+				bool moved = i > 0 && i <= moves;
+				Input.SetTouches(new Touch { position = at, deltaPosition = moved ? new Vector2(dx, dy) / moves : Vector2.zero, phase = i == 0 ? TouchPhase.Began : moved ? TouchPhase.Moved : TouchPhase.Ended });
+				Input.SetMousePosition(at);
+				Input.SetMouseButton(0, i <= moves);
+				Step();
+			}
+			Step();
+			return string.Format(System.Globalization.CultureInfo.InvariantCulture, "pressed {0:F0},{1:F0} lifted {2:F0},{3:F0}\n", from.x, from.y, from.x + dx, from.y + dy);
 		}
 
 		/// <summary>UIInput.text, then a typed new line submits it as NGUI does.</summary>

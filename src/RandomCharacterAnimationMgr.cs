@@ -184,13 +184,13 @@ public class RandomCharacterAnimationMgr : MonoBehaviour
         if (_openCharacterList != null && _openCharacterList.Count == 1)
 
         {
-            CommonTools.LoadLevel("OpenCharacterResultOne");
+            CommonTools.LoadLevel("OpenCharacterResultOne", false);
         }
 
         else
 
         {
-            CommonTools.LoadLevel("OpenCharacterResult");
+            CommonTools.LoadLevel("OpenCharacterResult", false);
         }
     }
 

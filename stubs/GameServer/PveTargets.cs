@@ -24,12 +24,18 @@ namespace GameServer
 		public int todayClearDungeon;
 		public int resetDungeon;
 		public DateTime dungeonDay;
+		/// <summary>Dungeons cleared today (the client waits dungeon_cooltime_period_min_N after the last before another, or pays to reenter) and when the last was.</summary>
+		public int dungeonClears;
+		public DateTime dungeonLastClear;
 		/// <summary>Infinity tower: the highest level cleared, the team power of each clear, today's battles and ticket resets.</summary>
 		public int towerClearLevel;
 		public Dictionary<int, int> towerClearPower = new Dictionary<int, int>();
 		public int towerUsed;
 		public int towerResets;
 		public DateTime towerDay;
+		/// <summary>The adventurer offered after the last tower win (its gsn, 0 for none) and the level it was won at.</summary>
+		public long towerAdventurer;
+		public int towerAdventurerLevel;
 	}
 
 	public partial class GameServer
@@ -275,11 +281,12 @@ namespace GameServer
 				a.clearedDungeon |= a.todayClearDungeon;
 				a.todayClearDungeon = 0;
 				a.resetDungeon = 0;
+				a.dungeonClears = 0;
 			}
 			return new Dictionary<string, object>
 			{
 				{ "DUNGEON_PROGRESS", a.dungeonProgress }, { "CLR_DUNGEON_PROGRESS", a.clrDungeonProgress }, { "CLEARED_DUNGEON", a.clearedDungeon },
-				{ "TODAY_CLEAR_DUNGEON", a.todayClearDungeon }, { "COOLTIME_COUNT", 0 }, { "LAST_DATE", Time(a.dungeonDay) },
+				{ "TODAY_CLEAR_DUNGEON", a.todayClearDungeon }, { "COOLTIME_COUNT", a.dungeonClears }, { "LAST_DATE", Time(a.dungeonClears > 0 ? a.dungeonLastClear : a.dungeonDay) },
 			};
 		}
 
@@ -321,7 +328,7 @@ namespace GameServer
 			return new Dictionary<string, object> { { "CLR_DUNGEON_PROGRESS", a.clrDungeonProgress } };
 		}
 
-		/// <summary>Replays a dungeon cleared today for dungeon_count_crystal crystals.</summary>
+		/// <summary>Replays a cleared dungeon at once (cleared today, or in the cool time after a clear) for dungeon_count_crystal crystals.</summary>
 		[Target("reenterUserDungeonByCrystal")]
 		Dictionary<string, object> ReenterUserDungeonByCrystal(Request r)
 		{
@@ -443,6 +450,7 @@ namespace GameServer
 			{
 				return Error(ErrNoAccount);
 			}
+			DungeonInfo(a);
 			int id = r.Int("dungeonId"), stage = r.Int("dungeonStage");
 			Dictionary<string, string> row = DungeonStage(id, stage);
 			if (row == null || a.battleBase != id * 100 + stage)
@@ -461,6 +469,10 @@ namespace GameServer
 				if (clear)
 				{
 					a.todayClearDungeon |= 1 << (id - 1);
+					a.dungeonClears++;
+					a.dungeonLastClear = DateTime.Now;
+					answer["COOLTIME_COUNT"] = a.dungeonClears;
+					answer["LAST_DATE"] = Time(a.dungeonLastClear);
 					if (frontier)
 					{
 						a.dungeonProgress = (id + 1) * 100;
@@ -598,7 +610,70 @@ namespace GameServer
 				a.towerClearLevel = level;
 				a.towerClearPower[level] = r.Int("myteampower");
 			}
-			return BattleResult(a, 0, rewards, win);
+			Dictionary<string, object> answer = BattleResult(a, 0, rewards, win);
+			// A win brings an adventurer: the other player whose first team is nearest the account's in power.
+			Account o = win ? accounts.Values.Where(x => x != a && Team(x, x.activeUnit)[0] != null)
+				.OrderBy(x => Math.Abs(TeamPower(x, x.activeUnit) - TeamPower(a, a.activeUnit))).ThenBy(x => x.gsn).FirstOrDefault() : null;
+			a.towerAdventurer = o == null ? 0 : o.gsn;
+			a.towerAdventurerLevel = level;
+			if (o != null)
+			{
+				answer["ADVENTURER"] = new Dictionary<string, object>
+				{
+					{ "GSN", o.gsn }, { "NAME", o.name }, { "EXP", o.exp }, { "TEAM_POWER", TeamPower(o, o.activeUnit) },
+					{ "LEADER_INFO", CharacterInfo(Team(o, o.activeUnit)[0]) },
+				};
+			}
+			return answer;
+		}
+
+		/// <summary>The battle mark of an adventurer battle (its tower level plus this).</summary>
+		const int TowerAdventurerBattle = 950000;
+		/// <summary>Honor a won adventurer battle earns per tower level (no table names it).</summary>
+		public const int TowerAdventurerHonor = 10;
+
+		/// <summary>Takes up the adventurer offered after the last tower win: its first team (CHARACTERS, SLOTINFO serials) to fight, no ticket spent.</summary>
+		[Target("infinityTower/enterAdventurer")]
+		Dictionary<string, object> InfinityTowerEnterAdventurer(Request r)
+		{
+			Account a = r.account;
+			if (a == null)
+			{
+				return Error(ErrNoAccount);
+			}
+			Account o;
+			if (!accounts.TryGetValue(a.towerAdventurer, out o))
+			{
+				return Error(ErrNoBattle);
+			}
+			a.battleBase = TowerAdventurerBattle + a.towerAdventurerLevel;
+			a.towerAdventurer = 0;
+			return new Dictionary<string, object>
+			{
+				{ "CHARACTERS", Team(o, o.activeUnit).Where(c => c != null).Select(c => (object)CharacterInfo(c)).ToList() },
+				{ "SLOTINFO", o.slots[o.activeUnit].Cast<object>().ToList() },
+			};
+		}
+
+		/// <summary>The result of an adventurer battle: a win earns TowerAdventurerHonor honor a tower level (DELTA_HONOR).</summary>
+		[Target("infinityTower/clearAdventurer")]
+		Dictionary<string, object> InfinityTowerClearAdventurer(Request r)
+		{
+			Account a = r.account;
+			if (a == null)
+			{
+				return Error(ErrNoAccount);
+			}
+			if (a.battleBase <= TowerAdventurerBattle)
+			{
+				return Error(ErrNoBattle);
+			}
+			bool win = r.Int("win") == 1;
+			int honor = win ? (a.battleBase - TowerAdventurerBattle) * TowerAdventurerHonor : 0;
+			a.honor += honor;
+			Dictionary<string, object> answer = BattleResult(a, 0, new int[0][], win);
+			answer["DELTA_HONOR"] = honor;
+			return answer;
 		}
 
 		/// <summary>Buys back today's tickets for TowerResetCrystal crystals, as many times a day as the VIP row's reward_InfinityTower_reset.</summary>

@@ -52,6 +52,8 @@ namespace GameServer
 		public int mercenary = -1;
 		public int[] towerLevel = { -1, -1, -1, -1, -1, -1 };
 		public int[] towerDurability = new int[6];
+		/// <summary>The towers' recovery clock (pvp_building_durability_recovery a full hour).</summary>
+		public DateTime towerUpdated = DateTime.Now;
 		public int baseMap;
 
 		/// <summary>Arena rank (1 best), 0 before the arena record is made.</summary>
@@ -89,6 +91,8 @@ namespace GameServer
 		/// <summary>ERRORs of the war: no opponent to find or fight; no attack AP; today's shields used; max level or level too low; nothing to collect.</summary>
 		/// <summary>ERRORs of the friend actions: not a friend; already done today.</summary>
 		public const int ErrNotFriend = 881, ErrFriendToday = 882;
+		/// <summary>Durability a lost defence takes from each built tower.</summary>
+		const int TowerWear = 50;
 		public const int ErrPvpNoOpp = 871, ErrPvpNoAttackAp = 872, ErrPvpShield = 873, ErrPvpLevel = 874, ErrPvpTax = 875;
 
 		/// <summary>Base hp, power and defence of a hero, from CharacterInfo.</summary>
@@ -481,14 +485,29 @@ namespace GameServer
 			}
 		}
 
+		/// <summary>Built towers recover pvp_building_durability_recovery each full hour, up to 100.</summary>
+		void RecoverTowers(Account a)
+		{
+			int hours = (int)(DateTime.Now - a.towerUpdated).TotalHours;
+			a.towerUpdated = a.towerUpdated.AddHours(hours);
+			for (int i = 0; i < 6 && hours > 0; i++)
+			{
+				if (a.towerLevel[i] >= 0)
+				{
+					a.towerDurability[i] = Math.Min(100, a.towerDurability[i] + hours * data.Balance("pvp_building_durability_recovery"));
+				}
+			}
+		}
+
 		/// <summary>PVP_WAR_BUILDING_INFO as LoadPVPWarBuildingInfo reads it.</summary>
 		public Dictionary<string, object> BuildingInfo(Account a)
 		{
 			CollectTaxTime(a);
+			RecoverTowers(a);
 			Dictionary<string, object> d = new Dictionary<string, object>
 			{
 				{ "TAX_STORAGE_LEVEL", a.taxLevel }, { "TAX_STORAGE_SILVER", a.taxSilver }, { "MERCENARY", a.mercenary }, { "MY_BASE_ID", a.baseMap },
-				{ "TAX_STORAGE_UPDATED_TIME", Time(a.taxUpdated) }, { "DEFENSE_TOWER_UPDATED_TIME", Time(a.taxUpdated) },
+				{ "TAX_STORAGE_UPDATED_TIME", Time(a.taxUpdated) }, { "DEFENSE_TOWER_UPDATED_TIME", Time(a.towerUpdated) },
 			};
 			for (int i = 0; i < 6; i++)
 			{
@@ -696,6 +715,11 @@ namespace GameServer
 				a.pvpLand++;
 				a.pvpAttackWin++;
 				o.pvpDefenseLost++;
+				RecoverTowers(o);
+				for (int i = 0; i < 6; i++)
+				{
+					o.towerDurability[i] = Math.Max(0, o.towerDurability[i] - TowerWear);
+				}
 				Dictionary<string, string> grade = Row("PvP_Grade.txt", x => Cell(x, "condition_land_min") <= a.pvpLand && a.pvpLand <= Cell(x, "condition_land_max"));
 				a.pvpGrade = Math.Max(a.pvpGrade, grade == null ? a.pvpGrade : Cell(grade, "id"));
 			}
@@ -757,7 +781,7 @@ namespace GameServer
 			return new Dictionary<string, object> { { "ATTACK_AP", a.pvpAttackAp }, { "ATTACK_AP_UPDATED_TIME", Time(a.pvpApUpdated) }, { "COST_CRYSTAL", cost } };
 		}
 
-		/// <summary>A shield of pvp_shield_period minutes for pvp_shield_crystal_N crystals (N: today's shield count + 1).</summary>
+		/// <summary>A shield of pvp_shield_period minutes for pvp_shield_crystal_N crystals (N: today's shield count + 1), the VIP level's reward_pvp_shield a day.</summary>
 		[Target("pvpWarActivateProtection")]
 		Dictionary<string, object> PvpWarActivateProtection(Request r)
 		{
@@ -768,7 +792,7 @@ namespace GameServer
 			}
 			WarInfo(a);
 			int cost = data.Balance("pvp_shield_crystal_" + (a.pvpShieldCount + 1));
-			if (cost <= 0)
+			if (cost <= 0 || a.pvpShieldCount >= Cell(VipRow(a), "reward_pvp_shield"))
 			{
 				return Error(ErrPvpShield);
 			}
@@ -867,7 +891,7 @@ namespace GameServer
 			return answer;
 		}
 
-		/// <summary>Builds (from -1) or raises a defence tower a level; it stands at full durability.</summary>
+		/// <summary>Builds (from -1) or raises a defence tower a level (the VIP level's reward_pvp_tower towers); it stands at full durability.</summary>
 		[Target("pvpWarUpgradeDefenseTower")]
 		Dictionary<string, object> PvpWarUpgradeDefenseTower(Request r)
 		{
@@ -878,7 +902,7 @@ namespace GameServer
 				return Error(a == null ? ErrNoAccount : ErrUnknownTarget);
 			}
 			Dictionary<string, string> next = Row("PvP_DefenseBuilding.txt", x => Cell(x, "building_slot_idx") == slot && Cell(x, "level") == a.towerLevel[slot] + 1);
-			if (next != null && a.taxLevel < Cell(next, "unlock_tax_storage_level"))
+			if (next != null && (a.taxLevel < Cell(next, "unlock_tax_storage_level") || Cell(VipRow(a), "reward_pvp_tower") <= slot))
 			{
 				return Error(ErrPvpLevel);
 			}
@@ -894,7 +918,7 @@ namespace GameServer
 			return answer;
 		}
 
-		/// <summary>Repairs a tower to 100 for repair_silver_per_1 silver a point.</summary>
+		/// <summary>Repairs a tower to 100 for repair_silver_per_1 silver a point (a lost defence wears each built tower by TowerWear).</summary>
 		[Target("pvpWarRepairDefenseTower")]
 		Dictionary<string, object> PvpWarRepairDefenseTower(Request r)
 		{
@@ -904,6 +928,7 @@ namespace GameServer
 			{
 				return Error(a == null ? ErrNoAccount : ErrUnknownTarget);
 			}
+			RecoverTowers(a);
 			Dictionary<string, string> row = Row("PvP_DefenseBuilding.txt", x => Cell(x, "building_slot_idx") == slot && Cell(x, "level") == a.towerLevel[slot]);
 			int cost = (row == null ? 0 : Cell(row, "repair_silver_per_1")) * (100 - a.towerDurability[slot]);
 			if (a.silver < cost)

@@ -208,7 +208,7 @@ namespace GameServer
 				{ "LOGIN_REWARD_EVENT", LoginRewardEvent(a) }, { "CUSTOM_EVENT", CustomEventList() }, { "MONSTER_HUNTING_EVENT", MonsterHuntingEvent() },
 				{ "DUNGEON_INFO", DungeonInfo(a) },
 				{ "GAME_SETUP", gameDbVersionKeys.Select(k => (object)new Dictionary<string, object> { { "NAME", k }, { "VALUE_1", "1" }, { "VALUE_2", string.Empty } }).ToList() },
-				{ "BATTLESRL", a.battleSrl },
+				{ "BATTLESRL", a.battleSrl }, { "OPEN_NEW_SLOT", NewSlot(a) },
 				{ "BOSS_RAID_INFO", RaidInfo(RaidSrl()) }, { "BOSS_RAID_USER_INFO", RaidUserInfo(a) },
 				{ "SOULSTONE_INFO", a.soulstones.Select(s => (object)new Dictionary<string, object> { { "CHARACTER_ID", s.Key }, { "NUM", s.Value } }).ToList() },
 			};

@@ -45,8 +45,8 @@ namespace GameServer
 	public partial class Account
 	{
 		public int arenaDefenseUnit;
-		/// <summary>Slot number (one-based) the next openNewSlot fills, 0 for none.</summary>
-		public int openNewSlot;
+		/// <summary>Team slots (one-based) whose SlotOpenReward hero openNewSlot has given.</summary>
+		public HashSet<int> openedSlots = new HashSet<int>();
 		/// <summary>When the free crystal summon is ready again.</summary>
 		public DateTime freeCrystalSummon;
 		/// <summary>A rolled skill changeSkillSlot offers and changeSkillSlotDecide applies: hero serial, slot, skill id.</summary>
@@ -229,7 +229,17 @@ namespace GameServer
 			return new Dictionary<string, object> { { "COST", cost }, { "SLOT_COUNT", r.account.characterSlot } };
 		}
 
-		/// <summary>The hero SlotOpenReward gives for the team slot that has just opened; it takes that slot.</summary>
+		/// <summary>
+		/// OPEN_NEW_SLOT: the first team slot (one-based) with a SlotOpenReward hero that the account's level
+		/// opens (UserLevelTable max_team_character) and whose hero it has not had yet; 0 for none.
+		/// </summary>
+		public int NewSlot(Account a)
+		{
+			int open = UnitCell(data.Table("UserLevelTable.txt").ElementAtOrDefault(data.Level(a.exp) - 1), "max_team_character");
+			return data.Table("SlotOpenReward.txt").Select(row => UnitCell(row, "Slot No")).Where(s => s <= open && !a.openedSlots.Contains(s)).DefaultIfEmpty(0).Min();
+		}
+
+		/// <summary>The hero SlotOpenReward gives for the team slot that has just opened; it takes that slot of the active team.</summary>
 		[Target("openNewSlot")]
 		Dictionary<string, object> OpenNewSlot(Request r)
 		{
@@ -237,13 +247,13 @@ namespace GameServer
 			{
 				return Error(ErrNoAccount);
 			}
-			int slot = r.account.openNewSlot;
+			int slot = NewSlot(r.account);
 			int id = UnitCell(UnitRow("SlotOpenReward.txt", "Slot No", slot), "charID");
-			r.account.openNewSlot = 0;
 			if (id == 0)
 			{
 				return new Dictionary<string, object>();
 			}
+			r.account.openedSlots.Add(slot);
 			bool isNew = !KnownHero(r.account, id);
 			Character c = GiveHero(r.account, id);
 			r.account.slots[r.account.activeUnit][slot - 1] = c.srl;

@@ -9,6 +9,8 @@ namespace UnityEngine
 		internal GameObject m_GameObject;
 		/// <summary>Its blank fields have been filled (lenient objects only, once).</summary>
 		internal bool m_Filled;
+		/// <summary>Added blank by a lenient object's lookup (not by the game or its asset).</summary>
+		internal bool m_Blank;
 
 		public GameObject gameObject { get { return m_GameObject; } }
 

@@ -191,9 +191,26 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			Component c = GetComponentNoAdd(type);
-			if (c == null && lenient && !m_Destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
+			if (c == null && lenient && !m_Destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !HasKin(type))
+			{
 				c = AddComponent(type);
+				c.m_Blank = true;
+			}
 			return c;
+		}
+
+		/// <summary>
+		/// Whether a script the game put here is another kind of a concrete script the type derives from (not
+		/// one the type refines): the object is that kind (a Character, an Actor, gets no MapObject beside it).
+		/// </summary>
+		bool HasKin(Type type)
+		{
+			foreach (Component c in m_Components)
+				if (!c.m_Destroyed && !c.m_Blank && !type.IsSubclassOf(c.GetType()))
+					for (Type b = c.GetType().BaseType; b != null && b.IsSubclassOf(typeof(MonoBehaviour)); b = b.BaseType)
+						if (!b.IsAbstract && type.IsSubclassOf(b))
+							return true;
+			return false;
 		}
 
 		public T GetComponent<T>()

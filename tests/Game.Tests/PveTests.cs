@@ -8,6 +8,8 @@ public class PveTests
 	const string Nav = "\"UI Root (2D)/Camera/AnchorBottom/NavigationMenu/MenuPanel/Grid/";
 	const string Start = "\"UI Root (2D)/Camera/RentalFriendCharacterUI(Clone)/RentalUI/MenuPanel/StartButton\"";
 	const string Result = "UI Root (2D)/Camera/objGameResultPrefab(Clone)/";
+	const string GiveUp = "\"HUD/UI Camera/MenuUI/Panel/GiveUpButton\"", Cost = "UI Root (2D)/Camera/UIPopupCost(Clone)/submitButton";
+	const string Adventurer = "UI Root (2D)/Camera/AdventurerUi(Clone)/";
 
 	/// <summary>
 	/// Starts from the helper picker: a new account's team has an empty slot, so the picker first offers to
@@ -25,14 +27,14 @@ public class PveTests
 		game.Reach(() => Application.loadedLevelName == "BattleTestScene", "the battle");
 	}
 
-	/// <summary>Plays the battle with the auto button until its result is sent and shown (a lost battle is retreated from).</summary>
-	static System.Collections.Generic.Dictionary<string, string> AutoBattle(LoggedIn game, string target)
+	/// <summary>Readies the loaded battle and closes the helps a new account's first battle shows.</summary>
+	static void Ready(LoggedIn game)
 	{
 		game.host.Wait(10f);
 		game.Tap("\"HUD/UI Camera/ReadyUI/AnchorBottomCenter/Panel/ReadyComplete\"");
 		game.host.Wait(3f);
-		// A new account's first battle explains its classes (a page a tap), then the controls (a tap closes it).
-		foreach (string help in new[] { "TutorialClassHelp(Clone)/CloseBtn", "TutorialClassHelp(Clone)/CloseBtn", "TutorialTypeBControlHelp(Clone)" })
+		// A new account's first battle tells when auto battle unlocks, explains its classes (a page a tap), then the controls (a tap closes it).
+		foreach (string help in new[] { "UIPopup(Clone)/submitButton", "TutorialClassHelp(Clone)/CloseBtn", "TutorialClassHelp(Clone)/CloseBtn", "TutorialTypeBControlHelp(Clone)" })
 		{
 			if (LoggedIn.Live("UI Root (2D)/Camera/" + help))
 			{
@@ -40,6 +42,12 @@ public class PveTests
 				game.host.Wait(0.5f);
 			}
 		}
+	}
+
+	/// <summary>Plays the battle with the auto button until its result is sent and shown (a lost battle is retreated from).</summary>
+	static System.Collections.Generic.Dictionary<string, string> AutoBattle(LoggedIn game, string target)
+	{
+		Ready(game);
 		game.Tap("\"HUD/UI Camera/PlayUI/AnchorBottomRight/Panel/UserAiButton\"");
 		bool sent() => game.server.received.Any(p => p.Key == target);
 		Assert.True(game.host.WaitFor(() => sent() || LoggedIn.Live("HUD/UI Camera/DefeatUI/AnchorCenter/Panel/Retreat"), 600f), "the battle did not end\n" + game.host.Show());
@@ -136,6 +144,114 @@ public class PveTests
 		Assert.Equal(result["win"] == "1" ? 102 : 101, game.account.dungeonProgress);
 		Assert.Equal(result["win"] == "1" ? silver + 400 : silver, game.account.silver);
 		LeaveResult(game, "DungeonStage");
+	}
+
+	/// <summary>
+	/// A cleared dungeon rests (the clear's COOLTIME_COUNT and LAST_DATE): the war zone offers an early entry for
+	/// dungeon_count_crystal crystals, the replay's stage screen a give-up for dungeon_giveup_crystal, and with
+	/// too few crystals the give-up is refused before any request.
+	/// </summary>
+	[Fact]
+	public void ClearedDungeonIsReplayedForCrystalsAndGivenUp()
+	{
+		using var game = new LoggedIn();
+		lock (game.server.sync)
+		{
+			// The frontier at the first dungeon's last stage.
+			game.account.dungeonProgress = 103;
+		}
+		game.Tap(Nav + "AncientWarZone\"");
+		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/Anchor/DungeonList/Region_1"), "the war zone");
+		game.host.Run("send \"UI Root (2D)/Camera/Anchor/DungeonList/Region_1\" OnOpenDungeon");
+		game.Reach(() => Application.loadedLevelName == "DungeonStage", "the last stage");
+		game.host.Run("send DungeonStage OnStartDungeon");
+		StartFromPicker(game);
+		Assert.Equal("1", AutoBattle(game, "userDungeonResult")["win"]);
+		LeaveResult(game, "DungeonList");
+		Assert.Equal(1, game.account.todayClearDungeon);
+
+		int crystal = game.account.crystal;
+		for (int round = 1; round <= 2; round++)
+		{
+			game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/Anchor/DungeonList/Region_1"), "the war zone");
+			game.host.Run("send \"UI Root (2D)/Camera/Anchor/DungeonList/Region_1\" OnOpenDungeon");
+			game.Reach(() => LoggedIn.Live(Cost), "the early entry prompt");
+			game.host.Wait(0.5f);
+			game.Tap("\"" + Cost + "\"");
+			game.Reach(() => Application.loadedLevelName == "DungeonStage" && LoggedIn.Live("DungeonStage/GiveupDungeon"), "the replay");
+			Assert.Equal(101, game.account.clrDungeonProgress);
+			game.Tap("DungeonStage/GiveupDungeon");
+			game.Reach(() => LoggedIn.Live(Cost), "the give-up prompt");
+			game.host.Wait(0.5f);
+			game.Tap("\"" + Cost + "\"");
+			if (round == 1)
+			{
+				game.Reach(() => Application.loadedLevelName == "DungeonList", "the war zone again");
+				Assert.Equal(0, game.account.clrDungeonProgress);
+				Assert.Equal(crystal - 35, game.account.crystal);
+			}
+		}
+		// 60 - 35 - 10 leaves 15 of the 25 a give-up costs.
+		game.Reach(() => game.host.Show().Contains("Not enough crystals."), "the refusal");
+		Assert.Single(game.server.received, p => p.Key == "giveupDungeon");
+		Assert.Equal(101, game.account.clrDungeonProgress);
+		Assert.Equal(crystal - 45, game.account.crystal);
+	}
+
+	/// <summary>
+	/// The battle menu's give-up asks first (no keeps the battle going), then ends the started battle on the
+	/// server and goes back to the map. A won tower level then brings another player's team as an adventurer
+	/// (infinityTower/enterAdventurer), whose battle's result (clearAdventurer) earns honor on a win.
+	/// </summary>
+	[Fact]
+	public void GiveUpLeavesTheBattleAndATowerWinBringsAnAdventurer()
+	{
+		using var game = new LoggedIn();
+		lock (game.server.sync)
+		{
+			GameServer.Account rival = game.server.NewAccount("Rival", "rival-device");
+			rival.slots[0][0] = rival.AddCharacter(101).srl;
+		}
+		game.Tap(Nav + "PvE\"");
+		game.Reach(() => LoggedIn.Live("PvEManager/regionRoot/Region1"), "the world map");
+		game.Tap("PvEManager/regionRoot/Region1");
+		game.Reach(() => LoggedIn.Live("PvEManager/baseGrid/Base101"), "the base list");
+		game.Tap("PvEManager/baseGrid/Base101");
+		StartFromPicker(game);
+		Ready(game);
+		game.Tap("\"HUD/UI Camera/PlayUI/AnchorBottomLeft/Panel/MenuButton\"");
+		foreach (string answer in new[] { "cancelButton", "submitButton" })
+		{
+			game.Reach(() => LoggedIn.Live("HUD/UI Camera/MenuUI/Panel/GiveUpButton"), "the battle menu");
+			game.Tap(GiveUp);
+			game.Reach(() => LoggedIn.Live(LoggedIn.Popup + "/" + answer), "the give-up prompt");
+			game.host.Wait(0.5f);
+			Assert.DoesNotContain(game.server.received, p => p.Key == "userBattleGiveup");
+			game.Tap("\"" + LoggedIn.Popup + "/" + answer + "\"");
+		}
+		game.Reach(() => Application.loadedLevelName == "PvE", "the map again");
+		Assert.Equal("101", game.server.received.Last(p => p.Key == "userBattleGiveup").Value["baseId"]);
+		Assert.Equal(0, game.account.battleBase);
+
+		game.Tap("\"UI Root (2D)/Camera/AnchorBottom/NavigationMenu/MenuPanel/Grid/Home\"");
+		game.Reach(() => Application.loadedLevelName == "MainMenu", "the main menu");
+		game.Tap(Nav + "InfinityTower\"");
+		game.Reach(() => LoggedIn.Live("InfinityTowerScene/ticketLabel"), "the tower");
+		game.host.Run("send InfinityTowerScene OnEnterClick");
+		game.Reach(() => Application.loadedLevelName == "BattleTestScene", "the battle");
+		Assert.Equal("1", AutoBattle(game, "infinityTower/clear")["win"]);
+		game.Tap("\"" + Result + "OkButton\"");
+		game.Reach(() => LoggedIn.Live(Result + "CharacterExp/OkButton"), "the exp screen");
+		game.Tap("\"" + Result + "CharacterExp/OkButton\"");
+		game.Reach(() => LoggedIn.Live(Adventurer + "GoBtn"), "the adventurer");
+		Assert.Contains("Enemy/Name: Rival", game.host.Show());
+		game.Tap("\"" + Adventurer + "GoBtn\"");
+		var result = AutoBattle(game, "infinityTower/clearAdventurer");
+		Assert.Contains(game.server.received, p => p.Key == "infinityTower/enterAdventurer");
+		Assert.Equal(result["win"] == "1" ? GameServer.GameServer.TowerAdventurerHonor : 0, game.account.honor);
+		LeaveResult(game, "InfinityTower");
+		// The adventurer's battle took no ticket.
+		Assert.Equal(1, game.account.towerUsed);
 	}
 
 	/// <summary>

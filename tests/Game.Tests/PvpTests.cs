@@ -154,6 +154,8 @@ public class PvpTests
 		{
 			rival.pvpWar = true;
 			rival.taxSilver = 800;
+			rival.towerLevel[0] = 0;
+			rival.towerDurability[0] = 100;
 		}
 		EnterWar(game);
 		Assert.True(game.account.pvpWar);
@@ -178,6 +180,8 @@ public class PvpTests
 		Assert.Equal(GameDB.instance.GetBalanceSettingValue("pvp_ranking_event_honorpoint"), game.account.honor);
 		Assert.Equal(1, rival.pvpDefenseLost);
 		Assert.True(rival.pvpRecords.Single().oppWin);
+		// The lost defence wears the rival's tower.
+		Assert.Equal(50, rival.towerDurability[0]);
 		Assert.Equal(silver + 400, UserDB.instance.silver);
 	}
 
@@ -273,6 +277,73 @@ public class PvpTests
 		Assert.False(bob.friends.ContainsKey(game.account.gsn));
 		Assert.False(game.account.friends.ContainsKey(bob.gsn));
 	}
+	/// <summary>
+	/// A VIP 1 base: a worn tower repaired for silver a point, the mercenary hired, a shield bought once the crystals
+	/// are enough (too few: the client refuses before asking), and the day's one shield refused after.
+	/// </summary>
+	[Fact]
+	public void WarTowerRepairMercenaryAndShieldArePaidFor()
+	{
+		using var game = new LoggedIn("Alice");
+		lock (game.server.sync)
+		{
+			game.account.vipPoint = 1000;
+			game.account.silver = 2000;
+			game.account.crystal = 10;
+			game.account.towerLevel[0] = 0;
+			game.account.towerDurability[0] = 40;
+		}
+		UserDB.instance.vipPoint = 1000;
+		UserDB.instance.silver = 2000;
+		UserDB.instance.crystal = 10;
+		EnterWar(game);
+		const string Manager = "UI Root (2D)/Camera/PVPWarDefenseTowerManagerPopupUI(Clone)";
+
+		game.Tap("PVPWarMainScene/Towers/Tower0/Building");
+		game.Reach(() => LoggedIn.Live(Manager), "the tower popup");
+		game.host.Run("send \"" + Manager + "\" OnRepairButtonClick");
+		game.Reach(() => LoggedIn.Live(Popup + "/submitButton"), "the repair question");
+		game.host.Wait(1f);
+		game.Tap(Popup + "/submitButton");
+		game.Reach(() => game.account.towerDurability[0] == 100, "the repair");
+		Assert.Equal(2000 - 60, game.account.silver);
+		game.host.Run("send \"" + Manager + "\" OnClose");
+
+		game.Tap("PVPWarMainScene/mercenaryUI/BuildBtn");
+		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/PVPWarArrangeConfirmUI(Clone)"), "the hire question");
+		game.host.Run("send \"UI Root (2D)/Camera/PVPWarArrangeConfirmUI(Clone)\" OnOk");
+		game.Reach(() => game.account.mercenary == 0, "the mercenary hired");
+		Assert.Equal(2000 - 60 - 1000, game.account.silver);
+		Assert.Equal(game.account.silver, UserDB.instance.silver);
+
+		// 10 crystals of the 20 the first shield costs: refused before the server is asked.
+		game.Tap("PVPWarMainScene/protectPanel/ProtectBtn");
+		game.host.Wait(1f);
+		Assert.False(LoggedIn.Live("UI Root (2D)/Camera/UIPopupCost(Clone)"));
+		Assert.DoesNotContain(game.server.received, r => r.Key == "pvpWarActivateProtection");
+		lock (game.server.sync)
+		{
+			game.account.crystal = 30;
+		}
+		UserDB.instance.crystal = 30;
+		game.Tap("PVPWarMainScene/protectPanel/ProtectBtn");
+		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/UIPopupCost(Clone)/submitButton"), "the shield's price");
+		game.host.Wait(1f);
+		game.Tap("UI Root (2D)/Camera/UIPopupCost(Clone)/submitButton");
+		game.Reach(() => game.account.pvpShieldCount == 1, "the shield");
+		Assert.Equal(10, game.account.crystal);
+		Assert.True(game.account.pvpProtect > System.DateTime.Now.AddHours(7));
+		game.Reach(() => UserDB.instance.pvpWarUserInfo.protect_time > System.DateTime.Now, "the shield shown");
+
+		// VIP 1 allows one shield a day: the server refuses a second one.
+		var (answer, error) = (default(System.Collections.Generic.Dictionary<string, object>), default(string));
+		bool done = false;
+		NetworkManager.instance.StartCoroutine(NetworkManager.instance.RequestPVPWarActivateProtection((r, e) => { answer = r; error = e; done = true; }));
+		game.Reach(() => done, "the second shield's answer");
+		Assert.False(string.IsNullOrEmpty(error));
+		Assert.Equal(10, game.account.crystal);
+	}
+
 	[Fact]
 	public void WarTaxIsCollectedOnlyFromAHalfFullStorage()
 	{

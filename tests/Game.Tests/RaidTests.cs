@@ -65,7 +65,8 @@ public class RaidTests
 		}
 		EnterRaid(game);
 		string screen = game.host.Show();
-		Assert.Contains("bossNameLabel: Red Dragon", screen);
+		// The bosses take turns by day: the Red Dragon on even raids, the Stone Golem on odd ones.
+		Assert.Contains("bossNameLabel: " + (Today() % 2 == 0 ? "Red Dragon" : "Stone Golem"), screen);
 		Assert.Contains("rank0/userNameLabel: Rival", screen);
 		Assert.Contains("raidAPLabel: 1/", screen);
 

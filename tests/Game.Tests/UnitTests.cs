@@ -43,8 +43,15 @@ public class UnitTests
 		game.Reach(() => Application.loadedLevelName == "UnitMgrScene" && LoggedIn.Live(Mgr + "unitInventory/listView/" + UserDB.instance.GetAllUserOwnedCharacters().Last().characterSerial), "the hero list");
 	}
 
+	/// <summary>Taps a team tab (Unit_0-2) under path and waits for the account's team of that part.</summary>
+	static void TeamTab(LoggedIn game, string path, int unit, System.Func<int> part)
+	{
+		game.Tap("\"" + path + "/unitSelectTab/Unit_" + unit + "\"");
+		game.Reach(() => part() == unit, "team " + (unit + 1) + " chosen");
+	}
+
 	[Fact]
-	public void TeamArrangementPlacesAHeroAndTheInventoryGrowsForCrystals()
+	public void TeamsArePlacedTakeTheirPartsOnceOpenAndTheInventoryGrowsForCrystals()
 	{
 		using var game = new LoggedIn();
 		GameServer.Account a = game.account;
@@ -54,7 +61,7 @@ public class UnitTests
 
 		// The hero's card, its arrange button, then team slot 2.
 		game.Tap(Mgr + "unitInventory/listView/" + knight, "\"UI Root (2D)/Camera/CharacterInfoUI(Clone)/Buttons/arrange\"", Mgr + "unitArrangeUI/1");
-		game.Reach(() => a.slots[0][1] == knight && LoggedIn.Live(Mgr + "unitArrangeUI/1/charNameLabel"), "the hero in slot 2");
+		game.Reach(() => a.slots[0][1] == knight && LoggedIn.Live(Mgr + "unitArrangeUI/1/characterInfoPanel/charNameLabel"), "the hero in slot 2");
 		Assert.Equal(knight, UserDB.instance.GetCharacterSlotInfo(0)[1]);
 		Assert.Contains("Knight", game.host.Show());
 
@@ -79,6 +86,59 @@ public class UnitTests
 		// A team naming a hero the account does not own is refused whole.
 		Assert.Contains("\"ERROR\":121", Post(game, "setUserCharacterSlotInfo", new Dictionary<string, string> { { "unitIdx", "0" }, { "slots", "[" + knight + ",42]" } }));
 		Assert.Equal(knight, a.slots[0][1]);
+
+		// Stages 1-3 and 2-2 cleared and level 2 reached, as the login tells the game: teams 2 and 3 open,
+		// and level 2's fourth team slot brings its SlotOpenReward hero (OPEN_NEW_SLOT).
+		lock (game.server.sync)
+		{
+			a.exp = 100;
+			a.pveClears[103] = new[] { 1, 1000, 3 };
+			a.pveClears[202] = new[] { 2, 1000, 3 };
+		}
+		UserDB.instance.LoadPvEInfo(GameServer.GameServer.PveInfo(a));
+		UserDB.instance.exp = 100;
+		UserDB.instance.openNewSlotIndex = game.server.NewSlot(a);
+		Assert.Equal(4, UserDB.instance.openNewSlotIndex);
+
+		// Team 2 becomes the active one; its first slot is empty, which the game says.
+		TeamTab(game, Mgr + "unitArrangeUI", 1, () => a.activeUnit);
+		game.Reach(() => UserDB.instance.activeUnit == 1 && !LoggedIn.Live(Mgr + "unitArrangeUI/0/characterInfoPanel"), "team 2 shown");
+		game.Tap(Mgr + "unitArrangeUI/0");
+		Assert.Contains("Arrange your team first.", game.host.Show());
+
+		// The new slot's sign gives the Archer (102) into slot 4; closing its result goes back to the heroes.
+		game.Tap("\"UI Root (2D)/Camera/UnitOpenNewSlot(Clone)\"");
+		game.Reach(() => Application.loadedLevelName == "OpenCharacterResultOne", "the slot's hero");
+		Assert.Equal(102, a.Find(a.slots[1][3]).id);
+		Assert.Equal(0, game.server.NewSlot(a));
+		game.host.Wait(1f);
+		game.Tap("OpenCharacterResultOne/bgBoxCollider", "OpenCharacterResultOne/closeBtn");
+		game.Reach(() => Application.loadedLevelName == "UnitMgrScene" && LoggedIn.Live(Mgr + "unitArrangeUI/3/characterInfoPanel"), "the heroes again");
+		Assert.Equal(a.slots[1][3], UserDB.instance.GetCharacterSlotInfo(1)[3]);
+
+		// Team 2 also defends the PvP war base and the arena.
+		game.Tap(Nav + "Home\"");
+		game.Reach(() => Application.loadedLevelName == "MainMenu", "the main menu");
+		game.Tap(Nav + "PvPWar\"");
+		game.Reach(() => LoggedIn.Live("PVPWarMainScene/BaseMapBtn") && Sent(game, "getFeverEventInfo") == 1, "the PvP war");
+		game.host.Wait(1f);
+		game.Tap("PVPWarMainScene/BaseMapBtn");
+		game.Reach(() => LoggedIn.Live("PVPWarBaseSelectScene/unitSelectTab/Unit_1"), "the base maps");
+		TeamTab(game, "PVPWarBaseSelectScene", 1, () => a.defenseUnit);
+		game.Reach(() => UserDB.instance.defenseUnit == 1, "the defence team");
+		game.Tap(Nav + "Home\"");
+		game.Reach(() => Application.loadedLevelName == "MainMenu", "the main menu");
+		game.Tap(Nav + "Arena\"");
+		game.Reach(() => Sent(game, "enterArenaSceneInfo") == 1 && LoggedIn.Live("@ArenaMainScene/DefenseUnitBtn"), "the arena");
+		game.host.Wait(1f);
+		game.Tap("@ArenaMainScene/DefenseUnitBtn");
+		string popup = "UI Root (2D)/Camera/ArenaUnitArrangeSmallUI(Clone)";
+		game.Reach(() => LoggedIn.Live(popup + "/UnitArrangeUI/unitSelectTab/Unit_1"), "the arena defence popup");
+		TeamTab(game, popup + "/UnitArrangeUI", 1, () => a.arenaDefenseUnit);
+		game.Reach(() => UserDB.instance.arenaUserInfo.defenseUnit == 1 && LoggedIn.Live(popup + "/UnitArrangeUI/3/characterInfoPanel"), "the arena defence team");
+		game.Tap("\"" + popup + "/CloseButton\"");
+		game.Reach(() => !LoggedIn.Live(popup), "the popup closed");
+		Assert.Equal(new[] { 1, 1, 1 }, new[] { a.activeUnit, a.defenseUnit, a.arenaDefenseUnit });
 	}
 
 	[Fact]

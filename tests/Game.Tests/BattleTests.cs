@@ -1,0 +1,65 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The PvE battle played by the user's own flicks.</summary>
+public class BattleTests
+{
+	/// <summary>
+	/// In the first stage's battle the selected hero waits for the user; a flick pulled back from the
+	/// nearest enemy (through Input, as the player's flick command does) launches it, and once each hero
+	/// has been flicked the AI team's turn follows.
+	/// </summary>
+	[Fact]
+	public void FlicksLaunchTheHeroesAndHandTheTurnToTheAi()
+	{
+		using var game = new LoggedIn();
+		game.Tap("\"UI Root (2D)/Camera/AnchorBottom/NavigationMenu/MenuPanel/Grid/PvE\"");
+		game.Reach(() => LoggedIn.Live("PvEManager/regionRoot/Region1"), "the world map");
+		game.Tap("PvEManager/regionRoot/Region1");
+		game.Reach(() => LoggedIn.Live("PvEManager/baseGrid/Base101"), "the base list");
+		game.Tap("PvEManager/baseGrid/Base101");
+		// A new account's team has an empty slot: the helper picker first offers to fill it.
+		const string Start = "\"UI Root (2D)/Camera/RentalFriendCharacterUI(Clone)/RentalUI/MenuPanel/StartButton\"";
+		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/RentalFriendCharacterUI(Clone)"), "the helper picker");
+		game.Tap(Start);
+		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/UIPopupXBtn(Clone)/submitButton"), "the empty slot prompt");
+		game.host.Wait(1f);
+		game.Tap("\"UI Root (2D)/Camera/UIPopupXBtn(Clone)/submitButton\"");
+		game.Reach(() => game.account.slots[0].Count(s => s > 0) == 2, "the filled team");
+		game.Tap(Start);
+		game.Reach(() => Application.loadedLevelName == "BattleTestScene", "the battle");
+		game.host.Wait(10f);
+		game.Tap("\"HUD/UI Camera/ReadyUI/AnchorBottomCenter/Panel/ReadyComplete\"");
+		game.host.Wait(3f);
+		foreach (string help in new[] { "UIPopup(Clone)/submitButton", "TutorialClassHelp(Clone)/CloseBtn", "TutorialClassHelp(Clone)/CloseBtn", "TutorialTypeBControlHelp(Clone)" })
+		{
+			if (LoggedIn.Live("UI Root (2D)/Camera/" + help))
+			{
+				game.Tap("\"UI Root (2D)/Camera/" + help + "\"");
+				game.host.Wait(0.5f);
+			}
+		}
+
+		TeamController user = BattleController.instance.userTeam.teamController;
+		for (int flicks = 0; flicks < 2; flicks++)
+		{
+			game.Reach(() => user.controlState == TeamController.ControlState.CharacterControlWait && user.selectedCharacter, "the user's control");
+			Character hero = user.selectedCharacter;
+			Vector3 from = hero.transform.position;
+			game.host.Wait(3f);
+			Assert.Equal(TeamController.ControlState.CharacterControlWait, user.controlState);
+			Assert.Equal(from, hero.transform.position);
+
+			Character foe = BattleController.instance.comTeam.characters.Values.OrderBy(c => (c.centerPos - hero.centerPos).magnitude).First();
+			Vector3 pull = (hero.centerPos - foe.centerPos).normalized * 170f;
+			game.host.Run("flick \"" + Player.Host.Path(hero.transform) + "\" " + pull.x + " " + pull.y);
+			Assert.Equal(TeamController.ControlState.CharacterAction, user.controlState);
+			Assert.Same(hero, user.actingCharacter);
+			game.Reach(() => hero.controlState == Actor.ControlState.End, "the hero at rest");
+			Assert.True((hero.transform.position - from).magnitude > 100f, "the hero did not move");
+			Assert.Equal(TeamSide.UserTeam, BattleController.instance.curAttackSide);
+		}
+		game.Reach(() => BattleController.instance.curAttackSide == TeamSide.ComTeam, "the AI team's turn");
+	}
+}
