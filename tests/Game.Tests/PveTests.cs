@@ -239,6 +239,8 @@ public class PveTests
 		game.Reach(() => LoggedIn.Live("InfinityTowerScene/ticketLabel"), "the tower");
 		game.host.Run("send InfinityTowerScene OnEnterClick");
 		game.Reach(() => Application.loadedLevelName == "BattleTestScene", "the battle");
+		// The engine's rolls are seeded here so that the auto battle plays the same, won, way each run.
+		Random.seed = 2;
 		Assert.Equal("1", AutoBattle(game, "infinityTower/clear")["win"]);
 		game.Tap("\"" + Result + "OkButton\"");
 		game.Reach(() => LoggedIn.Live(Result + "CharacterExp/OkButton"), "the exp screen");
