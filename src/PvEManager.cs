@@ -63,6 +63,61 @@ public class PvEManager : MonoBehaviour
 		CommonTools.SafeSetActive(eventRegionButton.gameObject, UserDB.instance.eventdungeonList.Count > 0);
 		ancientWarzoneButton.Init();
 		FETutorial.TutorialStart();
+		StartCoroutine(NetworkManager.instance.RequestGetPvEEventInfo((int)BattleSetupInfo.GameMode.EventDungeon, OnPvEEventInfo));
+	}
+
+	/// <summary>
+	/// EVENT_LIST: the event dungeons open now, one row each (the fields of UserDB.EventDungeonInfo in
+	/// upper case, MAIN_REWARD / SUB_REWARD rows of TYPE, VALUE, COUNT); the event region button shows
+	/// while there is one.
+	/// </summary>
+	void OnPvEEventInfo(Dictionary<string, object> result, string error)
+	{
+		if (!string.IsNullOrEmpty(error))
+			return;
+		UserDB.instance.eventdungeonList.Clear();
+		foreach (object row in result["EVENT_LIST"] as List<object>)
+		{
+			Dictionary<string, object> data = row as Dictionary<string, object>;
+			UserDB.EventDungeonInfo info = new UserDB.EventDungeonInfo();
+			info.event_srl = System.Convert.ToInt64(data["EVENT_SRL"]);
+			info.base_id = System.Convert.ToInt32(data["BASE_ID"]);
+			info.enddate = System.DateTime.Parse(System.Convert.ToString(data["END_DATE"]));
+			info.name = System.Convert.ToString(data["NAME"]);
+			info.ap = System.Convert.ToInt32(data["AP"]);
+			info.map_feature = System.Convert.ToInt32(data["MAP_FEATURE"]);
+			info.mission_type = System.Convert.ToInt32(data["MISSION_TYPE"]);
+			info.mission_param = System.Convert.ToInt32(data["MISSION_PARAM"]);
+			info.mission_value = System.Convert.ToInt32(data["MISSION_VALUE"]);
+			info.mission_desc = System.Convert.ToString(data["MISSION_DESC"]);
+			info.user_win_kill_leader = System.Convert.ToBoolean(data["USER_WIN_KILL_LEADER"]);
+			info.turn_limit = System.Convert.ToInt32(data["TURN_LIMIT"]);
+			info.bossmonster_characterId = System.Convert.ToInt32(data["BOSSMONSTER_CHARACTER_ID"]);
+			info.bossmonster_hp = System.Convert.ToInt32(data["BOSSMONSTER_HP"]);
+			info.bossmonster_level = System.Convert.ToInt32(data["BOSSMONSTER_LEVEL"]);
+			info.bossmonster_strength_grade = System.Convert.ToInt32(data["BOSSMONSTER_STRENGTH_GRADE"]);
+			info.bossmonster_skill_level = System.Convert.ToInt32(data["BOSSMONSTER_SKILL_LEVEL"]);
+			info.bossmonster_scale = System.Convert.ToSingle(data["BOSSMONSTER_SCALE"]);
+			info.reward_style = System.Convert.ToInt32(data["REWARD_STYLE"]);
+			info.user_level = System.Convert.ToInt32(data["USER_LEVEL"]);
+			info.vip_level = System.Convert.ToInt32(data["VIP_LEVEL"]);
+			info.once = System.Convert.ToInt32(data["ONCE"]);
+			ReadRewards(data["MAIN_REWARD"] as List<object>, info.main_reward);
+			ReadRewards(data["SUB_REWARD"] as List<object>, info.sub_reward);
+			UserDB.instance.eventdungeonList.Add(info);
+		}
+		CommonTools.SafeSetActive(eventRegionButton.gameObject, UserDB.instance.eventdungeonList.Count > 0);
+	}
+
+	static void ReadRewards(List<object> rows, UserDB.EventDungeonInfo.Reward[] rewards)
+	{
+		for (int i = 0; i < rows.Count && i < rewards.Length; i++)
+		{
+			Dictionary<string, object> reward = rows[i] as Dictionary<string, object>;
+			rewards[i].reward_type = System.Convert.ToInt32(reward["TYPE"]);
+			rewards[i].reward_value = System.Convert.ToInt32(reward["VALUE"]);
+			rewards[i].reward_count = System.Convert.ToInt32(reward["COUNT"]);
+		}
 	}
 
 	/// <summary>

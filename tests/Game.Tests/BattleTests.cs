@@ -19,27 +19,8 @@ public class BattleTests
 		game.Tap("PvEManager/regionRoot/Region1");
 		game.Reach(() => LoggedIn.Live("PvEManager/baseGrid/Base101"), "the base list");
 		game.Tap("PvEManager/baseGrid/Base101");
-		// A new account's team has an empty slot: the helper picker first offers to fill it.
-		const string Start = "\"UI Root (2D)/Camera/RentalFriendCharacterUI(Clone)/RentalUI/MenuPanel/StartButton\"";
-		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/RentalFriendCharacterUI(Clone)"), "the helper picker");
-		game.Tap(Start);
-		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/UIPopupXBtn(Clone)/submitButton"), "the empty slot prompt");
-		game.host.Wait(1f);
-		game.Tap("\"UI Root (2D)/Camera/UIPopupXBtn(Clone)/submitButton\"");
-		game.Reach(() => game.account.slots[0].Count(s => s > 0) == 2, "the filled team");
-		game.Tap(Start);
-		game.Reach(() => Application.loadedLevelName == "BattleTestScene", "the battle");
-		game.host.Wait(10f);
-		game.Tap("\"HUD/UI Camera/ReadyUI/AnchorBottomCenter/Panel/ReadyComplete\"");
-		game.host.Wait(3f);
-		foreach (string help in new[] { "UIPopup(Clone)/submitButton", "TutorialClassHelp(Clone)/CloseBtn", "TutorialClassHelp(Clone)/CloseBtn", "TutorialTypeBControlHelp(Clone)" })
-		{
-			if (LoggedIn.Live("UI Root (2D)/Camera/" + help))
-			{
-				game.Tap("\"UI Root (2D)/Camera/" + help + "\"");
-				game.host.Wait(0.5f);
-			}
-		}
+		PveTests.StartFromPicker(game);
+		PveTests.Ready(game);
 
 		TeamController user = BattleController.instance.userTeam.teamController;
 		for (int flicks = 0; flicks < 2; flicks++)

@@ -15,7 +15,7 @@ public class PveTests
 	/// Starts from the helper picker: a new account's team has an empty slot, so the picker first offers to
 	/// fill it (both heroes go in), then the start loads the battle.
 	/// </summary>
-	static void StartFromPicker(LoggedIn game)
+	internal static void StartFromPicker(LoggedIn game)
 	{
 		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/RentalFriendCharacterUI(Clone)"), "the helper picker");
 		game.Tap(Start);
@@ -28,7 +28,7 @@ public class PveTests
 	}
 
 	/// <summary>Readies the loaded battle and closes the helps a new account's first battle shows.</summary>
-	static void Ready(LoggedIn game)
+	internal static void Ready(LoggedIn game)
 	{
 		game.host.Wait(10f);
 		game.Tap("\"HUD/UI Camera/ReadyUI/AnchorBottomCenter/Panel/ReadyComplete\"");
@@ -45,7 +45,7 @@ public class PveTests
 	}
 
 	/// <summary>Plays the battle with the auto button until its result is sent and shown (a lost battle is retreated from).</summary>
-	static System.Collections.Generic.Dictionary<string, string> AutoBattle(LoggedIn game, string target)
+	internal static System.Collections.Generic.Dictionary<string, string> AutoBattle(LoggedIn game, string target)
 	{
 		Ready(game);
 		game.Tap("\"HUD/UI Camera/PlayUI/AnchorBottomRight/Panel/UserAiButton\"");
