@@ -159,7 +159,8 @@ namespace GameServer
 
 		/// <summary>
 		/// The result of a started battle: a win credits the exp to the user and each team hero and grants
-		/// the rewards (silver into SILVER, the others as RANDOM_REWARD); a loss only ends the battle.
+		/// the rewards (silver into SILVER, the others as RANDOM_REWARD); a loss only ends the battle. OPEN_NEW_SLOT
+		/// announces a team slot the level has opened.
 		/// </summary>
 		Dictionary<string, object> BattleResult(Account a, int gain, IEnumerable<int[]> rewards, bool win)
 		{
@@ -193,6 +194,7 @@ namespace GameServer
 			}
 			answer["EXP"] = a.exp;
 			answer["SILVER"] = a.silver;
+			answer["OPEN_NEW_SLOT"] = NewSlot(a);
 			return answer;
 		}
 
