@@ -88,11 +88,11 @@ namespace GameServer
 		const int RankPage = 10;
 		/// <summary>Battle log entries kept (arena and war).</summary>
 		const int ArenaLogSize = 20;
-		/// <summary>ERRORs of the war: no opponent to find or fight; no attack AP; today's shields used; max level or level too low; nothing to collect.</summary>
 		/// <summary>ERRORs of the friend actions: not a friend; already done today.</summary>
 		public const int ErrNotFriend = 881, ErrFriendToday = 882;
 		/// <summary>Durability a lost defence takes from each built tower.</summary>
 		const int TowerWear = 50;
+		/// <summary>ERRORs of the war: no opponent to find or fight; no attack AP; today's shields used; max level or level too low; nothing to collect.</summary>
 		public const int ErrPvpNoOpp = 871, ErrPvpNoAttackAp = 872, ErrPvpShield = 873, ErrPvpLevel = 874, ErrPvpTax = 875;
 
 		/// <summary>Base hp, power and defence of a hero, from CharacterInfo.</summary>

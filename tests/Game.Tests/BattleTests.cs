@@ -14,13 +14,7 @@ public class BattleTests
 	public void FlicksLaunchTheHeroesAndHandTheTurnToTheAi()
 	{
 		using var game = new LoggedIn();
-		game.Tap("\"UI Root (2D)/Camera/AnchorBottom/NavigationMenu/MenuPanel/Grid/PvE\"");
-		game.Reach(() => LoggedIn.Live("PvEManager/regionRoot/Region1"), "the world map");
-		game.Tap("PvEManager/regionRoot/Region1");
-		game.Reach(() => LoggedIn.Live("PvEManager/baseGrid/Base101"), "the base list");
-		game.Tap("PvEManager/baseGrid/Base101");
-		PveTests.StartFromPicker(game);
-		PveTests.Ready(game);
+		PveTests.StartFirstStage(game);
 
 		TeamController user = BattleController.instance.userTeam.teamController;
 		for (int flicks = 0; flicks < 2; flicks++)

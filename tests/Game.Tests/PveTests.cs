@@ -27,8 +27,20 @@ public class PveTests
 		game.Reach(() => Application.loadedLevelName == "BattleTestScene", "the battle");
 	}
 
+	/// <summary>From the main menu to the world map's first stage (Region1, Base101), its battle loaded and readied.</summary>
+	internal static void StartFirstStage(LoggedIn game)
+	{
+		game.Tap(Nav + "PvE\"");
+		game.Reach(() => LoggedIn.Live("PvEManager/regionRoot/Region1"), "the world map");
+		game.Tap("PvEManager/regionRoot/Region1");
+		game.Reach(() => LoggedIn.Live("PvEManager/baseGrid/Base101"), "the base list");
+		game.Tap("PvEManager/baseGrid/Base101");
+		StartFromPicker(game);
+		Ready(game);
+	}
+
 	/// <summary>Readies the loaded battle and closes the helps a new account's first battle shows.</summary>
-	internal static void Ready(LoggedIn game)
+	static void Ready(LoggedIn game)
 	{
 		game.host.Wait(10f);
 		game.Tap("\"HUD/UI Camera/ReadyUI/AnchorBottomCenter/Panel/ReadyComplete\"");
@@ -212,13 +224,7 @@ public class PveTests
 			GameServer.Account rival = game.server.NewAccount("Rival", "rival-device");
 			rival.slots[0][0] = rival.AddCharacter(101).srl;
 		}
-		game.Tap(Nav + "PvE\"");
-		game.Reach(() => LoggedIn.Live("PvEManager/regionRoot/Region1"), "the world map");
-		game.Tap("PvEManager/regionRoot/Region1");
-		game.Reach(() => LoggedIn.Live("PvEManager/baseGrid/Base101"), "the base list");
-		game.Tap("PvEManager/baseGrid/Base101");
-		StartFromPicker(game);
-		Ready(game);
+		StartFirstStage(game);
 		game.Tap("\"HUD/UI Camera/PlayUI/AnchorBottomLeft/Panel/MenuButton\"");
 		foreach (string answer in new[] { "cancelButton", "submitButton" })
 		{

@@ -336,9 +336,9 @@ public class PvpTests
 		game.Reach(() => UserDB.instance.pvpWarUserInfo.protect_time > System.DateTime.Now, "the shield shown");
 
 		// VIP 1 allows one shield a day: the server refuses a second one.
-		var (answer, error) = (default(System.Collections.Generic.Dictionary<string, object>), default(string));
+		string error = null;
 		bool done = false;
-		NetworkManager.instance.StartCoroutine(NetworkManager.instance.RequestPVPWarActivateProtection((r, e) => { answer = r; error = e; done = true; }));
+		NetworkManager.instance.StartCoroutine(NetworkManager.instance.RequestPVPWarActivateProtection((r, e) => { error = e; done = true; }));
 		game.Reach(() => done, "the second shield's answer");
 		Assert.False(string.IsNullOrEmpty(error));
 		Assert.Equal(10, game.account.crystal);
