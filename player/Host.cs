@@ -208,10 +208,12 @@ namespace Player
 			return sb.ToString();
 		}
 
+		/// <summary>What a finger reaches: an object whose collider is on (NGUI's raycast skips one that is off).</summary>
 		static bool Tappable(GameObject go)
 		{
 			// GetComponents: a lenient object's GetComponent would add what it looks for.
-			return go.GetComponents<Collider>().Length + go.GetComponents<UIButtonMessage>().Length + go.GetComponents<UIEventListener>().Length > 0;
+			Collider[] colliders = go.GetComponents<Collider>();
+			return colliders.Length > 0 ? colliders.Any(c => c.enabled) : go.GetComponents<UIButtonMessage>().Length + go.GetComponents<UIEventListener>().Length > 0;
 		}
 
 		static IEnumerable<Transform> Roots()
@@ -219,9 +221,19 @@ namespace Player
 			return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null);
 		}
 
+		/// <summary>"root/child/...": a child that is not the first of its name among its siblings is "name#n", n its place among them.</summary>
 		public static string Path(Transform t)
 		{
-			return t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
+			if (t.parent == null)
+			{
+				return t.name;
+			}
+			int n = 0;
+			for (int i = 0; t.parent.GetChild(i) != t; i++)
+			{
+				n += t.parent.GetChild(i).name == t.name ? 1 : 0;
+			}
+			return Path(t.parent) + "/" + t.name + (n > 0 ? "#" + n : string.Empty);
 		}
 
 		/// <summary>The live object at the path "root/child/..." (looked up without adding anything).</summary>
@@ -242,10 +254,13 @@ namespace Player
 		{
 			foreach (string part in path.Split('/'))
 			{
+				// "name#n": the n-th sibling of that name after the first.
+				int mark = part.LastIndexOf('#'), n = 0;
+				string name = mark > 0 && int.TryParse(part.Substring(mark + 1), out n) ? part.Substring(0, mark) : part;
 				Transform next = null;
 				for (int i = 0; i < t.childCount && next == null; i++)
 				{
-					if (t.GetChild(i).name == part)
+					if (t.GetChild(i).name == name && n-- == 0)
 					{
 						next = t.GetChild(i);
 					}
