@@ -40,13 +40,36 @@ public class MenuTests
 		game.Reach(() => Application.loadedLevelName == "MainMenu", "the main menu again");
 		game.host.Wait(1f);
 
-		// The links: the cafe from the menu, the support page from the options.
+		// The screens without a way of their own lead home; the friends' back returns to the menu.
+		foreach (string icon in new[] { "BossRaid", "UnitSelling", "UnitTraining", "SoulStone", "RandomCharacter", "Friend" })
+		{
+			game.Tap(Nav + icon);
+			game.Reach(() => Application.loadedLevelName != "MainMenu" && LoggedIn.Live(Nav + (icon == "Friend" ? "Back" : "Home")), icon);
+			game.host.Wait(1f);
+			game.Tap(Nav + (icon == "Friend" ? "Back" : "Home"));
+			game.Reach(() => Application.loadedLevelName == "MainMenu" && LoggedIn.Live(Nav + icon), "the main menu from " + icon);
+		}
+
+		// The links: the cafe from the menu, the support page and the homepage from the options.
+		game.Reach(() => LoggedIn.Live(Camera + "TopSlide/Menu/SETTING"), "the top menu");
 		game.Tap(Camera + "CafeBtn");
 		Assert.Equal("http://community.example/cafe", Application.lastOpenedURL);
+		string options = Camera + "Config(Clone)/";
 		game.Tap(Camera + "TopSlide/Menu/SETTING");
-		game.Reach(() => LoggedIn.Live(Camera + "Config(Clone)"), "the options");
-		game.host.Run("send \"" + Camera + "Config(Clone)\" OnCustomerCenter");
+		game.Reach(() => LoggedIn.Live(options + "CloseBtn"), "the options");
+		game.host.Wait(1f);
+		game.Tap(options + "CustomerCenterBtn");
 		Assert.Equal(GameDB.instance.GetBalanceSettingStrValue("support_link"), Application.lastOpenedURL);
+		game.Tap(options + "HomepageBtn");
+		Assert.Equal(GameDB.instance.GetBalanceSettingStrValue("homepage"), Application.lastOpenedURL);
+
+		// The second control type stays chosen when the options open again.
+		game.Tap(options + "Control/controlTypeB", options + "CloseBtn");
+		game.Tap(Camera + "TopSlide/Menu/SETTING");
+		game.Reach(() => LoggedIn.Live(options + "CloseBtn"), "the options again");
+		game.host.Wait(1f);
+		Assert.True(Host.Find(options + "Control/controlTypeB").GetComponent<UICheckbox>().isChecked);
+		Assert.Equal(CharacterContolType.Type1_Control, UserDB.instance.characterControlType);
 	}
 
 	[Fact]
@@ -79,6 +102,8 @@ public class MenuTests
 		Assert.Equal(crystal + 10, game.account.crystal);
 	}
 
+	const string Gift = "GiftBox/List/Grid/GiftBoxGridItem(Clone)";
+
 	[Fact]
 	public void GiftBoxCreditsOneGiftThenAllTheRest()
 	{
@@ -93,8 +118,8 @@ public class MenuTests
 		game.Tap(Nav + "GiftBox");
 		game.Reach(() => Object.FindObjectsOfType<GiftBoxGridItem>().Length == 3, "three gifts");
 
-		GiftBoxGridItem first = Object.FindObjectsOfType<GiftBoxGridItem>().First(g => g.giftType == 2);
-		first.SendMessage("OnGetGiftItem");
+		Assert.Equal(2, Host.Find(Gift).GetComponent<GiftBoxGridItem>().giftType);
+		game.Tap(Gift + "/getGiftBtn");
 		game.Reach(() => UserDB.instance.crystal == crystal + 30, "the crystals credited");
 		Assert.Equal(crystal + 30, game.account.crystal);
 
@@ -117,9 +142,8 @@ public class MenuTests
 		}
 		game.Tap(Nav + "GiftBox");
 		game.Reach(() => Object.FindObjectsOfType<GiftBoxGridItem>().Length == 1, "the gift");
-		GiftBoxGridItem gift = Object.FindObjectOfType<GiftBoxGridItem>();
-		gift.SendMessage("OnGetGiftItem");
-		gift.SendMessage("OnGetGiftItem");
+		// Tapped twice before the answer comes.
+		game.Tap(Gift + "/getGiftBtn", Gift + "/getGiftBtn");
 		game.Reach(() => Received(game, "getGiftItem") == 2 && Messages().Contains("This reward is not available yet."), "the second refused");
 		Assert.Equal(crystal + 30, game.account.crystal);
 		Assert.Equal(crystal + 30, UserDB.instance.crystal);
@@ -133,12 +157,8 @@ public class MenuTests
 		game.Tap(Camera + "TopSlide/Menu/MISSION");
 		game.Reach(() => Object.FindObjectsOfType<DailyQuestListItem>().Length == 2, "the quests");
 
-		// Not done yet: refused on the spot.
-		Object.FindObjectsOfType<DailyQuestListItem>().First(q => q.mQuestID == 1).GetReward();
-		game.Reach(() => Messages().Contains("Press the Receive button"), "the unfinished quest refused");
-		Assert.Equal(0, Received(game, "getDailyQuestReward"));
-		game.Tap(Popup + "/submitButton");
-		game.host.Wait(0.5f);
+		// Not done yet: the reward buttons take no tap.
+		Assert.DoesNotContain("reward_button", game.host.Show());
 
 		// Finished at once for the balance setting's crystals; the scene reloads with them done.
 		int price = GameDB.instance.GetBalanceSettingValue("quest_complet_crystal");
@@ -150,10 +170,13 @@ public class MenuTests
 		game.Tap(Popup + "/submitButton");
 		game.Reach(() => Object.FindObjectsOfType<DailyQuestListItem>().Count(q => q.state == DailyQuestListItem.MissionState.Completed) == 2, "the reloaded quests");
 
+		// The first row's reward each time: a rewarded quest moves to the end of the list.
 		foreach (int id in new[] { 1, 8 })
 		{
-			Object.FindObjectsOfType<DailyQuestListItem>().First(q => q.mQuestID == id).GetReward();
+			Assert.Equal(id, Host.Find("Mission/Daily/Grid/001").GetComponent<DailyQuestListItem>().mQuestID);
+			game.Tap("Mission/Daily/Grid/001/reward_button");
 			game.Reach(() => UserDB.instance.HaveGivenUserQuestReward(id), "quest " + id + " rewarded");
+			game.Tap(Popup + "/submitButton");
 		}
 		game.Tap("Mission/Daily/Entire/RewardBtn");
 		game.Reach(() => UserDB.instance.HaveGivenUserQuestReward(9), "the all-day reward");
@@ -195,56 +218,82 @@ public class MenuTests
 	const string Events = Camera + "EventGrid/EventBtn(Clone)/";
 
 	[Fact]
-	public void LoginRewardOfTheDayGoesToTheGiftBoxAndTheVipBonusNeedsVip()
+	public void LoginRewardsOfTheDaysAttendedGoToTheGiftBoxAndTheVipBonusNeedsVip()
 	{
 		using var game = new LoggedIn();
+		lock (game.server.sync)
+		{
+			game.account.loginDays.Add(System.DateTime.Today.AddDays(-1));
+		}
 		game.Tap(Events + "btnPos2/LoginRewardEventBtn(Clone)");
 		game.Reach(() => Object.FindObjectsOfType<LoginRewardEventItem>().Length == 7, "the seven days");
-		string days = "UI Root (2D)/LoginRewardEventPanel(Clone)/itemGrid/";
+		string panel = "UI Root (2D)/LoginRewardEventPanel(Clone)", days = panel + "/itemGrid/";
+		// Day 3 is not reached yet: it has no button.
+		Assert.False(LoggedIn.Live(days + "003/normalBtn"));
 
-		// VIP 0: the VIP bonus is refused on the spot; day 2 is not reached yet (the server refuses it).
-		game.host.Run("send \"" + days + "001\" ClickVipBtn");
+		game.Tap(days + "001/normalBtn");
+		game.Reach(() => Messages().Contains("The day 1 reward has been sent to your gift box."), "day 1 taken");
+		game.Tap(Popup + "/submitButton");
+
+		// Day 1 now offers its VIP bonus, refused on the spot at VIP 0.
+		game.Reach(() => LoggedIn.Live(days + "001/vipBtn"), "the VIP bonus");
+		game.Tap(days + "001/vipBtn");
 		game.Reach(() => Messages().Contains("The VIP bonus is for VIP 1 and above."), "the VIP bonus refused");
 		Assert.Equal(0, Received(game, "getLoginRewardEventGetVipReward"));
-		game.host.Run("send \"" + days + "002\" ClickGetRewardBtn");
-		game.Reach(() => Messages().Contains("This reward is not available yet.") && !LoggedIn.Live("UI Root (2D)/LoginRewardEventPanel(Clone)"), "day 2 refused");
+		game.Tap(Popup + "/cancelButton");
 
-		game.Tap(Events + "btnPos2/LoginRewardEventBtn(Clone)");
-		game.Reach(() => LoggedIn.Live(days + "001"), "the days again");
-		game.host.Run("send \"" + days + "001\" ClickGetRewardBtn");
-		game.Reach(() => Messages().Contains("The day 1 reward has been sent to your gift box."), "day 1 taken");
-		Assert.Equal(new[] { 1 }, game.account.gifts.Select(g => g.type));
-		Assert.Equal(1000, game.account.gifts[0].value);
-		Assert.Equal(0, game.account.loginRewards[1]);
-		Assert.True(EventRewardMgr.loginRewardEventInfo.getInfos.ContainsKey(1));
+		game.Tap(days + "002/normalBtn");
+		game.Reach(() => Messages().Contains("The day 2 reward has been sent to your gift box."), "day 2 taken");
+		game.Tap(Popup + "/submitButton", panel + "/CloseBtn");
+		game.Reach(() => !LoggedIn.Live(panel), "the panel closed");
+		Assert.Equal(new[] { 1000, 2000 }, game.account.gifts.Select(g => g.value));
+		Assert.Equal(new[] { 1, 2 }, game.account.loginRewards.Keys.OrderBy(d => d));
+		Assert.True(EventRewardMgr.loginRewardEventInfo.getInfos.ContainsKey(2));
 	}
 
 	[Fact]
-	public void CustomEventScoreRewardsAreTakenOnceReached()
+	public void CustomEventScoreRewardsAreTakenOnceReachedAndTheRankingTurnsItsPages()
 	{
 		using var game = new LoggedIn();
 		lock (game.server.sync)
 		{
 			game.account.customEventScore = 150;
+			for (int i = 1; i <= 11; i++)
+			{
+				game.server.NewAccount("Scorer" + i, "scorer-" + i).customEventScore = 1000 + i;
+			}
 		}
 		game.Tap(Events + "btnPos3/CustomEventBtn(Clone)");
 		game.Reach(() => Application.loadedLevelName == "CustomEventScene" && Host.Find("CustomEventScene/Score").GetComponent<UILabel>().text == "150", "the event with the score");
-		Assert.Equal("Rank 1", Host.Find("CustomEventScene/Rank").GetComponent<UILabel>().text);
+		Assert.Equal("Top 100%", Host.Find("CustomEventScene/Rank").GetComponent<UILabel>().text);
 
+		// 300 points are not reached: that button takes no tap; 100 points are, once.
+		string rewards = Camera + "CustomEventRewardList(Clone)", row = rewards + "/Grid/CustomEventRewardListItem(Clone)";
 		game.Tap("CustomEventScene/ScoreRewardBtn");
-		game.Reach(() => Object.FindObjectsOfType<CustomEventRewardListItem>().Length == 2, "the score rewards");
-		CustomEventRewardListItem[] items = Object.FindObjectsOfType<CustomEventRewardListItem>();
-		// 300 points are not reached: the server refuses; 100 points are, once.
-		items[1].SendMessage("OnReward");
-		game.Reach(() => Messages().Contains("This reward is not available yet."), "300 points refused");
-		items[0].SendMessage("OnReward");
-		game.Reach(() => UserDB.instance.isCustomEventRewardReceived(100), "100 points taken");
+		game.Reach(() => LoggedIn.Live(row + "/rewardBtn"), "the score rewards");
+		Assert.Equal("300 points", Host.Find(row + "#1/label").GetComponent<UILabel>().text);
+		Assert.DoesNotContain(row + "#1/rewardBtn", game.host.Show());
+		game.Tap(row + "/rewardBtn");
+		game.Reach(() => UserDB.instance.isCustomEventRewardReceived(100) && !LoggedIn.Live(row + "/rewardBtn"), "100 points taken");
 		Assert.Equal(new[] { 100 }, game.account.customEventRewards);
 		Assert.Equal(1000, game.account.gifts.Single().value);
+		game.Tap(Popup + "/submitButton", rewards + "/CloseBtn");
+		game.Reach(() => !LoggedIn.Live(rewards), "the rewards closed");
 
+		// Twelve scores: ten on the first page, two on the next, and no page past them.
+		string ranking = Camera + "CustomEventRankingList(Clone)";
 		game.Tap("CustomEventScene/TotalRankBtn");
-		game.Reach(() => Object.FindObjectOfType<CustomEventRankingListItem>() != null, "the ranking");
-		Assert.Equal(1, Received(game, "getCustomEventRankPerPage"));
+		game.Reach(() => Object.FindObjectsOfType<CustomEventRankingListItem>().Length == 10, "the first page");
+		game.Tap(ranking + "/NextBtn");
+		game.Reach(() => Object.FindObjectsOfType<CustomEventRankingListItem>().Length == 2, "the second page");
+		Assert.Equal("Hero", Host.Find(ranking + "/Scroll/Grid/CustomEventRankingListItem(Clone)#1/userNameLabel").GetComponent<UILabel>().text);
+		game.Tap(ranking + "/NextBtn");
+		game.host.Wait(1f);
+		Assert.Equal(2, Received(game, "getCustomEventRankPerPage"));
+		game.Tap(ranking + "/PrevBtn");
+		game.Reach(() => Object.FindObjectsOfType<CustomEventRankingListItem>().Length == 10, "the first page again");
+		game.Tap(ranking + "/CloseBtn");
+		game.Reach(() => !LoggedIn.Live(ranking), "the ranking closed");
 	}
 
 	[Fact]

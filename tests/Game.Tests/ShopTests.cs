@@ -297,4 +297,22 @@ public class ShopTests
 		// The game's settings cache outlives the engine in this process (a real restart clears it).
 		PlayerPrefsWrapper.DeleteAll();
 	}
+
+	[Fact]
+	public void ArenaShopOpensFromTheArenaAndSellsForArenaPoints()
+	{
+		using var game = new LoggedIn();
+		GameServer.Account a = game.account;
+		a.arenaPoint = 150;
+		game.Tap(Camera + "AnchorBottom/NavigationMenu/MenuPanel/Grid/Arena\"");
+		game.Reach(() => LoggedIn.Live("@ArenaMainScene/ShopBtn"), "the arena");
+		game.host.Wait(1f);
+		game.Tap("@ArenaMainScene/ShopBtn");
+		game.Reach(() => LoggedIn.Live(Shop.Trim('"') + "ArenaPanel/ResetBtn"), "the arena shop");
+		game.host.Wait(1f);
+		BuyCell(game);
+		Assert.Equal(50, a.arenaPoint);
+		Assert.Equal(1, a.strengthStone);
+		Assert.True(UserDB.instance.arenaShopPurchaseInfoList.ContainsKey(81));
+	}
 }

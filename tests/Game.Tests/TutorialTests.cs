@@ -39,7 +39,7 @@ public class TutorialTests
 		TapScreen(game);
 		game.Reach(() => Says().StartsWith("Open the top menu"), "the second chapter");
 		Assert.Equal(3, game.account.tutorial);
-		game.host.Run("send \"UI Root (2D)/Camera/TopSlide/Menu\" LoadMenuList");
+		game.Tap("UI Root (2D)/Camera/TopSlide/MenuBtn");
 
 		// Step 3 ends: saved as 4, and its last chapter reloads the main menu, where step 4 begins.
 		game.Reach(() => game.account.tutorial == 4, "step 4 saved");
