@@ -71,7 +71,8 @@ public class Localization : MonoBehaviour
 			int eq = line.IndexOf('=');
 			if (eq <= 0 || line.StartsWith("//"))
 				continue;
-			mDictionary[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim().Replace("\\n", "\n");
+			string value = line.Substring(eq + 1).TrimEnd();
+			mDictionary[line.Substring(0, eq).Trim()] = (value.StartsWith(" ") ? value.Substring(1) : value).Replace("\\n", "\n");
 		}
 	}
 }
