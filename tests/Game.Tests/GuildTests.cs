@@ -248,4 +248,17 @@ public class GuildTests
 		game.Reach(() => Application.loadedLevelName == "GuildScene", "GuildScene after leaving");
 		Assert.Equal((0L, 0), (game.account.guildSrl, game.account.guildJoinStatus));
 	}
+
+	/// <summary>A guild name holding a word of the Curses table (in any case) is refused before the name is asked of the server.</summary>
+	[Fact]
+	public void AGuildNameHoldingAProhibitedWordIsRefused()
+	{
+		using var game = new LoggedIn("Alice");
+		OpenCreateTab(game);
+		game.host.Run("type GuildScene/CreateGuild/NameInput Fuckers");
+		game.Tap("GuildScene/CreateGuild/CheckBtn");
+		game.Reach(() => game.host.Show().Contains("The guild name contains a word that cannot be used."), "the refusal");
+		Submit(game);
+		Assert.DoesNotContain(game.server.received, r => r.Key == "checkDuplicateGuild");
+	}
 }

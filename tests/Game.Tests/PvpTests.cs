@@ -65,6 +65,8 @@ public class PvpTests
 			rival.arenaRank = rival.arenaMaxRank = 1;
 		}
 		EnterArena(game);
+		// The best rank reads "2 place": the string table keeps the space that leads ARENAMAIN_RANK.
+		Assert.Contains("InfoView/myTopRank: 2 place", game.host.Show());
 		Assert.Equal(2, game.account.arenaRank);
 		ArenaOppUserItem opp = Opponent();
 		Assert.Equal("Rival", opp.userName.text);

@@ -190,4 +190,29 @@ public class RaidTests
 		game.Tap("\"" + Result + "DefeatAdvice/CloseButton\"");
 		game.Reach(() => Application.loadedLevelName == "PVPWarMainScene", "the PvP war again");
 	}
+
+	/// <summary>
+	/// The boss takes the fight's own damage (bossraid_damage_ratio 1): once the auto-battle's first hits land,
+	/// the boss's hp bar has lost what the fight dealt, and the damage counted for the report is that same amount.
+	/// </summary>
+	[Fact]
+	public void TheBossLosesTheDamageTheFightDeals()
+	{
+		using var game = new LoggedIn();
+		EnterRaid(game);
+		game.Tap("BossRaidScene/StartButton");
+		game.Reach(() => LoggedIn.Live(Arrange), "the team check");
+		game.Tap("\"" + Arrange + "\"");
+		game.Reach(() => Application.loadedLevelName == "BattleTestScene", "the battle");
+		game.host.Wait(13f);
+		game.Tap("\"HUD/UI Camera/ReadyUI/AnchorBottomCenter/Panel/ReadyComplete\"");
+		game.Reach(() => LoggedIn.Live(Help), "the control help");
+		game.Tap("\"" + Help + "\"");
+		game.host.Wait(3f);
+		game.Tap("\"HUD/UI Camera/PlayUI/AnchorBottomRight/Panel/UserAiButton\"");
+		game.Reach(() => UserDB.instance.totalRawRaidDamage > 0, "the first hit");
+		int dealt = UserDB.instance.totalRawRaidDamage;
+		Assert.Equal(dealt, UserDB.instance.totalRaidDamage);
+		Assert.Contains("RaidBossHp/raidBossHP: " + (UserDB.instance.bossRaidInfo.boss_max_hp - dealt), game.host.Show());
+	}
 }

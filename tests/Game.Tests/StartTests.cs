@@ -110,4 +110,35 @@ public class StartTests
 		server.Stop();
 		Directory.Delete(data, true);
 	}
+
+	/// <summary>A name holding a word of the Curses table (in any case) is refused at account creation: no account is asked for.</summary>
+	[Fact]
+	public void ANameHoldingAProhibitedWordIsRefused()
+	{
+		string data = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
+		Engine.Reset();
+		Host host = new Host(data, null, 0);
+		Reach(host, () => Live("Init/AgreeProvision/Ok"), "the consent panel");
+		host.Run("tap Init/AgreeProvision/CheckPersonalInfo");
+		host.Run("tap Init/AgreeProvision/CheckUseAgreement");
+		host.Run("tap Init/AgreeProvision/Ok");
+		Reach(host, () => Live("Init/Login/LoginButton"), "the login panel");
+		host.Run("tap Init/Login/LoginButton");
+		Reach(host, () => Application.loadedLevelName == "CreateUser", "CreateUser");
+		host.Wait(1f);
+		string popup = Live("CreateUser/PasswordPopup/NameInput") ? "CreateUser/PasswordPopup" : "CreateUser/Popup";
+		host.Run("type " + popup + "/NameInput BadShit");
+		if (popup.EndsWith("PasswordPopup"))
+		{
+			host.Run("type " + popup + "/PasswordInput pass1234");
+		}
+		host.Run("tap " + popup + "/ConfirmBtn");
+		Reach(host, () => host.Show().Contains("The name contains a prohibited word."), "the refusal");
+		Assert.DoesNotContain(host.server.received, r => r.Key == "createUserDeviceId");
+		Assert.Equal("CreateUser", Application.loadedLevelName);
+
+		Engine.Reset();
+		host.server.Stop();
+		Directory.Delete(data, true);
+	}
 }

@@ -484,20 +484,53 @@ public class UnitTests
 		Assert.Contains("\"ERROR\":127", Post(game, "getCharacterFusion", new Dictionary<string, string> { { "materials", "[" + made.srl + "]" } }));
 	}
 
+	/// <summary>
+	/// CharacterExp: three trainings of one wizard each (100 exp) take the knight to its max level, 30, and a
+	/// knight at max level evolves (CharacterEvolve: one wizard and 500 silver make a Knight Lord, 107). The
+	/// training screen has no way back, so the game is started again on the device, which logs straight in.
+	/// </summary>
 	[Fact]
-	public void EvolutionTurnsAKnightAtMaxLevelIntoAKnightLord()
+	public void AKnightTrainedThreeTimesReachesMaxLevelAndEvolvesIntoAKnightLord()
 	{
 		using var game = new LoggedIn();
 		GameServer.Account a = game.account;
 		GameServer.Character knight = a.characters.First(c => c.id == 101);
-		// CharacterEvolve: a knight at level 30 with one wizard and 500 silver becomes a Knight Lord (107).
-		GameServer.Character wizard = a.AddCharacter(104);
-		UserDB.instance.AddUserOwnedCharacter(new UserDB.UserOwnedCharacter(wizard.srl, wizard.id, 0, 0), false);
+		List<GameServer.Character> wizards = Enumerable.Range(0, 4).Select(i => a.AddCharacter(104)).ToList();
+		foreach (GameServer.Character w in wizards)
+		{
+			UserDB.instance.AddUserOwnedCharacter(new UserDB.UserOwnedCharacter(w.srl, w.id, 0, 0), false);
+		}
+		GameServer.Character wizard = wizards[3];
 		Assert.Contains("\"ERROR\":127", Post(game, "characterEvolution", new Dictionary<string, string> { { "characterSrl", knight.srl.ToString() }, { "evolutionType", "0" }, { "material_1", "[" + wizard.srl + "]" }, { "material_2", "[]" }, { "material_3", "[]" } }));
-		knight.exp = 87000;
-		UserDB.instance.GetUserOwnedCharacter(knight.srl).exp = 87000;
 		int silver = a.silver;
 
+		game.Tap(Nav + "UnitMgr\"");
+		game.Reach(() => LoggedIn.Live(Mgr + "unitInventory/listView/" + knight.srl), "the hero list");
+		game.Tap(Mgr + "unitInventory/listView/" + knight.srl, "\"UI Root (2D)/Camera/CharacterInfoUI(Clone)/Buttons/training\"");
+		foreach (GameServer.Character food in wizards.Take(3))
+		{
+			game.Reach(() => LoggedIn.Live("UnitTrainingScene/unitInventory/listView/" + food.srl), "the training screen");
+			game.Tap("UnitTrainingScene/unitInventory/listView/" + food.srl, "UnitTrainingScene/ImmediateBtn");
+			game.Reach(() => LoggedIn.Live(CostOk.Trim('"')), "the price popup");
+			game.host.Wait(1f);
+			game.Tap(CostOk);
+			game.Reach(() => UserDB.instance.GetUserOwnedCharacter(food.srl) == null, "the training");
+		}
+		Assert.Equal(300, knight.exp);
+		Assert.Equal(30, UserDB.instance.GetUserOwnedCharacter(knight.srl).level);
+		Assert.Contains("unitTrainingDestSlot/levelLabel: Lv 30", game.host.Show());
+
+		string data = Application.persistentDataPath;
+		Engine.Reset();
+		new Player.Host(data, game.host.serverUrl);
+		game.Reach(() => LoggedIn.Live("Init/AgreeProvision/Ok") || LoggedIn.Live("Init/Login/LoginButton"), "the login panel");
+		if (LoggedIn.Live("Init/AgreeProvision/Ok"))
+		{
+			game.Tap("Init/AgreeProvision/CheckPersonalInfo", "Init/AgreeProvision/CheckUseAgreement", "Init/AgreeProvision/Ok");
+			game.Reach(() => LoggedIn.Live("Init/Login/LoginButton"), "the login panel");
+		}
+		game.Tap("Init/Login/LoginButton");
+		game.Reach(() => Application.loadedLevelName == "MainMenu", "MainMenu");
 		game.Tap(Nav + "UnitMgr\"");
 		game.Reach(() => LoggedIn.Live(Mgr + "unitInventory/listView/" + knight.srl), "the hero list");
 		game.Tap(Mgr + "unitInventory/listView/" + knight.srl, "\"UI Root (2D)/Camera/CharacterInfoUI(Clone)/Buttons/evolution\"");
@@ -510,9 +543,10 @@ public class UnitTests
 		game.Reach(() => UserDB.instance.GetUserOwnedCharacter(knight.srl) == null, "the evolved hero");
 		GameServer.Character lord = a.characters.Last();
 		Assert.Equal(107, lord.id);
-		Assert.Equal(87000, lord.exp);
+		Assert.Equal(300, lord.exp);
 		Assert.Null(a.Find(wizard.srl));
-		Assert.Equal(silver - 500, a.silver);
+		// TrainingSetting: 100 silver a training of the grade 1 knight and 50 its grade 1 material.
+		Assert.Equal(silver - 3 * 150 - 500, a.silver);
 		Assert.Equal(a.silver, UserDB.instance.silver);
 		Assert.Equal(107, UserDB.instance.GetUserOwnedCharacter(lord.srl).characterID);
 	}
