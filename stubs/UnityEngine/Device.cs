@@ -1,9 +1,7 @@
-// Stand-in for the Unity engine: SystemInfo (this machine's values), Profiler (this process's memory), the on-screen keyboard.
+// Stand-in for the Unity engine: SystemInfo (this machine's values, the data folder's device id), Profiler (this process's memory), the on-screen keyboard.
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
-using System.Security.Cryptography;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -16,7 +14,7 @@ namespace UnityEngine
 		Desktop = 3
 	}
 
-	/// <summary>This machine: its id, model, OS, memory and processors. There is no graphics device (nothing is drawn).</summary>
+	/// <summary>This machine: the data folder's device id, its model, OS, memory and processors. There is no graphics device (nothing is drawn).</summary>
 	public static class SystemInfo
 	{
 		static string Read(string path)
@@ -31,16 +29,19 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>The machine id (/etc/machine-id), else a hash of the machine name.</summary>
+		/// <summary>This device's id: each data folder (persistentDataPath) is one device, its id made once and kept there in device-id.</summary>
 		public static string deviceUniqueIdentifier
 		{
 			get
 			{
-				string id = Read("/etc/machine-id");
-				if (id.Length > 0)
-					return id;
-				byte[] h = SHA1.HashData(Encoding.UTF8.GetBytes(Environment.MachineName));
-				return Convert.ToHexString(h).ToLowerInvariant();
+				string path = Path.Combine(Application.persistentDataPath, "device-id");
+				string id = Read(path);
+				if (id.Length == 0)
+				{
+					id = Guid.NewGuid().ToString("N");
+					File.WriteAllText(path, id);
+				}
+				return id;
 			}
 		}
 
