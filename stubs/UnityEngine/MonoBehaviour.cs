@@ -128,7 +128,7 @@ namespace UnityEngine
 		static readonly Dictionary<Type, Dictionary<string, MethodInfo[]>> s_Cache = new Dictionary<Type, Dictionary<string, MethodInfo[]>>();
 		static readonly Dictionary<MethodInfo, Type> s_Param = new Dictionary<MethodInfo, Type>();
 
-		/// <summary>The methods of the name taking at most one argument, most derived first, private ones of base classes too.</summary>
+		/// <summary>The methods of the name taking at most one argument, most derived first, private ones of base classes and static ones too.</summary>
 		static MethodInfo[] All(Type type, string name)
 		{
 			Dictionary<string, MethodInfo[]> byName;
@@ -139,7 +139,7 @@ namespace UnityEngine
 			{
 				var list = new List<MethodInfo>();
 				for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
-					foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					{
 						ParameterInfo[] ps = m.GetParameters();
 						if (m.Name == name && !m.IsGenericMethodDefinition && ps.Length <= 1 && list.TrueForAll(o => o.GetBaseDefinition() != m.GetBaseDefinition()))
