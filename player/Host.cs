@@ -88,7 +88,7 @@ namespace Player
 				case "show":
 					return Show();
 				case "tap":
-					UICamera.Notify(Find(rest), "OnClick", null);
+					Tap(rest);
 					return string.Empty;
 				case "send":
 					Find(words[1]).SendMessage(words[2], words.Count > 3 ? string.Join(" ", words.Skip(3)) : null, SendMessageOptions.DontRequireReceiver);
@@ -145,6 +145,27 @@ namespace Player
 				Step();
 			}
 			return condition();
+		}
+
+		/// <summary>
+		/// A finger pressed on the object's screen point (the view of the camera that draws its layer) for a frame and
+		/// lifted, as the engine's Input reports it (the lift in the next frame), and what NGUI then sends to the object at the path (OnClick).
+		/// </summary>
+		static void Tap(string path)
+		{
+			GameObject go = Find(path);
+			Camera cam = NGUITools.FindCameraForLayer(go.layer);
+			cam = cam != null ? cam : Camera.main;
+			Vector3 at = cam != null ? cam.WorldToScreenPoint(go.transform.position) : new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+			at.z = 0f;
+			Input.SetMousePosition(at);
+			Input.SetTouches(new Touch { position = at, phase = TouchPhase.Began });
+			Input.SetMouseButton(0, true);
+			Step();
+			Input.SetTouches(new Touch { position = at, phase = TouchPhase.Ended });
+			Input.SetMouseButton(0, false);
+			// The finger lifts on what is at the path now: the press's frame may have rebuilt a list.
+			UICamera.Notify(Lookup(path), "OnClick", null);
 		}
 
 		/// <summary>
@@ -239,6 +260,12 @@ namespace Player
 		/// <summary>The live object at the path "root/child/..." (looked up without adding anything).</summary>
 		public static GameObject Find(string path)
 		{
+			return Lookup(path) ?? throw new ArgumentException("no object " + path);
+		}
+
+		/// <summary>The live object at the path, or null.</summary>
+		static GameObject Lookup(string path)
+		{
 			foreach (Transform root in Roots())
 			{
 				Transform t = path == root.name ? root : path.StartsWith(root.name + "/") ? Child(root, path.Substring(root.name.Length + 1)) : null;
@@ -247,7 +274,7 @@ namespace Player
 					return t.gameObject;
 				}
 			}
-			throw new ArgumentException("no object " + path);
+			return null;
 		}
 
 		static Transform Child(Transform t, string path)
