@@ -6,7 +6,7 @@ using Xunit;
 
 /// <summary>
 /// The account's jobs: settings kept across a restart, the password, withdrawal to a new account with a
-/// referrer, moving an account to this device (then its unfinished intro and starter choice), and the
+/// referrer, moving an account to a second device by name and password (then its unfinished intro and starter choice), and the
 /// event notice banners.
 /// </summary>
 public class AccountTests
@@ -49,7 +49,7 @@ public class AccountTests
 	{
 		RelaunchScene.Go();
 		game.Reach(() => Application.loadedLevelName == "Init", "Init");
-		ToLoginPanel(game);
+		game.ToLoginPanel();
 	}
 
 	/// <summary>A new start of the program on the same data folder and server.</summary>
@@ -58,18 +58,7 @@ public class AccountTests
 		string data = Application.persistentDataPath;
 		Engine.Reset();
 		new Host(data, game.host.serverUrl);
-		ToLoginPanel(game);
-	}
-
-	/// <summary>The login panel, through the consent panel when the prefs hold no consent.</summary>
-	static void ToLoginPanel(LoggedIn game)
-	{
-		game.Reach(() => LoggedIn.Live("Init/AgreeProvision/Ok") || LoggedIn.Live("Init/Login/LoginButton"), "the login panel");
-		if (LoggedIn.Live("Init/AgreeProvision/Ok"))
-		{
-			game.Tap("Init/AgreeProvision/CheckPersonalInfo", "Init/AgreeProvision/CheckUseAgreement", "Init/AgreeProvision/Ok");
-			game.Reach(() => LoggedIn.Live("Init/Login/LoginButton"), "the login panel");
-		}
+		game.ToLoginPanel();
 	}
 
 	[Fact]
@@ -138,19 +127,17 @@ public class AccountTests
 	[Fact]
 	public void WithdrawalStartsANewAccountThatNamesAReferrer()
 	{
-		using var game = new LoggedIn();
-		GameServer.Account referrer;
-		lock (game.server.sync)
-		{
-			referrer = game.server.NewAccount("Mentor", "mentor-device");
-		}
-		long gsn = game.account.gsn;
+		// The referrer's account on one device; the account withdrawn on a second.
+		using var game = new LoggedIn("Mentor", intro: false);
+		GameServer.Account referrer = game.account;
+		game.NewDevice();
+		long gsn = game.NewAccount("Hero").gsn;
 		OpenSettings(game);
 		game.Tap(Config + "/WithdrawBtn");
 		Assert.Equal("Delete your account? This cannot be undone.", PopupText(game, Config + "/UIPopup(Clone)"));
 		Submit(game, Config + "/UIPopup(Clone)");
 		game.Reach(() => Application.loadedLevelName == "Init", "Init");
-		ToLoginPanel(game);
+		game.ToLoginPanel();
 		Assert.False(game.server.accounts.ContainsKey(gsn));
 		game.Tap("Init/Login/LoginButton");
 		game.Reach(() => Application.loadedLevelName == "CreateUser", "CreateUser");
@@ -185,17 +172,13 @@ public class AccountTests
 	}
 
 	[Fact]
-	public void SuccessionMovesAnAccountHereAndFinishesItsIntro()
+	public void SuccessionMovesAnAccountToASecondDeviceAndFinishesItsIntro()
 	{
-		using var game = new LoggedIn();
-		GameServer.Account old;
-		lock (game.server.sync)
-		{
-			old = game.server.NewAccount("Oldie", "old-phone");
-			old.password = "secret1";
-		}
-		string device = game.account.deviceId;
-		Relaunch(game);
+		// The first device makes an account and stops at the intro; a second, empty device takes it over.
+		using var game = new LoggedIn("Oldie", intro: false);
+		GameServer.Account old = game.account;
+		string first = old.deviceId;
+		game.NewDevice();
 		game.Tap("Init/Login/SuccessionButton");
 		game.Reach(() => LoggedIn.Live(SuccessionPopup + "/OkBtn"), "the succession popup");
 
@@ -205,18 +188,18 @@ public class AccountTests
 		game.Tap(SuccessionPopup + "/OkBtn");
 		game.Reach(() => LoggedIn.Live(Popup + "/submitButton"), "the error");
 		Submit(game);
-		Assert.Equal("old-phone", old.deviceId);
+		Assert.Equal(first, old.deviceId);
 
-		Type(game, SuccessionPopup + "/passwordInput", "secret1");
+		Type(game, SuccessionPopup + "/passwordInput", "pass1234");
 		game.Tap(SuccessionPopup + "/OkBtn");
 		game.Reach(() => LoggedIn.Live(Popup + "/submitButton"), "the confirmation");
 		Assert.Equal("The account has been transferred.", PopupText(game));
 		Submit(game);
-		Assert.Equal(device, old.deviceId);
-		Assert.Null(game.account.deviceId);
+		Assert.NotEqual(first, old.deviceId);
+		Assert.Single(game.server.accounts);
 
 		// The prefs were wiped: consent again, then the login reaches the moved account, whose tutorial is at the intro.
-		ToLoginPanel(game);
+		game.ToLoginPanel();
 		game.Tap("Init/Login/LoginButton");
 		game.Reach(() => Application.loadedLevelName == "Intro", "the intro");
 		game.Reach(() => Application.loadedLevelName == "SelectCharacter" && LoggedIn.Live("UI Root (2D)/Camera/Anchor/Panel/Character3"), "SelectCharacter");
@@ -226,9 +209,8 @@ public class AccountTests
 		game.Reach(() => Application.loadedLevelName == "MainMenu", "MainMenu");
 		Assert.Equal(old.gsn, UserDB.instance.gsn);
 		Assert.Equal("Oldie", UserDB.instance.nick);
-		Assert.True(UserDB.instance.canGetPasswordRegistrationReward);
 		Assert.Equal(3, old.tutorial);
-		Assert.Equal(old.characters.Single().srl, old.slots[0][0]);
+		Assert.Equal(old.characters.Last().srl, old.slots[0][0]);
 	}
 
 	/// <summary>The banner image shown, once one is.</summary>

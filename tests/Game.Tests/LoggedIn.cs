@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Player;
 using UnityEngine;
@@ -9,25 +10,32 @@ using Xunit;
 
 /// <summary>
 /// Where the jobs' tests begin: the start walked as a user does (consent, login, a new account, the intro, the
-/// starter choice) up to the main menu, with the server stand-in on a free loopback port and a fresh data folder.
+/// starter choice) up to the main menu, with the server stand-in on a free loopback port and a fresh data folder
+/// (one device; NewDevice starts another on the same server, NewAccount makes an account there).
 /// </summary>
 public sealed class LoggedIn : IDisposable
 {
 	public readonly Host host;
 	public readonly GameServer.GameServer server;
 	public readonly GameServer.Account account;
-	readonly string data;
+	readonly List<string> data = new List<string>();
 	public const string TapLock = "UI Root (2D)/Camera/TapLockObject(Clone)", Popup = "UI Root (2D)/Camera/UIPopup(Clone)";
 
-	public LoggedIn(string name = "Hero", bool skipTutorial = true)
+	/// <summary>A new account made on a fresh device (see NewAccount).</summary>
+	public LoggedIn(string name = "Hero", bool skipTutorial = true, bool intro = true)
 	{
-		data = Path.Combine(Path.GetTempPath(), "job-" + Guid.NewGuid().ToString("N"));
-		Engine.Reset();
-		host = new Host(data, null, 0);
+		host = new Host(Folder(), null, 0);
 		server = host.server;
-		Reach(() => Live("Init/AgreeProvision/Ok"), "the consent panel");
-		Tap("Init/AgreeProvision/CheckPersonalInfo", "Init/AgreeProvision/CheckUseAgreement", "Init/AgreeProvision/Ok");
-		Reach(() => Live("Init/Login/LoginButton"), "the login panel");
+		account = NewAccount(name, skipTutorial, intro);
+	}
+
+	/// <summary>
+	/// A new account made from the login panel of this device: name (password pass1234), the intro and the starter
+	/// choice up to the main menu, the tutorial skipped unless asked; intro false stops at the intro.
+	/// </summary>
+	public GameServer.Account NewAccount(string name, bool skipTutorial = true, bool intro = true)
+	{
+		ToLoginPanel();
 		Tap("Init/Login/LoginButton");
 		Reach(() => Application.loadedLevelName == "CreateUser", "CreateUser");
 		host.Wait(1f);
@@ -44,13 +52,16 @@ public sealed class LoggedIn : IDisposable
 			Tap("RecommendUser/CancelBtn");
 			Reach(() => Application.loadedLevelName == "Intro", "the intro");
 		}
+		if (!intro)
+		{
+			return server.FindByName(name);
+		}
 		Tap("Intro/SkipBtn");
 		Reach(() => Application.loadedLevelName == "SelectCharacter" && Live("UI Root (2D)/Camera/Anchor/Panel/Character2"), "SelectCharacter");
 		host.Wait(1f);
 		Tap("\"UI Root (2D)/Camera/Anchor/Panel/Character2\"", "\"UI Root (2D)/Camera/Anchor/Panel/ConfirmBtn\"");
 		Reach(() => Application.loadedLevelName == "MainMenu", "MainMenu");
 		host.Wait(2f);
-		account = server.accounts[UserDB.instance.gsn];
 		if (skipTutorial)
 		{
 			// A new account meets the tutorial here: skipped as a user does, a tap on the locked screen, then OK.
@@ -63,6 +74,33 @@ public sealed class LoggedIn : IDisposable
 			Tap(Popup + "/submitButton");
 			Reach(() => !FETutorial.inst.IsPlaying(), "the tutorial's end");
 			host.Wait(1f);
+		}
+		return server.accounts[UserDB.instance.gsn];
+	}
+
+	/// <summary>A fresh data folder (one device), the engine reset for a start on it.</summary>
+	string Folder()
+	{
+		data.Add(Path.Combine(Path.GetTempPath(), "job-" + Guid.NewGuid().ToString("N")));
+		Engine.Reset();
+		return data[data.Count - 1];
+	}
+
+	/// <summary>Another device: the game started on an empty data folder of its own with this server, at the login panel.</summary>
+	public void NewDevice()
+	{
+		new Host(Folder(), host.serverUrl);
+		ToLoginPanel();
+	}
+
+	/// <summary>The login panel, through the consent panel when the prefs hold no consent.</summary>
+	public void ToLoginPanel()
+	{
+		Reach(() => Live("Init/AgreeProvision/Ok") || Live("Init/Login/LoginButton"), "the login panel");
+		if (Live("Init/AgreeProvision/Ok"))
+		{
+			Tap("Init/AgreeProvision/CheckPersonalInfo", "Init/AgreeProvision/CheckUseAgreement", "Init/AgreeProvision/Ok");
+			Reach(() => Live("Init/Login/LoginButton"), "the login panel");
 		}
 	}
 
@@ -98,12 +136,15 @@ public sealed class LoggedIn : IDisposable
 	{
 		Engine.Reset();
 		server.Stop();
-		try
+		foreach (string d in data)
 		{
-			Directory.Delete(data, true);
-		}
-		catch (IOException)
-		{
+			try
+			{
+				Directory.Delete(d, true);
+			}
+			catch (IOException)
+			{
+			}
 		}
 	}
 }

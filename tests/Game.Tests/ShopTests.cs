@@ -5,7 +5,7 @@ using Xunit;
 
 /// <summary>
 /// The shop jobs from the main menu: the item shop (49), packages (50), the monthly pass (51), the
-/// crystal to silver exchange (52) and purchases restored at login (53).
+/// crystal to silver exchange (52), purchases restored at login (53) and the coupon events.
 /// </summary>
 public class ShopTests
 {
@@ -92,6 +92,11 @@ public class ShopTests
 		Assert.Equal(crystal + 10, a.crystal);
 		Assert.Equal(10, a.crystalPaid);
 		Assert.Equal(a.crystal, UserDB.instance.crystal);
+
+		// The back button closes the shop.
+		game.Tap(Ok, Shop + "BackBtn\"");
+		game.host.Wait(1f);
+		Assert.False(LoggedIn.Live("UI Root (2D)/Camera/ItemShopUI(Clone)"));
 	}
 
 	[Fact]
@@ -190,7 +195,7 @@ public class ShopTests
 		game.Tap(Camera + "ChargeEventPopupUI(Clone)/PurchaseBtn\"");
 		game.host.Wait(1f);
 		AndroidPlugins.Billing.SetPaidForTest("monthly_pass");
-		UICamera.Notify(Host.Find(Cell.Trim('"')).transform.parent.GetChild(2).gameObject, "OnClick", null);
+		game.Tap(Cell.TrimEnd('"') + "#2\"");
 		game.host.Wait(0.5f);
 		game.Tap(CostOk);
 		game.host.Wait(0.5f);
@@ -275,6 +280,30 @@ public class ShopTests
 		}
 		Assert.Equal(crystal + 10, a.crystal);
 		Assert.Equal(a.crystal, UserDB.instance.crystal);
+	}
+
+	[Fact]
+	public void SecondCouponEventTakesEachOfItsCodesOnce()
+	{
+		using var game = new LoggedIn();
+		game.Tap(Camera + "CouponBtn\"");
+		game.Reach(() => LoggedIn.Live("CouponEvent/Panel/Grid/CouponEventItem(Clone)#1"), "the coupon events");
+		const string Input = "\"CouponEvent/CouponInput(Clone)/";
+
+		// The second row, the gift coupons: each code once, another code too, the first again refused.
+		foreach (string code in new[] { "GIFT1", "GIFT2", "GIFT1" })
+		{
+			game.Tap("\"CouponEvent/Panel/Grid/CouponEventItem(Clone)#1\"");
+			game.Reach(() => LoggedIn.Live(Input.Trim('"') + "EnterBtn"), "the code input");
+			game.host.Run("type " + Input + "couponKey\" " + code);
+			game.Tap(Input + "EnterBtn\"");
+			game.Reach(() => LoggedIn.Live(Ok.Trim('"')), "the answer");
+			game.host.Wait(0.5f);
+			game.Tap(Ok);
+		}
+		Assert.Equal(3, Sent(game, "getOverlapCouponEvent"));
+		Assert.Equal(new[] { "1:GIFT1", "1:GIFT2" }, game.account.coupons);
+		Assert.Equal(2, game.account.gifts.Count);
 	}
 
 	/// <summary>Closes the game at once (no further frame) and starts it again on the same device: the login.</summary>

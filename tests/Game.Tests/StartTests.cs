@@ -7,7 +7,7 @@ using Xunit;
 
 /// <summary>
 /// The start, in-process: the engine stand-in, the player's scene table and the server stand-in on a
-/// free loopback port, with a fresh persistentDataPath.
+/// free loopback port, with a fresh persistentDataPath (one device a data folder).
 /// </summary>
 public class StartTests
 {
@@ -106,8 +106,30 @@ public class StartTests
 		Assert.DoesNotContain(server.received, r => r.Key == "createUserDeviceId" || r.Key == "selectCreateCharacter");
 		Assert.Equal(account.gsn, UserDB.instance.gsn);
 
+		// A second, empty data folder on the same server is another device: its login makes a second account.
+		string other = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
+		Engine.Reset();
+		host = new Host(other, host.serverUrl);
+		Reach(host, () => Live("Init/AgreeProvision/Ok"), "the consent panel");
+		host.Run("tap Init/AgreeProvision/CheckPersonalInfo");
+		host.Run("tap Init/AgreeProvision/CheckUseAgreement");
+		host.Run("tap Init/AgreeProvision/Ok");
+		Reach(host, () => Live("Init/Login/LoginButton"), "the login panel");
+		host.Run("tap Init/Login/LoginButton");
+		Reach(host, () => Application.loadedLevelName == "CreateUser", "CreateUser");
+		host.Wait(1f);
+		host.Run("type " + popup + "/NameInput Second");
+		if (popup.EndsWith("PasswordPopup"))
+		{
+			host.Run("type " + popup + "/PasswordInput pass1234");
+		}
+		host.Run("tap " + popup + "/ConfirmBtn");
+		Reach(host, () => server.accounts.Count == 2, "the second account");
+		Assert.NotEqual(account.deviceId, server.FindByName("Second").deviceId);
+
 		Engine.Reset();
 		server.Stop();
 		Directory.Delete(data, true);
+		Directory.Delete(other, true);
 	}
 }

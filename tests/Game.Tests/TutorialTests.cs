@@ -8,12 +8,10 @@ public class TutorialTests
 {
 	const string Secretary = "UI Root (2D)/Camera/Secretary(Clone)/content";
 
-	/// <summary>A tap anywhere on the screen (the mouse pressed and let go), which a Click chapter waits for.</summary>
+	/// <summary>A tap on the guide's words (the finger pressed and lifted), which a Click chapter waits for.</summary>
 	static void TapScreen(LoggedIn game)
 	{
-		Input.SetMouseButton(0, true);
-		game.host.Wait(0.1f);
-		Input.SetMouseButton(0, false);
+		game.Tap("\"" + Secretary + "\"");
 		game.host.Wait(0.5f);
 	}
 
@@ -35,8 +33,13 @@ public class TutorialTests
 		game.Reach(() => FETutorial.inst.IsPlaying(3) && LoggedIn.Live(Secretary), "tutorial 3");
 		Assert.StartsWith("Welcome, commander!", Says());
 
-		// The first chapter waits for a tap; the second for the top menu to slide open.
-		TapScreen(game);
+		// The first chapter waits for a tap; the locked screen takes it and also offers the skip, which No declines.
+		game.Tap(LoggedIn.TapLock);
+		game.Reach(() => LoggedIn.Live(LoggedIn.Popup + "/cancelButton"), "the skip popup");
+		game.host.Wait(0.5f);
+		Assert.Equal("Skip the tutorial?", Host.Find(LoggedIn.Popup + "/_messageBox/content").GetComponent<UILabel>().text);
+		game.Tap(LoggedIn.Popup + "/cancelButton");
+		// The second chapter waits for the top menu to slide open.
 		game.Reach(() => Says().StartsWith("Open the top menu"), "the second chapter");
 		Assert.Equal(3, game.account.tutorial);
 		game.host.Run("send \"UI Root (2D)/Camera/TopSlide/Menu\" LoadMenuList");
@@ -60,29 +63,13 @@ public class TutorialTests
 	}
 
 	[Fact]
-	public void SkipAsksFirstAndSavesTheSkipStep()
+	public void SkipSavesTheRowsSkipStep()
 	{
-		using var game = new LoggedIn(skipTutorial: false);
-		game.Reach(() => FETutorial.inst.IsPlaying(3) && LoggedIn.Live(LoggedIn.TapLock), "tutorial 3");
-
-		// A tap on the locked screen offers the skip; No keeps the tutorial where it was.
-		game.Tap(LoggedIn.TapLock);
-		game.Reach(() => LoggedIn.Live(LoggedIn.Popup + "/cancelButton"), "the skip popup");
-		game.host.Wait(0.5f);
-		Assert.Equal("Skip the tutorial?", Host.Find(LoggedIn.Popup + "/_messageBox/content").GetComponent<UILabel>().text);
-		game.Tap(LoggedIn.Popup + "/cancelButton");
-		game.host.Wait(1f);
-		Assert.True(FETutorial.inst.IsPlaying(3));
-		Assert.Equal(3, game.account.tutorial);
-
-		// Yes: the row's skip step is saved and the tutorial ends.
-		game.Tap(LoggedIn.TapLock);
-		game.Reach(() => LoggedIn.Live(LoggedIn.Popup + "/submitButton"), "the skip popup");
-		game.host.Wait(0.5f);
-		game.Tap(LoggedIn.Popup + "/submitButton");
-		game.Reach(() => game.account.tutorial == 5, "the skip saved");
-		Assert.False(FETutorial.inst.IsPlaying());
+		// The shared start skips the tutorial (a tap on the locked screen, then Yes): step 3's skip step is saved, not its next.
+		using var game = new LoggedIn();
+		Assert.Equal(5, game.account.tutorial);
 		Assert.Equal(new[] { 5 }, SavedSteps(game).SkipWhile(s => s < 3).ToArray());
+		Assert.False(FETutorial.inst.IsPlaying());
 	}
 
 	[Fact]
