@@ -34,19 +34,50 @@ namespace GameServer
 		public int tgameId;
 	}
 
+	/// <summary>
+	/// What the operator sets for a run (operator.json beside the state file; a field left out stays off): the
+	/// maintenance notice, whether the package event runs, and the four products the package promotion offers.
+	/// </summary>
+	public class OperatorSettings
+	{
+		public string maintenanceNotice = string.Empty;
+		public bool packageEventOpen;
+		public int[] packagePromotion = new int[0];
+	}
+
 	public partial class GameServer
 	{
 		/// <summary>The notices every login gets: notices.json beside the state file, else none; tests may add to it.</summary>
 		public List<Notice> notices;
 
+		/// <summary>A file of that name beside the state file, null when there is none.</summary>
+		string BesideState(string name)
+		{
+			string file = statePath == null ? null : Path.Combine(Path.GetDirectoryName(Path.GetFullPath(statePath)), name);
+			return file != null && File.Exists(file) ? file : null;
+		}
+
 		List<Notice> Notices()
 		{
 			if (notices == null)
 			{
-				string file = statePath == null ? null : Path.Combine(Path.GetDirectoryName(Path.GetFullPath(statePath)), "notices.json");
-				notices = file != null && File.Exists(file) ? JsonSerializer.Deserialize<List<Notice>>(File.ReadAllText(file), stateOptions) : new List<Notice>();
+				string file = BesideState("notices.json");
+				notices = file != null ? JsonSerializer.Deserialize<List<Notice>>(File.ReadAllText(file), stateOptions) : new List<Notice>();
 			}
 			return notices;
+		}
+
+		/// <summary>Takes the operator's settings from operator.json beside the state file, when there is one.</summary>
+		void ReadOperatorSettings()
+		{
+			string file = BesideState("operator.json");
+			if (file != null)
+			{
+				OperatorSettings o = JsonSerializer.Deserialize<OperatorSettings>(File.ReadAllText(file), stateOptions);
+				maintenanceNotice = o.maintenanceNotice;
+				packageEventOpen = o.packageEventOpen;
+				packagePromotion = o.packagePromotion;
+			}
 		}
 
 		/// <summary>

@@ -33,7 +33,7 @@ namespace GameServer
 		static readonly EventDungeonDef[] eventDungeons =
 		{
 			new EventDungeonDef { srl = 1, baseId = 101, ap = 3, boss = 107, bossHp = 1500, bossLevel = 2, missionValue = 10, name = "Knight Lord's Field",
-				mission = "Win within 10 turns.", main = new[] { new[] { 1, 500, 1 } }, sub = new[] { new[] { 3, 1, 1 } } },
+				mission = "Win within 10 turns.", main = new[] { new[] { 7, 1001, 1 } }, sub = new[] { new[] { 14, 101, 10 } } },
 			new EventDungeonDef { srl = 2, baseId = 101, ap = 5, boss = 105, bossHp = 300, bossLevel = 1, once = 1, missionValue = 12, name = "Dark Wizard (once)",
 				mission = "Win within 12 turns.", main = new[] { new[] { 2, 20, 1 } }, sub = new[] { new[] { 1, 1000, 1 } } },
 		};

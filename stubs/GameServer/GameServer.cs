@@ -89,12 +89,14 @@ namespace GameServer
 		/// <summary>
 		/// gameDbPath: the game's table asset (Resources/&lt;profile&gt;/gamedb/gamedb_JAPAN.json); the server reads the
 		/// same balance settings and level table the game does. statePath: a file the accounts are kept in
-		/// between runs (read here, written after each request). Either may be null.
+		/// between runs (read here, written after each request), with the operator's settings beside it. Either
+		/// may be null.
 		/// </summary>
 		public GameServer(string gameDbPath, string statePath = null)
 		{
 			data = new GameData(gameDbPath);
 			this.statePath = statePath;
+			ReadOperatorSettings();
 			if (statePath != null && File.Exists(statePath))
 			{
 				foreach (Account a in JsonSerializer.Deserialize<List<Account>>(File.ReadAllText(statePath), stateOptions))
@@ -193,11 +195,6 @@ namespace GameServer
 					gsn = r.Long("gsn");
 				}
 				accounts.TryGetValue(gsn, out r.account);
-				// Battle results report the account's team power; guild and friend lists show the last one.
-				if (r.account != null && r.form.ContainsKey("myteampower"))
-				{
-					r.account.teamPower = r.Int("myteampower");
-				}
 
 				MethodInfo m;
 				answer = targets.TryGetValue(path, out m)

@@ -63,8 +63,6 @@ namespace GameServer
 		public int guildLevelSeen;
 		public int contributiveness;
 		public int weekContributiveness;
-		/// <summary>Team power the game last reported for this account.</summary>
-		public int teamPower;
 		/// <summary>The day praisedToday belongs to.</summary>
 		public DateTime praiseDay;
 		public List<long> praisedToday = new List<long>();
@@ -214,7 +212,7 @@ namespace GameServer
 			return new Dictionary<string, object>
 			{
 				{ "GSN", a.gsn }, { "NAME", a.name }, { "LEADER_CHARACTER_ID", leader == null ? 0 : leader.id }, { "LEVEL", data.Level(a.exp) },
-				{ "CONTRIBUTIVENESS", a.contributiveness }, { "WEEK_CONTRIBUTIVENESS", a.weekContributiveness }, { "TEAM_POWER", a.teamPower },
+				{ "CONTRIBUTIVENESS", a.contributiveness }, { "WEEK_CONTRIBUTIVENESS", a.weekContributiveness }, { "TEAM_POWER", TeamPower(a, a.activeUnit) },
 			};
 		}
 
@@ -496,7 +494,7 @@ namespace GameServer
 						return (object)new Dictionary<string, object>
 						{
 							{ "GSN", a.gsn }, { "NAME", a.name }, { "LEADER_CHARACTER_ID", leader == null ? 0 : leader.id }, { "LEVEL", data.Level(a.exp) },
-							{ "TEAM_POWER", a.teamPower }, { "LAST_LOGIN_TIME", Time(a.guildRequestDate) },
+							{ "TEAM_POWER", TeamPower(a, a.activeUnit) }, { "LAST_LOGIN_TIME", Time(a.guildRequestDate) },
 						};
 					}).ToList() },
 			};

@@ -95,7 +95,7 @@ namespace GameServer
 		public const int ErrCouponUsed = 202;
 		public const int ErrCrystalLack = 7, ErrApFull = 514, ErrCharacterSlot = 601, ErrWeaponSlot = 710;
 
-		/// <summary>The maintenance notice getMaintenanceNotice answers (empty: none).</summary>
+		/// <summary>The maintenance notice getMaintenanceNotice answers (empty: none); operator.json sets it.</summary>
 		public string maintenanceNotice = string.Empty;
 
 		/// <summary>The coupon events this server runs: a one-code welcome coupon and a many-code gift coupon.</summary>
@@ -157,6 +157,11 @@ namespace GameServer
 					a.ap += value;
 					d["AP"] = a.ap;
 					d["AP_UPDATED_TIME"] = new DateTimeOffset(a.apUpdated).ToUnixTimeMilliseconds();
+					break;
+				case 14:
+					a.soulstones[value] = a.soulstones.GetValueOrDefault(value) + count;
+					d["CHARACTER_ID"] = value;
+					d["NUM"] = a.soulstones[value];
 					break;
 			}
 			return d;
@@ -343,6 +348,19 @@ namespace GameServer
 			r.account.gifts.Clear();
 			r.account.giftCount = 0;
 			return new Dictionary<string, object> { { "GET_GIFT_LIST", list } };
+		}
+
+		/// <summary>The daily quests play counts, by id as DailyQuestListItem's shortcuts name them: a PvE or dungeon stage cleared, a PvP war or friend battle won, a summon.</summary>
+		public const int QuestPvE = 1, QuestDungeon = 3, QuestPvpWar = 4, QuestFriend = 7, QuestSummon = 8;
+
+		/// <summary>Counts one more of a daily quest the DailyQuest table has, and answers its count (DAILY_QUEST) as the result screens read it.</summary>
+		void CountQuest(Account a, int questId, Dictionary<string, object> answer)
+		{
+			if (data.Table("DailyQuest.txt").Any(q => Cell(q, "quest_id") == questId))
+			{
+				a.AddQuestCount(questId);
+				answer["DAILY_QUEST"] = new Dictionary<string, object> { { "QUEST_ID", questId }, { "QUEST_COUNT", a.questCounts[questId] } };
+			}
 		}
 
 		/// <summary>Today's daily quest progress as login and the quest answers carry it (DAILY_QUEST).</summary>
@@ -674,6 +692,22 @@ namespace GameServer
 				{ "REWARD_TYPE_0", g[4] }, { "REWARD_VALUE_0", g[5] }, { "REWARD_COUNT_0", 1 }, { "REWARD_TYPE_1", g[6] }, { "REWARD_VALUE_1", g[7] }, { "REWARD_COUNT_1", 1 },
 			}).ToList();
 			return e;
+		}
+
+		/// <summary>A won battle's enemies (the spawn columns of its base or stage row, CharacterPreset heroes) count for each group that hunts them.</summary>
+		void Hunt(Account a, Dictionary<string, string> battle)
+		{
+			foreach (int ai in Enumerable.Range(0, 6).Select(i => Cell(battle, "spawn" + i + "_object_srl")).Where(ai => ai > 0))
+			{
+				int hero = Cell(data.Table("CharacterPreset.txt").FirstOrDefault(p => Cell(p, "ai_character_id") == ai), "character_id");
+				for (int g = 0; g < huntGroups.Length; g++)
+				{
+					if (huntGroups[g].Skip(1).Take(3).Contains(hero))
+					{
+						a.huntCounts[g] = a.huntCounts.GetValueOrDefault(g) + 1;
+					}
+				}
+			}
 		}
 
 		[Target("getMonsterHuntingEventUserInfo")]

@@ -219,11 +219,19 @@ namespace GameServer
 				a.pveClears[baseId] = a.pveClears.TryGetValue(baseId, out had)
 					? new[] { had[0], Math.Max(had[1], r.Int("score")), Math.Max(had[2], r.Int("resultgrade")) }
 					: new[] { Cell(pveBase, "pve_region_id"), r.Int("score"), r.Int("resultgrade") };
+				// The custom event scores PvE battles (its EVENT_TYPE 0).
+				a.customEventScore += Math.Max(0, r.Int("score"));
+				Hunt(a, pveBase);
 			}
 			IEnumerable<int[]> rewards = new[] { "display_reward", "display_reward1", "display_reward2", "display_reward3" }
 				.Select(k => new[] { Cell(pveBase, k + "_type"), Cell(pveBase, k + "_value"), 1 });
 			// Ten exp a spent AP.
-			return BattleResult(a, Cell(pveBase, "ap") * 10, rewards, win);
+			Dictionary<string, object> answer = BattleResult(a, Cell(pveBase, "ap") * 10, rewards, win);
+			if (win)
+			{
+				CountQuest(a, QuestPvE, answer);
+			}
+			return answer;
 		}
 
 		/// <summary>Giving up ends the started battle with nothing credited.</summary>
@@ -467,6 +475,8 @@ namespace GameServer
 			bool clear = false;
 			if (win)
 			{
+				Hunt(a, row);
+				CountQuest(a, QuestDungeon, answer);
 				clear = DungeonStage(id, stage + 1) == null;
 				if (clear)
 				{

@@ -19,7 +19,7 @@ namespace GameServer
 		public DateTime date;
 	}
 
-	/// <summary>One PvP war fight as the record list shows it (kept by the side it is about).</summary>
+	/// <summary>One PvP war fight as the record list shows it (kept by the defender).</summary>
 	public class PvpRecord
 	{
 		public int id;
@@ -108,14 +108,71 @@ namespace GameServer
 			return a.slots[Math.Max(0, Math.Min(2, unit))].Select(s => a.characters.FirstOrDefault(c => c.srl == s)).ToArray();
 		}
 
-		/// <summary>Power of a team: hp / 10 + power + defence of each hero, with its grade's weight.</summary>
+		/// <summary>
+		/// Power of a team as the client's CharacterHelper.GetTeamAndSkillPower counts it: each hero's unit power
+		/// (hp x (power + defence) x 0.00015, at its level and strength, with its weapons), its skills' power and
+		/// 20 x strength^1.5; a tenth of the sum, rounded.
+		/// </summary>
 		int TeamPower(Account a, int unit)
 		{
-			return Team(a, unit).Where(c => c != null).Sum(c =>
+			int sum = 0;
+			foreach (Character c in Team(a, unit).Where(c => c != null && HeroRow(c.id) != null))
 			{
-				int[] s = HeroStats(c);
-				return (s[0] / 10 + s[1] + s[2]) * (10 + c.strengthGrade) / 10;
-			});
+				Dictionary<string, string> hero = HeroRow(c.id);
+				// The level its exp reaches (CharacterExp of its class grade; a level the table lacks needs 100).
+				int grade = UnitCell(hero, "class_grade"), level = UnitCell(hero, "max_level");
+				while (level > 1 && c.exp < (UnitRow("CharacterExp.txt", "level", level) is Dictionary<string, string> e ? UnitCell(e, "grade_" + grade) : 100))
+				{
+					level--;
+				}
+				Dictionary<string, string> cls = UnitRow("CharacterClassInfo.txt", "class_key", hero["class_key_prefix"] + c.strengthGrade);
+				int[] weapon = WeaponStats(c, hero);
+				int[] stat = new[] { "hp", "power", "defence" }.Select((k, i) => weapon[i] + UnitCell(hero, k)
+					+ (int)(Real(hero, "growth_factor_" + k) * (float)Math.Pow(level - 1, 1.3f) + UnitCell(cls, "strength_bonus_" + k))).ToArray();
+				int skill = UnitRow("LeaderSkillInfo.txt", "leader_skill_id", UnitCell(hero, "leader_skill_id")) is Dictionary<string, string> leader
+					? (int)(float)Math.Pow(UnitCell(leader, "leader_skill_grade"), 1.3f) * c.leaderSkillLv * 20 : 0;
+				int[] skills = { UnitCell(hero, "character_skill_id"), c.addedSkillId[0], c.addedSkillId[1], c.addedSkillId[2] };
+				int[] levels = { c.characterSkillLv, c.addedSkillLv[0], c.addedSkillLv[1], c.addedSkillLv[2] };
+				for (int i = 0; i < 4; i++)
+				{
+					skill += skills[i] > 0 ? (int)(float)Math.Pow(UnitCell(UnitRow("SkillInfo.txt", "skill_id", skills[i]), "skill_grade"), 1.3f) * levels[i] * 20 : 0;
+				}
+				sum += (int)((int)(stat[0] * (stat[1] + stat[2]) * 0.00015f) + skill + (float)Math.Pow(c.strengthGrade, 1.5f) * 20);
+			}
+			return (int)(sum / 10f + 0.5f);
+		}
+
+		/// <summary>
+		/// What a hero's weapons add to hp, power and defence (StatInfoItem.GetEquipedWeaponStat): the attack weapon
+		/// to power, the defence weapon to defence, an hp accessory to hp, each its value + value_added x its
+		/// strength; and the set the three make (WeaponSetInfo id "attack_defence_accessory") at their lowest strength.
+		/// </summary>
+		int[] WeaponStats(Character c, Dictionary<string, string> hero)
+		{
+			int[] add = new int[3];
+			int[][] worn = Enumerable.Range(0, 3).Select(slot => c.equip.TryGetValue(slot, out int[] w) ? w : new[] { -1, 0 }).ToArray();
+			for (int slot = 0; slot < 3; slot++)
+			{
+				Dictionary<string, string> w = WeaponRow(worn[slot][0]);
+				if (w != null && (slot < 2 || UnitCell(w, "stat_type") == 0))
+				{
+					add[slot == 2 ? 0 : slot + 1] += UnitCell(w, "value") + (int)(Real(w, "value_added") * worn[slot][1]);
+				}
+			}
+			Dictionary<string, string> set = UnitRow("WeaponSetInfo.txt", "id", string.Join("_", worn.Select(w => w[0])));
+			if (set != null && (UnitCell(set, "set_character_original_id") == 0 || UnitCell(set, "set_character_original_id") == UnitCell(hero, "character_original_id")))
+			{
+				int least = worn.Min(w => w[1]);
+				add[0] += UnitCell(set, "hp") + UnitCell(set, "hp_add") * least;
+				add[1] += UnitCell(set, "power") + UnitCell(set, "power_add") * least;
+				add[2] += UnitCell(set, "defense") + UnitCell(set, "defense_add") * least;
+			}
+			return add;
+		}
+
+		static float Real(Dictionary<string, string> row, string column)
+		{
+			return row != null && row.TryGetValue(column, out string v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : 0f;
 		}
 
 		/// <summary>Today's fight count, started again each day.</summary>
@@ -284,26 +341,27 @@ namespace GameServer
 
 		/// <summary>
 		/// Plays two teams against each other as AutoBattleScene replays it: the user team (slot codes
-		/// 1..6) and the com team (-1..-6) take turns, each living hero hitting the first living enemy for
-		/// power - defence / 2 (at least 1). The side with heroes left wins; after FightTurns the side with
-		/// the larger share of its HP left.
+		/// 1..6) and the com team (-1..-6, and its hired guard -100) take turns, each living hero hitting the
+		/// first living enemy for power - defence / 2 (at least 1). The side with heroes left wins; after
+		/// FightTurns the side with the larger share of its HP left.
 		/// </summary>
-		Dictionary<string, object> Fight(Character[] user, Character[] com)
+		Dictionary<string, object> Fight(Character[] user, Character[] com, Character guard = null)
 		{
-			int[][] stats = user.Concat(com).Select(c => c == null ? null : HeroStats(c)).ToArray();
+			int[][] stats = user.Concat(com).Append(guard).Select(c => c == null ? null : HeroStats(c)).ToArray();
 			int[] hp = stats.Select(s => s == null ? 0 : s[0]).ToArray();
 			int[] beginHp = (int[])hp.Clone();
-			Func<int, int> code = i => i < 6 ? i + 1 : -(i - 5);
-			Func<bool, bool> alive = u => Enumerable.Range(u ? 0 : 6, 6).Any(i => hp[i] > 0);
+			Func<int, int> code = i => i < 6 ? i + 1 : i < 12 ? -(i - 5) : -100;
+			Func<bool, IEnumerable<int>> side = u => u ? Enumerable.Range(0, 6) : Enumerable.Range(6, 7);
+			Func<bool, bool> alive = u => side(u).Any(i => hp[i] > 0);
 			List<object> log = new List<object> { new List<object> { 100L } };
 			int turn = 0;
 			for (; turn < FightTurns && alive(true) && alive(false); turn++)
 			{
 				bool userSide = turn % 2 == 0;
 				log.Add(new List<object> { 101L, (long)turn });
-				foreach (int i in Enumerable.Range(userSide ? 0 : 6, 6).Where(i => hp[i] > 0))
+				foreach (int i in side(userSide).Where(i => hp[i] > 0))
 				{
-					int t = Enumerable.Range(userSide ? 6 : 0, 6).FirstOrDefault(j => hp[j] > 0, -1);
+					int t = side(!userSide).FirstOrDefault(j => hp[j] > 0, -1);
 					if (t < 0)
 					{
 						break;
@@ -316,10 +374,10 @@ namespace GameServer
 				}
 				log.Add(new List<object> { 103L, userSide ? 1L : 0L });
 			}
-			Func<int[], int, double> share = (h, from) => (double)Enumerable.Range(from, 6).Sum(i => h[i]) / Math.Max(1, Enumerable.Range(from, 6).Sum(i => beginHp[i]));
-			bool win = alive(true) && (!alive(false) || share(hp, 0) > share(hp, 6));
+			Func<int[], bool, double> share = (h, u) => (double)side(u).Sum(i => h[i]) / Math.Max(1, side(u).Sum(i => beginHp[i]));
+			bool win = alive(true) && (!alive(false) || share(hp, true) > share(hp, false));
 			// The HP lists follow AutoBattleScene's slot table: com 1..6, the mercenary, four towers, user 1..6.
-			Func<int[], List<object>> hpList = h => h.Skip(6).Concat(new int[5]).Concat(h.Take(6)).Select(v => (object)(long)v).ToList();
+			Func<int[], List<object>> hpList = h => h.Skip(6).Concat(new int[4]).Concat(h.Take(6)).Select(v => (object)(long)v).ToList();
 			return new Dictionary<string, object>
 			{
 				{ "WIN", win ? 1 : 0 }, { "TRUN", turn }, { "ACTION_LOG", log }, { "BEGIN_HP", hpList(beginHp) }, { "END_HP", hpList(hp) },
@@ -680,7 +738,10 @@ namespace GameServer
 			Dictionary<string, object> answer = ApInfo(a);
 			if (r.Int("isAuto") == 1)
 			{
-				Dictionary<string, object> fight = Fight(Team(a, a.activeUnit), Team(o, o.defenseUnit));
+				// The defender's hired guard (its PvP_Mercenary level) fights beside its team, as in the battle by hand.
+				Dictionary<string, string> guard = Row("PvP_Mercenary.txt", x => Cell(x, "level") == o.mercenary);
+				Dictionary<string, object> fight = Fight(Team(a, a.activeUnit), Team(o, o.defenseUnit),
+					guard == null ? null : new Character { id = Cell(guard, "character_id"), strengthGrade = Cell(guard, "character_strength_grade") });
 				a.pvpAutoWin = (int)fight["WIN"] == 1;
 				answer["AUTO_BATTLE"] = fight;
 			}
@@ -729,16 +790,20 @@ namespace GameServer
 				a.pvpAttackLost++;
 				o.pvpDefenseWin++;
 			}
+			// The record list shows defences: only the defender keeps the fight.
 			int id = a.pvpRecords.Concat(o.pvpRecords).Select(x => x.id).DefaultIfEmpty(0).Max() + 1;
-			a.pvpRecords.Insert(0, new PvpRecord { id = id, oppGsn = o.gsn, oppWin = !win, date = DateTime.Now });
 			o.pvpRecords.Insert(0, new PvpRecord { id = id, oppGsn = a.gsn, oppWin = win, lostSilver = stolen, date = DateTime.Now });
-			a.pvpRecords = a.pvpRecords.Take(ArenaLogSize).ToList();
 			o.pvpRecords = o.pvpRecords.Take(ArenaLogSize).ToList();
-			return new Dictionary<string, object>
+			Dictionary<string, object> answer = new Dictionary<string, object>
 			{
 				{ "LAND", a.pvpLand }, { "PRE_LAND", preLand }, { "GRADE", a.pvpGrade }, { "PRE_GRADE", preGrade }, { "DELTA_HONOR", honor },
 				{ "SILVER", a.silver }, { "STEALABLE_TAX_SILVER", stolen }, { "STREAK_COUNT", a.pvpStreak }, { "PVP_RECORD_ID", id },
 			};
+			if (win)
+			{
+				CountQuest(a, QuestPvpWar, answer);
+			}
+			return answer;
 		}
 
 		/// <summary>
@@ -1020,7 +1085,12 @@ namespace GameServer
 			a.friendMatchWin[a.friendBattleOpp] = r.Int("win") == 1;
 			a.friendMatchDate[a.friendBattleOpp] = DateTime.Now;
 			a.friendBattleOpp = 0;
-			return new Dictionary<string, object> { { "MATCH_RESULT", r.Int("win") == 1 } };
+			Dictionary<string, object> answer = new Dictionary<string, object> { { "MATCH_RESULT", r.Int("win") == 1 } };
+			if (r.Int("win") == 1)
+			{
+				CountQuest(a, QuestFriend, answer);
+			}
+			return answer;
 		}
 
 		/// <summary>

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Text.Json;
 
 namespace GameServer
@@ -78,10 +79,14 @@ namespace GameServer
 		/// <summary>The sale event this server runs: a bonus (gift type, value, count) in the gift box for each product bought.</summary>
 		public readonly Dictionary<int, int[]> saleRewards = new Dictionary<int, int[]> { { 31, new[] { 1, 500, 1 } } };
 		public const long SaleEventSrl = 1;
-		/// <summary>Whether the package event (packageProducts, each bought once) runs; off unless turned on.</summary>
+		/// <summary>Whether the package event (packageProducts, each bought once) runs; off unless operator.json turns it on.</summary>
 		public bool packageEventOpen;
 		public readonly int[] packageProducts = { 91, 92, 93 };
 		public const long PackageEventSrl = 2;
+		/// <summary>The four products the package promotion offers at login (PACKAGEITEM_PROMOTION); none unless operator.json names them.</summary>
+		public int[] packagePromotion = new int[0];
+		/// <summary>ERROR answered for a store purchase sent without the session of its account (GAMEERR_009).</summary>
+		public const int ErrSession = 9;
 
 		Dictionary<string, string> Product(int productId)
 		{
@@ -171,7 +176,7 @@ namespace GameServer
 			};
 		}
 
-		/// <summary>What login adds for the shop: today's exchanges, the sale event and the monthly pass.</summary>
+		/// <summary>What login adds for the shop: today's exchanges, the sale event, the package event and promotion, and the monthly pass.</summary>
 		Dictionary<string, object> ShopLogin(Account a, Dictionary<string, object> answer)
 		{
 			if (answer.TryGetValue("USER_INFO", out object user))
@@ -179,6 +184,14 @@ namespace GameServer
 				((Dictionary<string, object>)user)["EXCHANGE_SILVER"] = a.ExchangeToday();
 				answer["SALE_EVENT"] = SaleEventList();
 				answer["PACKAGEITEM"] = PackageEventList(a);
+				if (packagePromotion.Length == 4)
+				{
+					answer["PACKAGEITEM_PROMOTION"] = new Dictionary<string, object>
+					{
+						{ "PACKAGE_INFOS", Enumerable.Range(0, 4).ToDictionary(i => "PRODUCT_ID_" + i, i => (object)packagePromotion[i]) },
+						{ "COUNT", a.packagesBought.Where(b => packagePromotion.Contains(b.Key)).Sum(b => b.Value) },
+					};
+				}
 				if (a.passEnd != default(DateTime))
 				{
 					answer["MONTHLY_FIXED_AMOUNT"] = PassInfo(a);
@@ -415,8 +428,22 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A store purchase to credit (receipt, signature, productid; onlogin=1 when restored at login).
-		/// The receipt must name the product as paid (purchaseState 0); an order already credited is
+		/// The store's check of a receipt, as the game's server asks the store: paid only while the billing
+		/// stand-in in this process (AndroidPlugins.Billing) holds it as a paid purchase not yet consumed, which
+		/// only a test's own Billing.SetPaidForTest brings about. A server run alone, or the player, finds every
+		/// receipt unpaid.
+		/// </summary>
+		static bool StorePaid(string receipt)
+		{
+			Type billing = AppDomain.CurrentDomain.GetAssemblies().Select(x => x.GetType("AndroidPlugins.Billing")).FirstOrDefault(t => t != null);
+			object owned = billing?.GetField("_owned", BindingFlags.NonPublic | BindingFlags.Static)?.GetValue(null);
+			return owned is Dictionary<string, string> records && records.Values.Any(v => v.StartsWith(receipt + "|"));
+		}
+
+		/// <summary>
+		/// A store purchase to credit (receipt, signature, productid; onlogin=1 when restored at login), sent
+		/// with the session of its account (9 without). The store must hold the receipt as paid and it must
+		/// name the product as paid (purchaseState 0); an order already credited is
 		/// answered again with nothing credited, so the game consumes it. A crystal product credits
 		/// its crystals (crystal, VIP_POINT, FIRST_IAP on the first purchase); the monthly pass starts
 		/// thirty days with its immediate crystals (MONTHLY_FIXED_AMOUNT); another product its item (ITEM).
@@ -424,9 +451,9 @@ namespace GameServer
 		[Target("buyItemIAB")]
 		Dictionary<string, object> BuyItemIAB(Request r)
 		{
-			if (r.account == null)
+			if (r.account == null || r.sessionId == null || !sessions.ContainsKey(r.sessionId))
 			{
-				return Error(ErrNoAccount);
+				return Error(r.account == null ? ErrNoAccount : ErrSession);
 			}
 			Account a = r.account;
 			string orderId, productId;
@@ -445,7 +472,7 @@ namespace GameServer
 				return Error(ErrReceipt);
 			}
 			Dictionary<string, string> p = data.Table("ItemShop.txt").FirstOrDefault(x => x["google_id"] == productId);
-			if (state != 0 || productId != r["productid"] || p == null || Cell(p, "sale_type") != SaleCash)
+			if (state != 0 || productId != r["productid"] || p == null || Cell(p, "sale_type") != SaleCash || !StorePaid(r["receipt"]))
 			{
 				return Error(ErrReceipt);
 			}

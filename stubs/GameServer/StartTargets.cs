@@ -83,10 +83,14 @@ namespace GameServer
 			return new Dictionary<string, object>();
 		}
 
-		/// <summary>The referrer the new player names: another account of this server.</summary>
+		/// <summary>The referrer the new player names: another account of this server, once (a second is refused, 104).</summary>
 		[Target("recommenduser")]
 		Dictionary<string, object> RecommendUser(Request r)
 		{
+			if (r.account != null && r.account.recommender != 0)
+			{
+				return Error(ErrAlreadyReceived);
+			}
 			// The referrer's name, or the invite code (INVITE_CODE) the invitation carried.
 			Account referrer = FindByName(r["name"]) ?? accounts.Values.FirstOrDefault(a => a.gsn.ToString("X") == r["name"]);
 			if (r.account == null || referrer == null || referrer == r.account)

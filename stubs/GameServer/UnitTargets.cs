@@ -424,11 +424,13 @@ namespace GameServer
 					firsts.Add(c.srl);
 				}
 			}
-			return new Dictionary<string, object>
+			Dictionary<string, object> answer = new Dictionary<string, object>
 			{
 				{ "SUMMON_TYPE", r["summonType"] }, { "REMAIN_SUMMON_POINT", crystal ? a.crystal : a.stone },
 				{ "CHARACTERS", heroes }, { "NEW_GET_CHARACTER_SRLS", firsts },
 			};
+			CountQuest(a, QuestSummon, answer);
+			return answer;
 		}
 
 		/// <summary>Skill id a hero's added-skill slot holds: its own, or the hero's preset (character_skill_id_2/_3).</summary>
