@@ -143,4 +143,30 @@ public class FriendTests
 		Assert.False(dave.friends.ContainsKey(game.account.gsn));
 		Assert.False(game.account.friends.ContainsKey(dave.gsn));
 	}
+
+	/// <summary>A referrer is named once: a second name is refused by the server, and the referral is paid once.</summary>
+	[Fact]
+	public void ASecondReferrerIsRefused()
+	{
+		using var game = new LoggedIn("Alice");
+		GameServer.Account bob = Other(game, "Bob");
+		Other(game, "Carol");
+		int crystal = game.account.crystal;
+		game.Tap(FriendButton);
+		game.Reach(() => Application.loadedLevelName == "Friend" && game.server.received.Any(r => r.Key == "getRecommendEventInfo"), "the friend scene");
+		game.host.Wait(1f);
+		game.Tap("@FriendScene/Tabs/TabBtn4");
+		foreach (string name in new[] { "Bob", "Carol" })
+		{
+			game.Tap("@FriendScene/Recommend/RecommendBtn");
+			game.host.Run("type @FriendScene/Recommend/RecommendPopup/NameInput " + name);
+			game.Tap("@FriendScene/Recommend/RecommendPopup/ConfirmBtn");
+			game.Reach(() => LoggedIn.Live(Popup + "/submitButton"), "the answer");
+			game.host.Wait(0.5f);
+			Assert.Equal(name == "Carol", game.host.Show().Contains("You have already received this reward."));
+			Submit(game);
+		}
+		Assert.Equal(bob.gsn, game.account.recommender);
+		Assert.Equal(crystal + 20, game.account.crystal);
+	}
 }

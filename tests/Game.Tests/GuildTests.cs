@@ -248,4 +248,42 @@ public class GuildTests
 		game.Reach(() => Application.loadedLevelName == "GuildScene", "GuildScene after leaving");
 		Assert.Equal((0L, 0), (game.account.guildSrl, game.account.guildJoinStatus));
 	}
+
+	/// <summary>
+	/// A new member who never fought shows the power the game counts for its team, as the master's row shows the
+	/// master's: a member as strong as the master is praised (a weaker one the game refuses before asking).
+	/// </summary>
+	[Fact]
+	public void ANewMemberShowsItsTeamPowerAndIsPraised()
+	{
+		using var game = new LoggedIn("Alice");
+		GameServer.Account bob;
+		lock (game.server.sync)
+		{
+			game.account.foundedGuilds.Add(new GameServer.GuildState { srl = game.account.gsn * 100 + 1, name = "Knights", masterGsn = game.account.gsn });
+			game.account.guildSrl = game.account.gsn * 100 + 1;
+			game.account.guildJoinStatus = 2;
+			bob = game.server.NewAccount("Bob", "bob-device");
+			long[] team = game.account.slots[0];
+			for (int i = 0; i < 6; i++)
+			{
+				bob.slots[0][i] = team[i] > 0 ? bob.AddCharacter(game.account.Find(team[i]).id).srl : -1;
+			}
+			bob.guildSrl = game.account.guildSrl;
+			bob.guildJoinStatus = 2;
+		}
+		game.Tap("\"UI Root (2D)/Camera/Menu/GuildBtn\"");
+		game.Reach(() => Application.loadedLevelName == "GuildMain" && LoggedIn.Live("GuildMain/MemberBtn"), "GuildMain");
+		game.host.Wait(1f);
+		game.Tap("GuildMain/MemberBtn");
+		game.Reach(() => Object.FindObjectsOfType<GuildMemberPraiseItem>().Count(r => r.name != "myInfo") == 2, "the member rows");
+		GuildMemberPraiseItem[] rows = Object.FindObjectsOfType<GuildMemberPraiseItem>().Where(r => r.name != "myInfo").ToArray();
+		string power = CharacterHelper.GetMyTeamAndSkillPower().ToString();
+		Assert.Equal(new[] { power, power }, rows.Select(r => r.uiTeamPower.text));
+
+		// The panel has no prefab yet, so the row's praise button is not tappable: its handler is called as it would.
+		rows.Single(r => r.uiName.text == "Bob").SendMessage("OnPraiseButton");
+		game.Reach(() => game.account.praisedToday.Contains(bob.gsn), "Bob praised");
+		Assert.Equal(1, bob.contributiveness);
+	}
 }

@@ -279,4 +279,89 @@ public class MenuTests
 		// It moves left from the mask's right edge.
 		game.Reach(() => label.transform.localPosition.x < 0f, "the notice scrolling");
 	}
+
+	/// <summary>
+	/// Play moves the daily quests and the events: a won first stage counts its quest, adds its score to the custom
+	/// event and its two enemies (a knight and an archer) to the hunting groups that hunt them; a summon counts its
+	/// quest; both rewards are then taken, and with them the all-day reward.
+	/// </summary>
+	[Fact]
+	public void AStageClearAndASummonMoveTheQuestsTheScoreAndTheHunt()
+	{
+		using var game = new LoggedIn();
+		int crystal = game.account.crystal, silver = game.account.silver;
+		PveTests.StartFirstStage(game);
+		var result = PveTests.AutoBattle(game, "userPvEResult");
+		Assert.Equal("1", result["win"]);
+		Assert.Equal(int.Parse(result["score"]), game.account.customEventScore);
+		Assert.True(game.account.customEventScore > 0);
+		Assert.Equal(2, game.account.huntCounts[0]);
+		Assert.Equal(1, game.account.huntCounts[2]);
+		Assert.Equal(1, UserDB.instance.GetUserQuestCompleteCount(1));
+		silver = game.account.silver;
+
+		// Home through the result screens and the map, then a free summon, then the quests.
+		game.Tap("\"" + Camera + "objGameResultPrefab(Clone)/OkButton\"");
+		game.Reach(() => LoggedIn.Live(Camera + "objGameResultPrefab(Clone)/CharacterExp/OkButton"), "the exp screen");
+		game.Tap("\"" + Camera + "objGameResultPrefab(Clone)/CharacterExp/OkButton\"");
+		game.Reach(() => Application.loadedLevelName == "PvE", "the map");
+		game.Tap("\"" + Nav + "Home\"", "\"" + Nav + "RandomCharacter\"");
+		game.Reach(() => LoggedIn.Live("RandomCharacterMgr/openUiByCrystal/Single"), "the summon screen");
+		game.host.Wait(1f);
+		game.Tap("RandomCharacterMgr/openUiByCrystal/Single");
+		game.Reach(() => LoggedIn.Live("OpenCharacterResultOne/unitmgrBtn"), "the summon result");
+		Assert.Equal(1, game.account.questCounts[8]);
+		game.Tap("OpenCharacterResultOne/unitmgrBtn", "\"" + Nav + "Home\"");
+		game.Reach(() => LoggedIn.Live(Camera + "TopSlide/Menu/MISSION"), "the main menu");
+		game.Tap(Camera + "TopSlide/Menu/MISSION");
+		game.Reach(() => Object.FindObjectsOfType<DailyQuestListItem>().Count(q => q.state == DailyQuestListItem.MissionState.Completed) == 2, "both quests done");
+
+		// The rows' reward buttons are not tappable yet: their handler is called as the button would.
+		foreach (int id in new[] { 1, 8 })
+		{
+			Object.FindObjectsOfType<DailyQuestListItem>().First(q => q.mQuestID == id).GetReward();
+			game.Reach(() => UserDB.instance.HaveGivenUserQuestReward(id), "quest " + id + " rewarded");
+			game.Tap(Popup + "/submitButton");
+		}
+		game.Tap("Mission/Daily/Entire/RewardBtn");
+		game.Reach(() => UserDB.instance.HaveGivenUserQuestReward(9), "the all-day reward");
+		Assert.Equal(silver + 500, game.account.silver);
+		Assert.Equal(crystal + 5 + 20, game.account.crystal);
+		Assert.Equal(game.account.crystal, UserDB.instance.crystal);
+	}
+
+	/// <summary>
+	/// operator.json beside the server's accounts sets a run: started on it, the server scrolls its maintenance
+	/// notice, runs the package event (its popup on the main menu) and sends the promotion's four products.
+	/// </summary>
+	[Fact]
+	public void OperatorFileSetsTheTickerAndThePackageOffersOfARun()
+	{
+		using var game = new LoggedIn();
+		string data = Application.persistentDataPath;
+		System.IO.File.WriteAllText(System.IO.Path.Combine(data, "operator.json"),
+			"{\"maintenanceNotice\": \"Maintenance at 03:00.\", \"packageEventOpen\": true, \"packagePromotion\": [91, 92, 93, 1]}");
+		Engine.Reset();
+		Host host = new Host(data, null, 0);
+		try
+		{
+			Assert.True(host.WaitFor(() => LoggedIn.Live("Init/Login/LoginButton") || LoggedIn.Live("Init/AgreeProvision/Ok"), 60f), host.Show());
+			if (LoggedIn.Live("Init/AgreeProvision/Ok"))
+			{
+				host.Run("tap Init/AgreeProvision/CheckPersonalInfo");
+				host.Run("tap Init/AgreeProvision/CheckUseAgreement");
+				host.Run("tap Init/AgreeProvision/Ok");
+				Assert.True(host.WaitFor(() => LoggedIn.Live("Init/Login/LoginButton"), 60f), host.Show());
+			}
+			host.Run("tap Init/Login/LoginButton");
+			Assert.True(host.WaitFor(() => LoggedIn.Live(Camera + "PackageItemEventPopup(Clone)/Btn2"), 60f), host.Show());
+			Assert.Equal(new[] { 91, 92, 93, 1 }, PackageItemShopUI.packageProductIds);
+			Assert.True(host.WaitFor(() => Object.FindObjectOfType<MaintenanceNotice>()?.GetComponentInChildren<UILabel>().text == "Maintenance at 03:00.", 60f), host.Show());
+		}
+		finally
+		{
+			host.server.Stop();
+			PlayerPrefsWrapper.DeleteAll();
+		}
+	}
 }

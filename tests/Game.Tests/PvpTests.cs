@@ -372,4 +372,35 @@ public class PvpTests
 		Assert.True(game.account.taxSilver < 100);
 		Assert.Equal(game.account.silver, UserDB.instance.silver);
 	}
+
+	/// <summary>
+	/// The defender's hired guard fights in the auto attack, as in the battle by hand: against a team like the
+	/// attacker's and its guard the attack is lost. The fight is the defender's record only, so the attacker's war
+	/// screen lists no defence for it.
+	/// </summary>
+	[Fact]
+	public void WarAutoAttackMeetsTheGuardAndIsNoDefenceOfTheAttacker()
+	{
+		using var game = new LoggedIn("Alice");
+		GameServer.Account rival = Other(game, "Rival", game.account.slots[game.account.activeUnit].Count(s => s > 0));
+		lock (game.server.sync)
+		{
+			rival.pvpWar = true;
+			rival.mercenary = 0;
+		}
+		EnterWar(game);
+		game.Tap("PVPWarMainScene/ExploreBtn");
+		game.Reach(() => game.server.received.Any(r => r.Key == "pvpWarOppUserInfo"), "the opponent's base");
+		game.host.Wait(1f);
+		game.Tap("\"UI Root (2D)/Camera/PVPWarExploreResultOppUser(Clone)/ButtonAutoOk\"");
+		game.Reach(() => Application.loadedLevelName == "AutoBattleScene", "the replay");
+		game.host.Wait(5f);
+		game.Tap("AutoBattleScene/skipUi");
+		game.Reach(() => game.server.received.Any(r => r.Key == "pvpWarResult"), "the result");
+		Assert.Equal(0, game.account.pvpLand);
+		Assert.Equal(1, rival.pvpDefenseWin);
+		Assert.False(rival.pvpRecords.Single().oppWin);
+		// The record list the war screen reads (enterPvPWarSceneInfo) has no entry for the attacker.
+		Assert.Empty(game.account.pvpRecords);
+	}
 }

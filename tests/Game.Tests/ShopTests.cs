@@ -297,4 +297,27 @@ public class ShopTests
 		// The game's settings cache outlives the engine in this process (a real restart clears it).
 		PlayerPrefsWrapper.DeleteAll();
 	}
+
+	/// <summary>
+	/// A hand-made buyItemIAB is refused: by the form's gsn without the account's session (9), and with a session
+	/// of its own for a receipt the store never took payment for (521). Nothing is credited.
+	/// </summary>
+	[Fact]
+	public void AHandMadeStorePurchaseIsRefused()
+	{
+		using var game = new LoggedIn();
+		GameServer.Account a = game.account;
+		int crystal = a.crystal;
+		using System.Net.Http.HttpClient http = new System.Net.Http.HttpClient();
+		string Post(string target, params (string, string)[] form) =>
+			http.PostAsync(game.server.url + target, new System.Net.Http.FormUrlEncodedContent(form.ToDictionary(f => f.Item1, f => f.Item2))).Result.Content.ReadAsStringAsync().Result;
+		(string, string)[] purchase = { ("receipt", "{\"orderId\":\"HAND.1\",\"productId\":\"crystal_10\",\"purchaseState\":0}"), ("signature", ""), ("productid", "crystal_10") };
+
+		Assert.Contains("\"ERROR\":9", Post("buyItemIAB", purchase.Append(("gsn", a.gsn.ToString())).ToArray()));
+		// Any request naming the account opens a session for the caller; the store still holds no such purchase.
+		Post("getTutorial", ("gsn", a.gsn.ToString()));
+		Assert.Contains("\"ERROR\":521", Post("buyItemIAB", purchase));
+		Assert.Equal(crystal, a.crystal);
+		Assert.Empty(a.orders);
+	}
 }

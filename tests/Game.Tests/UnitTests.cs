@@ -516,4 +516,33 @@ public class UnitTests
 		Assert.Equal(a.silver, UserDB.instance.silver);
 		Assert.Equal(107, UserDB.instance.GetUserOwnedCharacter(lord.srl).characterID);
 	}
+
+	/// <summary>
+	/// The repeatable event dungeon (Knight Lord's Field) pays a win in ten knight soul stones (gift type 14) and an
+	/// Iron Sword: both credited on the server and in the game, and shown in the reward box.
+	/// </summary>
+	[Fact]
+	public void AnEventDungeonWinBringsSoulStonesAndAWeapon()
+	{
+		using var game = new LoggedIn();
+		GameServer.Account a = game.account;
+		const string Result = "UI Root (2D)/Camera/objGameResultPrefab(Clone)/";
+		game.Tap(Nav + "PvE\"");
+		game.Reach(() => UserDB.instance.eventdungeonList.Count == 2 && LoggedIn.Live("PvEManager/eventRegionButton"), "the event region button");
+		game.Tap("PvEManager/eventRegionButton");
+		game.Reach(() => LoggedIn.Live("EventDungeon/dungeonGridView/EventDungeonGridItem1"), "the event list");
+		game.Tap("EventDungeon/dungeonGridView/EventDungeonGridItem1", "EventDungeon/StartButton");
+		PveTests.StartFromPicker(game);
+		Assert.Equal("1", PveTests.AutoBattle(game, "userEventDungeonResult")["win"]);
+		Assert.Equal(10, a.soulstones[101]);
+		Assert.Equal(1, a.weapons[1001]);
+		Assert.Equal(10, UserDB.instance.soulstoneinfo[101]);
+		Assert.Equal(1, UserDB.instance.GetWeaponCount(1001));
+
+		game.Tap("\"" + Result + "OkButton\"");
+		game.Reach(() => LoggedIn.Live(Result + "CharacterExp/OkButton"), "the exp screen");
+		game.Tap("\"" + Result + "CharacterExp/OkButton\"");
+		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/RandomRewardPanel(Clone)/CloseButton"), "the reward box");
+		Assert.Contains("Iron Sword", game.host.Show());
+	}
 }
