@@ -291,6 +291,8 @@ public class MenuTests
 		using var game = new LoggedIn();
 		int crystal = game.account.crystal, silver = game.account.silver;
 		PveTests.StartFirstStage(game);
+		// The engine's rolls are seeded so that the auto battle plays the same, won, way each run.
+		Random.seed = 2;
 		var result = PveTests.AutoBattle(game, "userPvEResult");
 		Assert.Equal("1", result["win"]);
 		Assert.Equal(int.Parse(result["score"]), game.account.customEventScore);

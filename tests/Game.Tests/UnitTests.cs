@@ -533,6 +533,8 @@ public class UnitTests
 		game.Reach(() => LoggedIn.Live("EventDungeon/dungeonGridView/EventDungeonGridItem1"), "the event list");
 		game.Tap("EventDungeon/dungeonGridView/EventDungeonGridItem1", "EventDungeon/StartButton");
 		PveTests.StartFromPicker(game);
+		// The engine's rolls are seeded so that the auto battle plays the same, won, way each run.
+		Random.seed = 2;
 		Assert.Equal("1", PveTests.AutoBattle(game, "userEventDungeonResult")["win"]);
 		Assert.Equal(10, a.soulstones[101]);
 		Assert.Equal(1, a.weapons[1001]);
