@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Text.Json;
 
 namespace GameServer
@@ -427,17 +426,19 @@ namespace GameServer
 			return new Dictionary<string, object> { { "CRYSTAL", a.crystal }, { "SILVER", a.silver }, { "EXCHANGE_SILVER", a.exchangeCount }, { "LUCKY_POINT", lucky } };
 		}
 
+		/// <summary>Products the store took payment for: only a test's own SetPaidForTest puts one here.</summary>
+		readonly HashSet<string> storePaid = new HashSet<string>();
+
 		/// <summary>
-		/// The store's check of a receipt, as the game's server asks the store: paid only while the billing
-		/// stand-in in this process (AndroidPlugins.Billing) holds it as a paid purchase not yet consumed, which
-		/// only a test's own Billing.SetPaidForTest brings about. A server run alone, or the player, finds every
-		/// receipt unpaid.
+		/// The store's check of a receipt stands in for the store's verification: it answers unpaid, unless a test's
+		/// own call marked the product paid (as it marks the billing stand-in's purchase with Billing.SetPaidForTest).
 		/// </summary>
-		static bool StorePaid(string receipt)
+		public void SetPaidForTest(string productId)
 		{
-			Type billing = AppDomain.CurrentDomain.GetAssemblies().Select(x => x.GetType("AndroidPlugins.Billing")).FirstOrDefault(t => t != null);
-			object owned = billing?.GetField("_owned", BindingFlags.NonPublic | BindingFlags.Static)?.GetValue(null);
-			return owned is Dictionary<string, string> records && records.Values.Any(v => v.StartsWith(receipt + "|"));
+			lock (sync)
+			{
+				storePaid.Add(productId);
+			}
 		}
 
 		/// <summary>
@@ -472,7 +473,7 @@ namespace GameServer
 				return Error(ErrReceipt);
 			}
 			Dictionary<string, string> p = data.Table("ItemShop.txt").FirstOrDefault(x => x["google_id"] == productId);
-			if (state != 0 || productId != r["productid"] || p == null || Cell(p, "sale_type") != SaleCash || !StorePaid(r["receipt"]))
+			if (state != 0 || productId != r["productid"] || p == null || Cell(p, "sale_type") != SaleCash || !storePaid.Contains(productId))
 			{
 				return Error(ErrReceipt);
 			}

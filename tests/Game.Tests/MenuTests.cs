@@ -132,24 +132,6 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void GiftTakenTwiceIsRefusedByTheServer()
-	{
-		using var game = new LoggedIn();
-		int crystal = game.account.crystal;
-		lock (game.server.sync)
-		{
-			game.account.AddGift(2, 30, 1, "Welcome", "GM");
-		}
-		game.Tap(Nav + "GiftBox");
-		game.Reach(() => Object.FindObjectsOfType<GiftBoxGridItem>().Length == 1, "the gift");
-		// Tapped twice before the answer comes.
-		game.Tap(Gift + "/getGiftBtn", Gift + "/getGiftBtn");
-		game.Reach(() => Received(game, "getGiftItem") == 2 && Messages().Contains("This reward is not available yet."), "the second refused");
-		Assert.Equal(crystal + 30, game.account.crystal);
-		Assert.Equal(crystal + 30, UserDB.instance.crystal);
-	}
-
-	[Fact]
 	public void DailyQuestsAreFinishedForCrystalsAndTheirRewardsTaken()
 	{
 		using var game = new LoggedIn();

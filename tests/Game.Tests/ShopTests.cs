@@ -85,6 +85,7 @@ public class ShopTests
 
 		// Paid (the test's own call): buyItemIAB credits the crystals once.
 		AndroidPlugins.Billing.SetPaidForTest("crystal_10");
+		game.server.SetPaidForTest("crystal_10");
 		Buy(game, "CRYSTAL");
 		game.Tap(Ok);
 		game.host.Wait(2f);
@@ -195,6 +196,7 @@ public class ShopTests
 		game.Tap(Camera + "ChargeEventPopupUI(Clone)/PurchaseBtn\"");
 		game.host.Wait(1f);
 		AndroidPlugins.Billing.SetPaidForTest("monthly_pass");
+		game.server.SetPaidForTest("monthly_pass");
 		game.Tap(Cell.TrimEnd('"') + "#2\"");
 		game.host.Wait(0.5f);
 		game.Tap(CostOk);
@@ -269,6 +271,7 @@ public class ShopTests
 		game.Reach(() => LoggedIn.Live(Shop.Trim('"') + "Tabs/CRYSTAL"), "the item shop");
 		game.host.Wait(1f);
 		AndroidPlugins.Billing.SetPaidForTest("crystal_10");
+		game.server.SetPaidForTest("crystal_10");
 		BuyCell(game);
 		// The store takes the payment, and the game is closed before it hears back.
 		game.Tap(Ok);
