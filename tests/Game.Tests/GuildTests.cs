@@ -9,6 +9,8 @@ using Xunit;
 public class GuildTests
 {
 	const string Popup = "UI Root (2D)/Camera/UIPopup(Clone)";
+	const string Row = "GuildScene/SearchGuild/GuildListItem(Clone)";
+	const string Manage = "UI Root (2D)/Camera/GuildManagePopupPanel(Clone)";
 
 	/// <summary>Taps OK / Yes on the popup on screen.</summary>
 	static void Submit(LoggedIn game)
@@ -19,6 +21,12 @@ public class GuildTests
 		GameObject button = Player.Host.Find(Popup + "/submitButton");
 		game.Tap(Popup + "/submitButton");
 		game.Reach(() => button == null || !button.activeInHierarchy, "the popup closed");
+	}
+
+	/// <summary>The path quoted for a command (it has spaces).</summary>
+	static string Q(string path)
+	{
+		return "\"" + path + "\"";
 	}
 
 	static string Label(string path)
@@ -69,28 +77,60 @@ public class GuildTests
 		Assert.Equal((2, 1, game.account.gsn), (guild.emblemIndex, guild.joinType, guild.masterGsn));
 		Assert.Equal("1/20", Label("GuildMain/Info/Members"));
 
-		// Another player asks to join; the master takes the request from the management popup.
-		GameServer.Account bob;
+		// Two players ask to join; the master turns Carol away and takes Bob from the management popup.
+		GameServer.Account bob, carol;
 		lock (game.server.sync)
 		{
 			bob = game.server.NewAccount("Bob", "bob-device");
-			bob.slots[0][0] = bob.AddCharacter(103).srl;
-			bob.guildSrl = guild.srl;
-			bob.guildJoinStatus = 1;
+			carol = game.server.NewAccount("Carol", "carol-device");
+			foreach (GameServer.Account a in new[] { bob, carol })
+			{
+				a.slots[0][0] = a.AddCharacter(103).srl;
+				a.guildSrl = guild.srl;
+				a.guildJoinStatus = 1;
+			}
 		}
 		game.Tap("GuildMain/ManageBtn");
-		game.host.Wait(1f);
-		game.host.Run("send \"UI Root (2D)/Camera/GuildManagePopupPanel(Clone)\" OnJoinRequestManage");
-		game.Reach(() => Object.FindObjectsOfType<GuildJoinRequestItem>().Length == 1, "the join request row");
-		Object.FindObjectsOfType<GuildJoinRequestItem>()[0].SendMessage("OnAcceptButton");
+		game.Reach(() => LoggedIn.Live(Manage + "/JoinRequestBtn"), "the management popup");
+		game.Tap(Q(Manage + "/JoinRequestBtn"));
+		const string Request = Manage + "/GuildJoinRequestManagePanel(Clone)/Scroll/Grid/GuildJoinRequestItem(Clone)";
+		game.Reach(() => LoggedIn.Live(Request + "#1/RejectBtn") && Label(Request + "#1/uiName") == "Carol", "the join request rows");
+		game.Tap(Q(Request + "#1/RejectBtn"));
+		game.Reach(() => carol.guildJoinStatus == 0 && !LoggedIn.Live(Request + "#1"), "Carol turned away");
+		game.Tap(Q(Request + "/AcceptBtn"));
 		game.Reach(() => bob.guildJoinStatus == 2 && Label("GuildMain/Info/Members") == "2/20", "Bob in the guild");
+		Assert.Equal(0L, carol.guildSrl);
 
-		// The master cannot leave the guild (only hand it over or disband it).
+		// The settings: a join level that is no number is refused; then the level, notice and join type are saved.
+		const string Setting = Manage + "/GuildSettingPopupPanel(Clone)";
+		game.Tap(Q(Manage + "/ConfigBtn"));
+		game.Reach(() => LoggedIn.Live(Setting + "/joinTypeCombo/Label"), "the settings");
+		game.host.Run("type " + Q(Setting + "/conditionInput") + " ten");
+		game.Tap(Q(Setting + "/SaveBtn"));
+		Submit(game);
+		Assert.DoesNotContain(game.server.received, r => r.Key == "configGuild");
+		game.host.Run("type " + Q(Setting + "/conditionInput") + " 5");
+		game.host.Run("type " + Q(Setting + "/noticeInput") + " Welcome");
+		game.Tap(Q(Setting + "/joinTypeCombo"));
+		game.Tap(Q(Setting + "/joinTypeCombo/RECRUIT_STATUS_ITEM_2"), Q(Setting + "/SaveBtn"));
+		Submit(game);
+		Assert.Equal((5, "Welcome", 2), (guild.joinCondition, guild.notice, guild.joinType));
+		game.Reach(() => Label("GuildMain/Info/Notice") == "Welcome", "the new notice");
+		game.Tap(Q(Setting + "/CloseBtn"), Q(Manage + "/CloseBtn"));
+
+		// The master cannot leave the guild (only hand it over or disband it); disbanding lets every member go.
 		game.Tap("GuildMain/WithdrawBtn");
 		Submit(game);
 		Submit(game);
 		Assert.Equal((guild.srl, 2), (game.account.guildSrl, game.account.guildJoinStatus));
-		Assert.Equal("GuildMain", Application.loadedLevelName);
+		game.Tap("GuildMain/ManageBtn");
+		game.Reach(() => LoggedIn.Live(Manage + "/ReleaseBtn"), "the management popup");
+		game.Tap(Q(Manage + "/ReleaseBtn"));
+		Submit(game);
+		Submit(game);
+		game.Reach(() => Application.loadedLevelName == "MainMenu", "the main menu");
+		Assert.Empty(game.account.foundedGuilds);
+		Assert.Equal((0L, 0L), (game.account.guildSrl, bob.guildSrl));
 	}
 
 	[Fact]
@@ -115,18 +155,18 @@ public class GuildTests
 		// A team without a hero cannot start: the game asks for the team again.
 		game.Tap("GuildDungeonInfo/StartBtn");
 		game.host.Wait(1f);
-		game.host.Run("send " + Arrange + "\" OnSaveSlot");
+		game.Tap(Arrange + "/SaveBtn\"");
 		Submit(game);
 		Assert.DoesNotContain(game.server.received, r => r.Key == "startUserGuildDungeon");
 
 		// One hero placed: the team is stored, the hero starts at full hp and the battle of stage 1 loads.
 		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/GuildDungeonArrangeUnitPanel(Clone)/Scroll/Grid/gridItemPrefab(Clone)"), "the team panel again");
 		game.Tap(Arrange + "/Scroll/Grid/gridItemPrefab(Clone)\"");
-		game.host.Run("send " + Arrange + "\" OnSaveSlot");
+		game.Tap(Arrange + "/SaveBtn\"");
 		game.Reach(() => !LoggedIn.Live("UI Root (2D)/Camera/GuildDungeonArrangeUnitPanel(Clone)"), "the team saved");
 		game.Tap("GuildDungeonInfo/StartBtn");
 		game.host.Wait(1f);
-		game.host.Run("send " + Arrange + "\" OnSaveSlot");
+		game.Tap(Arrange + "/SaveBtn\"");
 		game.Reach(() => Application.loadedLevelName == "BattleTestScene", "the battle");
 		long hero = game.account.guildDungeonSlots[0];
 		Assert.Contains(game.account.characters, c => c.srl == hero);
@@ -219,23 +259,29 @@ public class GuildTests
 			master.guildJoinStatus = 2;
 		}
 
-		// A guild that asks for approval: the request is pending; the search shows a single row.
 		game.Tap("\"UI Root (2D)/Camera/Menu/GuildBtn\"");
 		game.Reach(() => Application.loadedLevelName == "GuildScene", "GuildScene");
 		game.host.Wait(1f);
+
+		// A name no guild has: the search says so. A guild that asks for approval: the request is pending.
 		game.Tap("GuildScene/Tabs/Search");
+		game.host.Run("type GuildScene/SearchGuild/NameInput Nobody");
+		game.Tap("GuildScene/SearchGuild/SearchBtn");
+		game.Reach(() => LoggedIn.Live("GuildScene/SearchGuild/NoSearch"), "no search result");
 		game.host.Run("type GuildScene/SearchGuild/NameInput Asked");
 		game.Tap("GuildScene/SearchGuild/SearchBtn");
-		game.Reach(() => Object.FindObjectsOfType<GuildListItem>().Length == 1, "the search result");
-		Object.FindObjectsOfType<GuildListItem>()[0].SendMessage("OnJoinGuild");
+		game.Reach(() => LoggedIn.Live(Row + "/joinAdmissionButton"), "the search result");
+		Assert.False(LoggedIn.Live(Row + "/immediatelyJoinButton") || LoggedIn.Live("GuildScene/SearchGuild/NoSearch"));
+		game.Tap(Row + "/joinAdmissionButton");
 		Submit(game);
+		game.Reach(() => Label(Row + "/statusButton/Label") == "Requested", "the pending request");
 		Assert.Equal((master.gsn * 100 + 2, 1), (game.account.guildSrl, game.account.guildJoinStatus));
 
-		// An open guild takes the player at once (moving the pending request there) and shows its home.
+		// An open guild takes the player at once (moving the pending request there, asked first) and shows its home.
 		game.host.Run("type GuildScene/SearchGuild/NameInput Open");
 		game.Tap("GuildScene/SearchGuild/SearchBtn");
-		game.host.Wait(1f);
-		Object.FindObjectsOfType<GuildListItem>()[0].SendMessage("OnJoinGuild");
+		game.Reach(() => LoggedIn.Live(Row + "/immediatelyJoinButton"), "the open guild");
+		game.Tap(Row + "/immediatelyJoinButton");
 		Submit(game);
 		game.Reach(() => Application.loadedLevelName == "GuildMain" && Label("GuildMain/Info/Name") == "Open", "GuildMain of Open");
 		Assert.Equal(2, game.account.guildJoinStatus);
@@ -247,5 +293,81 @@ public class GuildTests
 		Submit(game);
 		game.Reach(() => Application.loadedLevelName == "GuildScene", "GuildScene after leaving");
 		Assert.Equal((0L, 0), (game.account.guildSrl, game.account.guildJoinStatus));
+	}
+
+	/// <summary>
+	/// The guild home with two members: praise (not a weaker member), a hero lent to the guild and taken back,
+	/// a member expelled and the guild handed over.
+	/// </summary>
+	[Fact]
+	public void MembersArePraisedExpelledLentHeroesAndTheGuildHandedOver()
+	{
+		using var game = new LoggedIn("Alice");
+		GameServer.Account bob, carol;
+		GameServer.GuildState guild = new GameServer.GuildState { srl = game.account.gsn * 100 + 1, name = "Knights", masterGsn = game.account.gsn };
+		lock (game.server.sync)
+		{
+			game.account.foundedGuilds.Add(guild);
+			game.account.guildSrl = guild.srl;
+			game.account.guildJoinStatus = 2;
+			bob = game.server.NewAccount("Bob", "bob-device");
+			carol = game.server.NewAccount("Carol", "carol-device");
+			foreach (GameServer.Account a in new[] { bob, carol })
+			{
+				a.slots[0][0] = a.AddCharacter(103).srl;
+				a.guildSrl = guild.srl;
+				a.guildJoinStatus = 2;
+			}
+			bob.teamPower = 100000;
+		}
+		game.Tap("\"UI Root (2D)/Camera/Menu/GuildBtn\"");
+		game.Reach(() => Application.loadedLevelName == "GuildMain" && Label("GuildMain/Info/Members") == "3/20", "GuildMain");
+
+		// Carol's team is weaker than Alice's: the game refuses to praise her; Bob gets a point.
+		const string Praise = "UI Root (2D)/Camera/GuildMemberPraisePanel(Clone)";
+		const string Member = Praise + "/Scroll/Grid/GuildMemberPraiseItem(Clone)";
+		game.Tap("GuildMain/MemberBtn");
+		game.Reach(() => LoggedIn.Live(Member + "#2/praiseButton"), "the member list");
+		Assert.Equal(new[] { "Alice", "Bob", "Carol" }, new[] { Label(Member + "/masterInfo/uiMasterName"), Label(Member + "#1/uiName"), Label(Member + "#2/uiName") });
+		Assert.False(LoggedIn.Live(Member + "/praiseButton"));
+		game.Tap(Q(Member + "#2/praiseButton"));
+		Submit(game);
+		game.Tap(Q(Member + "#1/praiseButton"));
+		Submit(game);
+		Assert.Equal((1, 0), (bob.contributiveness, carol.contributiveness));
+		Assert.False(LoggedIn.Live(Member + "#1/praiseButton"));
+		game.Tap(Q(Praise + "/CloseBtn"));
+
+		// A hero lent to the guild, then taken back.
+		const string Mercenary = "UI Root (2D)/Camera/GuildMercenaryPanel(Clone)";
+		game.Tap("GuildMain/MercenaryBtn");
+		game.Reach(() => LoggedIn.Live(Mercenary + "/Slot0/arrangeButton"), "the mercenary panel");
+		game.Tap(Q(Mercenary + "/Slot0/arrangeButton"));
+		string hero = Mercenary + "/GuildArrangeMercenaryPanel(Clone)/Panel/gridView/gridItemPrefab(Clone)";
+		game.Reach(() => LoggedIn.Live(hero), "the heroes to lend");
+		game.Tap(Q(hero), Q(Mercenary + "/GuildArrangeMercenaryPanel(Clone)/ArrangeBtn"));
+		game.Reach(() => LoggedIn.Live(Mercenary + "/Slot0/recoveryButton"), "the lent hero");
+		Assert.Equal(UserDB.instance.GetAllUserOwnedCharacters()[0].characterSerial, Assert.Single(game.account.guildMercenaries).srl);
+		game.Tap(Q(Mercenary + "/Slot0/recoveryButton"));
+		Submit(game);
+		game.Reach(() => LoggedIn.Live(Mercenary + "/Slot0/arrangeButton"), "the hero back");
+		Assert.Empty(game.account.guildMercenaries);
+		game.Tap(Q(Mercenary + "/CloseBtn"));
+
+		// Carol is expelled; Bob becomes the master.
+		const string Row = Manage + "/GuildMemberManagePanel(Clone)/Scroll/Grid/GuildMemberManageItem(Clone)";
+		game.Tap("GuildMain/ManageBtn");
+		game.Reach(() => LoggedIn.Live(Manage + "/MemberBtn"), "the management popup");
+		game.Tap(Q(Manage + "/MemberBtn"));
+		game.Reach(() => LoggedIn.Live(Row + "#1/deportationButton") && Label(Row + "#1/uiName") == "Carol", "the members to manage");
+		game.Tap(Q(Row + "#1/deportationButton"));
+		Submit(game);
+		game.Reach(() => carol.guildSrl == 0 && Label("GuildMain/Info/Members") == "2/20", "Carol expelled");
+		Submit(game);
+		game.Tap(Q(Row + "/entrustButton"));
+		Submit(game);
+		Submit(game);
+		game.Reach(() => Application.loadedLevelName == "MainMenu", "the main menu");
+		Assert.Equal(bob.gsn, guild.masterGsn);
 	}
 }
