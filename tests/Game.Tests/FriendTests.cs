@@ -101,16 +101,18 @@ public class FriendTests
 		Assert.Contains("[Share LINE]", shared.ToString());
 		Assert.Contains(game.account.gsn.ToString("X"), shared.ToString());
 
-		game.Tap("@FriendScene/Recommend/RecommendBtn");
+		game.Tap("@FriendScene/Recommend/EventOff/RecommendBtn");
 		game.host.Run("type @FriendScene/Recommend/RecommendPopup/NameInput Nobody");
 		game.Tap("@FriendScene/Recommend/RecommendPopup/ConfirmBtn");
 		Submit(game);
 		Assert.Equal(0, game.account.recommender);
-		game.Tap("@FriendScene/Recommend/RecommendBtn");
+		game.Tap("@FriendScene/Recommend/EventOff/RecommendBtn");
 		game.host.Run("type @FriendScene/Recommend/RecommendPopup/NameInput " + bob.gsn.ToString("X"));
 		game.Tap("@FriendScene/Recommend/RecommendPopup/ConfirmBtn");
 		Submit(game);
 		Assert.Equal(bob.gsn, game.account.recommender);
+		// A referrer is named once: the button no longer takes a tap.
+		Assert.DoesNotContain("tap @FriendScene/Recommend/EventOff/RecommendBtn", game.host.Show());
 	}
 
 	[Fact]
