@@ -375,38 +375,58 @@ public class UnitTests
 	}
 
 	[Fact]
-	public void SkillsLevelUpForSilverAndASlotOpensOnlyWhenPaid()
+	public void SkillsLevelUpAndANewOneIsBoughtForSilverOnlyWhenPaidThenChangedForCrystals()
 	{
 		using var game = new LoggedIn();
 		GameServer.Account a = game.account;
 		GameServer.Character leader = a.Find(a.slots[0][0]);
-		int silver = a.silver;
+		int silver = a.silver, crystal = a.crystal;
 		LeaderCard(game, "skill");
-		string row = "UI Root (2D)/Camera/CharacterSkillMgrUI(Clone)/SkillListView_addType/SkillListItemTemplate(Clone)";
-		game.Reach(() => LoggedIn.Live(row), "the skill list");
+		const string Skills = "UI Root (2D)/Camera/CharacterSkillMgrUI(Clone)/";
+		const string Row = Skills + "SkillListView_noAddType/SkillListItemTemplate(Clone)";
+		const string Confirm = "UI Root (2D)/Camera/CharacterSkillLevelUpConfirmUI(Clone)/";
+		game.Reach(() => LoggedIn.Live(Skills + "SkillListView_addType/SkillListItemTemplate(Clone)/BtnSet_LeaderSkill/LevelupButton"), "the skill list");
 
 		// The leader skill from level 1 to 2 for SkillStrength's 100 silver, confirmed in its popup.
-		game.host.Run("send \"" + row + "\" OnLevelUpBtnClick");
-		game.Reach(() => Object.FindObjectOfType<CharacterSkillLevelUpConfirmUI>() != null, "the level-up popup");
-		Object.FindObjectOfType<CharacterSkillLevelUpConfirmUI>().SendMessage("OnOk");
+		game.Tap("\"" + Skills + "SkillListView_addType/SkillListItemTemplate(Clone)/BtnSet_LeaderSkill/LevelupButton\"");
+		game.Reach(() => LoggedIn.Live(Confirm + "OkButton"), "the level-up popup");
+		game.Tap("\"" + Confirm + "OkButton\"");
 		game.Reach(() => UserDB.instance.GetUserOwnedCharacter(leader.srl).leader_skill_lv == 2, "the level-up");
 		Assert.Equal(2, leader.leaderSkillLv);
 		Assert.Equal(silver - 100, a.silver);
 		Assert.Equal(a.silver, UserDB.instance.silver);
+		game.Reach(() => LoggedIn.Live(Confirm + "CancelButton"), "the level-up shown");
+		game.Tap("\"" + Confirm + "CancelButton\"");
 
-		// Opening the second skill slot costs skill2_unlockcost_silver (1000): too much now.
-		Assert.Contains("\"ERROR\":124", Post(game, "openSkill", new Dictionary<string, string> { { "character_srl", leader.srl.ToString() }, { "skill_slot_idx", "0" } }));
-		a.silver += 1000;
-		Assert.Contains("\"ADDED_SKILL_SLOT_INDEX\":0", Post(game, "openSkill", new Dictionary<string, string> { { "character_srl", leader.srl.ToString() }, { "skill_slot_idx", "0" } }));
-		Assert.Equal(new[] { 2, 1 }, new[] { leader.addedSkillId[0], leader.addedSkillLv[0] });
+		// A new skill in the third slot costs get_skill_gold (1000): more than is left, so nothing is asked.
+		game.Tap("\"" + Row + "#3/BtnSet_AddedSkill/AddButton\"");
+		game.Reach(() => LoggedIn.Live(CostOk.Trim('"')), "the price popup");
+		game.host.Wait(1f);
+		game.Tap(CostOk);
+		game.Reach(() => game.host.Show().Contains("Not enough silver"), "the silver shortage");
+		game.Tap("\"UI Root (2D)/Camera/UIPopup(Clone)/cancelButton\"");
+		Assert.Equal(0, Sent(game, "getNewSkill"));
 
-		// A changed skill is rolled for crystals and only taken on the decision.
-		int crystal = a.crystal;
-		Post(game, "changeSkillSlot", new Dictionary<string, string> { { "character_srl", leader.srl.ToString() }, { "skill_slot_idx", "0" } });
-		Assert.Equal(crystal - 50, a.crystal);
-		Assert.Equal(2, leader.addedSkillId[0]);
-		Assert.Contains("\"ADDED_SKILL_ID\":1", Post(game, "changeSkillSlotDecide", new Dictionary<string, string>()));
-		Assert.Equal(1, leader.addedSkillId[0]);
+		// With the silver it is taken; it can then be changed for crystals, taken on the decision.
+		a.silver += 2000;
+		UserDB.instance.silver += 2000;
+		game.Tap("\"" + Row + "#3/BtnSet_AddedSkill/AddButton\"");
+		game.Reach(() => LoggedIn.Live(CostOk.Trim('"')), "the price popup");
+		game.host.Wait(1f);
+		game.Tap(CostOk);
+		game.Reach(() => LoggedIn.Live(Row + "#3/BtnSet_AddedSkill/ChangeButton"), "the new skill");
+		Assert.Equal(1, leader.addedSkillLv[2]);
+		Assert.Equal(silver + 900, a.silver);
+		int before = leader.addedSkillId[2];
+		game.Tap("\"UI Root (2D)/Camera/CharacterSkillInfoPopupUI(Clone)/OkButton\"", "\"" + Row + "#3/BtnSet_AddedSkill/ChangeButton\"");
+		const string Change = "UI Root (2D)/Camera/CharacterSkillChangeConfirmUI(Clone)/";
+		game.Reach(() => LoggedIn.Live(Change + "BtnSet_BeforeChagne/BtnChange"), "the change popup");
+		game.Tap("\"" + Change + "BtnSet_BeforeChagne/BtnChange\"");
+		game.Reach(() => LoggedIn.Live(Change + "BtnSet_AfterChagne/BtnDecide"), "the rolled skill");
+		Assert.Equal((crystal - 50, before), (a.crystal, leader.addedSkillId[2]));
+		game.Tap("\"" + Change + "BtnSet_AfterChagne/BtnDecide\"");
+		game.Reach(() => Sent(game, "changeSkillSlotDecide") == 1 && !LoggedIn.Live(Change.TrimEnd('/')), "the decision");
+		Assert.Equal(leader.addedSkillId[2], UserDB.instance.GetUserOwnedCharacter(leader.srl).added_skill_id[2]);
 	}
 
 	[Fact]
