@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using Player;
 using Xunit;
 
 /// <summary>The weapon job (42) from the main menu: sell, equip, strengthen and release.</summary>
@@ -8,7 +9,7 @@ public class WeaponTests
 {
 	const string W = "WeaponSelectManager/";
 	const string Item = "\"WeaponSelectManager/weaponManagerPanel/listView/WeaponSlot(Clone)\"";
-	const string Defense = W + "equipWeaponPanel/equipWeaponMain/weaponSlotPanel/defenseSlot";
+	const string Defense = W + "equipWeaponPanel/equipWeaponMain/weaponSlotPanel/slots/defenseSlot";
 	const string Ok = "\"UI Root (2D)/Camera/UIPopup(Clone)/submitButton\"";
 	const string Upgrade = "\"UI Root (2D)/Camera/WeaponUpgradePanel(Clone)\"";
 
@@ -43,14 +44,17 @@ public class WeaponTests
 		// Both swords at once, through the count popup: WeaponSell grade_1 is 100 each.
 		game.Tap(Item, W + "saleButton");
 		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/WeaponSellUI(Clone)"), "the count popup");
-		game.host.Run("send \"UI Root (2D)/Camera/WeaponSellUI(Clone)\" OnBtnPlus");
-		game.host.Run("send \"UI Root (2D)/Camera/WeaponSellUI(Clone)\" OnOk");
+		game.Tap("\"UI Root (2D)/Camera/WeaponSellUI(Clone)/PlusBtn\"", "\"UI Root (2D)/Camera/WeaponSellUI(Clone)/OkBtn\"");
 		game.Reach(() => UserDB.instance.GetWeaponCount(1001) == 0 && UserDB.instance.silver == silver + 200, "the sale");
 		Assert.False(a.weapons.ContainsKey(1001));
 		Assert.Equal(silver + 200, a.silver);
 		Answer(game);
 
-		// The shield goes on the team leader's defense slot.
+		// The defense filter lists the shield alone; it goes on the team leader's defense slot.
+		game.Tap(W + "weaponManagerPanel/filterButtonList/Defense");
+		Transform list = Host.Find(W + "weaponManagerPanel/listView").transform;
+		game.Reach(() => Enumerable.Range(0, list.childCount).Count(i => list.GetChild(i).gameObject.activeSelf) == 1, "the shields");
+		Assert.Equal(1002, Host.Find(Item.Trim('"')).GetComponent<WeaponSlot>().weapon.id);
 		game.Tap(Item, W + "equipButton");
 		Answer(game);
 		game.Reach(() => a.Find(hero).equip.ContainsKey(1), "the equipped shield");
@@ -61,11 +65,11 @@ public class WeaponTests
 		// +1 for WeaponStrengthCost's 200 silver and one rune.
 		game.Tap(Defense, W + "strengthButton");
 		game.Reach(() => LoggedIn.Live(Upgrade.Trim('"')), "the upgrade panel");
-		game.host.Run("send " + Upgrade + " OnSafetyStrengthButton");
+		game.Tap(Upgrade.TrimEnd('"') + "/objStrengthButton\"");
 		game.Reach(() => a.Find(hero).equip[1][1] == 1 && UserDB.instance.silver == a.silver, "the strengthened shield");
 		Assert.Equal(silver, a.silver);
 		Assert.Equal(2, a.weapons[1004]);
-		game.host.Run("send " + Upgrade + " OnCancel");
+		game.Tap(Upgrade.TrimEnd('"') + "/objCancelButton\"");
 
 		// Released with its strength: the game warns first, then the shield is back in the bag.
 		game.Tap(W + "releaseButton");
