@@ -481,8 +481,9 @@ public class UnitTests
 			own.exp = c.exp;
 			own.strengthGrade = c.strengthGrade;
 		}
-		// The target comes from the hero card, as its training and strengthen buttons leave it.
-		MemPlayerPrefs.instance.SetInt64("UnitTrainingScene.TrainingCharacterSrl", leader.srl);
+		// The target comes from the hero card, as its strengthen button leaves it; the bottom menu goes on to fusion.
+		LeaderCard(game, "strength");
+		game.Reach(() => Application.loadedLevelName == "UnitStrengthScene" && LoggedIn.Live(Nav.Trim('"') + "CharacterFusion"), "the strengthen screen");
 		game.Tap(Nav + "CharacterFusion\"");
 		game.Reach(() => LoggedIn.Live("CompositionScene/unitInventory/listView/" + other.srl), "the fusion screen");
 		game.host.Wait(1f);
