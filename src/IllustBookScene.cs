@@ -43,8 +43,6 @@ public class IllustBookScene : MonoBehaviour {
         InitUI();
 
         SelectCategoryMenu(selectedCategory);
-        // The event tab starts hidden and the quest button takes its place.
-        CloseIllustBookEvent();
 
         // 유저의 일러스트북 이벤트 조회
         StartCoroutine(NetworkManager.instance.RequestGetIllustBookEvent(

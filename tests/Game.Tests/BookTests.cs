@@ -2,11 +2,18 @@ using System.Linq;
 using Xunit;
 
 /// <summary>
-/// The illustrated book's collection event (43): each milestone of the heroes owned is sent once to the gift box.
+/// The illustrated book (43): the heroes owned by class, and the collection event whose milestones are each sent once to the gift box.
 /// </summary>
 public class BookTests
 {
 	const string Nav = "\"UI Root (2D)/Camera/AnchorBottom/NavigationMenu/MenuPanel/Grid/";
+
+	const string Book = "IllustBookScene/illustBookPanel/";
+
+	static string Label(string path)
+	{
+		return Player.Host.Find(path).GetComponent<UILabel>().text;
+	}
 
 	static int Sent(LoggedIn game, string target)
 	{
@@ -33,8 +40,14 @@ public class BookTests
 		game.Tap("UnitManagerScene/IllustBookBtn");
 		game.Reach(() => Sent(game, "getIllustBookEvent") == 1 && BookGifts(game).Length == 1, "the first milestone");
 		Assert.Equal(new[] { 1, 5000 }, new[] { BookGifts(game)[0].type, BookGifts(game)[0].value });
-		// The game's own Start hides the event tab whatever the answer.
-		Assert.False(LoggedIn.Live("IllustBookScene/Tabs/ILLUST_BOOK_EVENT"));
+
+		// The book counts the heroes owned by class; a knight owned opens its card. The event tab shows the milestones.
+		game.Reach(() => Label(Book + "classSlotList/Class0/countLabel") == "[FF2D2D]1[-]/1" && Label(Book + "classSlotList/Class2/countLabel") == "[FF2D2D]0[-]/1", "the counts");
+		game.Tap(Book + "illustList/IllustBookItem(Clone)");
+		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/CharacterInfoUI(Clone)/nameLabel") && Label("UI Root (2D)/Camera/CharacterInfoUI(Clone)/nameLabel") == "Knight", "the knight's card");
+		game.Tap("\"UI Root (2D)/Camera/CharacterInfoUI(Clone)/CloseButton\"", "IllustBookScene/Tabs/ILLUST_BOOK_EVENT");
+		game.Reach(() => LoggedIn.Live("IllustBookScene/illustBookEventPanel/uiTotalGetCount") && Label("IllustBookScene/illustBookEventPanel/uiTotalGetCount") == "/ 6", "the milestones");
+		Assert.Equal("/ 3", Label("IllustBookScene/illustBookEventPanel/uiTotalMaxLevelCount"));
 
 		// Two more heroes once owned reach the second milestone; the first is not sent again.
 		lock (game.server.sync)

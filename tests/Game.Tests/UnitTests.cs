@@ -361,7 +361,7 @@ public class UnitTests
 		// Three wizard stones are not ten.
 		Assert.Contains("\"ERROR\":127", Post(game, "soulstonesummon", new Dictionary<string, string> { { "characterid", "104" } }));
 
-		// The book: every hero the account has had; the collection event tab stays hidden (IllustBookScene.Start).
+		// The book: every hero the account has had; the collection event tab shows.
 		game.Tap("OpenCharacterResultOne/bgBoxCollider");
 		game.Reach(() => LoggedIn.Live("OpenCharacterResultOne/unitmgrBtn"), "the result buttons");
 		game.Tap("OpenCharacterResultOne/unitmgrBtn");
@@ -371,7 +371,7 @@ public class UnitTests
 		Assert.Equal(2, a.characters.Select(c => c.id).Distinct().Count(id => UserDB.instance.GetUserCharacterIllustBook(id) != null));
 		Assert.Null(UserDB.instance.GetUserCharacterIllustBook(105));
 		Assert.Equal(1, Sent(game, "getIllustBookEvent"));
-		Assert.False(LoggedIn.Live("IllustBookScene/Tabs/ILLUST_BOOK_EVENT"));
+		Assert.True(LoggedIn.Live("IllustBookScene/Tabs/ILLUST_BOOK_EVENT"));
 	}
 
 	[Fact]
