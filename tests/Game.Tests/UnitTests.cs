@@ -37,8 +37,11 @@ public class UnitTests
 		game.Tap("RandomCharacterMgr/openUiByCrystal/Single");
 		game.Reach(() => Application.loadedLevelName == "OpenCharacterResultOne", "the summon result");
 		game.host.Wait(1f);
+		// The buttons wait for the reveal to end; the paid re-roll is not offered here (OpenCharacterResultOne.Init).
+		Assert.DoesNotContain("tap OpenCharacterResultOne/", game.host.Show().Replace("tap OpenCharacterResultOne/bgBoxCollider", ""));
 		game.Tap("OpenCharacterResultOne/bgBoxCollider");
 		game.Reach(() => LoggedIn.Live("OpenCharacterResultOne/unitmgrBtn"), "the result buttons");
+		Assert.False(LoggedIn.Live("OpenCharacterResultOne/OneMoreOpenCharacterBtn"));
 		game.Tap("OpenCharacterResultOne/unitmgrBtn");
 		game.Reach(() => Application.loadedLevelName == "UnitMgrScene" && LoggedIn.Live(Mgr + "unitInventory/listView/" + UserDB.instance.GetAllUserOwnedCharacters().Last().characterSerial), "the hero list");
 	}
@@ -427,41 +430,6 @@ public class UnitTests
 		game.Tap("\"" + Change + "BtnSet_AfterChagne/BtnDecide\"");
 		game.Reach(() => Sent(game, "changeSkillSlotDecide") == 1 && !LoggedIn.Live(Change.TrimEnd('/')), "the decision");
 		Assert.Equal(leader.addedSkillId[2], UserDB.instance.GetUserOwnedCharacter(leader.srl).added_skill_id[2]);
-	}
-
-	[Fact]
-	public void RefusionRerollsTheSummonedHeroForCrystals()
-	{
-		using var game = new LoggedIn();
-		GameServer.Account a = game.account;
-		game.Tap(Nav + "RandomCharacter\"");
-		game.Reach(() => LoggedIn.Live("RandomCharacterMgr/openUiByCrystal/Single") && Sent(game, "getNewCharacterInfo") == 1, "the summon screen");
-		game.host.Wait(1f);
-		game.Tap("RandomCharacterMgr/openUiByCrystal/Single");
-		game.Reach(() => Application.loadedLevelName == "OpenCharacterResultOne", "the summon result");
-		GameServer.Character summoned = a.characters.Last();
-		game.host.Wait(1f);
-		game.Tap("OpenCharacterResultOne/bgBoxCollider");
-
-		// Another hero of its grade costs 6randomcharacter_crystal (150): more than the account has.
-		game.Tap("OpenCharacterResultOne/OneMoreOpenCharacterBtn");
-		game.Reach(() => game.host.Show().Contains("Not enough crystals"), "the crystal shortage");
-		game.Tap("\"UI Root (2D)/Camera/UIPopup(Clone)/cancelButton\"");
-		Assert.Equal(0, Sent(game, "getCharacterRefusion"));
-
-		a.crystal = 200;
-		UserDB.instance.crystal = 200;
-		game.Tap("OpenCharacterResultOne/OneMoreOpenCharacterBtn");
-		game.Reach(() => LoggedIn.Live(CostOk.Trim('"')), "the price popup");
-		game.host.Wait(1f);
-		game.Tap(CostOk);
-		game.Reach(() => UserDB.instance.GetUserOwnedCharacter(summoned.srl) == null, "the new hero");
-		Assert.Null(a.Find(summoned.srl));
-		GameServer.Character made = a.characters.Last();
-		Assert.Equal(GameDB.instance.GetCharacterInfo(summoned.id).grade, GameDB.instance.GetCharacterInfo(made.id).grade);
-		Assert.Equal(50, a.crystal);
-		Assert.Equal(50, UserDB.instance.crystal);
-		Assert.NotNull(UserDB.instance.GetUserOwnedCharacter(made.srl));
 	}
 
 	[Fact]
