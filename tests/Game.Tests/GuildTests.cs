@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -314,11 +315,22 @@ public class GuildTests
 			carol = game.server.NewAccount("Carol", "carol-device");
 			foreach (GameServer.Account a in new[] { bob, carol })
 			{
-				a.slots[0][0] = a.AddCharacter(103).srl;
+				a.slots[0][0] = a.AddCharacter(101).srl;
 				a.guildSrl = guild.srl;
 				a.guildJoinStatus = 2;
 			}
-			bob.teamPower = 100000;
+			// Bob's team is far stronger than Alice's: three top heroes at full level and strength.
+			for (int i = 0; i < 3; i++)
+			{
+				GameServer.Character c = bob.AddCharacter(106);
+				(c.exp, c.strengthGrade) = (130500, 30);
+				bob.slots[0][i] = c.srl;
+			}
+		}
+		// As his game reports it after a battle.
+		using (System.Net.Http.HttpClient http = new System.Net.Http.HttpClient())
+		{
+			http.PostAsync(game.server.url + "checkJoinGuild", new System.Net.Http.FormUrlEncodedContent(new Dictionary<string, string> { { "gsn", bob.gsn.ToString() }, { "myteampower", "100000" } })).Wait();
 		}
 		game.Tap("\"UI Root (2D)/Camera/Menu/GuildBtn\"");
 		game.Reach(() => Application.loadedLevelName == "GuildMain" && Label("GuildMain/Info/Members") == "3/20", "GuildMain");
