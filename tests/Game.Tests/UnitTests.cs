@@ -455,6 +455,8 @@ public class UnitTests
 		game.Tap(Nav + "CharacterFusion\"");
 		game.Reach(() => LoggedIn.Live("CompositionScene/unitInventory/listView/" + other.srl), "the fusion screen");
 		game.host.Wait(1f);
+		// The button shows once a material is chosen.
+		Assert.False(LoggedIn.Live("CompositionScene/compositionButton"));
 		game.Tap("CompositionScene/unitInventory/listView/" + other.srl, "CompositionScene/compositionButton");
 		game.Reach(() => LoggedIn.Live(Ok.Trim('"')), "the confirmation");
 		game.host.Wait(1f);
