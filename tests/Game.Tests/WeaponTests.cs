@@ -50,8 +50,9 @@ public class WeaponTests
 		Assert.Equal(silver + 200, a.silver);
 		Answer(game);
 
-		// The defense filter lists the shield alone; it goes on the team leader's defense slot.
+		// The defense filter lists the shield alone (its tab is then off); it goes on the team leader's defense slot.
 		game.Tap(W + "weaponManagerPanel/filterButtonList/Defense");
+		Assert.DoesNotContain("tap " + W + "weaponManagerPanel/filterButtonList/Defense\n", game.host.Show());
 		Transform list = Host.Find(W + "weaponManagerPanel/listView").transform;
 		game.Reach(() => Enumerable.Range(0, list.childCount).Count(i => list.GetChild(i).gameObject.activeSelf) == 1, "the shields");
 		Assert.Equal(1002, Host.Find(Item.Trim('"')).GetComponent<WeaponSlot>().weapon.id);
