@@ -313,13 +313,13 @@ public class GuildTests
 			game.account.guildJoinStatus = 2;
 			bob = game.server.NewAccount("Bob", "bob-device");
 			carol = game.server.NewAccount("Carol", "carol-device");
+			// Carol's one hero is in no team; Bob's team is far stronger than Alice's: three top heroes at full level and strength.
 			foreach (GameServer.Account a in new[] { bob, carol })
 			{
-				a.slots[0][0] = a.AddCharacter(101).srl;
+				a.AddCharacter(101);
 				a.guildSrl = guild.srl;
 				a.guildJoinStatus = 2;
 			}
-			// Bob's team is far stronger than Alice's: three top heroes at full level and strength.
 			for (int i = 0; i < 3; i++)
 			{
 				GameServer.Character c = bob.AddCharacter(106);
