@@ -101,16 +101,23 @@ public class FriendTests
 		Assert.Contains("[Share LINE]", shared.ToString());
 		Assert.Contains(game.account.gsn.ToString("X"), shared.ToString());
 
-		game.Tap("@FriendScene/Recommend/RecommendBtn");
+		game.Tap("@FriendScene/Recommend/EventOff/RecommendBtn");
 		game.host.Run("type @FriendScene/Recommend/RecommendPopup/NameInput Nobody");
 		game.Tap("@FriendScene/Recommend/RecommendPopup/ConfirmBtn");
 		Submit(game);
 		Assert.Equal(0, game.account.recommender);
-		game.Tap("@FriendScene/Recommend/RecommendBtn");
+		game.Tap("@FriendScene/Recommend/EventOff/RecommendBtn");
 		game.host.Run("type @FriendScene/Recommend/RecommendPopup/NameInput " + bob.gsn.ToString("X"));
 		game.Tap("@FriendScene/Recommend/RecommendPopup/ConfirmBtn");
 		Submit(game);
 		Assert.Equal(bob.gsn, game.account.recommender);
+		// A referrer is named once: the button no longer takes a tap, and a hand-made second one is refused unpaid.
+		Assert.DoesNotContain("tap @FriendScene/Recommend/EventOff/RecommendBtn", game.host.Show());
+		int crystal = game.account.crystal;
+		using System.Net.Http.HttpClient http = new System.Net.Http.HttpClient();
+		var second = new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string> { { "gsn", game.account.gsn.ToString() }, { "name", Other(game, "Carol").name } });
+		Assert.Contains("\"ERROR\":104", http.PostAsync(game.server.url + "recommenduser", second).Result.Content.ReadAsStringAsync().Result);
+		Assert.Equal((bob.gsn, crystal), (game.account.recommender, game.account.crystal));
 	}
 
 	[Fact]
@@ -142,31 +149,5 @@ public class FriendTests
 		game.Reach(() => Object.FindObjectsOfType<FriendRequestGridItem>().Length == 0, "Dave's request dropped");
 		Assert.False(dave.friends.ContainsKey(game.account.gsn));
 		Assert.False(game.account.friends.ContainsKey(dave.gsn));
-	}
-
-	/// <summary>A referrer is named once: a second name is refused by the server, and the referral is paid once.</summary>
-	[Fact]
-	public void ASecondReferrerIsRefused()
-	{
-		using var game = new LoggedIn("Alice");
-		GameServer.Account bob = Other(game, "Bob");
-		Other(game, "Carol");
-		int crystal = game.account.crystal;
-		game.Tap(FriendButton);
-		game.Reach(() => Application.loadedLevelName == "Friend" && game.server.received.Any(r => r.Key == "getRecommendEventInfo"), "the friend scene");
-		game.host.Wait(1f);
-		game.Tap("@FriendScene/Tabs/TabBtn4");
-		foreach (string name in new[] { "Bob", "Carol" })
-		{
-			game.Tap("@FriendScene/Recommend/RecommendBtn");
-			game.host.Run("type @FriendScene/Recommend/RecommendPopup/NameInput " + name);
-			game.Tap("@FriendScene/Recommend/RecommendPopup/ConfirmBtn");
-			game.Reach(() => LoggedIn.Live(Popup + "/submitButton"), "the answer");
-			game.host.Wait(0.5f);
-			Assert.Equal(name == "Carol", game.host.Show().Contains("You have already received this reward."));
-			Submit(game);
-		}
-		Assert.Equal(bob.gsn, game.account.recommender);
-		Assert.Equal(crystal + 20, game.account.crystal);
 	}
 }

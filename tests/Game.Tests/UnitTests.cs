@@ -37,8 +37,11 @@ public class UnitTests
 		game.Tap("RandomCharacterMgr/openUiByCrystal/Single");
 		game.Reach(() => Application.loadedLevelName == "OpenCharacterResultOne", "the summon result");
 		game.host.Wait(1f);
+		// The buttons wait for the reveal to end; the paid re-roll is not offered here (OpenCharacterResultOne.Init).
+		Assert.DoesNotContain("tap OpenCharacterResultOne/", game.host.Show().Replace("tap OpenCharacterResultOne/bgBoxCollider", ""));
 		game.Tap("OpenCharacterResultOne/bgBoxCollider");
 		game.Reach(() => LoggedIn.Live("OpenCharacterResultOne/unitmgrBtn"), "the result buttons");
+		Assert.False(LoggedIn.Live("OpenCharacterResultOne/OneMoreOpenCharacterBtn"));
 		game.Tap("OpenCharacterResultOne/unitmgrBtn");
 		game.Reach(() => Application.loadedLevelName == "UnitMgrScene" && LoggedIn.Live(Mgr + "unitInventory/listView/" + UserDB.instance.GetAllUserOwnedCharacters().Last().characterSerial), "the hero list");
 	}
@@ -361,7 +364,7 @@ public class UnitTests
 		// Three wizard stones are not ten.
 		Assert.Contains("\"ERROR\":127", Post(game, "soulstonesummon", new Dictionary<string, string> { { "characterid", "104" } }));
 
-		// The book: every hero the account has had; the collection event tab stays hidden (IllustBookScene.Start).
+		// The book: every hero the account has had; the collection event tab shows.
 		game.Tap("OpenCharacterResultOne/bgBoxCollider");
 		game.Reach(() => LoggedIn.Live("OpenCharacterResultOne/unitmgrBtn"), "the result buttons");
 		game.Tap("OpenCharacterResultOne/unitmgrBtn");
@@ -371,77 +374,62 @@ public class UnitTests
 		Assert.Equal(2, a.characters.Select(c => c.id).Distinct().Count(id => UserDB.instance.GetUserCharacterIllustBook(id) != null));
 		Assert.Null(UserDB.instance.GetUserCharacterIllustBook(105));
 		Assert.Equal(1, Sent(game, "getIllustBookEvent"));
-		Assert.False(LoggedIn.Live("IllustBookScene/Tabs/ILLUST_BOOK_EVENT"));
+		Assert.True(LoggedIn.Live("IllustBookScene/Tabs/ILLUST_BOOK_EVENT"));
 	}
 
 	[Fact]
-	public void SkillsLevelUpForSilverAndASlotOpensOnlyWhenPaid()
+	public void SkillsLevelUpAndANewOneIsBoughtForSilverOnlyWhenPaidThenChangedForCrystals()
 	{
 		using var game = new LoggedIn();
 		GameServer.Account a = game.account;
 		GameServer.Character leader = a.Find(a.slots[0][0]);
-		int silver = a.silver;
+		int silver = a.silver, crystal = a.crystal;
 		LeaderCard(game, "skill");
-		string row = "UI Root (2D)/Camera/CharacterSkillMgrUI(Clone)/SkillListView_addType/SkillListItemTemplate(Clone)";
-		game.Reach(() => LoggedIn.Live(row), "the skill list");
+		const string Skills = "UI Root (2D)/Camera/CharacterSkillMgrUI(Clone)/";
+		const string Row = Skills + "SkillListView_noAddType/SkillListItemTemplate(Clone)";
+		const string Confirm = "UI Root (2D)/Camera/CharacterSkillLevelUpConfirmUI(Clone)/";
+		game.Reach(() => LoggedIn.Live(Skills + "SkillListView_addType/SkillListItemTemplate(Clone)/BtnSet_LeaderSkill/LevelupButton"), "the skill list");
 
 		// The leader skill from level 1 to 2 for SkillStrength's 100 silver, confirmed in its popup.
-		game.host.Run("send \"" + row + "\" OnLevelUpBtnClick");
-		game.Reach(() => Object.FindObjectOfType<CharacterSkillLevelUpConfirmUI>() != null, "the level-up popup");
-		Object.FindObjectOfType<CharacterSkillLevelUpConfirmUI>().SendMessage("OnOk");
+		game.Tap("\"" + Skills + "SkillListView_addType/SkillListItemTemplate(Clone)/BtnSet_LeaderSkill/LevelupButton\"");
+		game.Reach(() => LoggedIn.Live(Confirm + "OkButton"), "the level-up popup");
+		game.Tap("\"" + Confirm + "OkButton\"");
 		game.Reach(() => UserDB.instance.GetUserOwnedCharacter(leader.srl).leader_skill_lv == 2, "the level-up");
 		Assert.Equal(2, leader.leaderSkillLv);
 		Assert.Equal(silver - 100, a.silver);
 		Assert.Equal(a.silver, UserDB.instance.silver);
+		game.Reach(() => LoggedIn.Live(Confirm + "CancelButton"), "the level-up shown");
+		game.Tap("\"" + Confirm + "CancelButton\"");
 
-		// Opening the second skill slot costs skill2_unlockcost_silver (1000): too much now.
-		Assert.Contains("\"ERROR\":124", Post(game, "openSkill", new Dictionary<string, string> { { "character_srl", leader.srl.ToString() }, { "skill_slot_idx", "0" } }));
-		a.silver += 1000;
-		Assert.Contains("\"ADDED_SKILL_SLOT_INDEX\":0", Post(game, "openSkill", new Dictionary<string, string> { { "character_srl", leader.srl.ToString() }, { "skill_slot_idx", "0" } }));
-		Assert.Equal(new[] { 2, 1 }, new[] { leader.addedSkillId[0], leader.addedSkillLv[0] });
-
-		// A changed skill is rolled for crystals and only taken on the decision.
-		int crystal = a.crystal;
-		Post(game, "changeSkillSlot", new Dictionary<string, string> { { "character_srl", leader.srl.ToString() }, { "skill_slot_idx", "0" } });
-		Assert.Equal(crystal - 50, a.crystal);
-		Assert.Equal(2, leader.addedSkillId[0]);
-		Assert.Contains("\"ADDED_SKILL_ID\":1", Post(game, "changeSkillSlotDecide", new Dictionary<string, string>()));
-		Assert.Equal(1, leader.addedSkillId[0]);
-	}
-
-	[Fact]
-	public void RefusionRerollsTheSummonedHeroForCrystals()
-	{
-		using var game = new LoggedIn();
-		GameServer.Account a = game.account;
-		game.Tap(Nav + "RandomCharacter\"");
-		game.Reach(() => LoggedIn.Live("RandomCharacterMgr/openUiByCrystal/Single") && Sent(game, "getNewCharacterInfo") == 1, "the summon screen");
-		game.host.Wait(1f);
-		game.Tap("RandomCharacterMgr/openUiByCrystal/Single");
-		game.Reach(() => Application.loadedLevelName == "OpenCharacterResultOne", "the summon result");
-		GameServer.Character summoned = a.characters.Last();
-		game.host.Wait(1f);
-		game.Tap("OpenCharacterResultOne/bgBoxCollider");
-
-		// Another hero of its grade costs 6randomcharacter_crystal (150): more than the account has.
-		game.Tap("OpenCharacterResultOne/OneMoreOpenCharacterBtn");
-		game.Reach(() => game.host.Show().Contains("Not enough crystals"), "the crystal shortage");
-		game.Tap("\"UI Root (2D)/Camera/UIPopup(Clone)/cancelButton\"");
-		Assert.Equal(0, Sent(game, "getCharacterRefusion"));
-
-		a.crystal = 200;
-		UserDB.instance.crystal = 200;
-		game.Tap("OpenCharacterResultOne/OneMoreOpenCharacterBtn");
+		// A new skill in the third slot costs get_skill_gold (1000): more than is left, so nothing is asked.
+		game.Tap("\"" + Row + "#3/BtnSet_AddedSkill/AddButton\"");
 		game.Reach(() => LoggedIn.Live(CostOk.Trim('"')), "the price popup");
 		game.host.Wait(1f);
 		game.Tap(CostOk);
-		game.Reach(() => UserDB.instance.GetUserOwnedCharacter(summoned.srl) == null, "the new hero");
-		Assert.Null(a.Find(summoned.srl));
-		GameServer.Character made = a.characters.Last();
-		Assert.Equal(GameDB.instance.GetCharacterInfo(summoned.id).grade, GameDB.instance.GetCharacterInfo(made.id).grade);
-		Assert.Equal(50, a.crystal);
-		Assert.Equal(50, UserDB.instance.crystal);
-		Assert.NotNull(UserDB.instance.GetUserOwnedCharacter(made.srl));
+		game.Reach(() => game.host.Show().Contains("Not enough silver"), "the silver shortage");
+		game.Tap("\"UI Root (2D)/Camera/UIPopup(Clone)/cancelButton\"");
+		Assert.Equal(0, Sent(game, "getNewSkill"));
+
+		// With the silver it is taken; it can then be changed for crystals, taken on the decision.
+		a.silver += 2000;
+		UserDB.instance.silver += 2000;
+		game.Tap("\"" + Row + "#3/BtnSet_AddedSkill/AddButton\"");
+		game.Reach(() => LoggedIn.Live(CostOk.Trim('"')), "the price popup");
+		game.host.Wait(1f);
+		game.Tap(CostOk);
+		game.Reach(() => LoggedIn.Live(Row + "#3/BtnSet_AddedSkill/ChangeButton"), "the new skill");
+		Assert.Equal(1, leader.addedSkillLv[2]);
+		Assert.Equal(silver + 900, a.silver);
+		int before = leader.addedSkillId[2];
+		game.Tap("\"UI Root (2D)/Camera/CharacterSkillInfoPopupUI(Clone)/OkButton\"", "\"" + Row + "#3/BtnSet_AddedSkill/ChangeButton\"");
+		const string Change = "UI Root (2D)/Camera/CharacterSkillChangeConfirmUI(Clone)/";
+		game.Reach(() => LoggedIn.Live(Change + "BtnSet_BeforeChagne/BtnChange"), "the change popup");
+		game.Tap("\"" + Change + "BtnSet_BeforeChagne/BtnChange\"");
+		game.Reach(() => LoggedIn.Live(Change + "BtnSet_AfterChagne/BtnDecide"), "the rolled skill");
+		Assert.Equal((crystal - 50, before), (a.crystal, leader.addedSkillId[2]));
+		game.Tap("\"" + Change + "BtnSet_AfterChagne/BtnDecide\"");
+		game.Reach(() => Sent(game, "changeSkillSlotDecide") == 1 && !LoggedIn.Live(Change.TrimEnd('/')), "the decision");
+		Assert.Equal(leader.addedSkillId[2], UserDB.instance.GetUserOwnedCharacter(leader.srl).added_skill_id[2]);
 	}
 
 	[Fact]
@@ -461,11 +449,14 @@ public class UnitTests
 			own.exp = c.exp;
 			own.strengthGrade = c.strengthGrade;
 		}
-		// The target comes from the hero card, as its training and strengthen buttons leave it.
-		MemPlayerPrefs.instance.SetInt64("UnitTrainingScene.TrainingCharacterSrl", leader.srl);
+		// The target comes from the hero card, as its strengthen button leaves it; the bottom menu goes on to fusion.
+		LeaderCard(game, "strength");
+		game.Reach(() => Application.loadedLevelName == "UnitStrengthScene" && LoggedIn.Live(Nav.Trim('"') + "CharacterFusion"), "the strengthen screen");
 		game.Tap(Nav + "CharacterFusion\"");
 		game.Reach(() => LoggedIn.Live("CompositionScene/unitInventory/listView/" + other.srl), "the fusion screen");
 		game.host.Wait(1f);
+		// The button shows once a material is chosen.
+		Assert.False(LoggedIn.Live("CompositionScene/compositionButton"));
 		game.Tap("CompositionScene/unitInventory/listView/" + other.srl, "CompositionScene/compositionButton");
 		game.Reach(() => LoggedIn.Live(Ok.Trim('"')), "the confirmation");
 		game.host.Wait(1f);
