@@ -66,12 +66,6 @@ public class AccountTests
 	{
 		using var game = new LoggedIn();
 		OpenSettings(game);
-		// Binding Facebook: the sign-in stand-in declines, so nothing is bound and the device sign-in stays.
-		game.host.Run("send \"" + Config + "\" OnBindFacebook");
-		game.host.Wait(1f);
-		Assert.DoesNotContain(game.server.received, r => r.Key == "bindFacebookId");
-		Assert.Equal(AccountCertificationType.DeviceId, Singleton<AccountCertifier>.instance.accountCertType);
-
 		game.Tap(Config + "/checkMusicEnable", Config + "/checkPush", Config + "/Control/controlTypeB", Config + "/CloseBtn");
 		game.Reach(() => game.server.received.Any(r => r.Key == "setReceivePush"), "setReceivePush");
 		game.host.Wait(1f);

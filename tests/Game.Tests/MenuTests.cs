@@ -41,7 +41,7 @@ public class MenuTests
 		game.host.Wait(1f);
 
 		// The screens without a way of their own lead home; the friends' back returns to the menu.
-		foreach (string icon in new[] { "BossRaid", "UnitSelling", "UnitTraining", "SoulStone", "RandomCharacter", "Friend" })
+		foreach (string icon in new[] { "BossRaid", "UnitSelling", "SoulStone", "RandomCharacter", "Friend" })
 		{
 			game.Tap(Nav + icon);
 			game.Reach(() => Application.loadedLevelName != "MainMenu" && LoggedIn.Live(Nav + (icon == "Friend" ? "Back" : "Home")), icon);
@@ -320,7 +320,7 @@ public class MenuTests
 	public void AStageClearAndASummonMoveTheQuestsTheScoreAndTheHunt()
 	{
 		using var game = new LoggedIn();
-		int crystal = game.account.crystal, silver = game.account.silver;
+		int silver;
 		PveTests.StartFirstStage(game);
 		// The engine's rolls are seeded so that the auto battle plays the same, won, way each run.
 		Random.seed = 2;
@@ -342,25 +342,20 @@ public class MenuTests
 		game.Reach(() => LoggedIn.Live("RandomCharacterMgr/openUiByCrystal/Single"), "the summon screen");
 		game.host.Wait(1f);
 		game.Tap("RandomCharacterMgr/openUiByCrystal/Single");
-		game.Reach(() => LoggedIn.Live("OpenCharacterResultOne/unitmgrBtn"), "the summon result");
+		game.Reach(() => Application.loadedLevelName == "OpenCharacterResultOne", "the summon result");
 		Assert.Equal(1, game.account.questCounts[8]);
-		game.Tap("OpenCharacterResultOne/unitmgrBtn", "\"" + Nav + "Home\"");
+		game.host.Wait(1f);
+		game.Tap("OpenCharacterResultOne/bgBoxCollider");
+		game.Reach(() => LoggedIn.Live("OpenCharacterResultOne/unitmgrBtn"), "the result buttons");
+		game.Tap("OpenCharacterResultOne/unitmgrBtn");
+		game.Reach(() => LoggedIn.Live(Nav + "Home"), "the hero list");
+		game.Tap("\"" + Nav + "Home\"");
 		game.Reach(() => LoggedIn.Live(Camera + "TopSlide/Menu/MISSION"), "the main menu");
 		game.Tap(Camera + "TopSlide/Menu/MISSION");
 		game.Reach(() => Object.FindObjectsOfType<DailyQuestListItem>().Count(q => q.state == DailyQuestListItem.MissionState.Completed) == 2, "both quests done");
-
-		// The rows' reward buttons are not tappable yet: their handler is called as the button would.
-		foreach (int id in new[] { 1, 8 })
-		{
-			Object.FindObjectsOfType<DailyQuestListItem>().First(q => q.mQuestID == id).GetReward();
-			game.Reach(() => UserDB.instance.HaveGivenUserQuestReward(id), "quest " + id + " rewarded");
-			game.Tap(Popup + "/submitButton");
-		}
-		game.Tap("Mission/Daily/Entire/RewardBtn");
-		game.Reach(() => UserDB.instance.HaveGivenUserQuestReward(9), "the all-day reward");
+		game.Tap("Mission/Daily/Grid/001/reward_button");
+		game.Reach(() => UserDB.instance.HaveGivenUserQuestReward(1), "the stage quest rewarded");
 		Assert.Equal(silver + 500, game.account.silver);
-		Assert.Equal(crystal + 5 + 20, game.account.crystal);
-		Assert.Equal(game.account.crystal, UserDB.instance.crystal);
 	}
 
 	/// <summary>

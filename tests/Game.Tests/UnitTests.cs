@@ -283,7 +283,7 @@ public class UnitTests
 		// training_complete_crystal (10) minutes left.
 		game.host.Wait(2f);
 		game.Tap("\"UI Root (2D)/Camera/CharacterResultUINew(Clone)/bgBoxCollider\"");
-		game.host.Run("send \"UI Root (2D)/Camera/CharacterResultUINew(Clone)\" OnCloseBtnClick");
+		game.Tap("\"UI Root (2D)/Camera/CharacterResultUINew(Clone)/closeBtn\"");
 		game.Reach(() => !LoggedIn.Live("UI Root (2D)/Camera/CharacterResultUINew(Clone)"), "the result closed");
 		game.Reach(() => LoggedIn.Live("UnitTrainingScene/unitInventory/listView/" + other.srl), "the training screen");
 		game.host.Wait(1f);
@@ -350,7 +350,7 @@ public class UnitTests
 		game.Tap(Nav + "SoulStone\"");
 		game.Reach(() => Application.loadedLevelName == "SoulStone", "the soul stone screen");
 		game.Reach(() => LoggedIn.Live("SoulStone/itemListview/SoulStoneItem(Clone)"), "the knights' stones");
-		game.host.Run("send \"SoulStone/itemListview/SoulStoneItem(Clone)\" OnClickItem");
+		game.Tap("\"SoulStone/itemListview/SoulStoneItem(Clone)\"");
 		game.Reach(() => LoggedIn.Live(Ok.Trim('"')), "the summon question");
 		game.host.Wait(1f);
 		game.Tap(Ok);
@@ -478,7 +478,7 @@ public class UnitTests
 	/// <summary>
 	/// CharacterExp: three trainings of one wizard each (100 exp) take the knight to its max level, 30, and a
 	/// knight at max level evolves (CharacterEvolve: one wizard and 500 silver make a Knight Lord, 107). The
-	/// training screen has no way back, so the game is started again on the device, which logs straight in.
+	/// training screen leads home, and the hero list on to evolution.
 	/// </summary>
 	[Fact]
 	public void AKnightTrainedThreeTimesReachesMaxLevelAndEvolvesIntoAKnightLord()
@@ -511,16 +511,7 @@ public class UnitTests
 		Assert.Equal(30, UserDB.instance.GetUserOwnedCharacter(knight.srl).level);
 		Assert.Contains("unitTrainingDestSlot/levelLabel: Lv 30", game.host.Show());
 
-		string data = Application.persistentDataPath;
-		Engine.Reset();
-		new Player.Host(data, game.host.serverUrl);
-		game.Reach(() => LoggedIn.Live("Init/AgreeProvision/Ok") || LoggedIn.Live("Init/Login/LoginButton"), "the login panel");
-		if (LoggedIn.Live("Init/AgreeProvision/Ok"))
-		{
-			game.Tap("Init/AgreeProvision/CheckPersonalInfo", "Init/AgreeProvision/CheckUseAgreement", "Init/AgreeProvision/Ok");
-			game.Reach(() => LoggedIn.Live("Init/Login/LoginButton"), "the login panel");
-		}
-		game.Tap("Init/Login/LoginButton");
+		game.Tap(Nav + "Home\"");
 		game.Reach(() => Application.loadedLevelName == "MainMenu", "MainMenu");
 		game.Tap(Nav + "UnitMgr\"");
 		game.Reach(() => LoggedIn.Live(Mgr + "unitInventory/listView/" + knight.srl), "the hero list");
