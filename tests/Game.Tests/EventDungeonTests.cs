@@ -9,8 +9,8 @@ public class EventDungeonTests
 
 	/// <summary>
 	/// The PvE map asks for the open events and shows their button; the once-only event's battle spends its
-	/// AP, its win credits the rewards and records the event, and back in the list the cleared event is
-	/// refused on the spot, with nothing sent.
+	/// AP and is readied only after its boss's entrance, its win credits the rewards and records the event,
+	/// and back in the list the cleared event is refused on the spot, with nothing sent.
 	/// </summary>
 	[Fact]
 	public void OnceOnlyEventPlaysToItsResultAndIsRefusedAfter()
@@ -24,6 +24,9 @@ public class EventDungeonTests
 		game.Tap("EventDungeon/dungeonGridView/EventDungeonGridItem2", "EventDungeon/StartButton");
 
 		PveTests.StartFromPicker(game);
+		// While the boss makes its entrance the battle is not ready yet: nothing offers to start it.
+		game.Reach(() => BattleController.instance != null && BattleController.instance.gameState == BattleController.BattleSceneState.GameFirstDramatic, "the boss's entrance");
+		Assert.DoesNotContain("ReadyComplete", game.host.Show());
 		Assert.Equal("2", game.server.received.Last(p => p.Key == "startUserEventDungeon").Value["eventsrl"]);
 		Assert.Equal(ap - 5, game.account.ap);
 
