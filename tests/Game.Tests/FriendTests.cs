@@ -37,10 +37,11 @@ public class FriendTests
 	{
 		using var game = new LoggedIn("Alice");
 		GameServer.Account bob = Other(game, "Bob");
-		GameServer.Account carol = Other(game, "Carol");
+		GameServer.Account carol = Other(game, "Carol"), dave = Other(game, "Dave");
 		lock (game.server.sync)
 		{
 			carol.friends[game.account.gsn] = 0;
+			dave.friends[game.account.gsn] = 0;
 		}
 
 		game.Tap(FriendButton);
@@ -64,13 +65,15 @@ public class FriendTests
 		Assert.Equal(0, game.account.friends[bob.gsn]);
 		Assert.False(bob.friends.ContainsKey(game.account.gsn));
 
-		// Carol's request is on the list; accepting it makes the two friends both ways.
-		FriendRequestGridItem row = Assert.Single(Object.FindObjectsOfType<FriendRequestGridItem>());
-		Assert.Equal("Carol", row.uiName.text);
-		row.SendMessage("OnAcceptButton");
-		game.Reach(() => UserDB.instance.friendList.ContainsKey(carol.gsn), "Carol a friend");
-		Assert.Equal(2, carol.friends[game.account.gsn]);
-		Assert.Equal(2, game.account.friends[carol.gsn]);
+		// Carol's and Dave's requests are on the list; accepting the second makes the two friends both ways.
+		const string Row = "@FriendScene/MakeFriend/Requests/Grid/FriendRequestGridItem(Clone)";
+		Assert.Contains(Row + "/uiName: Carol", game.host.Show());
+		Assert.Contains(Row + "#1/uiName: Dave", game.host.Show());
+		game.Tap(Row + "#1/AcceptBtn");
+		game.Reach(() => UserDB.instance.friendList.ContainsKey(dave.gsn), "Dave a friend");
+		Assert.Equal(2, dave.friends[game.account.gsn]);
+		Assert.Equal(2, game.account.friends[dave.gsn]);
+		Assert.Equal(0, carol.friends[game.account.gsn]);
 	}
 
 	/// <summary>
@@ -131,14 +134,14 @@ public class FriendTests
 		game.host.Wait(1f);
 
 		// Only Bob is recommended: Dave has already asked.
-		RecommendFriendItem recommended = Assert.Single(Object.FindObjectsOfType<RecommendFriendItem>());
-		Assert.Equal("Bob", recommended.uiName.text);
-		recommended.SendMessage("OnRequestButton");
+		Assert.Equal("Bob", Assert.Single(Object.FindObjectsOfType<RecommendFriendItem>()).uiName.text);
+		game.Tap("@FriendScene/MakeFriend/Recommend/Grid/RecommendFriendItem(Clone)/RequestBtn");
 		Submit(game);
 		Assert.Equal(0, game.account.friends[bob.gsn]);
 
 		// Dave's request is turned away: gone from both sides.
-		Assert.Single(Object.FindObjectsOfType<FriendRequestGridItem>()).SendMessage("OnRejectButton");
+		Assert.Single(Object.FindObjectsOfType<FriendRequestGridItem>());
+		game.Tap("@FriendScene/MakeFriend/Requests/Grid/FriendRequestGridItem(Clone)/RejectBtn");
 		game.Reach(() => Object.FindObjectsOfType<FriendRequestGridItem>().Length == 0, "Dave's request dropped");
 		Assert.False(dave.friends.ContainsKey(game.account.gsn));
 		Assert.False(game.account.friends.ContainsKey(dave.gsn));

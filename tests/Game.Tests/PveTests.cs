@@ -10,6 +10,7 @@ public class PveTests
 	const string Result = "UI Root (2D)/Camera/objGameResultPrefab(Clone)/";
 	const string GiveUp = "\"HUD/UI Camera/MenuUI/Panel/GiveUpButton\"", Cost = "UI Root (2D)/Camera/UIPopupCost(Clone)/submitButton";
 	const string Adventurer = "UI Root (2D)/Camera/AdventurerUi(Clone)/";
+	const string Zone = "\"UI Root (2D)/Camera/Anchor/DungeonList/Region_1\"", Stage = "\"UI Root (2D)/Camera/Anchor/Dungeon";
 
 	/// <summary>
 	/// Starts from the helper picker: a new account's team has an empty slot, so the picker first offers to
@@ -139,16 +140,16 @@ public class PveTests
 		using var game = new LoggedIn();
 		game.Tap(Nav + "AncientWarZone\"");
 		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/Anchor/DungeonList/Region_1"), "the war zone");
-		game.host.Run("send \"UI Root (2D)/Camera/Anchor/DungeonList/Region_1\" OnOpenDungeon");
+		game.Tap(Zone);
 		game.Reach(() => Application.loadedLevelName == "DungeonInfo", "the dungeon");
-		game.host.Run("send DungeonInfo OnOpenDungeonStage");
+		game.Tap(Stage + "Info/StartBtn\"");
 		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/UIPopup(Clone)/submitButton"), "the entry prompt");
 		game.host.Wait(1f);
 		game.Tap("\"UI Root (2D)/Camera/UIPopup(Clone)/submitButton\"");
 		game.Reach(() => Application.loadedLevelName == "DungeonStage", "the first stage");
 		Assert.Equal(101, game.account.dungeonProgress);
 
-		game.host.Run("send DungeonStage OnStartDungeon");
+		game.Tap(Stage + "Stage/StartDungeon\"");
 		StartFromPicker(game);
 		Assert.Equal(101, game.account.battleBase);
 		int silver = game.account.silver;
@@ -174,9 +175,9 @@ public class PveTests
 		}
 		game.Tap(Nav + "AncientWarZone\"");
 		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/Anchor/DungeonList/Region_1"), "the war zone");
-		game.host.Run("send \"UI Root (2D)/Camera/Anchor/DungeonList/Region_1\" OnOpenDungeon");
+		game.Tap(Zone);
 		game.Reach(() => Application.loadedLevelName == "DungeonStage", "the last stage");
-		game.host.Run("send DungeonStage OnStartDungeon");
+		game.Tap(Stage + "Stage/StartDungeon\"");
 		StartFromPicker(game);
 		Assert.Equal("1", AutoBattle(game, "userDungeonResult")["win"]);
 		LeaveResult(game, "DungeonList");
@@ -186,7 +187,7 @@ public class PveTests
 		for (int round = 1; round <= 2; round++)
 		{
 			game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/Anchor/DungeonList/Region_1"), "the war zone");
-			game.host.Run("send \"UI Root (2D)/Camera/Anchor/DungeonList/Region_1\" OnOpenDungeon");
+			game.Tap(Zone);
 			game.Reach(() => LoggedIn.Live(Cost), "the early entry prompt");
 			game.host.Wait(0.5f);
 			game.Tap("\"" + Cost + "\"");
@@ -243,7 +244,7 @@ public class PveTests
 		game.Reach(() => Application.loadedLevelName == "MainMenu", "the main menu");
 		game.Tap(Nav + "InfinityTower\"");
 		game.Reach(() => LoggedIn.Live("InfinityTowerScene/ticketLabel"), "the tower");
-		game.host.Run("send InfinityTowerScene OnEnterClick");
+		game.Tap("InfinityTowerScene/EnterBtn");
 		game.Reach(() => Application.loadedLevelName == "BattleTestScene", "the battle");
 		// The engine's rolls are seeded here so that the auto battle plays the same, won, way each run.
 		Random.seed = 2;
@@ -263,8 +264,8 @@ public class PveTests
 	}
 
 	/// <summary>
-	/// The tower shows the daily tickets; entering level 1 spends one, and its result (a lost battle is
-	/// retreated from) comes back to the tower with one ticket fewer.
+	/// The tower shows the daily tickets; a level not yet open is not entered; entering level 1 spends one,
+	/// and its result (a lost battle is retreated from) comes back to the tower with one ticket fewer.
 	/// </summary>
 	[Fact]
 	public void TowerLevelSpendsADailyTicket()
@@ -272,7 +273,12 @@ public class PveTests
 		using var game = new LoggedIn();
 		game.Tap(Nav + "InfinityTower\"");
 		game.Reach(() => LoggedIn.Live("InfinityTowerScene/ticketLabel") && game.host.Show().Contains("ticketLabel: 3/3"), "the tower");
-		game.host.Run("send InfinityTowerScene OnEnterClick");
+		// Level 2 is shut until level 1 is cleared: entering it asks nothing.
+		game.Tap("InfinityTowerScene/signRoot/2", "InfinityTowerScene/EnterBtn");
+		game.host.Wait(1f);
+		Assert.Contains("levelLabel: 2", game.host.Show());
+		Assert.DoesNotContain(game.server.received, p => p.Key == "infinityTower/enter");
+		game.Tap("InfinityTowerScene/signRoot/1", "InfinityTowerScene/EnterBtn");
 		game.Reach(() => Application.loadedLevelName == "BattleTestScene", "the battle");
 		Assert.Equal(1, game.account.towerUsed);
 

@@ -11,6 +11,7 @@ public class PvpTests
 {
 	const string Popup = "UI Root (2D)/Camera/UIPopup(Clone)";
 	const string Nav = "\"UI Root (2D)/Camera/AnchorBottom/NavigationMenu/MenuPanel/Grid/";
+	const string FriendRow = "@FriendScene/Friends/Grid/FriendGridItem(Clone)";
 
 	/// <summary>Another account of the server with heroes filling the first slots of its first team.</summary>
 	/// <summary>Alice and Bob friends on the server; Alice's friend list open with Bob's row.</summary>
@@ -43,9 +44,16 @@ public class PvpTests
 		}
 	}
 
-	static ArenaOppUserItem Opponent()
+	const string Opp = "@ArenaMainScene/OppUsers/Grid/ArenaOppUserItem(Clone)", Ready = "UI Root (2D)/Camera/ArenaReadyPopup(Clone)";
+
+	/// <summary>Closes a replay's result and its exp screen as their OK buttons do: back to the scene the fight came from.</summary>
+	static void CloseReplayResult(LoggedIn game, string scene)
 	{
-		return Player.Host.Find("@ArenaMainScene/OppUsers/Grid/ArenaOppUserItem(Clone)").GetComponent<ArenaOppUserItem>();
+		game.Reach(() => LoggedIn.Live("AutoBattleScene/resultUi/OkButton"), "the result's OK");
+		game.Tap("AutoBattleScene/resultUi/OkButton");
+		game.Reach(() => LoggedIn.Live("AutoBattleScene/resultUi/CharacterExp/OkButton"), "the exp screen");
+		game.Tap("AutoBattleScene/resultUi/CharacterExp/OkButton");
+		game.Reach(() => Application.loadedLevelName == scene, scene + " again");
 	}
 
 	static void EnterArena(LoggedIn game)
@@ -55,35 +63,42 @@ public class PvpTests
 		game.host.Wait(1f);
 	}
 
+	/// <summary>
+	/// The two players above are listed best first; the second row's player is challenged, the server's fight
+	/// is replayed and its result closed back to the arena.
+	/// </summary>
 	[Fact]
 	public void ArenaFightReplayedAndTheWinnerTakesTheRank()
 	{
 		using var game = new LoggedIn("Alice");
-		GameServer.Account rival = Other(game, "Rival");
+		GameServer.Account rival = Other(game, "Rival"), second = Other(game, "Second");
 		lock (game.server.sync)
 		{
 			rival.arenaRank = rival.arenaMaxRank = 1;
+			second.arenaRank = second.arenaMaxRank = 2;
 		}
 		EnterArena(game);
-		Assert.Equal(2, game.account.arenaRank);
-		ArenaOppUserItem opp = Opponent();
-		Assert.Equal("Rival", opp.userName.text);
+		Assert.Equal(3, game.account.arenaRank);
+		Assert.Contains(Opp + "/userName: Rival", game.host.Show());
+		Assert.Contains(Opp + "#1/userName: Second", game.host.Show());
 
-		opp.SendMessage("OnClickChallengeBtn");
-		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/ArenaReadyPopup(Clone)"), "the ready popup");
-		game.host.Run("send \"UI Root (2D)/Camera/ArenaReadyPopup(Clone)\" OnClickBattleStart");
+		game.Tap("\"" + Opp + "#1/ChallengeBtn\"");
+		game.Reach(() => LoggedIn.Live(Ready), "the ready popup");
+		game.Tap("\"" + Ready + "/StartBtn\"");
 		game.Reach(() => Application.loadedLevelName == "AutoBattleScene", "the replay");
 		game.host.Wait(5f);
 		game.Tap("AutoBattleScene/skipUi");
-		game.Reach(() => LoggedIn.Live("AutoBattleScene/resultUi"), "the result");
+		game.Reach(() => LoggedIn.Live("AutoBattleScene/resultUi/OkButton"), "the result");
 
 		// Mirror teams: the attacker strikes first and wins; the ranks are swapped and both sides keep the fight.
-		Assert.Equal(1, game.account.arenaRank);
-		Assert.Equal(2, rival.arenaRank);
+		Assert.Equal(2, game.account.arenaRank);
+		Assert.Equal(3, second.arenaRank);
+		Assert.Equal(1, rival.arenaRank);
 		Assert.Equal(1, game.account.arenaTodayCount);
 		Assert.True(game.account.arenaFights.Single().isWin);
-		Assert.False(rival.arenaFights.Single().isWin);
-		Assert.Equal(1, UserDB.instance.arenaUserInfo.rank);
+		Assert.False(second.arenaFights.Single().isWin);
+		Assert.Equal(2, UserDB.instance.arenaUserInfo.rank);
+		CloseReplayResult(game, "ArenaMainScene");
 	}
 
 	[Fact]
@@ -101,22 +116,38 @@ public class PvpTests
 			game.account.arenaTodayCount = GameDB.instance.GetBalanceSettingValue("arena_enter_count_default");
 			game.account.arenaDay = System.DateTime.Today;
 		}
-		Opponent().SendMessage("OnClickChallengeBtn");
-		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/ArenaReadyPopup(Clone)"), "the ready popup");
-		game.host.Run("send \"UI Root (2D)/Camera/ArenaReadyPopup(Clone)\" OnClickBattleStart");
+		game.Tap("\"" + Opp + "/ChallengeBtn\"");
+		game.Reach(() => LoggedIn.Live(Ready), "the ready popup");
+		game.Tap("\"" + Ready + "/StartBtn\"");
 		game.Reach(() => LoggedIn.Live(Popup), "the error popup");
 		Assert.Equal("ArenaMainScene", Application.loadedLevelName);
 		Assert.Equal(2, game.account.arenaRank);
 
-		// With too few crystals the client refuses the cool-time reset before asking the server.
+		// A fight a moment ago: the opponent offers only the cool-time reset, which the client refuses
+		// before asking the server when the crystals are too few.
 		game.Tap(Popup + "/submitButton");
+		lock (game.server.sync)
+		{
+			game.account.arenaTodayCount = 1;
+			game.account.arenaLastBattle = System.DateTime.Now;
+		}
 		UserDB.instance.crystal = 0;
-		Opponent().SendMessage("OnClickCoolTimeBtn");
+		game.Tap(Nav + "Home\"");
+		game.Reach(() => Application.loadedLevelName == "MainMenu", "the main menu");
+		EnterArena(game);
+		string screen = game.host.Show();
+		Assert.Contains(Opp + "/CoolTimeBtn", screen);
+		Assert.DoesNotContain(Opp + "/ChallengeBtn", screen);
+		game.Tap("\"" + Opp + "/CoolTimeBtn\"");
 		game.host.Wait(1f);
 		Assert.DoesNotContain(game.server.received, r => r.Key == "resetArenaCoolTime");
 		Assert.Equal(0, game.account.arenaIgnoreCoolTime);
 	}
 
+	/// <summary>
+	/// The ranking lists the strongest first; its row's visit shows that player's units, which take one like
+	/// (the button is spent after it), and the panel closes.
+	/// </summary>
 	[Fact]
 	public void TeamPowerRankingListsTheStrongestFirstAndARowShowsThatPlayersUnits()
 	{
@@ -126,17 +157,23 @@ public class PvpTests
 		game.Reach(() => Application.loadedLevelName == "Ranking", "the ranking");
 		game.host.Wait(1f);
 
-		RankingGridItem[] rows = Object.FindObjectsOfType<RankingGridItem>();
-		Assert.Equal(2, rows.Length);
-		RankingGridItem first = rows.Single(r => r.rankspr.spriteName == "icon_score_rank_0");
-		Assert.Equal("Strong", first.nameLabel.text);
+		const string Row = "Ranking/List/Grid/RankingGridItem(Clone)", Info = "UI Root (2D)/Camera/FriendInfoPanel(Clone)";
+		string screen = game.host.Show();
+		Assert.Contains(Row + "/nameLabel: Strong", screen);
+		Assert.Contains(Row + "#1/nameLabel: Alice", screen);
+		Assert.Equal("icon_score_rank_0", Player.Host.Find(Row).GetComponent<RankingGridItem>().rankspr.spriteName);
 		Ranking ranking = Object.FindObjectOfType<Ranking>();
 		Assert.Equal(string.Format(Localization.instance.Get("RANK"), 2), ranking.myrankLabel.text);
 
-		first.SendMessage("OnVisit");
-		game.Reach(() => Object.FindObjectOfType<FriendInfoPanel>() != null, "the player's units");
-		Assert.Equal("Strong", Object.FindObjectOfType<FriendInfoPanel>().friendName.text);
+		game.Tap("\"" + Row + "/VisitBtn\"");
+		game.Reach(() => LoggedIn.Live(Info), "the player's units");
+		Assert.Contains(Info + "/friendName: Strong", game.host.Show());
 		Assert.Equal(1, strong.visitorCount);
+		game.Tap("\"" + Info + "/LikeBtn\"");
+		game.Reach(() => strong.likeCount == 1, "the like");
+		Assert.DoesNotContain(Info + "/LikeBtn", game.host.Show());
+		game.Tap("\"" + Info + "/CloseBtn\"");
+		game.Reach(() => !LoggedIn.Live(Info), "the panel closed");
 	}
 	static void EnterWar(LoggedIn game)
 	{
@@ -183,6 +220,7 @@ public class PvpTests
 		// The lost defence wears the rival's tower.
 		Assert.Equal(50, rival.towerDurability[0]);
 		Assert.Equal(silver + 400, UserDB.instance.silver);
+		CloseReplayResult(game, "PVPWarMainScene");
 	}
 
 	[Fact]
@@ -235,22 +273,18 @@ public class PvpTests
 	{
 		using var game = new LoggedIn("Alice");
 		GameServer.Account bob = FriendListWithBob(game);
-		FriendGridItem row = Player.Host.Find("@FriendScene/Friends/Grid/FriendGridItem(Clone)").GetComponent<FriendGridItem>();
 		int stone = game.account.stone;
 
-		// A summon stone: into Bob's gift box, one for Alice; a second the same day is refused by the server.
-		row.SendMessage("OnGiftStone");
+		// A summon stone: into Bob's gift box, one for Alice; the button is spent for the day.
+		game.Tap(FriendRow + "/StoneBtn");
 		game.Reach(() => bob.gifts.Count == 1, "Bob's gift");
 		Assert.Equal(3, bob.gifts.Single().type);
 		Assert.Equal(stone + 1, game.account.stone);
-		row.SendMessage("OnGiftStone");
-		game.Reach(() => LoggedIn.Live(Popup), "the refusal");
-		Assert.Single(bob.gifts);
-		game.Tap(Popup + "/submitButton");
+		Assert.DoesNotContain(FriendRow + "/StoneBtn", game.host.Show());
 
 		// The battle against Bob's team spends the friend-battle AP and loads the battle.
 		int ap = game.account.ap;
-		row.SendMessage("OnBattleButton");
+		game.Tap(FriendRow + "/BattleBtn");
 		game.Reach(() => Application.loadedLevelName == "BattleTestScene", "the battle");
 		Assert.Equal(bob.gsn, game.account.friendBattleOpp);
 		Assert.Equal(ap - GameDB.instance.GetBalanceSettingValue("friend_attack_ap"), game.account.ap);
@@ -269,7 +303,7 @@ public class PvpTests
 	{
 		using var game = new LoggedIn("Alice");
 		GameServer.Account bob = FriendListWithBob(game);
-		Player.Host.Find("@FriendScene/Friends/Grid/FriendGridItem(Clone)").SendMessage("OnDeleteButton");
+		game.Tap(FriendRow + "/DeleteBtn");
 		game.Reach(() => LoggedIn.Live(Popup + "/submitButton"), "the question");
 		game.host.Wait(1f);
 		game.Tap(Popup + "/submitButton");
@@ -311,7 +345,7 @@ public class PvpTests
 
 		game.Tap("PVPWarMainScene/mercenaryUI/BuildBtn");
 		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/PVPWarArrangeConfirmUI(Clone)"), "the hire question");
-		game.host.Run("send \"UI Root (2D)/Camera/PVPWarArrangeConfirmUI(Clone)\" OnOk");
+		game.Tap("\"UI Root (2D)/Camera/PVPWarArrangeConfirmUI(Clone)/OkBtn\"");
 		game.Reach(() => game.account.mercenary == 0, "the mercenary hired");
 		Assert.Equal(2000 - 60 - 1000, game.account.silver);
 		Assert.Equal(game.account.silver, UserDB.instance.silver);

@@ -8,7 +8,7 @@ using Xunit;
 /// </summary>
 public class RankEventTests
 {
-	const string Board = "\"UI Root (2D)/Camera/PVPWarRankingEventRankUI(Clone)\"";
+	const string Board = "\"UI Root (2D)/Camera/PVPWarRankingEventRankUI(Clone)/";
 
 	[Fact]
 	public void LastEventRewardedThenTheBoardPagedToItsEnd()
@@ -46,12 +46,16 @@ public class RankEventTests
 		}
 		game.Tap("PVPWarMainScene/RankBtn");
 		game.Reach(() => Object.FindObjectsOfType<PVPWarRankingEventRankItem>().Length == 10, "the board");
-		game.host.Run("send " + Board + " OnNext");
+		game.Tap(Board + "NextBtn\"");
 		game.Reach(() => Object.FindObjectsOfType<PVPWarRankingEventRankItem>().Length == 2, "the second page");
 		// A next page past the last (12 players) asks nothing.
-		game.host.Run("send " + Board + " OnNext");
+		game.Tap(Board + "NextBtn\"");
 		game.host.Wait(1f);
 		Assert.Equal(2, Object.FindObjectsOfType<PVPWarRankingEventRankItem>().Length);
 		Assert.Equal(new[] { "1" }, game.server.received.Where(r => r.Key == "getPvpRankingEventRankPerPage").Select(r => r.Value["rankpage"]));
+		game.Tap(Board + "PrevBtn\"");
+		game.Reach(() => Object.FindObjectsOfType<PVPWarRankingEventRankItem>().Length == 10, "the first page again");
+		game.Tap(Board + "CloseBtn\"");
+		game.Reach(() => !LoggedIn.Live("UI Root (2D)/Camera/PVPWarRankingEventRankUI(Clone)"), "the board closed");
 	}
 }
