@@ -432,7 +432,7 @@ public class PvpTests
 		game.Reach(() => Application.loadedLevelName == "AutoBattleScene", "the replay");
 		game.host.Wait(5f);
 		game.Tap("AutoBattleScene/skipUi");
-		game.Reach(() => game.server.received.Any(r => r.Key == "pvpWarResult"), "the result");
+		game.Reach(() => rival.pvpRecords.Count > 0, "the defender's record");
 		Assert.Equal(0, game.account.pvpLand);
 		Assert.Equal(1, rival.pvpDefenseWin);
 		Assert.False(rival.pvpRecords.Single().oppWin);
