@@ -149,7 +149,7 @@ namespace Player
 
 		/// <summary>
 		/// A finger pressed on the object's screen point (the view of the camera that draws its layer) for a frame and
-		/// lifted, as the engine's Input reports it (the lift in the next frame), and what NGUI then sends to the object at the path (OnClick).
+		/// lifted, as the engine's Input reports it, and what NGUI sends to the object at the path in the lift's frame (OnClick).
 		/// </summary>
 		static void Tap(string path)
 		{
@@ -164,8 +164,11 @@ namespace Player
 			Step();
 			Input.SetTouches(new Touch { position = at, phase = TouchPhase.Ended });
 			Input.SetMouseButton(0, false);
-			// The finger lifts on what is at the path now: the press's frame may have rebuilt a list.
-			UICamera.Notify(Lookup(path), "OnClick", null);
+			// The finger lifts on what is at the path now (the press's frame may have rebuilt a list), and NGUI's
+			// click comes in the lift's frame: a level it loads starts in the next one, as in Unity.
+			GameObject target = Lookup(path);
+			Engine.Step(() => UICamera.Notify(target, "OnClick", null));
+			Thread.Sleep(1);
 		}
 
 		/// <summary>

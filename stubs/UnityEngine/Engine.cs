@@ -65,6 +65,12 @@ namespace UnityEngine
 		/// <summary>One frame.</summary>
 		public static void Step()
 		{
+			Step(null);
+		}
+
+		/// <summary>One frame whose input the host delivers before Update (what NGUI sends in that frame): a level it loads comes at the frame's end.</summary>
+		public static void Step(Action input)
+		{
 			var waited = System.Diagnostics.Stopwatch.StartNew();
 			while (Volatile.Read(ref s_Downloads) > 0 && waited.Elapsed.TotalSeconds < 30)
 				Thread.Sleep(1);
@@ -74,6 +80,7 @@ namespace UnityEngine
 				Time.BeginFrame(FrameDelta);
 				AndroidJavaHost.DeliverMessages();
 				RunStarts();
+				input?.Invoke();
 				Each("Update");
 				Animation.SendAllEvents();
 				Scheduler.Resume(Scheduler.Phase.Update);

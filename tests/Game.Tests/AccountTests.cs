@@ -233,7 +233,7 @@ public class AccountTests
 		game.Tap("EventNotice/noMoreCheckBox", "EventNotice/CloseBtn");
 		Assert.False(LoggedIn.Live("EventNotice/Text"));
 		game.Tap("EventNotice/Banner");
-		game.Reach(() => game.account.promotionClicks.Count == 1, "the banner click");
+		game.Reach(() => game.account.promotionClicks.Count == 1 && Application.lastOpenedURL != null, "the banner click");
 		Assert.Equal(7, game.account.promotionClicks[0]);
 		Assert.Equal("market://details?id=other.game", Application.lastOpenedURL);
 		game.Tap("EventNotice/CloseBtn");

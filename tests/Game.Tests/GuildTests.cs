@@ -186,9 +186,9 @@ public class GuildTests
 		Assert.True(game.host.WaitFor(() => game.server.received.Any(r => r.Key == "userGuildDungeonResult") || LoggedIn.Live(Retreat), 600f), "the battle's end\n" + game.host.Show());
 		if (LoggedIn.Live(Retreat))
 		{
-			// Lost: no resurrection stone, so the player retreats (the Retreat button's handler).
+			// Lost: no resurrection stone, so the player retreats.
 			game.host.Wait(1f);
-			game.host.Run("send BattleController DefeatRetreat");
+			game.Tap("\"" + Retreat + "\"");
 			game.Reach(() => game.server.received.Any(r => r.Key == "userGuildDungeonResult"), "the defeat reported");
 		}
 		System.Collections.Generic.Dictionary<string, string> result;
@@ -219,9 +219,7 @@ public class GuildTests
 		if (LoggedIn.Live(ResultScreen))
 		{
 			game.host.Wait(5f);
-			game.host.Run("send \"" + ResultScreen + "\" OnCloseResult");
-			game.host.Wait(3f);
-			game.host.Run("send \"" + ResultScreen + "\" OnCloseCharacterEXP");
+			PveTests.LeaveResult(game, back);
 		}
 		game.Reach(() => Application.loadedLevelName == back, back + " again");
 	}

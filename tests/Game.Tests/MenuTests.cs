@@ -216,6 +216,7 @@ public class MenuTests
 		game.Tap(days + "001/normalBtn");
 		game.Reach(() => Messages().Contains("The day 1 reward has been sent to your gift box."), "day 1 taken");
 		game.Tap(Popup + "/submitButton");
+		game.Reach(() => !LoggedIn.Live(Popup), "the message closed");
 
 		// Day 1 now offers its VIP bonus, refused on the spot at VIP 0.
 		game.Reach(() => LoggedIn.Live(days + "001/vipBtn"), "the VIP bonus");
@@ -226,7 +227,9 @@ public class MenuTests
 
 		game.Tap(days + "002/normalBtn");
 		game.Reach(() => Messages().Contains("The day 2 reward has been sent to your gift box."), "day 2 taken");
-		game.Tap(Popup + "/submitButton", panel + "/CloseBtn");
+		game.Tap(Popup + "/submitButton");
+		game.Reach(() => LoggedIn.Live(panel + "/CloseBtn"), "the panel");
+		game.Tap(panel + "/CloseBtn");
 		game.Reach(() => !LoggedIn.Live(panel), "the panel closed");
 		Assert.Equal(new[] { 1000, 2000 }, game.account.gifts.Select(g => g.value));
 		Assert.Equal(new[] { 1, 2 }, game.account.loginRewards.Keys.OrderBy(d => d));

@@ -74,7 +74,7 @@ public class PveTests
 	}
 
 	/// <summary>Closes the result screen as its buttons do; the game goes back to the scene the battle came from.</summary>
-	static void LeaveResult(LoggedIn game, string scene)
+	internal static void LeaveResult(LoggedIn game, string scene)
 	{
 		game.Tap("\"" + Result + "OkButton\"");
 		game.Reach(() => new[] { "LevelUp/OkButton", "CharacterExp/OkButton", "DefeatAdvice/CloseButton" }.Any(b => LoggedIn.Live(Result + b)), "the next step");

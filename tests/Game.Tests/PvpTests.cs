@@ -251,7 +251,7 @@ public class PvpTests
 		PVPWarBaseSelectMapItem[] maps = Object.FindObjectsOfType<PVPWarBaseSelectMapItem>();
 		Assert.Equal(2, maps.Length);
 		Assert.True(maps.Single(m => m.mMapID == 1).LockPanel.activeSelf);
-		maps.Single(m => m.mMapID == 1).SendMessage("OnClick");
+		game.Tap("\"" + Player.Host.Path(maps.Single(m => m.mMapID == 1).transform) + "\"");
 		Assert.Equal(0, Object.FindObjectOfType<PVPWarBaseSelectScene>().mSelectedBaseIndex);
 
 		// At level 5 it is chosen; leaving the scene stores it on the server.
@@ -265,7 +265,7 @@ public class PvpTests
 		game.Tap(Nav + "PvPWar\"", "PVPWarMainScene/BaseMapBtn");
 		game.Reach(() => Application.loadedLevelName == "PVPWarBaseSelectScene", "the base maps");
 		game.host.Wait(1f);
-		Object.FindObjectsOfType<PVPWarBaseSelectMapItem>().Single(m => m.mMapID == 1).SendMessage("OnClick");
+		game.Tap("\"" + Player.Host.Path(Object.FindObjectsOfType<PVPWarBaseSelectMapItem>().Single(m => m.mMapID == 1).transform) + "\"");
 		game.Tap(Nav + "Home\"");
 		game.Reach(() => game.account.baseMap == 1, "the base map stored");
 		Assert.Equal(1, UserDB.instance.pvpWarBuildingInfo.myBaseID);
@@ -279,10 +279,9 @@ public class PvpTests
 
 		// A summon stone: into Bob's gift box, one for Alice; the button is spent for the day.
 		game.Tap(FriendRow + "/StoneBtn");
-		game.Reach(() => bob.gifts.Count == 1, "Bob's gift");
+		game.Reach(() => bob.gifts.Count == 1 && !game.host.Show().Contains(FriendRow + "/StoneBtn"), "Bob's gift, the button spent");
 		Assert.Equal(3, bob.gifts.Single().type);
 		Assert.Equal(stone + 1, game.account.stone);
-		Assert.DoesNotContain(FriendRow + "/StoneBtn", game.host.Show());
 
 		// The battle against Bob's team spends the friend-battle AP and loads the battle.
 		int ap = game.account.ap;
@@ -337,18 +336,18 @@ public class PvpTests
 
 		game.Tap("PVPWarMainScene/Towers/Tower0/Building");
 		game.Reach(() => LoggedIn.Live(Manager), "the tower popup");
-		game.host.Run("send \"" + Manager + "\" OnRepairButtonClick");
+		game.Tap("\"" + Manager + "/btnRepair\"");
 		game.Reach(() => LoggedIn.Live(Popup + "/submitButton"), "the repair question");
 		game.host.Wait(1f);
 		game.Tap(Popup + "/submitButton");
-		game.Reach(() => game.account.towerDurability[0] == 100, "the repair");
+		game.Reach(() => game.account.towerDurability[0] == 100 && UserDB.instance.silver == 2000 - 60, "the repair");
 		Assert.Equal(2000 - 60, game.account.silver);
-		game.host.Run("send \"" + Manager + "\" OnClose");
+		game.Tap("\"" + Manager + "/btnClose\"");
 
 		game.Tap("PVPWarMainScene/mercenaryUI/BuildBtn");
 		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/PVPWarArrangeConfirmUI(Clone)"), "the hire question");
 		game.Tap("\"UI Root (2D)/Camera/PVPWarArrangeConfirmUI(Clone)/OkBtn\"");
-		game.Reach(() => game.account.mercenary == 0, "the mercenary hired");
+		game.Reach(() => game.account.mercenary == 0 && UserDB.instance.silver == 2000 - 60 - 1000, "the mercenary hired");
 		Assert.Equal(2000 - 60 - 1000, game.account.silver);
 		Assert.Equal(game.account.silver, UserDB.instance.silver);
 

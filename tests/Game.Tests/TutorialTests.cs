@@ -15,6 +15,15 @@ public class TutorialTests
 		game.host.Wait(0.5f);
 	}
 
+	/// <summary>Away to the gift box and home again: the main menu starts anew.</summary>
+	static void BackToMainMenu(LoggedIn game)
+	{
+		const string Nav = "\"UI Root (2D)/Camera/AnchorBottom/NavigationMenu/MenuPanel/Grid/";
+		game.Tap(Nav + "GiftBox\"");
+		game.Reach(() => Application.loadedLevelName == "GiftBox" && LoggedIn.Live(Nav.Trim('"') + "Home"), "the gift box");
+		game.Tap(Nav + "Home\"");
+	}
+
 	static string Says()
 	{
 		return Host.Find(Secretary).GetComponent<UILabel>().text;
@@ -55,7 +64,7 @@ public class TutorialTests
 		Assert.Equal(new[] { 4, 5 }, SavedSteps(game).SkipWhile(s => s < 4).ToArray());
 
 		// Past the last step the main menu starts no tutorial.
-		game.host.Run("send Tutorial LoadMainMenu");
+		BackToMainMenu(game);
 		game.Reach(() => Application.loadedLevelName == "MainMenu" && GameObject.Find("MainMenu") != null, "the main menu again");
 		game.host.Wait(2f);
 		Assert.False(FETutorial.IsActive());
@@ -80,7 +89,7 @@ public class TutorialTests
 		// Nine archer stones are one short of a summon: the soul stone tutorial (100003) does not start.
 		game.account.soulstones[102] = 9;
 		UserDB.instance.UpdateSoulStoneInfo(102, 9);
-		game.host.Run("send Tutorial LoadMainMenu");
+		BackToMainMenu(game);
 		game.Reach(() => Application.loadedLevelName == "MainMenu" && GameObject.Find("MainMenu") != null, "the main menu");
 		game.host.Wait(2f);
 		Assert.False(ConditionalTutorialController.inst.IsPlaying());
@@ -88,7 +97,7 @@ public class TutorialTests
 		// Ten: it starts at the main menu, and its last chapter saves bit 4 (100003 - 100000 = 3, 2^(3-1)).
 		game.account.soulstones[102] = 10;
 		UserDB.instance.UpdateSoulStoneInfo(102, 10);
-		game.host.Run("send Tutorial LoadMainMenu");
+		BackToMainMenu(game);
 		game.Reach(() => ConditionalTutorialController.IsActive() && ConditionalTutorialController.inst.IsPlaying(100003) && LoggedIn.Live(Secretary), "the soul stone tutorial");
 		Assert.StartsWith("You have enough soul stones", Says());
 		TapScreen(game);
@@ -97,7 +106,7 @@ public class TutorialTests
 		Assert.Equal(5, game.account.tutorial);
 
 		// Its bit set, it does not come back.
-		game.host.Run("send Tutorial LoadMainMenu");
+		BackToMainMenu(game);
 		game.Reach(() => Application.loadedLevelName == "MainMenu" && GameObject.Find("MainMenu") != null, "the main menu again");
 		game.host.Wait(2f);
 		Assert.False(ConditionalTutorialController.inst.IsPlaying());
