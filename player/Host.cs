@@ -127,9 +127,9 @@ namespace Player
 		/// One frame. The server answers in real time while frames cost none, so each frame also lets a
 		/// millisecond pass: the game's 10 s request timeout is then at least 0.3 s of real time.
 		/// </summary>
-		static void Step()
+		static void Step(Action input = null)
 		{
-			Engine.Step();
+			Engine.Step(input);
 			Thread.Sleep(1);
 		}
 
@@ -167,8 +167,7 @@ namespace Player
 			// The finger lifts on what is at the path now (the press's frame may have rebuilt a list), and NGUI's
 			// click comes in the lift's frame: a level it loads starts in the next one, as in Unity.
 			GameObject target = Lookup(path);
-			Engine.Step(() => UICamera.Notify(target, "OnClick", null));
-			Thread.Sleep(1);
+			Step(() => UICamera.Notify(target, "OnClick", null));
 		}
 
 		/// <summary>

@@ -116,9 +116,13 @@ namespace GameServer
 		int TeamPower(Account a, int unit)
 		{
 			int sum = 0;
-			foreach (Character c in Team(a, unit).Where(c => c != null && HeroRow(c.id) != null))
+			foreach (Character c in Team(a, unit).Where(c => c != null))
 			{
 				Dictionary<string, string> hero = HeroRow(c.id);
+				if (hero == null)
+				{
+					continue;
+				}
 				// The level its exp reaches (CharacterExp of its class grade; a level the table lacks needs 100).
 				int grade = UnitCell(hero, "class_grade"), level = UnitCell(hero, "max_level");
 				while (level > 1 && c.exp < (UnitRow("CharacterExp.txt", "level", level) is Dictionary<string, string> e ? UnitCell(e, "grade_" + grade) : 100))

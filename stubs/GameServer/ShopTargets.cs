@@ -443,7 +443,7 @@ namespace GameServer
 
 		/// <summary>
 		/// A store purchase to credit (receipt, signature, productid; onlogin=1 when restored at login), sent
-		/// with the session of its account (9 without). The store must hold the receipt as paid and it must
+		/// with the session of its account (9 without). The store check must hold the product as paid and the receipt must
 		/// name the product as paid (purchaseState 0); an order already credited is
 		/// answered again with nothing credited, so the game consumes it. A crystal product credits
 		/// its crystals (crystal, VIP_POINT, FIRST_IAP on the first purchase); the monthly pass starts

@@ -376,18 +376,11 @@ public class MenuTests
 		Host host = new Host(data, null, 0);
 		try
 		{
-			Assert.True(host.WaitFor(() => LoggedIn.Live("Init/Login/LoginButton") || LoggedIn.Live("Init/AgreeProvision/Ok"), 60f), host.Show());
-			if (LoggedIn.Live("Init/AgreeProvision/Ok"))
-			{
-				host.Run("tap Init/AgreeProvision/CheckPersonalInfo");
-				host.Run("tap Init/AgreeProvision/CheckUseAgreement");
-				host.Run("tap Init/AgreeProvision/Ok");
-				Assert.True(host.WaitFor(() => LoggedIn.Live("Init/Login/LoginButton"), 60f), host.Show());
-			}
-			host.Run("tap Init/Login/LoginButton");
-			Assert.True(host.WaitFor(() => LoggedIn.Live(Camera + "PackageItemEventPopup(Clone)/Btn2"), 60f), host.Show());
+			game.ToLoginPanel();
+			game.Tap("Init/Login/LoginButton");
+			game.Reach(() => LoggedIn.Live(Camera + "PackageItemEventPopup(Clone)/Btn2"), "the package offers");
 			Assert.Equal(new[] { 91, 92, 93, 1 }, PackageItemShopUI.packageProductIds);
-			Assert.True(host.WaitFor(() => Object.FindObjectOfType<MaintenanceNotice>()?.GetComponentInChildren<UILabel>().text == "Maintenance at 03:00.", 60f), host.Show());
+			game.Reach(() => Object.FindObjectOfType<MaintenanceNotice>()?.GetComponentInChildren<UILabel>().text == "Maintenance at 03:00.", "the ticker");
 		}
 		finally
 		{

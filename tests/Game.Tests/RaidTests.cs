@@ -33,6 +33,16 @@ public class RaidTests
 		game.Reach(() => !LoggedIn.Live(LoggedIn.Popup), "the message closed");
 	}
 
+	/// <summary>The raid battle readied, its control help closed, then left to the auto button.</summary>
+	static void AutoFight(LoggedIn game)
+	{
+		game.Tap("\"HUD/UI Camera/ReadyUI/AnchorBottomCenter/Panel/ReadyComplete\"");
+		game.Reach(() => LoggedIn.Live(Help), "the control help");
+		game.Tap("\"" + Help + "\"");
+		game.host.Wait(3f);
+		game.Tap("\"HUD/UI Camera/PlayUI/AnchorBottomRight/Panel/UserAiButton\"");
+	}
+
 	static int Today()
 	{
 		return (DateTime.Today - new DateTime(2026, 1, 1)).Days + 1;
@@ -80,11 +90,7 @@ public class RaidTests
 		Assert.Equal(0, UserDB.instance.bossRaidUserInfo.raid_ap);
 
 		game.host.Wait(10f);
-		game.Tap("\"HUD/UI Camera/ReadyUI/AnchorBottomCenter/Panel/ReadyComplete\"");
-		game.Reach(() => LoggedIn.Live(Help), "the control help");
-		game.Tap("\"" + Help + "\"");
-		game.host.Wait(3f);
-		game.Tap("\"HUD/UI Camera/PlayUI/AnchorBottomRight/Panel/UserAiButton\"");
+		AutoFight(game);
 		Assert.True(game.host.WaitFor(() => game.server.received.Any(r => r.Key == "userRaidBossResult"), 600f), "the fight did not end\n" + game.host.Show());
 		// The damage the fight dealt is reported; the server counts no more than the boss had left.
 		int dealt = int.Parse(game.server.received.Last(r => r.Key == "userRaidBossResult").Value["totaldamage"]);
@@ -205,11 +211,7 @@ public class RaidTests
 		game.Tap("\"" + Arrange + "\"");
 		game.Reach(() => Application.loadedLevelName == "BattleTestScene", "the battle");
 		game.host.Wait(13f);
-		game.Tap("\"HUD/UI Camera/ReadyUI/AnchorBottomCenter/Panel/ReadyComplete\"");
-		game.Reach(() => LoggedIn.Live(Help), "the control help");
-		game.Tap("\"" + Help + "\"");
-		game.host.Wait(3f);
-		game.Tap("\"HUD/UI Camera/PlayUI/AnchorBottomRight/Panel/UserAiButton\"");
+		AutoFight(game);
 		game.Reach(() => UserDB.instance.totalRawRaidDamage > 0, "the first hit");
 		int dealt = UserDB.instance.totalRawRaidDamage;
 		Assert.Equal(dealt, UserDB.instance.totalRaidDamage);

@@ -314,18 +314,11 @@ public class ShopTests
 	{
 		string data = Application.persistentDataPath;
 		Engine.Reset();
-		Host host = new Host(data, game.host.serverUrl);
-		Assert.True(host.WaitFor(() => LoggedIn.Live("Init/Login/LoginButton") || LoggedIn.Live("Init/AgreeProvision/Ok"), 60f), host.Show());
-		if (LoggedIn.Live("Init/AgreeProvision/Ok"))
-		{
-			host.Run("tap Init/AgreeProvision/CheckPersonalInfo");
-			host.Run("tap Init/AgreeProvision/CheckUseAgreement");
-			host.Run("tap Init/AgreeProvision/Ok");
-			Assert.True(host.WaitFor(() => LoggedIn.Live("Init/Login/LoginButton"), 60f), host.Show());
-		}
-		host.Run("tap Init/Login/LoginButton");
-		Assert.True(host.WaitFor(() => Application.loadedLevelName == "MainMenu", 60f), host.Show());
-		host.Wait(3f);
+		new Host(data, game.host.serverUrl);
+		game.ToLoginPanel();
+		game.Tap("Init/Login/LoginButton");
+		game.Reach(() => Application.loadedLevelName == "MainMenu", "MainMenu");
+		game.host.Wait(3f);
 		// The game's settings cache outlives the engine in this process (a real restart clears it).
 		PlayerPrefsWrapper.DeleteAll();
 	}

@@ -28,6 +28,34 @@ public class StartTests
 		Assert.True(host.WaitFor(condition, 120f), "did not reach " + what + "\n" + host.Show());
 	}
 
+	/// <summary>
+	/// A fresh device's first steps: consent (both boxes ticked, then OK) and the login, which finds no account for
+	/// the device and opens CreateUser; returns its name popup (with a password when the balance setting shows one).
+	/// </summary>
+	static string ToCreateUser(Host host)
+	{
+		Reach(host, () => Live("Init/AgreeProvision/Ok"), "the consent panel");
+		host.Run("tap Init/AgreeProvision/CheckPersonalInfo");
+		host.Run("tap Init/AgreeProvision/CheckUseAgreement");
+		host.Run("tap Init/AgreeProvision/Ok");
+		Reach(host, () => Live("Init/Login/LoginButton"), "the login panel");
+		host.Run("tap Init/Login/LoginButton");
+		Reach(host, () => Application.loadedLevelName == "CreateUser", "CreateUser");
+		host.Wait(1f);
+		return Live("CreateUser/PasswordPopup/NameInput") ? "CreateUser/PasswordPopup" : "CreateUser/Popup";
+	}
+
+	/// <summary>The name (and password pass1234 where asked) typed into the popup and confirmed.</summary>
+	static void Confirm(Host host, string popup, string name)
+	{
+		host.Run("type " + popup + "/NameInput " + name);
+		if (popup.EndsWith("PasswordPopup"))
+		{
+			host.Run("type " + popup + "/PasswordInput pass1234");
+		}
+		host.Run("tap " + popup + "/ConfirmBtn");
+	}
+
 	[Fact]
 	public void NewAccountReachesTheMainMenuAndTheNextStartLogsStraightIn()
 	{
@@ -36,31 +64,15 @@ public class StartTests
 		Host host = new Host(data, null, 0);
 		GameServer.GameServer server = host.server;
 
-		// Consent: both boxes ticked, then OK.
-		Reach(host, () => Live("Init/AgreeProvision/Ok"), "the consent panel");
-		host.Run("tap Init/AgreeProvision/CheckPersonalInfo");
-		host.Run("tap Init/AgreeProvision/CheckUseAgreement");
-		host.Run("tap Init/AgreeProvision/Ok");
+		// Consent, then the login with this device: the server has not seen it, so a new account is made.
+		string popup = ToCreateUser(host);
 
-		// Login with this device: the server has not seen it, so a new account is made.
-		Reach(host, () => Live("Init/Login/LoginButton"), "the login panel");
-		host.Run("tap Init/Login/LoginButton");
-		Reach(host, () => Application.loadedLevelName == "CreateUser", "CreateUser");
-
-		// An empty name is refused on the spot; a name makes the account (with a password when the
-		// balance setting shows the password popup).
-		host.Wait(1f);
-		string popup = Live("CreateUser/PasswordPopup/NameInput") ? "CreateUser/PasswordPopup" : "CreateUser/Popup";
+		// An empty name is refused on the spot; a name makes the account.
 		host.Run("type " + popup + "/NameInput \"\"");
 		host.Run("tap " + popup + "/ConfirmBtn");
 		host.Wait(1f);
 		Assert.DoesNotContain(server.received, r => r.Key == "createUserDeviceId");
-		host.Run("type " + popup + "/NameInput Hero");
-		if (popup.EndsWith("PasswordPopup"))
-		{
-			host.Run("type " + popup + "/PasswordInput pass1234");
-		}
-		host.Run("tap " + popup + "/ConfirmBtn");
+		Confirm(host, popup, "Hero");
 		Reach(host, () => Application.loadedLevelName == "Intro" || Application.loadedLevelName == "RecommendUserScene", "the intro");
 		if (Application.loadedLevelName == "RecommendUserScene")
 		{
@@ -110,20 +122,8 @@ public class StartTests
 		string other = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
 		Engine.Reset();
 		host = new Host(other, host.serverUrl);
-		Reach(host, () => Live("Init/AgreeProvision/Ok"), "the consent panel");
-		host.Run("tap Init/AgreeProvision/CheckPersonalInfo");
-		host.Run("tap Init/AgreeProvision/CheckUseAgreement");
-		host.Run("tap Init/AgreeProvision/Ok");
-		Reach(host, () => Live("Init/Login/LoginButton"), "the login panel");
-		host.Run("tap Init/Login/LoginButton");
-		Reach(host, () => Application.loadedLevelName == "CreateUser", "CreateUser");
-		host.Wait(1f);
-		host.Run("type " + popup + "/NameInput Second");
-		if (popup.EndsWith("PasswordPopup"))
-		{
-			host.Run("type " + popup + "/PasswordInput pass1234");
-		}
-		host.Run("tap " + popup + "/ConfirmBtn");
+		popup = ToCreateUser(host);
+		Confirm(host, popup, "Second");
 		Reach(host, () => server.accounts.Count == 2, "the second account");
 		Assert.NotEqual(account.deviceId, server.FindByName("Second").deviceId);
 
@@ -140,21 +140,8 @@ public class StartTests
 		string data = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
 		Engine.Reset();
 		Host host = new Host(data, null, 0);
-		Reach(host, () => Live("Init/AgreeProvision/Ok"), "the consent panel");
-		host.Run("tap Init/AgreeProvision/CheckPersonalInfo");
-		host.Run("tap Init/AgreeProvision/CheckUseAgreement");
-		host.Run("tap Init/AgreeProvision/Ok");
-		Reach(host, () => Live("Init/Login/LoginButton"), "the login panel");
-		host.Run("tap Init/Login/LoginButton");
-		Reach(host, () => Application.loadedLevelName == "CreateUser", "CreateUser");
-		host.Wait(1f);
-		string popup = Live("CreateUser/PasswordPopup/NameInput") ? "CreateUser/PasswordPopup" : "CreateUser/Popup";
-		host.Run("type " + popup + "/NameInput BadShit");
-		if (popup.EndsWith("PasswordPopup"))
-		{
-			host.Run("type " + popup + "/PasswordInput pass1234");
-		}
-		host.Run("tap " + popup + "/ConfirmBtn");
+		string popup = ToCreateUser(host);
+		Confirm(host, popup, "BadShit");
 		Reach(host, () => host.Show().Contains("The name contains a prohibited word."), "the refusal");
 		Assert.DoesNotContain(host.server.received, r => r.Key == "createUserDeviceId");
 		Assert.Equal("CreateUser", Application.loadedLevelName);

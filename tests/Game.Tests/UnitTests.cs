@@ -238,10 +238,15 @@ public class UnitTests
 	/// <summary>Opens the team leader's card from the hero list and taps one of its buttons.</summary>
 	static void LeaderCard(LoggedIn game, string button)
 	{
-		long leader = game.account.slots[0][0];
+		HeroCard(game, game.account.slots[0][0], button);
+	}
+
+	/// <summary>Opens a hero's card from the hero list and taps one of its buttons.</summary>
+	static void HeroCard(LoggedIn game, long hero, string button)
+	{
 		game.Tap(Nav + "UnitMgr\"");
-		game.Reach(() => LoggedIn.Live(Mgr + "unitInventory/listView/" + leader), "the hero list");
-		game.Tap(Mgr + "unitInventory/listView/" + leader, "\"UI Root (2D)/Camera/CharacterInfoUI(Clone)/Buttons/" + button + "\"");
+		game.Reach(() => LoggedIn.Live(Mgr + "unitInventory/listView/" + hero), "the hero list");
+		game.Tap(Mgr + "unitInventory/listView/" + hero, "\"UI Root (2D)/Camera/CharacterInfoUI(Clone)/Buttons/" + button + "\"");
 	}
 
 	[Fact]
@@ -495,9 +500,7 @@ public class UnitTests
 		Assert.Contains("\"ERROR\":127", Post(game, "characterEvolution", new Dictionary<string, string> { { "characterSrl", knight.srl.ToString() }, { "evolutionType", "0" }, { "material_1", "[" + wizard.srl + "]" }, { "material_2", "[]" }, { "material_3", "[]" } }));
 		int silver = a.silver;
 
-		game.Tap(Nav + "UnitMgr\"");
-		game.Reach(() => LoggedIn.Live(Mgr + "unitInventory/listView/" + knight.srl), "the hero list");
-		game.Tap(Mgr + "unitInventory/listView/" + knight.srl, "\"UI Root (2D)/Camera/CharacterInfoUI(Clone)/Buttons/training\"");
+		HeroCard(game, knight.srl, "training");
 		foreach (GameServer.Character food in wizards.Take(3))
 		{
 			game.Reach(() => LoggedIn.Live("UnitTrainingScene/unitInventory/listView/" + food.srl), "the training screen");
@@ -513,9 +516,7 @@ public class UnitTests
 
 		game.Tap(Nav + "Home\"");
 		game.Reach(() => Application.loadedLevelName == "MainMenu", "MainMenu");
-		game.Tap(Nav + "UnitMgr\"");
-		game.Reach(() => LoggedIn.Live(Mgr + "unitInventory/listView/" + knight.srl), "the hero list");
-		game.Tap(Mgr + "unitInventory/listView/" + knight.srl, "\"UI Root (2D)/Camera/CharacterInfoUI(Clone)/Buttons/evolution\"");
+		HeroCard(game, knight.srl, "evolution");
 		game.Reach(() => LoggedIn.Live("UnitEvolutionScene/unitInventory/listView/" + wizard.srl), "the evolution screen");
 		game.host.Wait(1f);
 		game.Tap("UnitEvolutionScene/unitInventory/listView/" + wizard.srl, "UnitEvolutionScene/evolutionButton");
