@@ -112,18 +112,16 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>Naming a referrer earns recommend_user_event_reward_value of reward type 1 (silver) or 2 (crystal).</summary>
-		void RewardReferral(Account a)
+		/// <summary>
+		/// Naming a referrer earns recommend_user_event_reward_value of reward type 1 (silver) or 2 (crystal), sent
+		/// to the gift box from the referrer (the client takes the answer as a new gift, RecommendEvent.cs).
+		/// </summary>
+		void RewardReferral(Account a, Account referrer)
 		{
-			int value = data.Balance("recommend_user_event_reward_value");
-			switch (data.Balance("recommend_user_event_reward_type"))
+			int type = data.Balance("recommend_user_event_reward_type");
+			if (type == 1 || type == 2)
 			{
-				case 1:
-					a.silver += value;
-					break;
-				case 2:
-					a.crystal += value;
-					break;
+				a.AddGift(type, data.Balance("recommend_user_event_reward_value"), 1, "Referral reward", referrer.name);
 			}
 		}
 

@@ -195,6 +195,7 @@ namespace GameServer
 					gsn = r.Long("gsn");
 				}
 				accounts.TryGetValue(gsn, out r.account);
+				PayArenaRewards();
 
 				MethodInfo m;
 				answer = targets.TryGetValue(path, out m)

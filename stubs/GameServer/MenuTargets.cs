@@ -443,7 +443,7 @@ namespace GameServer
 		{
 			return couponEvents.Select(e => (object)new Dictionary<string, object>
 			{
-				{ "EVENT_SRL", e.srl }, { "EVENT_TYPE", e.type }, { "EVENT_NAME", e.name }, { "EVENT_DESC", e.desc }, { "ICON_URL", string.Empty },
+				{ "EVENT_SRL", e.srl }, { "EVENT_TYPE", e.type }, { "EVENT_NAME", e.name }, { "EVENT_DESC", e.desc }, { "ICON_URL", url + "bundles/Android/CouponEvent_Icon.png" },
 			}).ToList();
 		}
 

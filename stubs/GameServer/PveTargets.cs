@@ -282,6 +282,13 @@ namespace GameServer
 			return data.Table("DungeonStageInfo.txt").FirstOrDefault(row => Cell(row, "dungeon_id") == dungeonId && Cell(row, "stage_index") == stage);
 		}
 
+		/// <summary>The dungeon's DungeonFirstReward row in the set of this month (balance dungeon_first_clear_reward_set_N), null if none.</summary>
+		Dictionary<string, string> DungeonFirstReward(int dungeonId)
+		{
+			int set = data.Balance("dungeon_first_clear_reward_set_" + DateTime.Now.Month);
+			return data.Table("DungeonFirstReward.txt").FirstOrDefault(row => Cell(row, "set_id") == set && Cell(row, "dungeon_id") == dungeonId);
+		}
+
 		/// <summary>The dungeon progress as the login's DUNGEON_INFO and getDungeonInfo give it; today's clears and resets start over each day.</summary>
 		public Dictionary<string, object> DungeonInfo(Account a)
 		{
@@ -471,7 +478,16 @@ namespace GameServer
 			bool frontier = a.dungeonProgress == id * 100 + stage;
 			List<int[]> rewards = Enumerable.Range(1, 4).Select(i => new[] { Cell(row, "reward" + i + "_type"), Cell(row, "reward" + i + "_value"), 1 }).ToList();
 			rewards.Add(new[] { 1, Cell(row, "reward_money"), 1 });
-			Dictionary<string, object> answer = BattleResult(a, Cell(row, "reward_exp"), rewards, win);
+			// The frontier's last stage won clears the dungeon the first time (the frontier moves past it, so
+			// once): DungeonFirstReward of the month's set, as the stage screen shows it, is paid with the stage's.
+			Dictionary<string, string> first = win && frontier && DungeonStage(id, stage + 1) == null ? DungeonFirstReward(id) : null;
+			int[] firstReward = new[] { Cell(first, "first_reward_type"), Cell(first, "first_reward_value"), 1 };
+			Dictionary<string, object> answer = BattleResult(a, Cell(row, "reward_exp"), rewards.Append(firstReward), win);
+			if (first != null)
+			{
+				answer["CLEAR_DUNGEON_REWARD_TYPE"] = firstReward[0];
+				answer["CLEAR_DUNGEON_REWARD_VALUE"] = firstReward[1];
+			}
 			bool clear = false;
 			if (win)
 			{

@@ -27,6 +27,8 @@ namespace GameServer
 		public bool oppWin;
 		public int lostSilver;
 		public DateTime date;
+		/// <summary>The attacker's team power at the attack.</summary>
+		public int oppPower;
 	}
 
 	public partial class Account
@@ -63,6 +65,8 @@ namespace GameServer
 		public DateTime arenaMaxRankTime;
 		public DateTime arenaLastBattle;
 		public DateTime arenaRewardTime;
+		/// <summary>The rank of a reward paid at the payout hour that the arena has not shown yet (0 none).</summary>
+		public int arenaRewardRank;
 		public int arenaIgnoreCoolTime;
 		public int arenaTodayCount;
 		public DateTime arenaDay;
@@ -237,20 +241,19 @@ namespace GameServer
 			return new Dictionary<string, object> { { "ARENA_INFO", ArenaInfo(a) } };
 		}
 
+		/// <summary>The hour the arena's rank rewards are paid, the one ArenaMainSceneInfoView counts down to.</summary>
+		public const int ArenaRewardHour = 21;
+
 		/// <summary>
-		/// The arena record; on the first visit of a day the rank's ArenaReward goes to the gift box
-		/// (REWARD_RCV, REWARD_RANK, PRE_REWARD_RANK).
+		/// Pays the rank rewards of the last payout hour (ArenaRewardHour) not yet paid: each arena player's
+		/// ArenaReward row goes to its gift box, to be shown at its next arena visit. Every request runs it
+		/// first, so the ranks are those of the hour.
 		/// </summary>
-		[Target("enterArenaSceneInfo")]
-		Dictionary<string, object> EnterArenaSceneInfo(Request r)
+		void PayArenaRewards()
 		{
-			Account a = r.account;
-			if (a == null || a.arenaRank == 0)
-			{
-				return Error(a == null ? ErrNoAccount : ErrArenaNoRecord);
-			}
-			Dictionary<string, object> answer = new Dictionary<string, object> { { "REWARD_RCV", false } };
-			if (a.arenaRewardTime.Date < DateTime.Today)
+			DateTime due = DateTime.Today.AddHours(ArenaRewardHour);
+			due = DateTime.Now < due ? due.AddDays(-1) : due;
+			foreach (Account a in ArenaPlayers().Where(x => x.arenaRewardTime < due))
 			{
 				Dictionary<string, string> row = data.Table("ArenaReward.txt").FirstOrDefault(x => Cell(x, "rank_value_min") <= a.arenaRank && (Cell(x, "rank_value_max") == -1 || a.arenaRank <= Cell(x, "rank_value_max")));
 				for (int i = 0; row != null && i < 3; i++)
@@ -260,11 +263,30 @@ namespace GameServer
 						a.AddGift(Cell(row, "reward_type_" + i), Cell(row, "reward_value_" + i), Math.Max(1, Cell(row, "reward_count_" + i)), "Arena rank reward", "Arena");
 					}
 				}
-				answer["REWARD_RCV"] = row != null;
-				answer["REWARD_RANK"] = a.arenaRank;
-				answer["PRE_REWARD_RANK"] = a.arenaPrevRank;
-				a.arenaPrevRank = a.arenaRank;
+				a.arenaRewardRank = row == null ? 0 : a.arenaRank;
 				a.arenaRewardTime = DateTime.Now;
+			}
+		}
+
+		/// <summary>
+		/// The arena record, and a rank reward paid since the last visit (REWARD_RCV, REWARD_RANK, PRE_REWARD_RANK:
+		/// the rank of the reward before).
+		/// </summary>
+		[Target("enterArenaSceneInfo")]
+		Dictionary<string, object> EnterArenaSceneInfo(Request r)
+		{
+			Account a = r.account;
+			if (a == null || a.arenaRank == 0)
+			{
+				return Error(a == null ? ErrNoAccount : ErrArenaNoRecord);
+			}
+			Dictionary<string, object> answer = new Dictionary<string, object> { { "REWARD_RCV", a.arenaRewardRank > 0 } };
+			if (a.arenaRewardRank > 0)
+			{
+				answer["REWARD_RANK"] = a.arenaRewardRank;
+				answer["PRE_REWARD_RANK"] = a.arenaPrevRank;
+				a.arenaPrevRank = a.arenaRewardRank;
+				a.arenaRewardRank = 0;
 			}
 			answer["ARENA_INFO"] = ArenaInfo(a);
 			return answer;
@@ -634,7 +656,7 @@ namespace GameServer
 					records.Add(new Dictionary<string, object>
 					{
 						{ "PVP_RECORD_ID", rec.id }, { "EXP", o.exp }, { "OPP_GSN", o.gsn }, { "OPP_NAME", o.name }, { "OPP_WIN", rec.oppWin ? 1 : 0 },
-						{ "OPP_POWER", TeamPower(o, o.activeUnit) }, { "OPP_LEADER_CID", leader == null ? 0 : leader.id }, { "OPP_GRADE", o.pvpGrade },
+						{ "OPP_POWER", rec.oppPower }, { "OPP_LEADER_CID", leader == null ? 0 : leader.id }, { "OPP_GRADE", o.pvpGrade },
 						{ "REVENGE", 0 }, { "REVENGE_WIN", 0 }, { "REVENGE_MATCH", 0 }, { "RECORD_DATE", Time(rec.date) }, { "LOST_SILVER", rec.lostSilver },
 						{ "PROTECT_TIME", Time(o.pvpProtect) }, { "PVP_TYPE", 0 },
 					});
@@ -796,7 +818,7 @@ namespace GameServer
 			}
 			// The record list shows defences: only the defender keeps the fight.
 			int id = a.pvpRecords.Concat(o.pvpRecords).Select(x => x.id).DefaultIfEmpty(0).Max() + 1;
-			o.pvpRecords.Insert(0, new PvpRecord { id = id, oppGsn = a.gsn, oppWin = win, lostSilver = stolen, date = DateTime.Now });
+			o.pvpRecords.Insert(0, new PvpRecord { id = id, oppGsn = a.gsn, oppWin = win, lostSilver = stolen, date = DateTime.Now, oppPower = TeamPower(a, a.activeUnit) });
 			o.pvpRecords = o.pvpRecords.Take(ArenaLogSize).ToList();
 			Dictionary<string, object> answer = new Dictionary<string, object>
 			{

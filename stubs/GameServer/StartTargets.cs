@@ -98,7 +98,7 @@ namespace GameServer
 				return Error(ErrNoAccount);
 			}
 			r.account.recommender = referrer.gsn;
-			RewardReferral(r.account);
+			RewardReferral(r.account, referrer);
 			return new Dictionary<string, object>();
 		}
 

@@ -948,7 +948,7 @@ namespace GameServer
 			IEnumerable<int> ids = r.account.collected.Union(r.account.characters.Select(c => c.id));
 			return new Dictionary<string, object>
 			{
-				{ "ILLUST_BOOK", ids.Select(id => (object)new Dictionary<string, object> { { "CHARACTER_ID", id }, { "IS_MAX_LEVEL", false } }).ToList() },
+				{ "ILLUST_BOOK", ids.Select(id => (object)new Dictionary<string, object> { { "CHARACTER_ID", id }, { "IS_MAX_LEVEL", r.account.characters.Any(c => c.id == id && MaxLevel(c)) } }).ToList() },
 			};
 		}
 

@@ -160,8 +160,17 @@ public class AccountTests
 		game.Reach(() => LoggedIn.Live(Popup + "/submitButton"), "the confirmation");
 		Assert.Equal("Mentor has been registered as your referrer.", PopupText(game));
 		Submit(game);
-		game.Reach(() => Application.loadedLevelName == "Intro" || Application.loadedLevelName == "IntroMap02" || Application.loadedLevelName == "SelectCharacter", "the intro");
+		game.Reach(() => Application.loadedLevelName == "Intro", "the intro");
 		Assert.Equal(referrer.gsn, newbie.recommender);
+
+		// The reward waits in the gift box, from the referrer, and is credited when taken there.
+		Assert.Equal(crystal, newbie.crystal);
+		game.ToMainMenu();
+		game.Tap("UI Root (2D)/Camera/AnchorBottom/NavigationMenu/MenuPanel/Grid/GiftBox");
+		game.Reach(() => LoggedIn.Live("GiftBox/List/Grid/GiftBoxGridItem(Clone)/getGiftBtn"), "the referral gift");
+		Assert.Equal(("Mentor", 2, 20), newbie.gifts.Select(g => (g.from, g.type, g.value)).Single());
+		game.Tap("GiftBox/List/Grid/GiftBoxGridItem(Clone)/getGiftBtn");
+		game.Reach(() => UserDB.instance.crystal == crystal + 20, "the crystals credited");
 		Assert.Equal(crystal + 20, newbie.crystal);
 	}
 

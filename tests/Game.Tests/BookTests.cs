@@ -49,10 +49,13 @@ public class BookTests
 		game.Reach(() => LoggedIn.Live("IllustBookScene/illustBookEventPanel/uiTotalGetCount") && Label("IllustBookScene/illustBookEventPanel/uiTotalGetCount") == "/ 6", "the milestones");
 		Assert.Equal("/ 3", Label("IllustBookScene/illustBookEventPanel/uiTotalMaxLevelCount"));
 
-		// Two more heroes once owned reach the second milestone; the first is not sent again.
+		// Two more heroes once owned reach the second milestone, the knight at its max level (30, grade 1) the
+		// first max-level one; the first is not sent again. The book marks the knight.
+		Assert.False(Player.Host.Find(Book + "illustList/IllustBookItem(Clone)").GetComponent<IllustBookItem>().maxLevel.gameObject.activeSelf);
 		lock (game.server.sync)
 		{
 			game.account.collected.UnionWith(new[] { 103, 104 });
+			game.account.characters.First(c => c.id == 101).exp = 290;
 		}
 		game.Tap("IllustBookScene/BackBtn");
 		game.Reach(() => LoggedIn.Live(Nav.Trim('"') + "UnitMgr"), "the main menu");
@@ -61,6 +64,7 @@ public class BookTests
 		game.Tap("UnitManagerScene/IllustBookBtn");
 		game.Reach(() => Sent(game, "getIllustBookEvent") == 2, "the book again");
 		game.host.Wait(1f);
-		Assert.Equal(new[] { "1:5000", "2:10" }, BookGifts(game).Select(g => g.type + ":" + g.value));
+		Assert.Equal(new[] { "1:5000", "2:10", "2:20" }, BookGifts(game).Select(g => g.type + ":" + g.value));
+		Assert.True(Player.Host.Find(Book + "illustList/IllustBookItem(Clone)").GetComponent<IllustBookItem>().maxLevel.gameObject.activeSelf);
 	}
 }

@@ -173,6 +173,8 @@ public class MenuTests
 		using var game = new LoggedIn();
 		game.Tap(Camera + "CouponBtn");
 		game.Reach(() => Object.FindObjectsOfType<CouponEventItem>().Length == 2, "the coupon events");
+		// Each event's icon is the server's picture.
+		game.Reach(() => Object.FindObjectsOfType<CouponEventItem>().All(e => e.iconTexture.enabled), "the coupon icons");
 
 		// The welcome event (srl 2) is listed first.
 		game.Tap("CouponEvent/Panel/Grid/CouponEventItem(Clone)");

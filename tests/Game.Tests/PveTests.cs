@@ -160,7 +160,8 @@ public class PveTests
 	}
 
 	/// <summary>
-	/// A cleared dungeon rests (the clear's COOLTIME_COUNT and LAST_DATE): the war zone offers an early entry for
+	/// A dungeon's first clear pays its DungeonFirstReward (10 crystals), shown on the result. A cleared dungeon
+	/// rests (the clear's COOLTIME_COUNT and LAST_DATE): the war zone offers an early entry for
 	/// dungeon_count_crystal crystals, the replay's stage screen a give-up for dungeon_giveup_crystal, and with
 	/// too few crystals the give-up is refused before any request.
 	/// </summary>
@@ -170,9 +171,11 @@ public class PveTests
 		using var game = new LoggedIn();
 		lock (game.server.sync)
 		{
-			// The frontier at the first dungeon's last stage.
+			// The frontier at the first dungeon's last stage, and 50 crystals on both sides.
 			game.account.dungeonProgress = 103;
+			game.account.crystal = 50;
 		}
+		UserDB.instance.crystal = 50;
 		game.Tap(Nav + "AncientWarZone\"");
 		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/Anchor/DungeonList/Region_1"), "the war zone");
 		game.Tap(Zone);
@@ -180,6 +183,8 @@ public class PveTests
 		game.Tap(Stage + "Stage/StartDungeon\"");
 		StartFromPicker(game);
 		Assert.Equal("1", AutoBattle(game, "userDungeonResult")["win"]);
+		Assert.True(LoggedIn.Live(Result + "VictoryClearDungeon/EnterRewardSlot_Clear"));
+		Assert.Equal((60, 60), (game.account.crystal, UserDB.instance.crystal));
 		LeaveResult(game, "DungeonList");
 		Assert.Equal(1, game.account.todayClearDungeon);
 

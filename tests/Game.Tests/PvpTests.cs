@@ -100,7 +100,28 @@ public class PvpTests
 		Assert.True(game.account.arenaFights.Single().isWin);
 		Assert.False(second.arenaFights.Single().isWin);
 		Assert.Equal(2, UserDB.instance.arenaUserInfo.rank);
+
+		// The rank reward is paid at 21:00, the hour the arena counts down to: nothing since the last one,
+		// then (the last paid before it) the reward of rank 2 to the gift box, shown on the next visit.
+		System.DateTime payout = System.DateTime.Today.AddHours(21);
+		payout = System.DateTime.Now < payout ? payout.AddDays(-1) : payout;
+		lock (game.server.sync)
+		{
+			game.account.arenaRewardTime = payout.AddMinutes(1);
+		}
 		CloseReplayResult(game, "ArenaMainScene");
+		game.host.Wait(1f);
+		Assert.Empty(game.account.gifts);
+		Assert.Null(Object.FindObjectOfType<ArenaRewardReceivePopup>());
+		lock (game.server.sync)
+		{
+			game.account.arenaRewardTime = payout.AddMinutes(-1);
+		}
+		game.Tap(Nav + "Home\"");
+		game.Reach(() => Application.loadedLevelName == "MainMenu" && game.account.gifts.Count > 0, "the main menu and the reward");
+		Assert.Equal(new[] { (2, 10), (16, 10) }, game.account.gifts.Select(g => (g.type, g.value)));
+		EnterArena(game);
+		Assert.Equal("2", Object.FindObjectOfType<ArenaRewardReceivePopup>().myRank.text);
 	}
 
 	[Fact]
@@ -411,18 +432,22 @@ public class PvpTests
 	/// <summary>
 	/// The defender's hired guard fights in the auto attack, as in the battle by hand: against a team like the
 	/// attacker's and its guard the attack is lost. The fight is the defender's record only, so the attacker's war
-	/// screen lists no defence for it.
+	/// screen lists no defence for it; the defender's lists it with the attacker's power of the attack.
 	/// </summary>
 	[Fact]
 	public void WarAutoAttackMeetsTheGuardAndIsNoDefenceOfTheAttacker()
 	{
-		using var game = new LoggedIn("Alice");
-		GameServer.Account rival = Other(game, "Rival", game.account.slots[game.account.activeUnit].Count(s => s > 0));
+		// The defender's device first, then Alice's.
+		using var game = new LoggedIn("Rival");
+		GameServer.Account rival = game.account;
+		string rivalDevice = Application.persistentDataPath;
 		lock (game.server.sync)
 		{
 			rival.pvpWar = true;
 			rival.mercenary = 0;
 		}
+		game.NewDevice();
+		GameServer.Account alice = game.NewAccount("Alice");
 		EnterWar(game);
 		game.Tap("PVPWarMainScene/ExploreBtn");
 		game.Reach(() => game.server.received.Any(r => r.Key == "pvpWarOppUserInfo"), "the opponent's base");
@@ -432,10 +457,25 @@ public class PvpTests
 		game.host.Wait(5f);
 		game.Tap("AutoBattleScene/skipUi");
 		game.Reach(() => rival.pvpRecords.Count > 0, "the defender's record");
-		Assert.Equal(0, game.account.pvpLand);
+		Assert.Equal(0, alice.pvpLand);
 		Assert.Equal(1, rival.pvpDefenseWin);
 		Assert.False(rival.pvpRecords.Single().oppWin);
 		// The record list the war screen reads (enterPvPWarSceneInfo) has no entry for the attacker.
-		Assert.Empty(game.account.pvpRecords);
+		Assert.Empty(alice.pvpRecords);
+
+		// Alice's heroes grow after the attack; the defender's device logs in and opens the war.
+		int power = CharacterHelper.GetMyTeamAndSkillPower();
+		lock (game.server.sync)
+		{
+			alice.characters.ForEach(c => c.exp += 1000);
+		}
+		Engine.Reset();
+		new Player.Host(rivalDevice, game.host.serverUrl);
+		game.ToLoginPanel();
+		game.Tap("Init/Login/LoginButton");
+		game.Reach(() => Application.loadedLevelName == "MainMenu", "the defender's main menu");
+		game.host.Wait(2f);
+		EnterWar(game);
+		Assert.Equal(("Alice", power), UserDB.instance.pvpWarRecords.Select(x => (x.opp_name, x.opp_power)).Single());
 	}
 }

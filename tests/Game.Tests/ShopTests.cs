@@ -152,6 +152,8 @@ public class ShopTests
 		Restart(game);
 		const string Popup = Camera + "PackageItemEventPopup(Clone)/";
 		Assert.True(LoggedIn.Live(Popup.Trim('"') + "Btn2"), game.host.Show());
+		// The event's picture (1 x 1) is the server's.
+		game.Reach(() => Object.FindObjectOfType<PackageItemEventPopup>().texture.mainTexture?.width == 1, "the package picture");
 		int crystal = a.crystal;
 
 		// The stone pack for 30 crystals, once; a second tap is refused by the game (sold out).
