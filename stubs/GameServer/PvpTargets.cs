@@ -222,7 +222,7 @@ namespace GameServer
 			return accounts.Values.Where(o => o.arenaRank > 0);
 		}
 
-		/// <summary>Makes the arena record: the rank after the last one, the rewards counted from today.</summary>
+		/// <summary>Makes the arena record: the rank after the last one; its first rank reward is the next payout hour's.</summary>
 		[Target("createArenaUserInfo")]
 		Dictionary<string, object> CreateArenaUserInfo(Request r)
 		{
