@@ -14,18 +14,33 @@ public class PveTests
 
 	/// <summary>
 	/// Starts from the helper picker: a new account's team has an empty slot, so the picker first offers to
-	/// fill it (both heroes go in), then the start loads the battle.
+	/// fill it (both heroes go in), then the start loads the battle; a filled team starts at once.
 	/// </summary>
 	internal static void StartFromPicker(LoggedIn game)
 	{
+		const string Prompt = "UI Root (2D)/Camera/UIPopupXBtn(Clone)/submitButton";
 		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/RentalFriendCharacterUI(Clone)"), "the helper picker");
 		game.Tap(Start);
-		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/UIPopupXBtn(Clone)/submitButton"), "the empty slot prompt");
-		game.host.Wait(1f);
-		game.Tap("\"UI Root (2D)/Camera/UIPopupXBtn(Clone)/submitButton\"");
-		game.Reach(() => game.account.slots[0].Count(s => s > 0) == 2, "the filled team");
-		game.Tap(Start);
+		game.Reach(() => LoggedIn.Live(Prompt) || Application.loadedLevelName == "BattleTestScene", "the empty slot prompt");
+		if (LoggedIn.Live(Prompt))
+		{
+			game.host.Wait(1f);
+			game.Tap("\"" + Prompt + "\"");
+			game.Reach(() => game.account.slots[0].Count(s => s > 0) == 2, "the filled team");
+			game.Tap(Start);
+		}
 		game.Reach(() => Application.loadedLevelName == "BattleTestScene", "the battle");
+	}
+
+	/// <summary>From the world map's base list: the base played to a win (the rolls seeded) and the map again.</summary>
+	internal static void WinStage(LoggedIn game, int baseId)
+	{
+		game.Reach(() => LoggedIn.Live("PvEManager/baseGrid/Base" + baseId), "the base list");
+		game.Tap("PvEManager/baseGrid/Base" + baseId);
+		StartFromPicker(game);
+		Random.seed = 2;
+		Assert.Equal("1", AutoBattle(game, "userPvEResult")["win"]);
+		LeaveResult(game, "PvE");
 	}
 
 	/// <summary>From the main menu to the world map's first stage (Region1, Base101), its battle loaded and readied.</summary>
@@ -62,7 +77,8 @@ public class PveTests
 	{
 		Ready(game);
 		game.Tap("\"HUD/UI Camera/PlayUI/AnchorBottomRight/Panel/UserAiButton\"");
-		bool sent() => game.server.received.Any(p => p.Key == target);
+		int before = game.server.received.Count(p => p.Key == target);
+		bool sent() => game.server.received.Count(p => p.Key == target) > before;
 		Assert.True(game.host.WaitFor(() => sent() || LoggedIn.Live("HUD/UI Camera/DefeatUI/AnchorCenter/Panel/Retreat"), 600f), "the battle did not end\n" + game.host.Show());
 		if (!sent())
 		{
@@ -73,9 +89,13 @@ public class PveTests
 		return game.server.received.Last(p => p.Key == target).Value;
 	}
 
-	/// <summary>Closes the result screen as its buttons do; the game goes back to the scene the battle came from.</summary>
+	/// <summary>
+	/// Closes the result screen as its buttons do (and the box of the rewards won, when there are any); the game
+	/// goes back to the scene the battle came from.
+	/// </summary>
 	internal static void LeaveResult(LoggedIn game, string scene)
 	{
+		const string Box = "UI Root (2D)/Camera/RandomRewardPanel(Clone)/CloseButton";
 		game.Tap("\"" + Result + "OkButton\"");
 		game.Reach(() => new[] { "LevelUp/OkButton", "CharacterExp/OkButton", "DefeatAdvice/CloseButton" }.Any(b => LoggedIn.Live(Result + b)), "the next step");
 		if (LoggedIn.Live(Result + "LevelUp/OkButton"))
@@ -84,7 +104,12 @@ public class PveTests
 			game.Reach(() => LoggedIn.Live(Result + "CharacterExp/OkButton"), "the exp screen");
 		}
 		game.Tap("\"" + Result + (LoggedIn.Live(Result + "DefeatAdvice") ? "DefeatAdvice/CloseButton" : "CharacterExp/OkButton") + "\"");
-		game.Reach(() => Application.loadedLevelName == scene, scene + " again");
+		game.Reach(() => Application.loadedLevelName == scene || LoggedIn.Live(Box), scene + " again");
+		if (LoggedIn.Live(Box))
+		{
+			game.Tap("\"" + Box + "\"");
+			game.Reach(() => Application.loadedLevelName == scene, scene + " again");
+		}
 	}
 
 	/// <summary>

@@ -254,12 +254,20 @@ public class PvpTests
 		game.Tap("\"" + Player.Host.Path(maps.Single(m => m.mMapID == 1).transform) + "\"");
 		Assert.Equal(0, Object.FindObjectOfType<PVPWarBaseSelectScene>().mSelectedBaseIndex);
 
-		// At level 5 it is chosen; leaving the scene stores it on the server.
-		lock (game.server.sync)
+		// Five won stages (50 exp each) make level 5, passing level 2, whose fourth team slot is announced.
+		game.Tap(Nav + "Home\"");
+		game.Reach(() => Application.loadedLevelName == "MainMenu", "the main menu");
+		game.Tap(Nav + "PvE\"");
+		game.Reach(() => LoggedIn.Live("PvEManager/regionRoot/Region1"), "the world map");
+		game.Tap("PvEManager/regionRoot/Region1");
+		for (int i = 0; i < 5; i++)
 		{
-			game.account.exp = 1000;
+			PveTests.WinStage(game, 101);
 		}
-		UserDB.instance.exp = 1000;
+		Assert.Equal((250, 5), (game.account.exp, UserDB.instance.level));
+		Assert.Equal(4, UserDB.instance.openNewSlotIndex);
+
+		// At level 5 it is chosen; leaving the scene stores it on the server.
 		game.Tap(Nav + "Home\"");
 		game.Reach(() => Application.loadedLevelName == "MainMenu", "the main menu");
 		game.Tap(Nav + "PvPWar\"", "PVPWarMainScene/BaseMapBtn");
@@ -269,6 +277,16 @@ public class PvpTests
 		game.Tap(Nav + "Home\"");
 		game.Reach(() => game.account.baseMap == 1, "the base map stored");
 		Assert.Equal(1, UserDB.instance.pvpWarBuildingInfo.myBaseID);
+
+		// Level 5 also opens the tax storage's next level: its 1000 silver are paid from what the wins brought.
+		int silver = game.account.silver;
+		EnterWar(game);
+		game.Tap("PVPWarMainScene/taxStorage/UpgradeBtn");
+		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/PVPWarUpgradeConfirmUI(Clone)/OkBtn"), "the upgrade question");
+		game.Tap("\"UI Root (2D)/Camera/PVPWarUpgradeConfirmUI(Clone)/OkBtn\"");
+		game.Reach(() => game.host.Show().Contains("The tax storage has been upgraded."), "the upgrade");
+		Assert.Equal((1, silver - 1000), (game.account.taxLevel, game.account.silver));
+		Assert.Equal(silver - 1000, UserDB.instance.silver);
 	}
 	[Fact]
 	public void FriendGetsAStoneOnceADayAndIsFoughtThenDeleted()

@@ -1,15 +1,14 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Player;
 using Xunit;
 
-/// <summary>The weapon job (42) from the main menu: sell, equip, strengthen and release.</summary>
+/// <summary>The weapon job (42) from the main menu: sell, equip, strengthen (with a rune won in play) and release.</summary>
 public class WeaponTests
 {
 	const string W = "WeaponSelectManager/";
 	const string Item = "\"WeaponSelectManager/weaponManagerPanel/listView/WeaponSlot(Clone)\"";
-	const string Defense = W + "equipWeaponPanel/equipWeaponMain/weaponSlotPanel/slots/defenseSlot";
+	const string Attack = W + "equipWeaponPanel/equipWeaponMain/weaponSlotPanel/slots/attackSlot";
 	const string Ok = "\"UI Root (2D)/Camera/UIPopup(Clone)/submitButton\"";
 	const string Upgrade = "\"UI Root (2D)/Camera/WeaponUpgradePanel(Clone)\"";
 
@@ -25,14 +24,20 @@ public class WeaponTests
 	{
 		using var game = new LoggedIn();
 		GameServer.Account a = game.account;
-		// The account holds two swords, a shield and three runes (the strengthening material).
-		foreach (KeyValuePair<int, int> w in new Dictionary<int, int> { { 1001, 2 }, { 1002, 1 }, { 1004, 3 } })
-		{
-			a.weapons[w.Key] = w.Value;
-			UserDB.instance.AddWeaponToInventory(w.Key, w.Value);
-		}
+		// The strengthening material, a rune, is won on Stage 1-2 (after 1-1); the account also holds three swords.
+		game.Tap("\"UI Root (2D)/Camera/AnchorBottom/NavigationMenu/MenuPanel/Grid/PvE\"");
+		game.Reach(() => LoggedIn.Live("PvEManager/regionRoot/Region1"), "the world map");
+		game.Tap("PvEManager/regionRoot/Region1");
+		PveTests.WinStage(game, 101);
+		PveTests.WinStage(game, 102);
+		Assert.Equal(1, a.weapons[1004]);
+		Assert.Equal(1, UserDB.instance.GetWeaponCount(1004));
+		a.weapons[1001] = 3;
+		UserDB.instance.AddWeaponToInventory(1001, 3);
 		long hero = a.slots[0][0];
 		int silver = a.silver;
+		game.Tap("\"UI Root (2D)/Camera/AnchorBottom/NavigationMenu/MenuPanel/Grid/Home\"");
+		game.Reach(() => Application.loadedLevelName == "MainMenu", "the main menu");
 		game.Tap("\"UI Root (2D)/Camera/AnchorBottom/NavigationMenu/MenuPanel/Grid/Weapon\"");
 		game.Reach(() => LoggedIn.Live(Item.Trim('"')), "the weapon list");
 
@@ -41,42 +46,46 @@ public class WeaponTests
 		game.Reach(() => game.host.Show().Contains("Choose a weapon first."), "the choose-first message");
 		Answer(game);
 
-		// Both swords at once, through the count popup: WeaponSell grade_1 is 100 each.
+		// The attack filter lists the swords alone (its tab is then off): two are sold at once, through the count
+		// popup (WeaponSell grade_1 is 100 each), and the last goes on the team leader's attack slot.
+		game.Tap(W + "weaponManagerPanel/filterButtonList/Attack");
+		Assert.DoesNotContain("tap " + W + "weaponManagerPanel/filterButtonList/Attack\n", game.host.Show());
+		Transform list = Host.Find(W + "weaponManagerPanel/listView").transform;
+		game.Reach(() => Enumerable.Range(0, list.childCount).Count(i => list.GetChild(i).gameObject.activeSelf) == 1, "the swords");
+		Assert.Equal(1001, Host.Find(Item.Trim('"')).GetComponent<WeaponSlot>().weapon.id);
 		game.Tap(Item, W + "saleButton");
 		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/WeaponSellUI(Clone)"), "the count popup");
 		game.Tap("\"UI Root (2D)/Camera/WeaponSellUI(Clone)/PlusBtn\"", "\"UI Root (2D)/Camera/WeaponSellUI(Clone)/OkBtn\"");
-		game.Reach(() => UserDB.instance.GetWeaponCount(1001) == 0 && UserDB.instance.silver == silver + 200, "the sale");
-		Assert.False(a.weapons.ContainsKey(1001));
+		game.Reach(() => UserDB.instance.GetWeaponCount(1001) == 1 && UserDB.instance.silver == silver + 200, "the sale");
+		Assert.Equal(1, a.weapons[1001]);
 		Assert.Equal(silver + 200, a.silver);
 		Answer(game);
-
-		// The defense filter lists the shield alone (its tab is then off); it goes on the team leader's defense slot.
-		game.Tap(W + "weaponManagerPanel/filterButtonList/Defense");
-		Assert.DoesNotContain("tap " + W + "weaponManagerPanel/filterButtonList/Defense\n", game.host.Show());
-		Transform list = Host.Find(W + "weaponManagerPanel/listView").transform;
-		game.Reach(() => Enumerable.Range(0, list.childCount).Count(i => list.GetChild(i).gameObject.activeSelf) == 1, "the shields");
-		Assert.Equal(1002, Host.Find(Item.Trim('"')).GetComponent<WeaponSlot>().weapon.id);
+		game.Reach(() => Host.Find(Item.Trim('"')).GetComponent<WeaponSlot>().weapon.id == 1001, "the last sword");
 		game.Tap(Item, W + "equipButton");
 		Answer(game);
-		game.Reach(() => a.Find(hero).equip.ContainsKey(1), "the equipped shield");
-		Assert.Equal(new[] { 1002, 0 }, a.Find(hero).equip[1]);
-		Assert.False(a.weapons.ContainsKey(1002));
-		game.Reach(() => UserDB.instance.GetUserOwnedCharacter(hero).weaponSlot.GetWeaponCount() == 1, "the shield on the hero");
+		game.Reach(() => a.Find(hero).equip.ContainsKey(0), "the equipped sword");
+		Assert.Equal(new[] { 1001, 0 }, a.Find(hero).equip[0]);
+		Assert.False(a.weapons.ContainsKey(1001));
+		game.Reach(() => UserDB.instance.GetUserOwnedCharacter(hero).weaponSlot.GetWeaponCount() == 1, "the sword on the hero");
 
-		// +1 for WeaponStrengthCost's 200 silver and one rune.
-		game.Tap(Defense, W + "strengthButton");
+		// +1 for WeaponStrengthCost's 200 silver and the won rune; with no rune left the next is refused.
+		game.Tap(Attack, W + "strengthButton");
 		game.Reach(() => LoggedIn.Live(Upgrade.Trim('"')), "the upgrade panel");
 		game.Tap(Upgrade.TrimEnd('"') + "/objStrengthButton\"");
-		game.Reach(() => a.Find(hero).equip[1][1] == 1 && UserDB.instance.silver == a.silver, "the strengthened shield");
+		game.Reach(() => a.Find(hero).equip[0][1] == 1 && UserDB.instance.silver == a.silver, "the strengthened sword");
 		Assert.Equal(silver, a.silver);
-		Assert.Equal(2, a.weapons[1004]);
+		Assert.False(a.weapons.ContainsKey(1004));
+		game.Reach(() => UserDB.instance.GetWeaponCount(1004) == 0 && game.host.Show().Contains("Iron Sword(+1)"), "the rune spent");
+		game.Tap(Upgrade.TrimEnd('"') + "/objStrengthButton\"");
+		game.Reach(() => game.host.Show().Contains("Not enough materials to upgrade."), "the refusal");
+		Answer(game);
 		game.Tap(Upgrade.TrimEnd('"') + "/objCancelButton\"");
 
-		// Released with its strength: the game warns first, then the shield is back in the bag.
+		// Released with its strength: the game warns first, then the sword is back in the bag.
 		game.Tap(W + "releaseButton");
 		Answer(game);
-		game.Reach(() => !a.Find(hero).equip.ContainsKey(1) && UserDB.instance.GetWeaponCount(1002) == 1, "the released shield");
-		Assert.Equal(1, a.weapons[1002]);
+		game.Reach(() => !a.Find(hero).equip.ContainsKey(0) && UserDB.instance.GetWeaponCount(1001) == 1, "the released sword");
+		Assert.Equal(1, a.weapons[1001]);
 		string[] sent;
 		lock (game.server.sync)
 		{
