@@ -150,10 +150,15 @@ namespace Player
 		/// <summary>
 		/// A finger pressed on the object's screen point (the view of the camera that draws its layer) for a frame and
 		/// lifted, as the engine's Input reports it, and what NGUI sends to the object at the path in the lift's frame (OnClick).
+		/// Only what a finger reaches (what show lists) is tapped; anything else is refused with no step.
 		/// </summary>
 		static void Tap(string path)
 		{
 			GameObject go = Find(path);
+			if (!Tappable(go))
+			{
+				throw new ArgumentException("not tappable (show does not list it): " + path);
+			}
 			Camera cam = NGUITools.FindCameraForLayer(go.layer);
 			cam = cam != null ? cam : Camera.main;
 			Vector3 at = cam != null ? cam.WorldToScreenPoint(go.transform.position) : new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
@@ -231,12 +236,12 @@ namespace Player
 			return sb.ToString();
 		}
 
-		/// <summary>What a finger reaches: an object whose collider is on (NGUI's raycast skips one that is off).</summary>
+		/// <summary>What a finger reaches: an active object whose collider is on (NGUI's raycast skips one that is off).</summary>
 		static bool Tappable(GameObject go)
 		{
 			// GetComponents: a lenient object's GetComponent would add what it looks for.
 			Collider[] colliders = go.GetComponents<Collider>();
-			return colliders.Length > 0 ? colliders.Any(c => c.enabled) : go.GetComponents<UIButtonMessage>().Length + go.GetComponents<UIEventListener>().Length > 0;
+			return go.activeInHierarchy && (colliders.Length > 0 ? colliders.Any(c => c.enabled) : go.GetComponents<UIButtonMessage>().Length + go.GetComponents<UIEventListener>().Length > 0);
 		}
 
 		static IEnumerable<Transform> Roots()

@@ -1,4 +1,5 @@
 using UnityEngine;
+using MiniJSON;
 
 /// <summary>
 /// Screen listing the coupon events the player currently has.

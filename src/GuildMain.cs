@@ -313,7 +313,7 @@ public class GuildMain : MonoBehaviour {
 	
 	void OnWithdrawGuildMeberPopup(UIPopupState state)
 	{
-		// The scene reloads only if the popup reports Yes, even though it is an OK popup.
+		// The scene reloads when the OK popup is confirmed.
 		if(state == UIPopupState.SUBMIT)
 		{
 			CommonTools.LoadLevel("GuildScene", false, false, false);

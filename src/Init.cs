@@ -69,7 +69,6 @@ public class Init : MonoBehaviour
     public void Awake()
     {
         // * 시스템 설정
-        if (PlayerPrefsWrapper.IsReady() == false) PlayerPrefsWrapper.Create();
         int framerate = PlayerPrefsWrapper.GetInt("FRAME_RATE",0);
         // A stored 0 means no frame rate saved yet. The default of 45 is saved so later starts
         // read it directly.

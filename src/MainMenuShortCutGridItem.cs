@@ -129,7 +129,7 @@ public class MainMenuShortCutGridItem : MonoBehaviour {
             ChargeEventPopupUI.Show(OnCloseMonthCardUI);
 			break;
       case Type._6_PackageItem:
-            EventRewardMgr.PopupPackageItemEventPanel();
+            EventRewardMgr.PopupPackageItemEventPanel(true, true);
 			break;
         }
     }

@@ -3,8 +3,8 @@ using UnityEngine;
 /// <summary>
 /// The tutorial's input blocker (prefab Prefabs/Common/TapLockObject): while locked, its screen-wide collider takes
 /// every tap except those inside the hole, the rect (left, top, width, height in its own space) of the control the
-/// tutorial points at. A tap it takes offers to skip the tutorial. A network error lifts the lock for a while, so
-/// its popup can be answered.
+/// tutorial points at. A tap it takes while the hole is open (the chapter waits for that control) offers to skip the
+/// tutorial. A network error lifts the lock for a while, so its popup can be answered.
 /// </summary>
 public class TutorialTapLock : MonoBehaviour
 {
@@ -57,12 +57,12 @@ public class TutorialTapLock : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A tap the lock took (taps inside the hole reach the control under it): offers to skip the tutorial, once at
-	/// a time.
+	/// A tap the lock took beside the open hole (taps inside it reach the control under it): offers to skip the
+	/// tutorial, once at a time. A chapter with no hole is moved on by any tap, and offers nothing.
 	/// </summary>
 	private void OnClick()
 	{
-		if (!mLocked || mReleased || mSkipTutorialPopup == null || mSkipPopup != null)
+		if (!mLocked || !mHoleEnabled || mReleased || mSkipTutorialPopup == null || mSkipPopup != null)
 		{
 			return;
 		}

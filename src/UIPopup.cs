@@ -1,4 +1,5 @@
 using UnityEngine;
+using OpenRecJson;
 
 /// <summary>
 /// Interaction with this UIPopup class is as follows:

@@ -38,9 +38,13 @@ public class UIPopupTracker
 			instance.popupEvent.Fire(instance.popupCount);
 	}
 
+	/// <summary>
+	/// A popup that goes with its scene while a level loads is dropped without an event: the listeners of that
+	/// scene are being torn down too.
+	/// </summary>
 	public static void OnExitPopup(GameObject popup)
 	{
-		if (instance.popups.Remove(popup))
+		if (instance.popups.Remove(popup) && !Application.isLoadingLevel)
 			instance.popupEvent.Fire(instance.popupCount);
 	}
 }

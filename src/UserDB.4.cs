@@ -238,7 +238,7 @@ public partial class UserDB : MonoBehaviour
 
         dic["packageEventPopup"] = notshowPackageEventPopuplist;
 
-        PlayerPrefsWrapper.SetObject("PACKAGE_EVENT_POPUP", dic);
+        PlayerPrefsWrapper.SetString("PACKAGE_EVENT_POPUP", MiniJSON.Json.Serialize(dic));
         PlayerPrefsWrapper.Save();
 
     }

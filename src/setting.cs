@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using OpenRecJson;
 using System.Xml.Serialization;
 
 #if UNITY_ANDROID

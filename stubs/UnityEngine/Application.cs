@@ -38,6 +38,8 @@ namespace UnityEngine
 
 		public static string loadedLevelName { get { return s_LoadedLevelName; } }
 		public static int loadedLevel { get { return s_LoadedLevel; } }
+		/// <summary>True while a level load runs: the old scene torn down, the new one built.</summary>
+		public static bool isLoadingLevel { get { return Engine.s_Loading; } }
 
 		public static void LoadLevel(string name) { Load(name, false); }
 		public static void LoadLevel(int index) { Load(LevelName(index), false); }

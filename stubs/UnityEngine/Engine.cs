@@ -29,7 +29,8 @@ namespace UnityEngine
 		internal static readonly List<GameObject> s_Objects = new List<GameObject>();
 		internal static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
 		internal static bool s_DeferAwake;
-		static bool s_InFrame, s_Loading;
+		static bool s_InFrame;
+		internal static bool s_Loading;
 		static readonly List<KeyValuePair<Object, float>> s_Destroys = new List<KeyValuePair<Object, float>>();
 		static readonly List<AsyncOperation> s_Loads = new List<AsyncOperation>();
 

@@ -129,8 +129,20 @@ public class AccountTests
 		OpenSettings(game);
 		game.Tap(Config + "/WithdrawBtn");
 		Assert.Equal("Delete your account? This cannot be undone.", PopupText(game, Config + "/UIPopup(Clone)"));
-		Submit(game, Config + "/UIPopup(Clone)");
-		game.Reach(() => Application.loadedLevelName == "Init", "Init");
+		// The settings panel, counted as a popup, goes with the main menu: nothing calls into the menu torn down.
+		var errors = new System.IO.StringWriter();
+		System.IO.TextWriter stderr = System.Console.Error;
+		System.Console.SetError(errors);
+		try
+		{
+			Submit(game, Config + "/UIPopup(Clone)");
+			game.Reach(() => Application.loadedLevelName == "Init", "Init");
+		}
+		finally
+		{
+			System.Console.SetError(stderr);
+		}
+		Assert.DoesNotContain("Exception", errors.ToString());
 		game.ToLoginPanel();
 		Assert.False(game.server.accounts.ContainsKey(gsn));
 		game.Tap("Init/Login/LoginButton");

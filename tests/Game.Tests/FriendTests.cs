@@ -116,6 +116,8 @@ public class FriendTests
 		Assert.Equal(bob.gsn, game.account.recommender);
 		// A referrer is named once: the button no longer takes a tap, and a hand-made second one is refused unpaid.
 		Assert.DoesNotContain("tap @FriendScene/Recommend/EventOff/RecommendBtn", game.host.Show());
+		Assert.Throws<System.ArgumentException>(() => game.Tap("@FriendScene/Recommend/EventOff/RecommendBtn"));
+		Assert.False(LoggedIn.Live("@FriendScene/Recommend/RecommendPopup/ConfirmBtn"));
 		int crystal = game.account.crystal;
 		using System.Net.Http.HttpClient http = new System.Net.Http.HttpClient();
 		var second = new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string> { { "gsn", game.account.gsn.ToString() }, { "name", Other(game, "Carol").name } });

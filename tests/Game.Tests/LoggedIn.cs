@@ -10,7 +10,7 @@ using Xunit;
 
 /// <summary>
 /// Where the jobs' tests begin: the start walked as a user does (consent, login, a new account, the intro, the
-/// starter choice) up to the main menu, with the server stand-in on a free loopback port and a fresh data folder
+/// starter choice, the main menu's tutorial) up to the main menu, with the server stand-in on a free loopback port and a fresh data folder
 /// (one device; NewDevice starts another on the same server, NewAccount makes an account there).
 /// </summary>
 public sealed class LoggedIn : IDisposable
@@ -22,18 +22,18 @@ public sealed class LoggedIn : IDisposable
 	public const string TapLock = "UI Root (2D)/Camera/TapLockObject(Clone)", Popup = "UI Root (2D)/Camera/UIPopup(Clone)";
 
 	/// <summary>A new account made on a fresh device (see NewAccount).</summary>
-	public LoggedIn(string name = "Hero", bool skipTutorial = true, bool intro = true)
+	public LoggedIn(string name = "Hero", bool finishTutorial = true, bool intro = true)
 	{
 		host = new Host(Folder(), null, 0);
 		server = host.server;
-		account = NewAccount(name, skipTutorial, intro);
+		account = NewAccount(name, finishTutorial, intro);
 	}
 
 	/// <summary>
 	/// A new account made from the login panel of this device: name (password pass1234), the intro and the starter
-	/// choice up to the main menu, the tutorial skipped unless asked; intro false stops at the intro.
+	/// choice up to the main menu, through the tutorial unless asked; intro false stops at the intro.
 	/// </summary>
-	public GameServer.Account NewAccount(string name, bool skipTutorial = true, bool intro = true)
+	public GameServer.Account NewAccount(string name, bool finishTutorial = true, bool intro = true)
 	{
 		ToLoginPanel();
 		Tap("Init/Login/LoginButton");
@@ -62,16 +62,19 @@ public sealed class LoggedIn : IDisposable
 		Tap("\"UI Root (2D)/Camera/Anchor/Panel/Character2\"", "\"UI Root (2D)/Camera/Anchor/Panel/ConfirmBtn\"");
 		Reach(() => Application.loadedLevelName == "MainMenu", "MainMenu");
 		host.Wait(2f);
-		if (skipTutorial)
+		if (finishTutorial)
 		{
-			// A new account meets the tutorial here: skipped as a user does, a tap on the locked screen, then OK.
+			// A new account meets the tutorial here, walked as a user does: a tap on the locked screen, the top menu's
+			// button (step 4 reloads the main menu), then two taps.
 			Reach(() => Live(TapLock), "the tutorial");
 			Tap(TapLock);
-			Reach(() => Live(Popup + "/submitButton"), "the skip popup");
+			host.Wait(1f);
+			Tap("\"UI Root (2D)/Camera/TopSlide/MenuBtn\"");
+			Reach(() => FETutorial.IsActiveAndPlaying(4) && Live(TapLock), "tutorial 4");
 			host.Wait(0.5f);
-			// The popup wires its buttons in Start, a frame after it shows.
+			Tap(TapLock);
 			host.Wait(0.5f);
-			Tap(Popup + "/submitButton");
+			Tap(TapLock);
 			Reach(() => !FETutorial.inst.IsPlaying(), "the tutorial's end");
 			host.Wait(1f);
 		}

@@ -8,10 +8,10 @@ public class TutorialTests
 {
 	const string Secretary = "UI Root (2D)/Camera/Secretary(Clone)/content";
 
-	/// <summary>A tap on the guide's words (the finger pressed and lifted), which a Click chapter waits for.</summary>
+	/// <summary>A tap on the locked screen (the finger pressed and lifted), which a Click chapter waits for.</summary>
 	static void TapScreen(LoggedIn game)
 	{
-		game.Tap("\"" + Secretary + "\"");
+		game.Tap(LoggedIn.TapLock);
 		game.host.Wait(0.5f);
 	}
 
@@ -37,19 +37,17 @@ public class TutorialTests
 	[Fact]
 	public void NewAccountWalksTheTutorialAndEachStepIsSaved()
 	{
-		using var game = new LoggedIn(skipTutorial: false);
+		using var game = new LoggedIn(finishTutorial: false);
 		Assert.Equal(3, game.account.tutorial);
 		game.Reach(() => FETutorial.inst.IsPlaying(3) && LoggedIn.Live(Secretary), "tutorial 3");
 		Assert.StartsWith("Welcome, commander!", Says());
 
-		// The first chapter waits for a tap; the locked screen takes it and also offers the skip, which No declines.
+		// The first chapter waits for a tap; the locked screen takes it, and the tap that moves it on offers no skip.
 		game.Tap(LoggedIn.TapLock);
-		game.Reach(() => LoggedIn.Live(LoggedIn.Popup + "/cancelButton"), "the skip popup");
-		game.host.Wait(0.5f);
-		Assert.Equal("Skip the tutorial?", Host.Find(LoggedIn.Popup + "/_messageBox/content").GetComponent<UILabel>().text);
-		game.Tap(LoggedIn.Popup + "/cancelButton");
 		// The second chapter waits for the top menu to slide open.
 		game.Reach(() => Says().StartsWith("Open the top menu"), "the second chapter");
+		game.host.Wait(1f);
+		Assert.False(LoggedIn.Live(LoggedIn.Popup));
 		Assert.Equal(3, game.account.tutorial);
 		game.Tap("UI Root (2D)/Camera/TopSlide/MenuBtn");
 
@@ -71,12 +69,30 @@ public class TutorialTests
 		Assert.Equal(5, UserDB.instance.GetCurrentTutorialID());
 	}
 
+	/// <summary>
+	/// A chapter that points at a control (its row's lockhole columns hold the control's rect and the screen stays locked;
+	/// the shipped rows point at none): a tap on the locked screen beside it offers the skip, and Yes saves step 3's skip
+	/// step, not its next.
+	/// </summary>
 	[Fact]
-	public void SkipSavesTheRowsSkipStep()
+	public void ATapBesideThePointedControlOffersTheSkipThatSavesTheRowsSkipStep()
 	{
-		// The shared start skips the tutorial (a tap on the locked screen, then Yes): step 3's skip step is saved, not its next.
-		using var game = new LoggedIn();
-		Assert.Equal(5, game.account.tutorial);
+		using var game = new LoggedIn(finishTutorial: false);
+		TutorialData pointing = GameDB.instance.GetTutorialSet("MainMenu", 3)[1];
+		pointing.startFunction = "x";
+		pointing.lockhole = new Rect(-100f, 40f, 200f, 80f);
+		game.Reach(() => FETutorial.inst.IsPlaying(3) && LoggedIn.Live(Secretary), "tutorial 3");
+		game.Tap(LoggedIn.TapLock);
+		game.Reach(() => Says().StartsWith("Open the top menu"), "the chapter pointing at the top menu's button");
+		game.host.Wait(1f);
+		Assert.False(LoggedIn.Live(LoggedIn.Popup));
+
+		game.Tap("\"" + Host.Path(Object.FindObjectOfType<TutorialTapLock>().transform) + "\"");
+		game.Reach(() => LoggedIn.Live(LoggedIn.Popup + "/submitButton"), "the skip popup");
+		game.host.Wait(1f);
+		Assert.Equal("Skip the tutorial?", Host.Find(LoggedIn.Popup + "/_messageBox/content").GetComponent<UILabel>().text);
+		game.Tap(LoggedIn.Popup + "/submitButton");
+		game.Reach(() => game.account.tutorial == 5, "the skip step saved");
 		Assert.Equal(new[] { 5 }, SavedSteps(game).SkipWhile(s => s < 3).ToArray());
 		Assert.False(FETutorial.inst.IsPlaying());
 	}
@@ -100,7 +116,8 @@ public class TutorialTests
 		BackToMainMenu(game);
 		game.Reach(() => ConditionalTutorialController.IsActive() && ConditionalTutorialController.inst.IsPlaying(100003) && LoggedIn.Live(Secretary), "the soul stone tutorial");
 		Assert.StartsWith("You have enough soul stones", Says());
-		TapScreen(game);
+		// Its screen is not locked: a tap on what it shows (the top menu's button) moves it on.
+		game.Tap("\"UI Root (2D)/Camera/TopSlide/MenuBtn\"");
 		game.Reach(() => game.account.tutorialBitFlag == 4, "bit 4 saved");
 		Assert.Equal("4", game.server.received.Last(p => p.Key.EndsWith("addTutorialBitFlag")).Value["tutorial_bit_flag"]);
 		Assert.Equal(5, game.account.tutorial);
