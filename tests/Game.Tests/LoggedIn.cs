@@ -126,12 +126,19 @@ public sealed class LoggedIn : IDisposable
 		Assert.True(host.WaitFor(condition, 60f), "did not reach " + what + "\n" + host.Show());
 	}
 
-	/// <summary>Taps each path in turn, as the player's tap command does.</summary>
+	/// <summary>Taps each path in turn, as the player's tap command does (a path show does not list fails, with the screen).</summary>
 	public void Tap(params string[] paths)
 	{
 		foreach (string path in paths)
 		{
-			host.Run("tap " + path);
+			try
+			{
+				host.Run("tap " + path);
+			}
+			catch (ArgumentException e)
+			{
+				throw new ArgumentException(e.Message + "\n" + host.Show());
+			}
 		}
 	}
 

@@ -324,7 +324,7 @@ public class MenuTests
 	{
 		using var game = new LoggedIn();
 		int silver;
-		PveTests.StartFirstStage(game);
+		PveTests.StartFirstStage(game, ready: false);
 		// The engine's rolls are seeded so that the auto battle plays the same, won, way each run.
 		Random.seed = 2;
 		var result = PveTests.AutoBattle(game, "userPvEResult");

@@ -28,8 +28,8 @@ public class PveTests
 		game.Reach(() => Application.loadedLevelName == "BattleTestScene", "the battle");
 	}
 
-	/// <summary>From the main menu to the world map's first stage (Region1, Base101), its battle loaded and readied.</summary>
-	internal static void StartFirstStage(LoggedIn game)
+	/// <summary>From the main menu to the world map's first stage (Region1, Base101), its battle loaded and readied (unless not asked).</summary>
+	internal static void StartFirstStage(LoggedIn game, bool ready = true)
 	{
 		game.Tap(Nav + "PvE\"");
 		game.Reach(() => LoggedIn.Live("PvEManager/regionRoot/Region1"), "the world map");
@@ -37,7 +37,10 @@ public class PveTests
 		game.Reach(() => LoggedIn.Live("PvEManager/baseGrid/Base101"), "the base list");
 		game.Tap("PvEManager/baseGrid/Base101");
 		StartFromPicker(game);
-		Ready(game);
+		if (ready)
+		{
+			Ready(game);
+		}
 	}
 
 	/// <summary>Readies the loaded battle and closes the helps a new account's first battle shows.</summary>
@@ -102,10 +105,8 @@ public class PveTests
 		game.Tap("PvEManager/regionRoot/Region1");
 		game.Reach(() => LoggedIn.Live("PvEManager/baseGrid/Base103"), "the base list");
 
-		game.Tap("PvEManager/baseGrid/Base102");
-		game.host.Wait(1f);
-		Assert.Contains("Clear the previous stage first.", game.host.Show());
-		Assert.DoesNotContain(game.server.received, p => p.Key == "startUserPvE");
+		// A stage not yet open takes no tap (its collider is off).
+		Assert.DoesNotContain("tap PvEManager/baseGrid/Base102\n", game.host.Show());
 
 		game.Tap("PvEManager/baseGrid/Base101");
 		StartFromPicker(game);

@@ -26,7 +26,6 @@ public class PvpTests
 		game.Tap(Nav + "Friend\"");
 		game.Reach(() => Application.loadedLevelName == "Friend" && game.server.received.Any(r => r.Key == "getRecommendEventInfo"), "the friend scene");
 		game.host.Wait(1f);
-		game.Tap("@FriendScene/Tabs/TabBtn1");
 		game.Reach(() => LoggedIn.Live("@FriendScene/Friends/Grid/FriendGridItem(Clone)"), "the friend list");
 		return bob;
 	}

@@ -86,7 +86,7 @@ public class ShopTests
 		// Paid (the test's own call): buyItemIAB credits the crystals once.
 		AndroidPlugins.Billing.SetPaidForTest("crystal_10");
 		game.server.SetPaidForTest("crystal_10");
-		Buy(game, "CRYSTAL");
+		BuyCell(game);
 		game.Tap(Ok);
 		game.host.Wait(2f);
 		Assert.Equal(1, Sent(game, "buyItemIAB"));

@@ -426,6 +426,8 @@ public class UnitTests
 		Assert.Equal(1, leader.addedSkillLv[2]);
 		Assert.Equal(silver + 900, a.silver);
 		int before = leader.addedSkillId[2];
+		// Its OK shows once the new skill is revealed.
+		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/CharacterSkillInfoPopupUI(Clone)/OkButton"), "the new skill's OK");
 		game.Tap("\"UI Root (2D)/Camera/CharacterSkillInfoPopupUI(Clone)/OkButton\"", "\"" + Row + "#3/BtnSet_AddedSkill/ChangeButton\"");
 		const string Change = "UI Root (2D)/Camera/CharacterSkillChangeConfirmUI(Clone)/";
 		game.Reach(() => LoggedIn.Live(Change + "BtnSet_BeforeChagne/BtnChange"), "the change popup");

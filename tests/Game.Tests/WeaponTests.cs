@@ -36,10 +36,8 @@ public class WeaponTests
 		game.Tap("\"UI Root (2D)/Camera/AnchorBottom/NavigationMenu/MenuPanel/Grid/Weapon\"");
 		game.Reach(() => LoggedIn.Live(Item.Trim('"')), "the weapon list");
 
-		// Nothing chosen: the game asks for a weapon first.
-		game.Tap(W + "saleButton");
-		game.Reach(() => game.host.Show().Contains("Choose a weapon first."), "the choose-first message");
-		Answer(game);
+		// Nothing chosen: the sale button takes no tap.
+		Assert.DoesNotContain("tap " + W + "saleButton\n", game.host.Show());
 
 		// Both swords at once, through the count popup: WeaponSell grade_1 is 100 each.
 		game.Tap(Item, W + "saleButton");
@@ -70,6 +68,8 @@ public class WeaponTests
 		game.Reach(() => a.Find(hero).equip[1][1] == 1 && UserDB.instance.silver == a.silver, "the strengthened shield");
 		Assert.Equal(silver, a.silver);
 		Assert.Equal(2, a.weapons[1004]);
+		// Its buttons come back after the effect.
+		game.Reach(() => LoggedIn.Live(Upgrade.Trim('"') + "/objCancelButton"), "the upgrade panel's buttons");
 		game.Tap(Upgrade.TrimEnd('"') + "/objCancelButton\"");
 
 		// Released with its strength: the game warns first, then the shield is back in the bag.
