@@ -41,10 +41,8 @@ public class WeaponTests
 		game.Tap("\"UI Root (2D)/Camera/AnchorBottom/NavigationMenu/MenuPanel/Grid/Weapon\"");
 		game.Reach(() => LoggedIn.Live(Item.Trim('"')), "the weapon list");
 
-		// Nothing chosen: the game asks for a weapon first.
-		game.Tap(W + "saleButton");
-		game.Reach(() => game.host.Show().Contains("Choose a weapon first."), "the choose-first message");
-		Answer(game);
+		// Nothing chosen: the sale button takes no tap.
+		Assert.DoesNotContain("tap " + W + "saleButton\n", game.host.Show());
 
 		// The attack filter lists the swords alone (its tab is then off): two are sold at once, through the count
 		// popup (WeaponSell grade_1 is 100 each), and the last goes on the team leader's attack slot.
@@ -76,6 +74,8 @@ public class WeaponTests
 		Assert.Equal(silver, a.silver);
 		Assert.False(a.weapons.ContainsKey(1004));
 		game.Reach(() => UserDB.instance.GetWeaponCount(1004) == 0 && game.host.Show().Contains("Iron Sword(+1)"), "the rune spent");
+		// Its buttons come back after the effect.
+		game.Reach(() => LoggedIn.Live(Upgrade.Trim('"') + "/objStrengthButton"), "the upgrade panel's buttons");
 		game.Tap(Upgrade.TrimEnd('"') + "/objStrengthButton\"");
 		game.Reach(() => game.host.Show().Contains("Not enough materials to upgrade."), "the refusal");
 		Answer(game);
