@@ -15,6 +15,8 @@ public class BattleTests
 	{
 		using var game = new LoggedIn();
 		PveTests.StartFirstStage(game);
+		// The hero card's template waits switched off: none of its buttons can be tapped in the battle.
+		Assert.DoesNotContain("CharacterInfoUIPanel/", game.host.Show());
 
 		TeamController user = BattleController.instance.userTeam.teamController;
 		for (int flicks = 0; flicks < 2; flicks++)

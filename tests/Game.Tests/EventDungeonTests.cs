@@ -9,14 +9,20 @@ public class EventDungeonTests
 
 	/// <summary>
 	/// The PvE map asks for the open events and shows their button; the once-only event's battle spends its
-	/// AP and is readied only after its boss's entrance, its win credits the rewards and records the event,
-	/// and back in the list the cleared event is refused on the spot, with nothing sent.
+	/// AP and is readied only after its boss's entrance, its win credits the rewards, records the event and levels
+	/// the account up, and back in the list the cleared event is refused on the spot, with nothing sent.
 	/// </summary>
 	[Fact]
 	public void OnceOnlyEventPlaysToItsResultAndIsRefusedAfter()
 	{
 		using var game = new LoggedIn();
 		int ap = game.account.ap, crystal = game.account.crystal;
+		// One exp short of level 2, so the win levels the account up.
+		lock (game.server.sync)
+		{
+			game.account.exp = GameDB.instance.GetUserLevelTable(2).baseExp - 1;
+		}
+		UserDB.instance.exp = game.account.exp;
 		game.Tap("\"" + Camera + "AnchorBottom/NavigationMenu/MenuPanel/Grid/PvE\"");
 		game.Reach(() => game.server.received.Any(p => p.Key == "getPvEEventInfo") && UserDB.instance.eventdungeonList.Count == 2 && LoggedIn.Live("PvEManager/eventRegionButton"), "the event region button");
 		game.Tap("PvEManager/eventRegionButton");
@@ -32,18 +38,17 @@ public class EventDungeonTests
 
 		// The engine's rolls are seeded so that the auto battle plays the same, won, way each run.
 		Random.seed = 2;
-		Assert.Equal("1", PveTests.AutoBattle(game, "userEventDungeonResult")["win"]);
+		Assert.Equal("1", PveTests.AutoBattle(game, "userEventDungeonResult", true)["win"]);
 		Assert.Equal(crystal + 20, game.account.crystal);
 		Assert.Contains(game.account.eventOnce, e => e[0] == 2 && e[1] == 101);
 
-		// The result, the exp and the reward box lead back to the list, where the cleared event is greyed out.
+		// The result, the level-up (its new level shown), the exp and the reward box lead back to the list, where the
+		// cleared event is greyed out.
 		game.Tap("\"" + Result + "OkButton\"");
-		game.Reach(() => LoggedIn.Live(Result + "LevelUp/OkButton") || LoggedIn.Live(Result + "CharacterExp/OkButton"), "the exp screen");
-		if (LoggedIn.Live(Result + "LevelUp/OkButton"))
-		{
-			game.Tap("\"" + Result + "LevelUp/OkButton\"");
-			game.Reach(() => LoggedIn.Live(Result + "CharacterExp/OkButton"), "the exp screen");
-		}
+		game.Reach(() => LoggedIn.Live(Result + "LevelUp/OkButton"), "the level-up");
+		Assert.Contains(Result + "LevelUp/Level/labelLevel: " + GameDB.instance.GetUserLevelByExp(game.account.exp), game.host.Show());
+		game.Tap("\"" + Result + "LevelUp/OkButton\"");
+		game.Reach(() => LoggedIn.Live(Result + "CharacterExp/OkButton"), "the exp screen");
 		game.Tap("\"" + Result + "CharacterExp/OkButton\"");
 		game.Reach(() => LoggedIn.Live(Camera + "RandomRewardPanel(Clone)/CloseButton"), "the reward box");
 		game.Tap("\"" + Camera + "RandomRewardPanel(Clone)/CloseButton\"");

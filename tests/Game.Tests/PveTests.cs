@@ -11,6 +11,7 @@ public class PveTests
 	const string GiveUp = "\"HUD/UI Camera/MenuUI/Panel/GiveUpButton\"", Cost = "UI Root (2D)/Camera/UIPopupCost(Clone)/submitButton";
 	const string Adventurer = "UI Root (2D)/Camera/AdventurerUi(Clone)/";
 	const string Zone = "\"UI Root (2D)/Camera/Anchor/DungeonList/Region_1\"", Stage = "\"UI Root (2D)/Camera/Anchor/Dungeon";
+	const string Reset = "\"UI Root (2D)/Camera/AnchorBottom/NavigationMenu/MenuPanel/AnchorBottomRight/ResetCount\"";
 
 	/// <summary>
 	/// Starts from the helper picker: a new account's team has an empty slot, so the picker first offers to
@@ -57,8 +58,11 @@ public class PveTests
 		}
 	}
 
-	/// <summary>Plays the battle with the auto button until its result is sent and shown (a lost battle is retreated from).</summary>
-	internal static System.Collections.Generic.Dictionary<string, string> AutoBattle(LoggedIn game, string target)
+	/// <summary>
+	/// Plays the battle with the auto button until its result is sent and shown (a lost battle is retreated from);
+	/// with skip, a tap on the result while it counts up takes it to its end at once.
+	/// </summary>
+	internal static System.Collections.Generic.Dictionary<string, string> AutoBattle(LoggedIn game, string target, bool skip = false)
 	{
 		Ready(game);
 		game.Tap("\"HUD/UI Camera/PlayUI/AnchorBottomRight/Panel/UserAiButton\"");
@@ -69,6 +73,11 @@ public class PveTests
 			game.Tap("\"HUD/UI Camera/DefeatUI/AnchorCenter/Panel/Retreat\"");
 		}
 		game.Reach(sent, "the result request");
+		if (skip)
+		{
+			game.Reach(() => LoggedIn.Live(Result + "Title"), "the result's title");
+			game.Tap("\"" + Result + "BG\"");
+		}
 		game.Reach(() => LoggedIn.Live(Result + "OkButton"), "the result screen");
 		return game.server.received.Last(p => p.Key == target).Value;
 	}
@@ -162,7 +171,7 @@ public class PveTests
 	/// <summary>
 	/// A cleared dungeon rests (the clear's COOLTIME_COUNT and LAST_DATE): the war zone offers an early entry for
 	/// dungeon_count_crystal crystals, the replay's stage screen a give-up for dungeon_giveup_crystal, and with
-	/// too few crystals the give-up is refused before any request.
+	/// too few crystals the give-up is refused before any request; the war zone's reset then takes today's clear for crystals.
 	/// </summary>
 	[Fact]
 	public void ClearedDungeonIsReplayedForCrystalsAndGivenUp()
@@ -209,6 +218,19 @@ public class PveTests
 		Assert.Single(game.server.received, p => p.Key == "giveupDungeon");
 		Assert.Equal(101, game.account.clrDungeonProgress);
 		Assert.Equal(crystal - 45, game.account.crystal);
+
+		// Back in the war zone, the day's one reset (VIP 0) is bought for 10 crystals: today's clear counts as an earlier one.
+		game.Tap("\"" + LoggedIn.Popup + "/submitButton\"", Stage + "Stage/BackBtn\"");
+		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/Anchor/DungeonList/Region_1"), "the war zone");
+		Assert.Contains("ResetCount/Label: Resets left: 1", game.host.Show());
+		game.Tap(Reset);
+		game.Reach(() => LoggedIn.Live(Cost), "the reset's price");
+		game.host.Wait(0.5f);
+		game.Tap("\"" + Cost + "\"");
+		game.Reach(() => game.host.Show().Contains("ResetCount/Label: Resets left: 0"), "the reset");
+		Assert.Equal(crystal - 55, game.account.crystal);
+		Assert.Equal(0, game.account.todayClearDungeon);
+		Assert.Equal(1, game.account.resetDungeon);
 	}
 
 	/// <summary>

@@ -154,9 +154,30 @@ public class RaidTests
 	}
 
 
+	/// <summary>From the main menu, the explored base's Ok starts the war battle, left to the auto button to its result.</summary>
+	static void WarByHand(LoggedIn game)
+	{
+		game.Tap(Nav + "PvPWar\"");
+		game.Reach(() => Application.loadedLevelName == "PVPWarMainScene" && game.server.received.Any(r => r.Key == "getFeverEventInfo"), "the PvP war");
+		game.host.Wait(1f);
+		int explored = game.server.received.Count(r => r.Key == "pvpWarOppUserInfo"), fought = game.server.received.Count(r => r.Key == "pvpWarResult");
+		game.Tap("PVPWarMainScene/ExploreBtn");
+		game.Reach(() => game.server.received.Count(r => r.Key == "pvpWarOppUserInfo") > explored, "the opponent's base");
+		game.host.Wait(1f);
+		game.Tap("\"UI Root (2D)/Camera/PVPWarExploreResultOppUser(Clone)/ButtonOk\"");
+		game.Reach(() => Application.loadedLevelName == "BattleTestScene", "the battle");
+		game.host.Wait(10f);
+		game.Tap("\"HUD/UI Camera/ReadyUI/AnchorBottomCenter/Panel/ReadyComplete\"");
+		game.host.Wait(3f);
+		game.Tap("\"HUD/UI Camera/PlayUI/AnchorBottomRight/Panel/UserAiButton\"");
+		Assert.True(game.host.WaitFor(() => game.server.received.Count(r => r.Key == "pvpWarResult") > fought, 600f), "the battle did not end\n" + game.host.Show());
+		game.Reach(() => LoggedIn.Live(Result + "OkButton"), "the result screen");
+	}
+
 	/// <summary>
 	/// The PvP war fight played by hand (job 19): the explored base's Ok starts the battle, which plays to its
 	/// end; the lost fight is reported and counted, the defender keeps its tax, and the war screen comes back.
+	/// With a second hero in the team the next fight is won: the result counts the tax taken up and shows the honour.
 	/// </summary>
 	[Fact]
 	public void WarBattlePlayedByHandIsReportedAndCounted()
@@ -170,20 +191,7 @@ public class RaidTests
 			rival.pvpWar = true;
 			rival.taxSilver = 800;
 		}
-		game.Tap(Nav + "PvPWar\"");
-		game.Reach(() => Application.loadedLevelName == "PVPWarMainScene" && game.server.received.Any(r => r.Key == "getFeverEventInfo"), "the PvP war");
-		game.host.Wait(1f);
-		game.Tap("PVPWarMainScene/ExploreBtn");
-		game.Reach(() => game.server.received.Any(r => r.Key == "pvpWarOppUserInfo"), "the opponent's base");
-		game.host.Wait(1f);
-		game.Tap("\"UI Root (2D)/Camera/PVPWarExploreResultOppUser(Clone)/ButtonOk\"");
-		game.Reach(() => Application.loadedLevelName == "BattleTestScene", "the battle");
-		game.host.Wait(10f);
-		game.Tap("\"HUD/UI Camera/ReadyUI/AnchorBottomCenter/Panel/ReadyComplete\"");
-		game.host.Wait(3f);
-		game.Tap("\"HUD/UI Camera/PlayUI/AnchorBottomRight/Panel/UserAiButton\"");
-		Assert.True(game.host.WaitFor(() => game.server.received.Any(r => r.Key == "pvpWarResult"), 600f), "the battle did not end\n" + game.host.Show());
-		game.Reach(() => LoggedIn.Live(Result + "OkButton"), "the result screen");
+		WarByHand(game);
 
 		// The account's archer loses to the rival's knight.
 		Assert.Equal("0", game.server.received.Last(r => r.Key == "pvpWarResult").Value["win"]);
@@ -195,6 +203,18 @@ public class RaidTests
 		game.Reach(() => LoggedIn.Live(Result + "DefeatAdvice/CloseButton"), "the defeat advice");
 		game.Tap("\"" + Result + "DefeatAdvice/CloseButton\"");
 		game.Reach(() => Application.loadedLevelName == "PVPWarMainScene", "the PvP war again");
+
+		// The account's first hero, the knight, joins the team (read at the next login): the archer and the knight win.
+		lock (game.server.sync)
+		{
+			game.account.slots[0][1] = game.account.characters.First(c => c.id == 101).srl;
+		}
+		ShopTests.Restart(game);
+		WarByHand(game);
+		Assert.Equal("1", game.server.received.Last(r => r.Key == "pvpWarResult").Value["win"]);
+		game.Reach(() => game.host.Show().Contains(Result + "ResultCommon/GoldInfo/Money: "), "the tax counted");
+		Assert.Contains(Result + "VictoryPvP/Reward/HonorLabel: " + game.account.honor, game.host.Show());
+		Assert.True(game.account.honor > 0);
 	}
 
 	/// <summary>

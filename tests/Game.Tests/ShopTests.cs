@@ -98,6 +98,21 @@ public class ShopTests
 		game.Tap(Ok, Shop + "BackBtn\"");
 		game.host.Wait(1f);
 		Assert.False(LoggedIn.Live("UI Root (2D)/Camera/ItemShopUI(Clone)"));
+
+		// The top bar's crystal opens it on the crystal tab (the chosen tab is switched off); its AP "+" asks
+		// first at VIP 0, then opens it on the AP tab.
+		game.Tap(Camera + "TopInfo/Crystal\"");
+		game.Reach(() => LoggedIn.Live(Shop.Trim('"') + "Tabs/CRYSTAL"), "the crystal shop");
+		game.host.Wait(0.5f);
+		Assert.False(Host.Find(Shop.Trim('"') + "Tabs/CRYSTAL").GetComponent<UIImageButton>().isEnabled);
+		game.Tap(Shop + "BackBtn\"", Camera + "TopInfo/AP/PlusBtn\"");
+		game.Reach(() => LoggedIn.Live(Ok.Trim('"')), "the AP prompt");
+		game.host.Wait(0.5f);
+		Assert.Contains("Not enough AP. Buy AP in the shop?", game.host.Show());
+		game.Tap(Ok);
+		game.Reach(() => LoggedIn.Live(Shop.Trim('"') + "Tabs/AP"), "the AP shop");
+		game.host.Wait(0.5f);
+		Assert.False(Host.Find(Shop.Trim('"') + "Tabs/AP").GetComponent<UIImageButton>().isEnabled);
 	}
 
 	[Fact]
@@ -222,15 +237,14 @@ public class ShopTests
 		Assert.Contains("(30 days left)", game.host.Show());
 	}
 
+	/// <summary>The device's recorder is off: the top bar hides the record button, so nothing is recorded or sent.</summary>
 	[Fact]
-	public void RecordButtonRecordsNothingWhileTheRecorderIsOff()
+	public void RecordButtonIsHiddenWhileTheRecorderIsOff()
 	{
 		using var game = new LoggedIn();
-		game.Tap(Camera + "TopSlide/RecordBtn\"");
-		game.host.Wait(2f);
 		Assert.False(OpenRecInstance.instance.IsEnableRecord());
+		Assert.DoesNotContain("TopSlide/RecordBtn", game.host.Show());
 		Assert.False(OpenRecInstance.instance.IsRecording());
-		Assert.Equal("btn_rec_up", Host.Find("UI Root (2D)/Camera/TopSlide/RecordBtn").GetComponent<UIImageButton>().normalSprite);
 		Assert.Equal(0, Sent(game, "uploadVideoResult"));
 	}
 
@@ -310,7 +324,7 @@ public class ShopTests
 	}
 
 	/// <summary>Closes the game at once (no further frame) and starts it again on the same device: the login.</summary>
-	static void Restart(LoggedIn game)
+	internal static void Restart(LoggedIn game)
 	{
 		string data = Application.persistentDataPath;
 		Engine.Reset();
