@@ -52,11 +52,11 @@ public sealed class LoggedIn : IDisposable
 			Tap("RecommendUser/CancelBtn");
 			Reach(() => Application.loadedLevelName == "Intro", "the intro");
 		}
-		return intro ? ToMainMenu(skipTutorial) : server.FindByName(name);
+		return intro ? ToMainMenu(finishTutorial) : server.FindByName(name);
 	}
 
-	/// <summary>From the intro of a new account: the starter choice, the main menu, the tutorial skipped unless asked.</summary>
-	public GameServer.Account ToMainMenu(bool skipTutorial = true)
+	/// <summary>From the intro of a new account: the starter choice, the main menu, through the tutorial unless asked.</summary>
+	public GameServer.Account ToMainMenu(bool finishTutorial = true)
 	{
 		Tap("Intro/SkipBtn");
 		Reach(() => Application.loadedLevelName == "SelectCharacter" && Live("UI Root (2D)/Camera/Anchor/Panel/Character2"), "SelectCharacter");
