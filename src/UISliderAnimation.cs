@@ -101,6 +101,8 @@ public class UISliderAnimation : MonoBehaviour
 		{
 			if (mIsUp ? value >= 1f : value <= 0f)
 			{
+				// The end is shown before the wrap, so the slider's listener sees it full (or empty).
+				sliderValue = mIsUp ? 1f : 0f;
 				Wrap();
 				return;
 			}

@@ -288,7 +288,7 @@ namespace GameServer
 			return new Dictionary<string, object> { { "RESULT", result } };
 		}
 
-		/// <summary>No fever or package event runs on this server; the login reward and monster-hunting events do.</summary>
+		/// <summary>No fever event runs on this server; the login reward, monster-hunting and package events do (the main menu reloads its packages from PACKAGEITEM).</summary>
 		[Target("resetMainMenuEvent")]
 		Dictionary<string, object> ResetMainMenuEvent(Request r)
 		{
@@ -300,6 +300,7 @@ namespace GameServer
 			{
 				{ "EVENT_LIST", new List<object>() }, { "COMPLETE_COUNT", r.account.huntRewards.Count },
 				{ "LOGIN_REWARD_EVENT", LoginRewardEvent(r.account) }, { "MONSTER_HUNTING_EVENT", MonsterHuntingEvent() },
+				{ "PACKAGEITEM", PackageEventList(r.account) },
 			};
 		}
 

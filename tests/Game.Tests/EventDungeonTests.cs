@@ -38,7 +38,7 @@ public class EventDungeonTests
 
 		// The engine's rolls are seeded so that the auto battle plays the same, won, way each run.
 		Random.seed = 2;
-		Assert.Equal("1", PveTests.AutoBattle(game, "userEventDungeonResult", true)["win"]);
+		Assert.Equal("1", PveTests.AutoBattle(game, "userEventDungeonResult")["win"]);
 		Assert.Equal(crystal + 20, game.account.crystal);
 		Assert.Contains(game.account.eventOnce, e => e[0] == 2 && e[1] == 101);
 

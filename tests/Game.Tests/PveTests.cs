@@ -77,10 +77,9 @@ public class PveTests
 	}
 
 	/// <summary>
-	/// Plays the battle with the auto button until its result is sent and shown (a lost battle is retreated from);
-	/// with skip, a tap on the result while it counts up takes it to its end at once.
+	/// Plays the battle with the auto button until its result is sent and shown (a lost battle is retreated from).
 	/// </summary>
-	internal static System.Collections.Generic.Dictionary<string, string> AutoBattle(LoggedIn game, string target, bool skip = false)
+	internal static System.Collections.Generic.Dictionary<string, string> AutoBattle(LoggedIn game, string target)
 	{
 		Ready(game);
 		game.Tap("\"HUD/UI Camera/PlayUI/AnchorBottomRight/Panel/UserAiButton\"");
@@ -92,11 +91,6 @@ public class PveTests
 			game.Tap("\"HUD/UI Camera/DefeatUI/AnchorCenter/Panel/Retreat\"");
 		}
 		game.Reach(sent, "the result request");
-		if (skip)
-		{
-			game.Reach(() => LoggedIn.Live(Result + "Title"), "the result's title");
-			game.Tap("\"" + Result + "BG\"");
-		}
 		game.Reach(() => LoggedIn.Live(Result + "OkButton"), "the result screen");
 		return game.server.received.Last(p => p.Key == target).Value;
 	}

@@ -197,20 +197,20 @@ public class ShopTests
 		Assert.Equal(crystal - 30, a.crystal);
 		Assert.Empty(a.orders);
 
-		// "Not today" hides it; the Packages shortcut still opens it.
+		// "Not today" hides it.
 		game.Tap(Popup + "NotTodayBtn\"");
 		game.host.Wait(1f);
 		Assert.False(LoggedIn.Live(Popup.Trim('"') + "Btn2"));
-		game.Tap(Camera + "EventGrid/BenefitBtn(Clone)/btnPos1/MainMenuShortCutGridItem(Clone)\"");
-		game.Reach(() => LoggedIn.Live(Popup.Trim('"') + "Btn2"), "the packages from the shortcut");
-		game.Tap(Popup + "CloseBtn\"");
 
-		// The next start that day shows no package popup, and the main menu's start runs on: its events and ticker.
+		// The next start that day shows no package popup, and the main menu's start runs on: its events and ticker;
+		// the Packages shortcut still opens it.
 		game.server.maintenanceNotice = "Maintenance at 03:00.";
 		Restart(game);
 		Assert.False(LoggedIn.Live(Popup.Trim('"') + "Btn2"));
 		Assert.True(LoggedIn.Live(Camera.Trim('"') + "EventGrid/EventBtn(Clone)"), game.host.Show());
 		game.Reach(() => Object.FindObjectOfType<MaintenanceNotice>()?.GetComponentInChildren<UILabel>().text == "Maintenance at 03:00.", "the ticker");
+		game.Tap(Camera + "EventGrid/BenefitBtn(Clone)/btnPos1/MainMenuShortCutGridItem(Clone)\"");
+		game.Reach(() => LoggedIn.Live(Popup.Trim('"') + "Btn2"), "the packages from the shortcut");
 	}
 
 	[Fact]

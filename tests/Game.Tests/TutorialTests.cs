@@ -70,17 +70,13 @@ public class TutorialTests
 	}
 
 	/// <summary>
-	/// A chapter that points at a control (its row's lockhole columns hold the control's rect and the screen stays locked;
-	/// the shipped rows point at none): a tap on the locked screen beside it offers the skip, and Yes saves step 3's skip
-	/// step, not its next.
+	/// A chapter that points at a control (its row's lockhole columns hold the top menu button's rect and the screen
+	/// stays locked): a tap on the locked screen beside it offers the skip, and Yes saves step 3's skip step, not its next.
 	/// </summary>
 	[Fact]
 	public void ATapBesideThePointedControlOffersTheSkipThatSavesTheRowsSkipStep()
 	{
 		using var game = new LoggedIn(finishTutorial: false);
-		TutorialData pointing = GameDB.instance.GetTutorialSet("MainMenu", 3)[1];
-		pointing.startFunction = "x";
-		pointing.lockhole = new Rect(-100f, 40f, 200f, 80f);
 		game.Reach(() => FETutorial.inst.IsPlaying(3) && LoggedIn.Live(Secretary), "tutorial 3");
 		game.Tap(LoggedIn.TapLock);
 		game.Reach(() => Says().StartsWith("Open the top menu"), "the chapter pointing at the top menu's button");
