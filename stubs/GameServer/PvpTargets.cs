@@ -823,7 +823,7 @@ namespace GameServer
 			Dictionary<string, object> answer = new Dictionary<string, object>
 			{
 				{ "LAND", a.pvpLand }, { "PRE_LAND", preLand }, { "GRADE", a.pvpGrade }, { "PRE_GRADE", preGrade }, { "DELTA_HONOR", honor },
-				{ "SILVER", a.silver }, { "STEALABLE_TAX_SILVER", stolen }, { "STREAK_COUNT", a.pvpStreak }, { "PVP_RECORD_ID", id },
+				{ "SILVER", a.silver }, { "ADD_TAX_SILVER", stolen }, { "STEALABLE_TAX_SILVER", stolen }, { "STREAK_COUNT", a.pvpStreak }, { "PVP_RECORD_ID", id },
 			};
 			if (win)
 			{

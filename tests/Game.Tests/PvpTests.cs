@@ -242,8 +242,8 @@ public class PvpTests
 		// The lost defence wears the rival's tower.
 		Assert.Equal(50, rival.towerDurability[0]);
 		Assert.Equal(silver + 400, UserDB.instance.silver);
-		// The replay's result counts the tax taken up (its counter steps) and shows the honour earned.
-		game.Reach(() => game.host.Show().Contains("resultUi/ResultCommon/GoldInfo/Money: "), "the tax counted");
+		// The replay's result counts the tax taken up to its sum and shows the honour earned.
+		game.Reach(() => game.host.Show().Contains("resultUi/ResultCommon/GoldInfo/Money: 400\n"), "the tax counted");
 		Assert.Contains("resultUi/VictoryPvP/Reward/HonorLabel: " + game.account.honor, game.host.Show());
 		CloseReplayResult(game, "PVPWarMainScene");
 	}
