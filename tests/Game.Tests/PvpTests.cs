@@ -121,6 +121,10 @@ public class PvpTests
 		Assert.Equal(new[] { (2, 10), (16, 10) }, game.account.gifts.Select(g => (g.type, g.value)));
 		EnterArena(game);
 		Assert.Equal("2", Object.FindObjectOfType<ArenaRewardReceivePopup>().myRank.text);
+		// Its slots are the rank's rewards (the table's third is none), and it closes.
+		Assert.Equal(2, game.host.Show().Split('\n').Count(l => l.Contains("RewardPanel/EnterRewardSlot(Clone)") && l.EndsWith("/bgBoxCollider")));
+		game.Tap("\"UI Root (2D)/Camera/ArenaRewardReceivePopup(Clone)/CloseBtn\"");
+		game.Reach(() => Object.FindObjectOfType<ArenaRewardReceivePopup>() == null, "the reward popup closed");
 	}
 
 	[Fact]
