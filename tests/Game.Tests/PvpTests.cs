@@ -65,7 +65,8 @@ public class PvpTests
 
 	/// <summary>
 	/// The two players above are listed best first; the second row's player is challenged, the server's fight
-	/// is replayed and its result closed back to the arena.
+	/// is replayed and its result closed back to the arena. Its log lists the fight, the ranking pages by ten and
+	/// the reward table lists its tiers, each popup closed by its button.
 	/// </summary>
 	[Fact]
 	public void ArenaFightReplayedAndTheWinnerTakesTheRank()
@@ -101,6 +102,39 @@ public class PvpTests
 		Assert.False(second.arenaFights.Single().isWin);
 		Assert.Equal(2, UserDB.instance.arenaUserInfo.rank);
 		CloseReplayResult(game, "ArenaMainScene");
+
+		const string Log = "UI Root (2D)/Camera/ArenaBattleLogPopup(Clone)/", Rows = "UI Root (2D)/Camera/ArenaRankingPopup(Clone)/";
+		const string Rewards = "UI Root (2D)/Camera/ArenaRewardTablePopup(Clone)/";
+		game.Reach(() => LoggedIn.Live("@ArenaMainScene/InfoView/BattleLogBtn"), "the arena's buttons");
+		game.Tap("@ArenaMainScene/InfoView/BattleLogBtn");
+		game.Reach(() => LoggedIn.Live(Log + "gridView/gridItemPrefab(Clone)"), "the battle log");
+		Assert.Contains(Log + "gridView/gridItemPrefab(Clone)/oppName: Second", game.host.Show());
+		game.Tap("\"" + Log + "CloseBtn\"");
+		game.Reach(() => !LoggedIn.Live(Log.TrimEnd('/')), "the log closed");
+
+		lock (game.server.sync)
+		{
+			for (int rank = 4; rank <= 13; rank++)
+			{
+				Other(game, "Player" + rank).arenaRank = rank;
+			}
+		}
+		game.Tap("@ArenaMainScene/InfoView/RankBtn");
+		game.Reach(() => LoggedIn.Live(Rows + "gridView/10"), "the ranking's first page");
+		Assert.Contains(Rows + "gridView/1/userName: Rival", game.host.Show());
+		game.Tap("\"" + Rows + "Next10Btn\"");
+		game.Reach(() => LoggedIn.Live(Rows + "gridView/13") && !LoggedIn.Live(Rows + "gridView/1"), "the ranking's second page");
+		Assert.Contains(Rows + "gridView/11/userName: Player11", game.host.Show());
+		game.Tap("\"" + Rows + "Prev10Btn\"");
+		game.Reach(() => LoggedIn.Live(Rows + "gridView/1") && !LoggedIn.Live(Rows + "gridView/11"), "the ranking's first page again");
+		game.Tap("\"" + Rows + "CloseBtn\"");
+		game.Reach(() => !LoggedIn.Live(Rows.TrimEnd('/')), "the ranking closed");
+
+		game.Tap("@ArenaMainScene/InfoView/RewardBtn");
+		game.Reach(() => LoggedIn.Live(Rewards + "CloseBtn"), "the reward table");
+		Assert.Contains(Rewards + "gridView/gridItemPrefab(Clone)/label: 1st", game.host.Show());
+		game.Tap("\"" + Rewards + "CloseBtn\"");
+		game.Reach(() => !LoggedIn.Live(Rewards.TrimEnd('/')), "the reward table closed");
 	}
 
 	[Fact]
