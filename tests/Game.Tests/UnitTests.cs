@@ -297,6 +297,9 @@ public class UnitTests
 		game.host.Wait(1f);
 		game.Tap(Ok);
 		game.Reach(() => LoggedIn.Live("UnitTrainingStateScene/slot0/ImmCompleteButton"), "the training state");
+		game.host.Wait(1f);
+		// Running: only the early finish is offered, the complete button waits for the end.
+		Assert.DoesNotContain("completeButton", game.host.Show());
 		Assert.NotNull(leader.trainingEnd);
 		Assert.Equal(100, leader.exp);
 		Assert.Contains("\"ERROR\":1", Post(game, "trainingComplete", new Dictionary<string, string> { { "characterSrl", leader.srl.ToString() }, { "immediate", "0" } }));
