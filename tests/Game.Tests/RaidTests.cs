@@ -146,6 +146,7 @@ public class RaidTests
 		game.Tap("BossRaidScene/StartButton");
 		game.Reach(() => LoggedIn.Live(Cost), "the ticket offer");
 		game.host.Wait(1f);
+		Assert.Contains("UIPopupCost(Clone)/costPanel/CostLabel: 10", game.host.Show());
 		game.Tap("\"" + Cost + "\"");
 		game.Reach(() => game.host.Show().Contains("Your raid tickets are back."), "the tickets");
 		Assert.Equal(1, game.account.raidAp);

@@ -23,22 +23,24 @@ public class ShopTests
 		}
 	}
 
-	/// <summary>Opens the tab and buys its first product, answering the price popup.</summary>
-	static void Buy(LoggedIn game, string tab)
+	/// <summary>Opens the tab and buys its first product, answering the price popup; returns the price it showed.</summary>
+	static string Buy(LoggedIn game, string tab)
 	{
 		game.Tap(Shop + "Tabs/" + tab + "\"");
 		game.host.Wait(0.5f);
-		BuyCell(game);
+		return BuyCell(game);
 	}
 
-	/// <summary>Taps the first product and answers its price popup.</summary>
-	static void BuyCell(LoggedIn game)
+	/// <summary>Taps the first product and answers its price popup; returns the price it showed.</summary>
+	static string BuyCell(LoggedIn game)
 	{
 		game.Tap(Cell);
 		game.Reach(() => LoggedIn.Live(CostOk.Trim('"')), "the price popup");
 		game.host.Wait(0.5f);
+		string price = Host.Find(Camera.Trim('"') + "UIPopupCost(Clone)/costPanel/CostLabel").GetComponent<UILabel>().text;
 		game.Tap(CostOk);
 		game.host.Wait(2f);
+		return price;
 	}
 
 	[Fact]
@@ -54,8 +56,8 @@ public class ShopTests
 
 		// A silver pouch for 10 crystals, a resurrection stone for 500 silver, an AP potion (on sale:
 		// its bonus goes to the gift box) for 5 crystals.
-		Buy(game, "SILVER");
-		Buy(game, "ITEM");
+		Assert.Equal("10", Buy(game, "SILVER"));
+		Assert.Equal("500", Buy(game, "ITEM"));
 		Buy(game, "AP");
 		Assert.Contains("The event bonus has been sent to your gift box.", game.host.Show());
 		game.Tap(Ok);
