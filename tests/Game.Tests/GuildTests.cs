@@ -151,6 +151,16 @@ public class GuildTests
 		game.Reach(() => Application.loadedLevelName == "GuildMain", "GuildMain");
 		game.Tap("GuildMain/DungeonBtn");
 		game.Reach(() => LoggedIn.Live("GuildDungeon/Stages/Stage1/titleLable") && Label("GuildDungeon/GuildName") == "Knights", "the guild dungeon");
+
+		// The ranking opens on its players' tab; the guild tab lists the guild.
+		const string Rank = "UI Root (2D)/Camera/GuildDungeonRankPanel(Clone)/";
+		game.Tap("GuildDungeon/RankBtn");
+		game.Reach(() => LoggedIn.Live(Rank + "UserRank/Scroll/Grid/gridItemPrefab(Clone)"), "the ranking");
+		game.Tap(Q(Rank + "tab_1"));
+		Assert.Equal("Knights", Label(Rank + "GuildRank/Scroll/Grid/gridItemPrefab(Clone)/nameLabel"));
+		Assert.False(LoggedIn.Live(Rank + "UserRank"));
+		game.Tap(Q(Rank + "CloseBtn"));
+		game.Reach(() => !LoggedIn.Live(Rank.TrimEnd('/')), "the ranking closed");
 		game.Tap("GuildDungeon/Stages/Stage1");
 		game.Reach(() => Application.loadedLevelName == "GuildDungeonInfo", "GuildDungeonInfo");
 		game.host.Wait(1f);
