@@ -66,6 +66,13 @@ public class WeaponTests
 		// +1 for WeaponStrengthCost's 200 silver and one rune.
 		game.Tap(Defense, W + "strengthButton");
 		game.Reach(() => LoggedIn.Live(Upgrade.Trim('"')), "the upgrade panel");
+		// The material shows where it is found, and closes.
+		const string Discover = "UI Root (2D)/Camera/WeaponUpgradePanel(Clone)/DiscoverPanel(Clone)";
+		game.Tap(Upgrade.TrimEnd('"') + "/slots/material0\"");
+		game.Reach(() => LoggedIn.Live(Discover), "where the rune is found");
+		Assert.Contains("Rune of Speed", Host.Find(Discover + "/infoLabel").GetComponent<UILabel>().text);
+		game.Tap("\"" + Discover + "/CloseBtn\"");
+		game.Reach(() => !LoggedIn.Live(Discover), "the finding closed");
 		game.Tap(Upgrade.TrimEnd('"') + "/objStrengthButton\"");
 		game.Reach(() => a.Find(hero).equip[1][1] == 1 && UserDB.instance.silver == a.silver, "the strengthened shield");
 		Assert.Equal(silver, a.silver);
