@@ -69,13 +69,6 @@ public class WeaponTests
 		// +1 for WeaponStrengthCost's 200 silver and the won rune; with no rune left the next is refused.
 		game.Tap(Attack, W + "strengthButton");
 		game.Reach(() => LoggedIn.Live(Upgrade.Trim('"')), "the upgrade panel");
-		// The material shows where it is found, and closes.
-		const string Discover = "UI Root (2D)/Camera/WeaponUpgradePanel(Clone)/DiscoverPanel(Clone)";
-		game.Tap(Upgrade.TrimEnd('"') + "/slots/material0\"");
-		game.Reach(() => LoggedIn.Live(Discover), "where the rune is found");
-		Assert.Contains("Rune of Speed", Host.Find(Discover + "/infoLabel").GetComponent<UILabel>().text);
-		game.Tap("\"" + Discover + "/CloseBtn\"");
-		game.Reach(() => !LoggedIn.Live(Discover), "the finding closed");
 		game.Tap(Upgrade.TrimEnd('"') + "/objStrengthButton\"");
 		game.Reach(() => a.Find(hero).equip[0][1] == 1 && UserDB.instance.silver == a.silver, "the strengthened sword");
 		Assert.Equal(silver, a.silver);
@@ -86,6 +79,13 @@ public class WeaponTests
 		game.Tap(Upgrade.TrimEnd('"') + "/objStrengthButton\"");
 		game.Reach(() => game.host.Show().Contains("Not enough materials to upgrade."), "the refusal");
 		Answer(game);
+		// The missing material shows where it is found, and closes.
+		const string Discover = "UI Root (2D)/Camera/WeaponUpgradePanel(Clone)/DiscoverPanel(Clone)";
+		game.Tap(Upgrade.TrimEnd('"') + "/slots/material0\"");
+		game.Reach(() => LoggedIn.Live(Discover), "where the rune is found");
+		Assert.Contains("Rune of Speed", Host.Find(Discover + "/infoLabel").GetComponent<UILabel>().text);
+		game.Tap("\"" + Discover + "/CloseBtn\"");
+		game.Reach(() => !LoggedIn.Live(Discover), "the finding closed");
 		game.Tap(Upgrade.TrimEnd('"') + "/objCancelButton\"");
 
 		// Released with its strength: the game warns first, then the sword is back in the bag.
