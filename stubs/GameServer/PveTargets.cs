@@ -481,12 +481,15 @@ namespace GameServer
 			// The frontier's last stage won clears the dungeon the first time (the frontier moves past it, so
 			// once): DungeonFirstReward of the month's set, as the stage screen shows it, is paid with the stage's.
 			Dictionary<string, string> first = win && frontier && DungeonStage(id, stage + 1) == null ? DungeonFirstReward(id) : null;
-			int[] firstReward = new[] { Cell(first, "first_reward_type"), Cell(first, "first_reward_value"), 1 };
-			Dictionary<string, object> answer = BattleResult(a, Cell(row, "reward_exp"), rewards.Append(firstReward), win);
 			if (first != null)
 			{
-				answer["CLEAR_DUNGEON_REWARD_TYPE"] = firstReward[0];
-				answer["CLEAR_DUNGEON_REWARD_VALUE"] = firstReward[1];
+				rewards.Add(new[] { Cell(first, "first_reward_type"), Cell(first, "first_reward_value"), 1 });
+			}
+			Dictionary<string, object> answer = BattleResult(a, Cell(row, "reward_exp"), rewards, win);
+			if (first != null)
+			{
+				answer["CLEAR_DUNGEON_REWARD_TYPE"] = Cell(first, "first_reward_type");
+				answer["CLEAR_DUNGEON_REWARD_VALUE"] = Cell(first, "first_reward_value");
 			}
 			bool clear = false;
 			if (win)

@@ -83,7 +83,7 @@ public class TutorialTests
 		game.host.Wait(1f);
 		Assert.False(LoggedIn.Live(LoggedIn.Popup));
 
-		game.Tap("\"" + Host.Path(Object.FindObjectOfType<TutorialTapLock>().transform) + "\"");
+		game.Tap(LoggedIn.TapLock);
 		game.Reach(() => LoggedIn.Live(LoggedIn.Popup + "/submitButton"), "the skip popup");
 		game.host.Wait(1f);
 		Assert.Equal("Skip the tutorial?", Host.Find(LoggedIn.Popup + "/_messageBox/content").GetComponent<UILabel>().text);
