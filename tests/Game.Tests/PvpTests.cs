@@ -65,7 +65,7 @@ public class PvpTests
 	/// <summary>
 	/// The two players above are listed best first; the second row's player is challenged, the server's fight
 	/// is replayed and its result closed back to the arena. Its log lists the fight, the ranking pages by ten and
-	/// the reward table lists its tiers, each popup closed by its button.
+	/// the reward table lists its tiers, the help its rules, each popup closed by its button.
 	/// </summary>
 	[Fact]
 	public void ArenaFightReplayedAndTheWinnerTakesTheRank()
@@ -115,7 +115,7 @@ public class PvpTests
 		Assert.Null(Object.FindObjectOfType<ArenaRewardReceivePopup>());
 
 		const string Log = "UI Root (2D)/Camera/ArenaBattleLogPopup(Clone)/", Rows = "UI Root (2D)/Camera/ArenaRankingPopup(Clone)/";
-		const string Rewards = "UI Root (2D)/Camera/ArenaRewardTablePopup(Clone)/";
+		const string Rewards = "UI Root (2D)/Camera/ArenaRewardTablePopup(Clone)/", Rules = "UI Root (2D)/Camera/ArenaRulePopup(Clone)/";
 		game.Reach(() => LoggedIn.Live("@ArenaMainScene/InfoView/BattleLogBtn"), "the arena's buttons");
 		game.Tap("@ArenaMainScene/InfoView/BattleLogBtn");
 		game.Reach(() => LoggedIn.Live(Log + "gridView/gridItemPrefab(Clone)"), "the battle log");
@@ -146,6 +146,11 @@ public class PvpTests
 		Assert.Contains(Rewards + "gridView/gridItemPrefab(Clone)/label: 1st", game.host.Show());
 		game.Tap("\"" + Rewards + "CloseBtn\"");
 		game.Reach(() => !LoggedIn.Live(Rewards.TrimEnd('/')), "the reward table closed");
+		game.Tap("@ArenaMainScene/InfoView/HelpBtn");
+		game.Reach(() => LoggedIn.Live(Rules + "CloseBtn"), "the rules");
+		Assert.Contains(Rules + "Scroll/Grid/ARENA_RULE_DESC_1/label: Challenge one of the players ranked just above you.", game.host.Show());
+		game.Tap("\"" + Rules + "CloseBtn\"");
+		game.Reach(() => !LoggedIn.Live(Rules.TrimEnd('/')), "the rules closed");
 
 		lock (game.server.sync)
 		{
