@@ -10,7 +10,7 @@ public class EventDungeonTests
 	/// <summary>
 	/// The PvE map asks for the open events and shows their button; the once-only event's battle spends its
 	/// AP and is readied only after its boss's entrance, its win credits the rewards, records the event and levels
-	/// the account up, and back in the list the cleared event is refused on the spot, with nothing sent.
+	/// the account up, and back in the list the cleared event is refused on the spot, with nothing sent; home leads out.
 	/// </summary>
 	[Fact]
 	public void OnceOnlyEventPlaysToItsResultAndIsRefusedAfter()
@@ -57,5 +57,9 @@ public class EventDungeonTests
 		game.host.Wait(1f);
 		Assert.Contains("This event can be cleared only once.", game.host.Show());
 		Assert.Single(game.server.received, p => p.Key == "startUserEventDungeon");
+
+		// The message closed, the bottom menu's home button leads out of the list.
+		game.Tap("\"" + LoggedIn.Popup + "/submitButton\"", "\"" + Camera + "AnchorBottom/NavigationMenu/MenuPanel/Grid/Home\"");
+		game.Reach(() => Application.loadedLevelName == "MainMenu", "the main menu");
 	}
 }

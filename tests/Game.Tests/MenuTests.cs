@@ -215,6 +215,17 @@ public class MenuTests
 		// Day 3 is not reached yet: it has no button.
 		Assert.False(LoggedIn.Live(days + "003/normalBtn"));
 
+		// The special day's hero: its class, the class's description and a row a strength step, then closed.
+		game.Tap(panel + "/BtnClassInfo");
+		string info = Camera + "CharacterStrengthInfo(Clone)";
+		game.Reach(() => LoggedIn.Live(info + "/CloseBtn"), "the class info");
+		string shown = game.host.Show();
+		Assert.Contains(info + "/classname: Archer", shown);
+		Assert.Contains(info + "/classdesc: Each strength step raises an archer's", shown);
+		Assert.Contains(info + "/Scroll/Grid/CharacterStrengthInfoItem(Clone)1/grade: (+1)", shown);
+		game.Tap(info + "/CloseBtn");
+		game.Reach(() => !LoggedIn.Live(info), "the class info closed");
+
 		game.Tap(days + "001/normalBtn");
 		game.Reach(() => Messages().Contains("The day 1 reward has been sent to your gift box."), "day 1 taken");
 		game.Tap(Popup + "/submitButton");

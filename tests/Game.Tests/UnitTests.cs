@@ -209,6 +209,18 @@ public class UnitTests
 		game.Tap("UnitSellingScene/SellBtn");
 		Assert.Equal(0, Sent(game, "sellCharacter"));
 
+		// The filter picks the heroes of a ticked grade; reopened, it keeps the tick; unticked, it picks none.
+		const string Filter = "UnitSellingScene/filterPopup/", Count = "UnitSellingScene/selectedCountLabel: ";
+		int grade = GameDB.instance.GetCharacterInfo(sold[0].id).grade;
+		string box = Filter + "Contents/Inclusion/Grade/List/Check" + grade;
+		int ofGrade = sold.Count(c => GameDB.instance.GetCharacterInfo(c.id).grade == grade);
+		game.Tap("UnitSellingScene/FilterBtn", box, Filter + "OkBtn");
+		Assert.Contains(Count + ofGrade + " selected", game.host.Show());
+		game.Tap("UnitSellingScene/FilterBtn", Filter + "OkBtn");
+		Assert.Contains(Count + ofGrade + " selected", game.host.Show());
+		game.Tap("UnitSellingScene/FilterBtn", box, Filter + "OkBtn");
+		Assert.Contains(Count + "0 selected", game.host.Show());
+
 		int silver = a.silver, honor = a.honor;
 		foreach (GameServer.Character c in sold)
 		{
