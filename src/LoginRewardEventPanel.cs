@@ -146,8 +146,8 @@ public class LoginRewardEventPanel : MonoBehaviour {
 
 		characterID = characterid;
 
-		// SpecialRewardReset calls this again, and each call adds one more click handler, so
-		// repeated resets open the info window several times per click.
+		// SpecialRewardReset calls this again: the handler is taken off first, so a click opens one info window.
+		UIEventListener.Get(BtnClassInfo).onClick -= OnClassInfoClick;
 		UIEventListener.Get(BtnClassInfo).onClick += OnClassInfoClick;
 	}
 

@@ -215,17 +215,6 @@ public class MenuTests
 		// Day 3 is not reached yet: it has no button.
 		Assert.False(LoggedIn.Live(days + "003/normalBtn"));
 
-		// The special day's hero: its class, the class's description and a row a strength step, then closed.
-		game.Tap(panel + "/BtnClassInfo");
-		string info = Camera + "CharacterStrengthInfo(Clone)";
-		game.Reach(() => LoggedIn.Live(info + "/CloseBtn"), "the class info");
-		string shown = game.host.Show();
-		Assert.Contains(info + "/classname: Archer", shown);
-		Assert.Contains(info + "/classdesc: Each strength step raises an archer's", shown);
-		Assert.Contains(info + "/Scroll/Grid/CharacterStrengthInfoItem(Clone)1/grade: (+1)", shown);
-		game.Tap(info + "/CloseBtn");
-		game.Reach(() => !LoggedIn.Live(info), "the class info closed");
-
 		game.Tap(days + "001/normalBtn");
 		game.Reach(() => Messages().Contains("The day 1 reward has been sent to your gift box."), "day 1 taken");
 		game.Tap(Popup + "/submitButton");
@@ -242,6 +231,19 @@ public class MenuTests
 		game.Reach(() => Messages().Contains("The day 2 reward has been sent to your gift box."), "day 2 taken");
 		game.Tap(Popup + "/submitButton");
 		game.Reach(() => LoggedIn.Live(panel + "/CloseBtn"), "the panel");
+		// The special day's hero, after two days taken: one window of its class, the class's description and a row a
+		// strength step, then closed.
+		game.Tap(panel + "/BtnClassInfo");
+		string info = Camera + "CharacterStrengthInfo(Clone)";
+		game.Reach(() => LoggedIn.Live(info + "/CloseBtn"), "the class info");
+		Assert.Single(Object.FindObjectsOfType<CharacterStrengthInfo>());
+		string shown = game.host.Show();
+		Assert.Contains(info + "/classname: Archer", shown);
+		Assert.Contains(info + "/classdesc: Each strength step raises an archer's", shown);
+		Assert.Contains(info + "/Scroll/Grid/CharacterStrengthInfoItem(Clone)1/grade: (+1)", shown);
+		game.Tap(info + "/CloseBtn");
+		game.Reach(() => !LoggedIn.Live(info), "the class info closed");
+
 		game.Tap(panel + "/CloseBtn");
 		game.Reach(() => !LoggedIn.Live(panel), "the panel closed");
 		Assert.Equal(new[] { 1000, 2000 }, game.account.gifts.Select(g => g.value));
