@@ -143,7 +143,10 @@ public class PvpTests
 
 		game.Tap("@ArenaMainScene/InfoView/RewardBtn");
 		game.Reach(() => LoggedIn.Live(Rewards + "CloseBtn"), "the reward table");
-		Assert.Contains(Rewards + "gridView/gridItemPrefab(Clone)/label: 1st", game.host.Show());
+		string table = game.host.Show();
+		Assert.Contains(Rewards + "gridView/ArenaRewardInfoItem(Clone)/label: 1st", table);
+		// The first tier's row holds its two rewards and nothing else.
+		Assert.Equal(2, table.Split('\n').Count(l => l.Contains(Rewards + "gridView/ArenaRewardInfoItem(Clone)/") && l.EndsWith("/bgBoxCollider")));
 		game.Tap("\"" + Rewards + "CloseBtn\"");
 		game.Reach(() => !LoggedIn.Live(Rewards.TrimEnd('/')), "the reward table closed");
 
