@@ -296,22 +296,35 @@ public class UnitTests
 		game.Reach(() => LoggedIn.Live(Ok.Trim('"')), "the confirmation");
 		game.host.Wait(1f);
 		game.Tap(Ok);
-		game.Reach(() => LoggedIn.Live("UnitTrainingStateScene/slot0/ImmCompleteButton"), "the training state");
+		game.Reach(() => LoggedIn.Live("UnitTrainingStateScene/slot0/remainTimePanel/ImmCompleteButton"), "the training state");
 		game.host.Wait(1f);
-		// Running: only the early finish is offered, the complete button waits for the end.
-		Assert.DoesNotContain("completeButton", game.host.Show());
+		// Running: the time left and the early finish are shown, the complete button waits for the end.
+		string state = game.host.Show();
+		Assert.Contains("UnitTrainingStateScene/slot0/remainTimePanel/TimeLabel: 119:", state);
+		Assert.DoesNotContain("completeButton", state);
 		Assert.NotNull(leader.trainingEnd);
 		Assert.Equal(100, leader.exp);
 		Assert.Contains("\"ERROR\":1", Post(game, "trainingComplete", new Dictionary<string, string> { { "characterSrl", leader.srl.ToString() }, { "immediate", "0" } }));
 		int crystal = a.crystal;
 		game.host.Wait(1f);
-		game.Tap("UnitTrainingStateScene/slot0/ImmCompleteButton");
+		game.Tap("UnitTrainingStateScene/slot0/remainTimePanel/ImmCompleteButton");
 		game.Reach(() => LoggedIn.Live(CostOk.Trim('"')), "the price popup");
 		game.host.Wait(1f);
 		game.Tap(CostOk);
 		game.Reach(() => leader.trainingEnd == null && UserDB.instance.GetUserOwnedCharacter(leader.srl).exp == 200, "the finished training");
 		Assert.Equal(crystal - 12, a.crystal);
 		Assert.Equal(a.crystal, UserDB.instance.crystal);
+
+		// Its result closes, the emptied slot offers no early finish, and the bottom menu leads home.
+		const string Result = "UI Root (2D)/Camera/CharacterResultUI(Clone)";
+		game.Reach(() => LoggedIn.Live(Result + "/bgBoxCollider"), "the training's result");
+		game.Tap("\"" + Result + "/bgBoxCollider\"");
+		game.Reach(() => LoggedIn.Live(Result + "/closeBtn"), "the result's close");
+		game.Tap("\"" + Result + "/closeBtn\"");
+		game.Reach(() => !LoggedIn.Live(Result), "the result closed");
+		Assert.DoesNotContain("ImmCompleteButton", game.host.Show());
+		game.Tap(Nav + "Home\"");
+		game.Reach(() => Application.loadedLevelName == "MainMenu", "MainMenu");
 	}
 
 	[Fact]
