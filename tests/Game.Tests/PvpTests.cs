@@ -55,6 +55,14 @@ public class PvpTests
 		game.Reach(() => Application.loadedLevelName == scene, scene + " again");
 	}
 
+	/// <summary>Taps the popup's CloseBtn and waits until the popup (its path, with or without a trailing slash) is gone.</summary>
+	static void ClosePopup(LoggedIn game, string popup)
+	{
+		popup = popup.TrimEnd('/');
+		game.Tap("\"" + popup + "/CloseBtn\"");
+		game.Reach(() => !LoggedIn.Live(popup), popup + " closed");
+	}
+
 	static void EnterArena(LoggedIn game)
 	{
 		game.Tap(Nav + "Arena\"");
@@ -120,8 +128,7 @@ public class PvpTests
 		game.Tap("@ArenaMainScene/InfoView/BattleLogBtn");
 		game.Reach(() => LoggedIn.Live(Log + "gridView/gridItemPrefab(Clone)"), "the battle log");
 		Assert.Contains(Log + "gridView/gridItemPrefab(Clone)/oppName: Second", game.host.Show());
-		game.Tap("\"" + Log + "CloseBtn\"");
-		game.Reach(() => !LoggedIn.Live(Log.TrimEnd('/')), "the log closed");
+		ClosePopup(game, Log);
 
 		lock (game.server.sync)
 		{
@@ -138,8 +145,7 @@ public class PvpTests
 		Assert.Contains(Rows + "gridView/11/userName: Player11", game.host.Show());
 		game.Tap("\"" + Rows + "Prev10Btn\"");
 		game.Reach(() => LoggedIn.Live(Rows + "gridView/1") && !LoggedIn.Live(Rows + "gridView/11"), "the ranking's first page again");
-		game.Tap("\"" + Rows + "CloseBtn\"");
-		game.Reach(() => !LoggedIn.Live(Rows.TrimEnd('/')), "the ranking closed");
+		ClosePopup(game, Rows);
 
 		game.Tap("@ArenaMainScene/InfoView/RewardBtn");
 		game.Reach(() => LoggedIn.Live(Rewards + "CloseBtn"), "the reward table");
@@ -147,13 +153,11 @@ public class PvpTests
 		Assert.Contains(Rewards + "gridView/ArenaRewardInfoItem(Clone)/label: 1st", table);
 		// The first tier's row holds its two rewards and nothing else.
 		Assert.Equal(2, table.Split('\n').Count(l => l.Contains(Rewards + "gridView/ArenaRewardInfoItem(Clone)/") && l.EndsWith("/bgBoxCollider")));
-		game.Tap("\"" + Rewards + "CloseBtn\"");
-		game.Reach(() => !LoggedIn.Live(Rewards.TrimEnd('/')), "the reward table closed");
+		ClosePopup(game, Rewards);
 		game.Tap("@ArenaMainScene/InfoView/HelpBtn");
 		game.Reach(() => LoggedIn.Live(Rules + "CloseBtn"), "the rules");
 		Assert.Contains(Rules + "Scroll/Grid/ARENA_RULE_DESC_1/label: Challenge one of the players ranked just above you.", game.host.Show());
-		game.Tap("\"" + Rules + "CloseBtn\"");
-		game.Reach(() => !LoggedIn.Live(Rules.TrimEnd('/')), "the rules closed");
+		ClosePopup(game, Rules);
 
 		lock (game.server.sync)
 		{
@@ -241,8 +245,7 @@ public class PvpTests
 		game.Tap("\"" + Info + "/LikeBtn\"");
 		game.Reach(() => strong.likeCount == 1, "the like");
 		Assert.DoesNotContain(Info + "/LikeBtn", game.host.Show());
-		game.Tap("\"" + Info + "/CloseBtn\"");
-		game.Reach(() => !LoggedIn.Live(Info), "the panel closed");
+		ClosePopup(game, Info);
 	}
 	static void EnterWar(LoggedIn game)
 	{
