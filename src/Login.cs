@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Login scene: signs in by the stored certification type, loads the player data from the reply,
-/// fetches friends, refreshes game data, then opens the event notice or the main menu.
+/// fetches friends and trainings, refreshes game data, then opens the event notice or the main menu.
 /// </summary>
 public class Login : MonoBehaviour
 {
@@ -421,6 +421,23 @@ public class Login : MonoBehaviour
 
 		UserDB.instance.LoadFriendsInfo(result);
 		UserDB.instance.LoadRecommendFriends(result, true);
+
+		StartCoroutine(NetworkManager.instance.RequestGetTrainingCharacterInfo(
+			new NetworkManager.ResultHandler(OnTrainingInfoResult)));
+	}
+
+	/// <summary>
+	/// The account's trainings, loaded before the main menu so its shortcut and the training state
+	/// find them.
+	/// </summary>
+	void OnTrainingInfoResult(Dictionary<string, object> result, string error)
+	{
+		if (!string.IsNullOrEmpty(error))
+		{
+			return;
+		}
+
+		UserDB.instance.LoadTrainingCharacterInfo(result["TRAINING_CHARACTER_INFO"] as List<object>);
 
 		// The scene changes only after the game data update finishes, through LoadLevel.
 		GameDB.instance.UpdateGameDB(

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Builds the main menu's shortcut grid: a benefit button, an event button if any event runs, and
-/// always a notice button.
+/// Builds the main menu's shortcut grid: a benefit button, an event button if any event runs, a
+/// training button while a hero trains, and always a notice button.
 /// </summary>
 public class MainMenuShortCutGridView : MonoBehaviour {
 
@@ -32,6 +32,14 @@ public class MainMenuShortCutGridView : MonoBehaviour {
             prefab_ins_event = Resources.Load("Prefabs/Common/EventBtn") as GameObject;
             GameObject prefab_ins_event_clone = CommonTools.AddChild(gameObject, prefab_ins_event);
             prefab_ins_event_clone.GetComponent<Eventslide>().Init();
+        }
+
+        if (UserDB.instance.GetTrainingCount() > 0)
+        {
+            UnityEngine.GameObject prefab_ins_training;
+            prefab_ins_training = Resources.Load("Prefabs/UI/MainMenu/MainMenuShortCutGridItem") as GameObject;
+            GameObject prefab_ins_training_clone = CommonTools.AddChild(gameObject, prefab_ins_training);
+            prefab_ins_training_clone.GetComponent<MainMenuShortCutGridItem>().Initialize(MainMenuShortCutGridItem.Type._2_TrainingUnit);
         }
 
         UnityEngine.GameObject prefab_ins_notice;

@@ -15,8 +15,9 @@ namespace GameServer
 		public int characterSkillLv = 1;
 		public int[] addedSkillId = new int[3];
 		public int[] addedSkillLv = new int[3];
-		/// <summary>When a timed training ends (null when not training) and the exp it gives.</summary>
+		/// <summary>When a timed training ends (null when not training), its minutes and the exp it gives.</summary>
 		public DateTime? trainingEnd;
+		public int trainingPeriod;
 		public int trainingExp;
 
 		static readonly string[] weaponKeys = { "ATTACK", "DEFENSE", "ACCESSORY", "RUNESTONE" };
@@ -640,6 +641,7 @@ namespace GameServer
 			else
 			{
 				target.trainingEnd = now.AddMinutes(period);
+				target.trainingPeriod = period;
 				target.trainingExp = exp;
 			}
 			return new Dictionary<string, object>
@@ -649,6 +651,24 @@ namespace GameServer
 						{ "TARGET_SRL", target.srl }, { "REG_TIME", Time(now) }, { "PERIOD", period }, { "DELTA_EXP", exp },
 						{ "COST", cost }, { "IMMEDIATE", immediate ? 1 : 0 }, { "BONUS", 0 }, { "COST_CRYSTAL", 0 },
 					}
+				},
+			};
+		}
+
+		/// <summary>Every timed training the account holds, its time up or not, until trainingComplete ends it.</summary>
+		[Target("getUserTrainingCharacterInfo")]
+		Dictionary<string, object> GetUserTrainingCharacterInfo(Request r)
+		{
+			if (r.account == null)
+			{
+				return Error(ErrNoAccount);
+			}
+			return new Dictionary<string, object>
+			{
+				{ "TRAINING_CHARACTER_INFO", r.account.characters.Where(c => c.trainingEnd != null).Select(c => (object)new Dictionary<string, object>
+					{
+						{ "TARGET_SRL", c.srl }, { "REG_TIME", Time(c.trainingEnd.Value.AddMinutes(-c.trainingPeriod)) }, { "PERIOD", c.trainingPeriod }, { "IS_SPECIAL", 0 },
+					}).ToList()
 				},
 			};
 		}

@@ -309,6 +309,13 @@ public class UnitTests
 		game.host.Wait(1f);
 		game.Tap(Ok);
 		game.Reach(() => LoggedIn.Live("UnitTrainingStateScene/slot0/remainTimePanel/ImmCompleteButton"), "the training state");
+		// Left for home and the game started again, the main menu's training shortcut leads back to it.
+		const string Shortcut = "UI Root (2D)/Camera/EventGrid/MainMenuShortCutGridItem(Clone)";
+		game.Tap(Nav + "Home\"");
+		game.Reach(() => LoggedIn.Live(Shortcut), "the training shortcut");
+		ShopTests.Restart(game);
+		game.Tap("\"" + Shortcut + "\"");
+		game.Reach(() => LoggedIn.Live("UnitTrainingStateScene/slot0/remainTimePanel/ImmCompleteButton"), "the training state");
 		game.host.Wait(1f);
 		// Running: the time left and the early finish are shown, the complete button waits for the end.
 		string state = game.host.Show();
@@ -337,6 +344,8 @@ public class UnitTests
 		Assert.DoesNotContain("ImmCompleteButton", game.host.Show());
 		game.Tap(Nav + "Home\"");
 		game.Reach(() => Application.loadedLevelName == "MainMenu", "MainMenu");
+		game.host.Wait(1f);
+		Assert.False(LoggedIn.Live(Shortcut));
 	}
 
 	[Fact]
