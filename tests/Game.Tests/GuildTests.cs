@@ -370,8 +370,9 @@ public class GuildTests
 		Assert.False(LoggedIn.Live(Member + "#1/praiseButton"));
 		game.Tap(Q(Praise + "/CloseBtn"));
 
-		// A hero lent to the guild, then taken back.
+		// A hero lent to the guild (the button's badge: a slot is free), then taken back.
 		const string Mercenary = "UI Root (2D)/Camera/GuildMercenaryPanel(Clone)";
+		game.Reach(() => LoggedIn.Live("GuildMain/MercenaryBtn/Alarm/Icon"), "the mercenary badge");
 		game.Tap("GuildMain/MercenaryBtn");
 		game.Reach(() => LoggedIn.Live(Mercenary + "/Slot0/arrangeButton"), "the mercenary panel");
 		game.Tap(Q(Mercenary + "/Slot0/arrangeButton"));
