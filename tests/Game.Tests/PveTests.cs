@@ -169,6 +169,11 @@ public class PveTests
 		using var game = new LoggedIn();
 		game.Tap(Nav + "AncientWarZone\"");
 		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/Anchor/DungeonList/Region_1"), "the war zone");
+		// The records' month-end reset: the time left, and a tap explains it.
+		Assert.Contains("ResetInfo/Label: Resets at the end of the month", game.host.Show());
+		game.Tap("\"UI Root (2D)/Camera/Anchor/ResetInfo\"");
+		game.Reach(() => game.host.Show().Contains("Dungeon records reset at the end of each month."), "the reset's explanation");
+		game.Tap("\"UI Root (2D)/Camera/Anchor/UIPopup(Clone)/submitButton\"");
 		game.Tap(Zone);
 		game.Reach(() => Application.loadedLevelName == "DungeonInfo", "the dungeon");
 		game.Tap(Stage + "Info/StartBtn\"");
