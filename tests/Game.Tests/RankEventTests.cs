@@ -35,6 +35,8 @@ public class RankEventTests
 		Assert.False(game.account.rankRewardDue);
 		Assert.Contains(game.account.gifts, g => g.type == 2 && g.value == 100);
 		Assert.Equal(1, UserDB.instance.pvpRankingEventPrevRecord.rank);
+		game.Tap("\"UI Root (2D)/Camera/PVPWarRankingResultUI(Clone)/CloseBtn\"");
+		game.Reach(() => !LoggedIn.Live("UI Root (2D)/Camera/PVPWarRankingResultUI(Clone)"), "the result closed");
 
 		lock (game.server.sync)
 		{
@@ -57,5 +59,11 @@ public class RankEventTests
 		game.Reach(() => Object.FindObjectsOfType<PVPWarRankingEventRankItem>().Length == 10, "the first page again");
 		game.Tap(Board + "CloseBtn\"");
 		game.Reach(() => !LoggedIn.Live("UI Root (2D)/Camera/PVPWarRankingEventRankUI(Clone)"), "the board closed");
+
+		// The reward table: a row a grade.
+		game.Tap("PVPWarMainScene/RewardBtn");
+		game.Reach(() => Object.FindObjectsOfType<PVPWarRankingRewardItem>().Length > 0, "the reward table");
+		game.Tap("\"UI Root (2D)/Camera/PVPWarRankingRewardUI(Clone)/CloseBtn\"");
+		game.Reach(() => !LoggedIn.Live("UI Root (2D)/Camera/PVPWarRankingRewardUI(Clone)"), "the reward table closed");
 	}
 }
