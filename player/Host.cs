@@ -96,6 +96,9 @@ namespace Player
 				case "type":
 					Type(Find(words[1]), string.Join(" ", words.Skip(2)));
 					return string.Empty;
+				case "key":
+					Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
+					return string.Empty;
 				case "flick":
 					return Flick(Find(words[1]), float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture), float.Parse(words[3], System.Globalization.CultureInfo.InvariantCulture));
 				case "wait":
@@ -195,6 +198,15 @@ namespace Player
 			}
 			Step();
 			return string.Format(System.Globalization.CultureInfo.InvariantCulture, "pressed {0:F0},{1:F0} lifted {2:F0},{3:F0}\n", from.x, from.y, from.x + dx, from.y + dy);
+		}
+
+		/// <summary>A key (Escape: Android's back key) pressed for a frame and released, as the engine's Input reports it.</summary>
+		static void Key(KeyCode key)
+		{
+			Input.SetKey(key, true);
+			Step();
+			Input.SetKey(key, false);
+			Step();
 		}
 
 		/// <summary>UIInput.text, then a typed new line submits it as NGUI does.</summary>

@@ -64,6 +64,12 @@ public class StartTests
 		Host host = new Host(data, null, 0);
 		GameServer.GameServer server = host.server;
 
+		// The consent panel's links open the privacy policy and the terms.
+		Reach(host, () => Live("Init/AgreeProvision/Ok"), "the consent panel");
+		host.Run("tap Init/AgreeProvision/PersonalInfoLabel");
+		host.Run("tap Init/AgreeProvision/UseAgreementLabel");
+		Assert.Equal(new[] { "join_law", "privacy" }.Select(GameDB.instance.GetBalanceSettingStrValue), UnityEngine.Object.FindObjectsOfType<WebViewPopup>().Select(p => p.webviewUrl).OrderBy(u => u));
+
 		// Consent, then the login with this device: the server has not seen it, so a new account is made.
 		string popup = ToCreateUser(host);
 
@@ -98,6 +104,12 @@ public class StartTests
 		Assert.Equal(account.crystal, UserDB.instance.crystal);
 		Assert.Equal(account.silver, UserDB.instance.silver);
 		Assert.Contains("Hero", host.Show());
+		// The back key asks whether to quit; No goes on.
+		host.Run("key Escape");
+		Reach(host, () => host.Show().Contains("Quit the game?"), "the quit question");
+		host.Run("tap \"UI Root (2D)/Camera/UIPopup(Clone)/cancelButton\"");
+		Reach(host, () => !Live("UI Root (2D)/Camera/UIPopup(Clone)"), "the question closed");
+		Assert.False(Engine.QuitRequested);
 		Assert.Contains(server.received, r => r.Key == "loginByDeviceId");
 
 		// The second start on the same device and data folder logs straight into the main menu.
