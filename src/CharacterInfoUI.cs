@@ -203,11 +203,11 @@ public class CharacterInfoUI : MonoBehaviour
 
 		GameDB.LeaderSkillInfo leader = GameDB.instance.GetLeaderSkillInfo(info.leader_skill_id);
 		leaderSkillLabel.text = leader == null ? "-" : string.Format("{0} Lv{1}", leader.name, leaderLv);
-		leaderSkillDescLabel.text = leader == null ? string.Empty : leader.desc;
+		leaderSkillDescLabel.text = leader == null ? string.Empty : LeaderSkillHelper.MakeSkillDesc(leaderLv, leader);
 
 		GameDB.SkillInfo skill = GameDB.instance.GetSkillInfo(info.character_skill_id);
 		skillLabel.text = skill == null ? "-" : string.Format("{0} Lv{1}", skill.name, skillLv);
-		skillDescLabel.text = skill == null ? string.Empty : skill.desc;
+		skillDescLabel.text = skill == null ? string.Empty : SkillHelper.MakeSkillDesc(skillLv, skill);
 
 		for (int i = 0; i < 3; ++i)
 		{

@@ -41,10 +41,11 @@ public class BookTests
 		game.Reach(() => Sent(game, "getIllustBookEvent") == 1 && BookGifts(game).Length == 1, "the first milestone");
 		Assert.Equal(new[] { 1, 5000 }, new[] { BookGifts(game)[0].type, BookGifts(game)[0].value });
 
-		// The book counts the heroes owned by class; a knight owned opens its card. The event tab shows the milestones.
+		// The book counts the heroes owned by class; a knight owned opens its card, its skills' values filled in. The event tab shows the milestones.
 		game.Reach(() => Label(Book + "classSlotList/Class0/countLabel") == "[FF2D2D]1[-]/1" && Label(Book + "classSlotList/Class2/countLabel") == "[FF2D2D]0[-]/1", "the counts");
 		game.Tap(Book + "illustList/IllustBookItem(Clone)");
 		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/CharacterInfoUI(Clone)/nameLabel") && Label("UI Root (2D)/Camera/CharacterInfoUI(Clone)/nameLabel") == "Knight", "the knight's card");
+		Assert.Equal("Heals the team by 10.0%. Damage +5.0%.", Label("UI Root (2D)/Camera/CharacterInfoUI(Clone)/leaderSkillDescLabel") + " " + Label("UI Root (2D)/Camera/CharacterInfoUI(Clone)/skillDescLabel"));
 		game.Tap("\"UI Root (2D)/Camera/CharacterInfoUI(Clone)/CloseButton\"", "IllustBookScene/Tabs/ILLUST_BOOK_EVENT");
 		game.Reach(() => LoggedIn.Live("IllustBookScene/illustBookEventPanel/uiTotalGetCount") && Label("IllustBookScene/illustBookEventPanel/uiTotalGetCount") == "/ 6", "the milestones");
 		Assert.Equal("/ 3", Label("IllustBookScene/illustBookEventPanel/uiTotalMaxLevelCount"));
