@@ -79,11 +79,12 @@ public class WeaponTests
 		game.Tap(Upgrade.TrimEnd('"') + "/objStrengthButton\"");
 		game.Reach(() => game.host.Show().Contains("Not enough materials to upgrade."), "the refusal");
 		Answer(game);
-		// The missing material shows where it is found, and closes.
+		// The missing material shows where it is found (the stage that drops it), and closes.
 		const string Discover = "UI Root (2D)/Camera/WeaponUpgradePanel(Clone)/DiscoverPanel(Clone)";
 		game.Tap(Upgrade.TrimEnd('"') + "/slots/material0\"");
 		game.Reach(() => LoggedIn.Live(Discover), "where the rune is found");
 		Assert.Contains("Rune of Speed", Host.Find(Discover + "/infoLabel").GetComponent<UILabel>().text);
+		Assert.Equal("Stage 1-2", Host.Find(Discover + "/discoverview/itemPrefab(Clone)/titleLabel").GetComponent<UILabel>().text);
 		game.Tap("\"" + Discover + "/CloseBtn\"");
 		game.Reach(() => !LoggedIn.Live(Discover), "the finding closed");
 		game.Tap(Upgrade.TrimEnd('"') + "/objCancelButton\"");
