@@ -143,10 +143,10 @@ public class InfinityTowerScene : MonoBehaviour
 		CommonTools.LoadBattleScene(BattleSetupInfo.GameMode.InfinityTower);
 	}
 
-	/// <summary>Asks to buy back today's tickets (infinityTower/resetTicket).</summary>
+	/// <summary>Asks to buy back today's tickets (infinityTower/resetTicket) at their price, balance infinity_tower_reset_crystal.</summary>
 	void OnResetTicketClick()
 	{
-		CommonTools.MessageBox(Localization.Localize("INFINITY_TOWER_RESET_TICKET_MSG"), UIPopupType.YN, delegate(UIPopupState state) {
+		CommonTools.CostMessageBox(Localization.Localize("INFINITY_TOWER_RESET_TICKET_MSG"), ITEMSALETYPE.CRYSTAL, GameDB.instance.GetBalanceSettingValue("infinity_tower_reset_crystal"), UIPopupType.YN, delegate(UIPopupState state) {
 			if (state == UIPopupState.SUBMIT)
 				StartCoroutine(NetworkManager.instance.RequestInfinityTowerResetTicket(OnResetTicketResult));
 		});

@@ -535,8 +535,8 @@ namespace GameServer
 
 		/// <summary>The battle mark of a tower level (the started battle is its level plus this).</summary>
 		const int TowerBattle = 900000;
-		/// <summary>Crystals of a tower ticket reset (the VIP row's reward_InfinityTower_reset counts the resets a day).</summary>
-		public const int TowerResetCrystal = 10;
+		/// <summary>Crystals of a tower ticket reset, balance infinity_tower_reset_crystal as the client shows it (the VIP row's reward_InfinityTower_reset counts the resets a day).</summary>
+		int TowerResetCrystal => data.Balance("infinity_tower_reset_crystal");
 		/// <summary>ERROR: no reset left today at the account's VIP level.</summary>
 		public const int ErrNoReset = 504;
 

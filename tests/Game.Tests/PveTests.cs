@@ -311,8 +311,8 @@ public class PveTests
 	}
 
 	/// <summary>
-	/// The tower shows the daily tickets; a level not yet open is not entered; entering level 1 spends one,
-	/// and its result (a lost battle is retreated from) comes back to the tower with one ticket fewer.
+	/// The tower shows the daily tickets and offers their reset at its price; a level not yet open is not entered;
+	/// entering level 1 spends one, and its result (a lost battle is retreated from) comes back to the tower with one ticket fewer.
 	/// </summary>
 	[Fact]
 	public void TowerLevelSpendsADailyTicket()
@@ -320,6 +320,12 @@ public class PveTests
 		using var game = new LoggedIn();
 		game.Tap(Nav + "InfinityTower\"");
 		game.Reach(() => LoggedIn.Live("InfinityTowerScene/ticketLabel") && game.host.Show().Contains("ticketLabel: 3/3"), "the tower");
+		game.Tap("InfinityTowerScene/ResetTicketBtn");
+		game.Reach(() => LoggedIn.Live(Cost), "the reset's price");
+		Assert.Contains("costPanel/CostLabel: 10\n", game.host.Show());
+		Assert.Contains("ownPanel/OwnLabel: " + game.account.crystal + "\n", game.host.Show());
+		game.host.Wait(0.5f);
+		game.Tap("\"" + Cost.Replace("submit", "cancel") + "\"");
 		// Level 2 is shut until level 1 is cleared: entering it asks nothing.
 		game.Tap("InfinityTowerScene/signRoot/2", "InfinityTowerScene/EnterBtn");
 		game.host.Wait(1f);
