@@ -173,6 +173,7 @@ namespace GameServer
 		Dictionary<string, object> LoginAnswer(Account a)
 		{
 			DateTime now = DateTime.Now;
+			Dictionary<string, object> dungeon = DungeonInfo(a);
 			Dictionary<string, object> user = new Dictionary<string, object>
 			{
 				{ "GSN", a.gsn }, { "NAME", a.name }, { "EXP", a.exp },
@@ -188,7 +189,7 @@ namespace GameServer
 				{ "IS_RECEIVE_KAKAO", false }, { "IS_RECEIVE_PUSH", a.receivePush },
 				{ "BOSS_RAID_TITLE", 0 }, { "BOSS_RAID_TITLE_EXPIRE_DATE", string.Empty },
 				{ "ACTIVE_UNIT", a.activeUnit }, { "DEFENSE_UNIT", a.defenseUnit },
-				{ "GUILD_POINT", a.guildPoint }, { "ARENA_POINT", a.arenaPoint },
+				{ "GUILD_POINT", a.guildPoint }, { "ARENA_POINT", a.arenaPoint }, { "RESET_DUNGEON", a.resetDungeon },
 			};
 			Dictionary<string, object> building = BuildingInfo(a);
 			return new Dictionary<string, object>
@@ -210,7 +211,7 @@ namespace GameServer
 				{ "DAILY_QUEST", DailyQuests(a) },
 				{ "COUPON_EVENT", CouponEventList() },
 				{ "LOGIN_REWARD_EVENT", LoginRewardEvent(a) }, { "CUSTOM_EVENT", CustomEventList() }, { "MONSTER_HUNTING_EVENT", MonsterHuntingEvent() },
-				{ "DUNGEON_INFO", DungeonInfo(a) },
+				{ "DUNGEON_INFO", dungeon },
 				{ "GAME_SETUP", gameDbVersionKeys.Select(k => (object)new Dictionary<string, object> { { "NAME", k }, { "VALUE_1", "1" }, { "VALUE_2", string.Empty } }).ToList() },
 				{ "BATTLESRL", a.battleSrl }, { "OPEN_NEW_SLOT", NewSlot(a) },
 				{ "BOSS_RAID_INFO", RaidInfo(RaidSrl()) }, { "BOSS_RAID_USER_INFO", RaidUserInfo(a) },

@@ -192,7 +192,8 @@ public class PveTests
 	/// A dungeon's first clear pays its DungeonFirstReward (10 crystals), shown on the result. A cleared dungeon
 	/// rests (the clear's COOLTIME_COUNT and LAST_DATE): the war zone offers an early entry for
 	/// dungeon_count_crystal crystals, the replay's stage screen a give-up for dungeon_giveup_crystal, and with
-	/// too few crystals the give-up is refused before any request; the war zone's reset then takes today's clear for crystals.
+	/// too few crystals the give-up is refused before any request; the war zone's reset then takes today's clear for crystals,
+	/// and after a restart the list still shows none left.
 	/// </summary>
 	[Fact]
 	public void ClearedDungeonIsReplayedForCrystalsAndGivenUp()
@@ -256,6 +257,9 @@ public class PveTests
 		Assert.Equal(crystal - 55, game.account.crystal);
 		Assert.Equal(0, game.account.todayClearDungeon);
 		Assert.Equal(1, game.account.resetDungeon);
+		ShopTests.Restart(game);
+		game.Tap(Nav + "AncientWarZone\"");
+		game.Reach(() => game.host.Show().Contains("ResetCount/Label: Resets left: 0"), "no reset left after the restart");
 	}
 
 	/// <summary>
