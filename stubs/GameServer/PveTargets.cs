@@ -12,6 +12,9 @@ namespace GameServer
 		public Dictionary<int, int[]> pveClears = new Dictionary<int, int[]>();
 		/// <summary>The base (or dungeon stage, tower level) of the battle started and not yet reported, 0 for none.</summary>
 		public int battleBase;
+		/// <summary>The base of the last PvE result and its answer, answered again to a repeat of it (a retreat after a retry refused for AP) until another battle starts.</summary>
+		public int pveResultBase;
+		public Dictionary<string, object> pveResult;
 		/// <summary>Battles played on the weekly regions since the last reset.</summary>
 		public int weekPveCount;
 		/// <summary>Entries of the limited bases today, and the day they count for.</summary>
@@ -144,6 +147,7 @@ namespace GameServer
 			}
 			a.ap -= ap;
 			a.battleBase = battleBase;
+			a.pveResultBase = 0;
 			a.battleSrl++;
 			long friend = r.Long("friendGsn");
 			bool lent = friend != 0 && a.friends.ContainsKey(friend);
@@ -210,7 +214,7 @@ namespace GameServer
 			Dictionary<string, string> pveBase = PveBase(baseId);
 			if (pveBase == null || a.battleBase != baseId)
 			{
-				return Error(ErrNoBattle);
+				return pveBase != null && a.battleBase == 0 && a.pveResultBase == baseId ? a.pveResult : Error(ErrNoBattle);
 			}
 			bool win = r.Int("win") == 1;
 			if (win)
@@ -231,6 +235,8 @@ namespace GameServer
 			{
 				CountQuest(a, QuestPvE, answer);
 			}
+			a.pveResultBase = baseId;
+			a.pveResult = answer;
 			return answer;
 		}
 
