@@ -197,7 +197,8 @@ public class PveTests
 	/// A dungeon's first clear pays its DungeonFirstReward (10 crystals), shown on the result. A cleared dungeon
 	/// rests (the clear's COOLTIME_COUNT and LAST_DATE): the war zone offers an early entry for
 	/// dungeon_count_crystal crystals, the replay's stage screen a give-up for dungeon_giveup_crystal, and with
-	/// too few crystals the give-up is refused before any request; the war zone's reset then takes today's clear for crystals.
+	/// too few crystals the give-up is refused before any request; the war zone's reset then takes today's clear for crystals,
+	/// and after a restart the list still shows none left.
 	/// </summary>
 	[Fact]
 	public void ClearedDungeonIsReplayedForCrystalsAndGivenUp()
@@ -261,6 +262,9 @@ public class PveTests
 		Assert.Equal(crystal - 55, game.account.crystal);
 		Assert.Equal(0, game.account.todayClearDungeon);
 		Assert.Equal(1, game.account.resetDungeon);
+		ShopTests.Restart(game);
+		game.Tap(Nav + "AncientWarZone\"");
+		game.Reach(() => game.host.Show().Contains("ResetCount/Label: Resets left: 0"), "no reset left after the restart");
 	}
 
 	/// <summary>
@@ -316,8 +320,8 @@ public class PveTests
 	}
 
 	/// <summary>
-	/// The tower shows the daily tickets; a level not yet open is not entered; entering level 1 spends one,
-	/// and its result (a lost battle is retreated from) comes back to the tower with one ticket fewer.
+	/// The tower shows the daily tickets and offers their reset at its price; a level not yet open is not entered;
+	/// entering level 1 spends one, and its result (a lost battle is retreated from) comes back to the tower with one ticket fewer.
 	/// </summary>
 	[Fact]
 	public void TowerLevelSpendsADailyTicket()
@@ -325,6 +329,12 @@ public class PveTests
 		using var game = new LoggedIn();
 		game.Tap(Nav + "InfinityTower\"");
 		game.Reach(() => LoggedIn.Live("InfinityTowerScene/ticketLabel") && game.host.Show().Contains("ticketLabel: 3/3"), "the tower");
+		game.Tap("InfinityTowerScene/ResetTicketBtn");
+		game.Reach(() => LoggedIn.Live(Cost), "the reset's price");
+		Assert.Contains("costPanel/CostLabel: 10\n", game.host.Show());
+		Assert.Contains("ownPanel/OwnLabel: " + game.account.crystal + "\n", game.host.Show());
+		game.host.Wait(0.5f);
+		game.Tap("\"" + Cost.Replace("submit", "cancel") + "\"");
 		// Level 2 is shut until level 1 is cleared: entering it asks nothing.
 		game.Tap("InfinityTowerScene/signRoot/2", "InfinityTowerScene/EnterBtn");
 		game.host.Wait(1f);
