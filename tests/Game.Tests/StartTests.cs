@@ -69,6 +69,9 @@ public class StartTests
 		host.Run("tap Init/AgreeProvision/PersonalInfoLabel");
 		host.Run("tap Init/AgreeProvision/UseAgreementLabel");
 		Assert.Equal(new[] { "join_law", "privacy" }.Select(GameDB.instance.GetBalanceSettingStrValue), UnityEngine.Object.FindObjectsOfType<WebViewPopup>().Select(p => p.webviewUrl).OrderBy(u => u));
+		host.Run("tap \"UI Root (2D)/Camera/WebViewPopup(Clone)/CloseBtn\"");
+		host.Run("tap \"UI Root (2D)/Camera/WebViewPopup(Clone)/CloseBtn\"");
+		Reach(host, () => UnityEngine.Object.FindObjectsOfType<WebViewPopup>().Length == 0, "the pages closed");
 
 		// Consent, then the login with this device: the server has not seen it, so a new account is made.
 		string popup = ToCreateUser(host);
