@@ -86,7 +86,7 @@ namespace Player
 			switch (words[0])
 			{
 				case "show":
-					return Show();
+					return Show(rest == "sprites");
 				case "tap":
 					Tap(rest);
 					return string.Empty;
@@ -224,8 +224,8 @@ namespace Player
 			UICamera.Notify(input.gameObject, "OnInput", "\n");
 		}
 
-		/// <summary>The active scene's visible labels and tappable objects, with their paths.</summary>
-		public string Show()
+		/// <summary>The active scene's visible labels (and with sprites its visible sprites: badges, marks) and tappable objects, with their paths.</summary>
+		public string Show(bool sprites = false)
 		{
 			StringBuilder sb = new StringBuilder("scene " + Application.loadedLevelName + "\n");
 			foreach (Transform root in Roots())
@@ -235,6 +235,13 @@ namespace Player
 					if (label.enabled && !string.IsNullOrEmpty(label.text))
 					{
 						sb.Append("  label ").Append(Path(label.transform)).Append(": ").Append(label.text.Replace("\n", " ")).Append('\n');
+					}
+				}
+				foreach (UISprite sprite in sprites ? root.GetComponentsInChildren<UISprite>() : new UISprite[0])
+				{
+					if (sprite.enabled)
+					{
+						sb.Append("  sprite ").Append(Path(sprite.transform)).Append(": ").Append(sprite.spriteName).Append('\n');
 					}
 				}
 				foreach (Transform t in root.GetComponentsInChildren<Transform>())
