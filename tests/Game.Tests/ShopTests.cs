@@ -72,6 +72,7 @@ public class ShopTests
 		// Honor is short: the game refuses before asking the server.
 		Buy(game, "HONOR_SHOP");
 		Assert.Contains("Not enough honor", game.host.Show());
+		Assert.Contains("Anchor/HonorPanel/LabelHonor: 0", game.host.Show());
 		Assert.Equal(3, Sent(game, "buyItem"));
 		game.Tap(Ok);
 
@@ -95,6 +96,7 @@ public class ShopTests
 		Assert.Equal(crystal + 10, a.crystal);
 		Assert.Equal(10, a.crystalPaid);
 		Assert.Equal(a.crystal, UserDB.instance.crystal);
+		Assert.Contains("Anchor/VipPointPanel/Point: 10/1000", game.host.Show());
 
 		// The back button closes the shop.
 		game.Tap(Ok, Shop + "BackBtn\"");
@@ -122,7 +124,7 @@ public class ShopTests
 	{
 		using var game = new LoggedIn();
 		GameServer.Account a = game.account;
-		a.guildPoint = 150;
+		a.guildPoint = UserDB.instance.guildPoint = 150;
 		a.crystal = 100;
 		lock (game.server.sync)
 		{
@@ -139,6 +141,9 @@ public class ShopTests
 		BuyCell(game);
 		Assert.Equal(50, a.guildPoint);
 		Assert.True(UserDB.instance.guildShopPurchaseInfoList.ContainsKey(61));
+		// The panel shows the points left and the time to the shop's reset at midnight.
+		Assert.Contains("Anchor/GuildPanel/LabelGuild: 50", game.host.Show());
+		Assert.Matches(@"Anchor/GuildPanel/ResetTime: \d\d:\d\d:\d\d", game.host.Show());
 
 		// Bought: the cell is sold out and opens no popup.
 		game.Tap(Cell);
@@ -361,7 +366,7 @@ public class ShopTests
 	{
 		using var game = new LoggedIn();
 		GameServer.Account a = game.account;
-		a.arenaPoint = 150;
+		a.arenaPoint = UserDB.instance.arenaPoint = 150;
 		game.Tap(Camera + "AnchorBottom/NavigationMenu/MenuPanel/Grid/Arena\"");
 		game.Reach(() => LoggedIn.Live("@ArenaMainScene/ShopBtn"), "the arena");
 		game.host.Wait(1f);
@@ -370,6 +375,7 @@ public class ShopTests
 		game.host.Wait(1f);
 		BuyCell(game);
 		Assert.Equal(50, a.arenaPoint);
+		Assert.Contains("Anchor/ArenaPanel/LabelArena: 50", game.host.Show());
 		Assert.Equal(1, a.strengthStone);
 		Assert.True(UserDB.instance.arenaShopPurchaseInfoList.ContainsKey(81));
 	}
