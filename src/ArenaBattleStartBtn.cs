@@ -30,9 +30,10 @@ public class ArenaBattleStartBtn : MonoBehaviour
 			}
 			
 			System.TimeSpan timeSpan = System.DateTime.Now - UserDB.instance.arenaUserInfo.lastBattleTime;
-			// The button is enabled only once elapsed time is past the cooldown; with a 10-minute
-			// cooldown and 7m30s gone, it shows 02:30.
-			if (timeSpan.TotalSeconds > coolTime) {
+			// The button is enabled once elapsed time is past the cooldown, or when the cool time was
+			// reset with crystals (as the opponent row allows); with a 10-minute cooldown and 7m30s
+			// gone, it shows 02:30.
+			if (timeSpan.TotalSeconds > coolTime || UserDB.instance.arenaUserInfo.ignoreCoolTime == 1) {
 				coolTimeObj.SetActive(false);
 				imageButton.isEnabled = true;
 			}

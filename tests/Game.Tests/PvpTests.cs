@@ -182,15 +182,25 @@ public class PvpTests
 		lock (game.server.sync)
 		{
 			rival.arenaRank = 1;
+			game.account.arenaRank = 2;
+			game.account.arenaTodayCount = 4;
+			game.account.arenaDay = System.DateTime.Today;
+			game.account.arenaLastBattle = System.DateTime.Now;
 		}
 		EnterArena(game);
+		game.Tap("\"" + Opp + "/ChallengeBtn\"");
+		game.Reach(() => LoggedIn.Live(Ready), "the ready popup");
+		// After the fourth fight the start button waits out the data's last cool time (15 minutes), then is on.
+		game.host.Wait(1f);
+		Assert.Contains(Ready + "/StartBtn/CoolTime: 14:", game.host.Show());
+		Assert.DoesNotContain("tap " + Ready + "/StartBtn\n", game.host.Show());
+		Assert.Contains(Ready + "/StartBtn/BattleCount: 1/5", game.host.Show());
 		lock (game.server.sync)
 		{
 			game.account.arenaTodayCount = GameDB.instance.GetBalanceSettingValue("arena_enter_count_default");
-			game.account.arenaDay = System.DateTime.Today;
+			game.account.arenaLastBattle = UserDB.instance.arenaUserInfo.lastBattleTime = System.DateTime.Now.AddMinutes(-15);
 		}
-		game.Tap("\"" + Opp + "/ChallengeBtn\"");
-		game.Reach(() => LoggedIn.Live(Ready), "the ready popup");
+		game.host.Wait(1f);
 		game.Tap("\"" + Ready + "/StartBtn\"");
 		game.Reach(() => LoggedIn.Live(Popup), "the error popup");
 		Assert.Equal("ArenaMainScene", Application.loadedLevelName);
@@ -215,6 +225,21 @@ public class PvpTests
 		game.host.Wait(1f);
 		Assert.DoesNotContain(game.server.received, r => r.Key == "resetArenaCoolTime");
 		Assert.Equal(0, game.account.arenaIgnoreCoolTime);
+
+		// Reset for crystals, the cool time no longer holds the start button.
+		lock (game.server.sync)
+		{
+			UserDB.instance.crystal = game.account.crystal = 10;
+		}
+		game.Tap("\"" + Opp + "/CoolTimeBtn\"");
+		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/UIPopupCost(Clone)/submitButton"), "the reset's price");
+		game.host.Wait(0.5f);
+		game.Tap("\"UI Root (2D)/Camera/UIPopupCost(Clone)/submitButton\"");
+		game.Reach(() => LoggedIn.Live(Opp + "/ChallengeBtn"), "the challenge again");
+		game.Tap("\"" + Opp + "/ChallengeBtn\"");
+		game.Reach(() => LoggedIn.Live(Ready), "the ready popup");
+		game.host.Wait(1f);
+		Assert.Contains("tap " + Ready + "/StartBtn\n", game.host.Show());
 	}
 
 	/// <summary>
