@@ -182,10 +182,9 @@ public class ShopTests
 		game.Tap(Popup + "Btn2\"");
 		game.host.Wait(0.5f);
 		game.Tap(CostOk);
-		game.host.Wait(2f);
+		game.Reach(() => UserDB.instance.crystal == crystal - 30, "the pack bought");
 		Assert.Equal(crystal - 30, a.crystal);
 		Assert.Equal(5, a.strengthStone);
-		Assert.Equal(a.crystal, UserDB.instance.crystal);
 		game.Tap(Popup + "Btn2\"");
 		game.host.Wait(0.5f);
 		Assert.Contains("This package is sold out.", Host.Find("UI Root (2D)/Camera").GetComponentsInChildren<UILabel>().Select(l => l.text));
@@ -197,10 +196,10 @@ public class ShopTests
 		game.Tap(Popup + "Btn1\"");
 		game.host.Wait(0.5f);
 		game.Tap(CostOk);
+		game.Reach(() => game.host.Show().Contains("Are you 20 or older?"), "the age question");
 		game.host.Wait(0.5f);
 		game.Tap(Ok);
-		game.host.Wait(1f);
-		Assert.Contains("The purchase was cancelled.", game.host.Show());
+		game.Reach(() => game.host.Show().Contains("The purchase was cancelled."), "the store's answer");
 		Assert.Equal(crystal - 30, a.crystal);
 		Assert.Empty(a.orders);
 
