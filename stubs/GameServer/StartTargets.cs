@@ -253,11 +253,7 @@ namespace GameServer
 				Account friend;
 				if (accounts.TryGetValue(f.Key, out friend))
 				{
-					list.Add(new Dictionary<string, object>
-					{
-						{ "FRIEND_GSN", friend.gsn }, { "FRIEND_NAME", friend.name }, { "FRIEND_STATE", f.Value },
-						{ "LEVEL", data.Level(friend.exp) }, { "MAZE", 0 },
-					});
+					list.Add(FriendInfo(friend, f.Value));
 				}
 			}
 			return new Dictionary<string, object>

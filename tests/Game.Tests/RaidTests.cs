@@ -205,10 +205,12 @@ public class RaidTests
 		game.Tap("\"" + Result + "DefeatAdvice/CloseButton\"");
 		game.Reach(() => Application.loadedLevelName == "PVPWarMainScene", "the PvP war again");
 
-		// The account's first hero, the knight, joins the team (read at the next login): the archer and the knight win.
+		// The account's first hero, the knight, joins the team and the rival becomes a friend (both read at the next
+		// login): the archer and the knight win.
 		lock (game.server.sync)
 		{
 			game.account.slots[0][1] = game.account.characters.First(c => c.id == 101).srl;
+			game.account.friends[rival.gsn] = rival.friends[game.account.gsn] = 2;
 		}
 		ShopTests.Restart(game);
 		WarByHand(game);
