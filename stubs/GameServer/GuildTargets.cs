@@ -687,11 +687,14 @@ namespace GameServer
 			{
 				return Error(r.account == null ? ErrNoAccount : ErrNoGuild);
 			}
-			return new Dictionary<string, object>
-			{
-				{ "ARRANGE_GUILD_MERCENARY_INFO", r.account.guildMercenaries.Select(m => (object)new Dictionary<string, object>
-					{ { "CHARACTER_SRL", m.srl }, { "REG_DATE", Time(m.regDate) }, { "RENTAL_COUNT", m.rentalCount } }).ToList() },
-			};
+			return new Dictionary<string, object> { { "ARRANGE_GUILD_MERCENARY_INFO", ArrangedMercenaries(r.account) } };
+		}
+
+		/// <summary>The heroes the account lent to its guild (none outside a guild), as ARRANGE_GUILD_MERCENARY_INFO lists them.</summary>
+		static List<object> ArrangedMercenaries(Account a)
+		{
+			return a.guildMercenaries.Select(m => (object)new Dictionary<string, object>
+				{ { "CHARACTER_SRL", m.srl }, { "REG_DATE", Time(m.regDate) }, { "RENTAL_COUNT", m.rentalCount } }).ToList();
 		}
 
 		List<object> GuildMercenaryList(GuildState g)

@@ -193,7 +193,7 @@ namespace GameServer
 				{ "GUILD_POINT", a.guildPoint }, { "ARENA_POINT", a.arenaPoint }, { "RESET_DUNGEON", a.resetDungeon },
 			};
 			Dictionary<string, object> building = BuildingInfo(a);
-			return new Dictionary<string, object>
+			Dictionary<string, object> answer = new Dictionary<string, object>
 			{
 				{ "GRS_KEY", Guid.NewGuid().ToString("N") },
 				{ "USER_INFO", user },
@@ -217,7 +217,14 @@ namespace GameServer
 				{ "BATTLESRL", a.battleSrl }, { "OPEN_NEW_SLOT", NewSlot(a) },
 				{ "BOSS_RAID_INFO", RaidInfo(RaidSrl()) }, { "BOSS_RAID_USER_INFO", RaidUserInfo(a) },
 				{ "SOULSTONE_INFO", a.soulstones.Select(s => (object)new Dictionary<string, object> { { "CHARACTER_ID", s.Key }, { "NUM", s.Value } }).ToList() },
+				{ "FREE_CHARACTER_AVAILABLE_TIME", Time(a.freeCrystalSummon) }, { "ARRANGE_GUILD_MERCENARY_INFO", ArrangedMercenaries(a) },
 			};
+			// A war record is made on the war screen's first visit (createPvPWarUserInfo); till then the game has none.
+			if (a.pvpWar)
+			{
+				answer["PVP_WAR_INFO"] = WarInfo(a);
+			}
+			return answer;
 		}
 
 		public static Dictionary<string, object> CharacterInfo(Character c)

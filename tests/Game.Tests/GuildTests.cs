@@ -402,5 +402,16 @@ public class GuildTests
 		Submit(game);
 		game.Reach(() => Application.loadedLevelName == "MainMenu", "the main menu");
 		Assert.Equal(bob.gsn, guild.masterGsn);
+
+		// Both slots lent (read at the next login): no slot is free, GuildMain's mercenary badge is off.
+		lock (game.server.sync)
+		{
+			game.account.guildMercenaries.AddRange(game.account.characters.Take(2).Select(c => new GameServer.GuildMercenary { srl = c.srl, regDate = System.DateTime.Now }));
+		}
+		ShopTests.Restart(game);
+		game.Tap("\"UI Root (2D)/Camera/Menu/GuildBtn\"");
+		game.Reach(() => Application.loadedLevelName == "GuildMain" && LoggedIn.Live("GuildMain/MercenaryBtn"), "GuildMain");
+		game.host.Wait(2f);
+		Assert.False(LoggedIn.Live("GuildMain/MercenaryBtn/Alarm/Icon"));
 	}
 }

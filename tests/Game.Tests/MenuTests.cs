@@ -34,11 +34,11 @@ public class MenuTests
 		Assert.Equal("Hub", Host.Find(Camera + "MyInfoPanel/InfoPanel/UserNameLabel").GetComponent<UILabel>().text);
 		Assert.Equal("1", Host.Find(Camera + "MyInfoPanel/InfoPanel/Lv/LabelLv").GetComponent<UILabel>().text);
 		// The summon stones beside the crystals; the badges: an empty team slot and two summons' crystals, no new book entry nor PvP AP;
-		// the shop's sale tagged, no free summon.
+		// the shop's sale and the free summon (ready on a new account) tagged.
 		Assert.Equal("0", Host.Find(Camera + "TopInfo/Stone/LabelStone").GetComponent<UILabel>().text);
 		game.host.Wait(1f);
 		Assert.Equal(new[] { true, true, false, false }, new[] { "UnitMgr/Alarm", "RandomCharacter/Alarm", "UnitMgr/NewBook", "PvPWar/Alarm" }.Select(b => Host.Find(Nav + b).GetComponent<UISprite>().enabled));
-		Assert.Equal(new[] { true, false }, new[] { "ItemShop/EventIcon", "RandomCharacter/EventIcon" }.Select(b => LoggedIn.Live(Nav + b)));
+		Assert.Equal(new[] { true, true }, new[] { "ItemShop/EventIcon", "RandomCharacter/EventIcon" }.Select(b => LoggedIn.Live(Nav + b)));
 
 		game.Tap(Nav + "GiftBox");
 		game.Reach(() => Application.loadedLevelName == "GiftBox", "the gift box");

@@ -206,13 +206,14 @@ public class RaidTests
 		game.Reach(() => Application.loadedLevelName == "PVPWarMainScene", "the PvP war again");
 
 		// The account's first hero, the knight, joins the team and the rival becomes a friend (both read at the next
-		// login): the archer and the knight win.
+		// login): the war's AP dots its button, and the archer and the knight win.
 		lock (game.server.sync)
 		{
 			game.account.slots[0][1] = game.account.characters.First(c => c.id == 101).srl;
 			game.account.friends[rival.gsn] = rival.friends[game.account.gsn] = 2;
 		}
 		ShopTests.Restart(game);
+		Assert.True(Player.Host.Find(Nav.Trim('"') + "PvPWar/Alarm").GetComponent<UISprite>().enabled);
 		WarByHand(game);
 		Assert.Equal("1", game.server.received.Last(r => r.Key == "pvpWarResult").Value["win"]);
 		game.Reach(() => game.host.Show().Contains(Result + "ResultCommon/GoldInfo/Money: "), "the tax counted");
