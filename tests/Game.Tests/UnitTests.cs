@@ -313,6 +313,10 @@ public class UnitTests
 		const string Shortcut = "UI Root (2D)/Camera/EventGrid/MainMenuShortCutGridItem(Clone)";
 		game.Tap(Nav + "Home\"");
 		game.Reach(() => LoggedIn.Live(Shortcut), "the training shortcut");
+		// A second hero trains too, its time up (the server's end moved back): it takes the second slot.
+		GameServer.Character second = a.AddCharacter(101), secondFood = a.AddCharacter(101);
+		Post(game, "setUserTrainingCharacter", new Dictionary<string, string> { { "targetSrl", second.srl.ToString() }, { "materials", "[" + secondFood.srl + "]" }, { "immediate", "0" } });
+		second.trainingEnd = System.DateTime.Now.AddMinutes(-1);
 		ShopTests.Restart(game);
 		game.Tap("\"" + Shortcut + "\"");
 		game.Reach(() => LoggedIn.Live("UnitTrainingStateScene/slot0/remainTimePanel/ImmCompleteButton"), "the training state");
@@ -320,7 +324,20 @@ public class UnitTests
 		// Running: the time left and the early finish are shown, the complete button waits for the end.
 		string state = game.host.Show();
 		Assert.Contains("UnitTrainingStateScene/slot0/remainTimePanel/TimeLabel: 119:", state);
-		Assert.DoesNotContain("completeButton", state);
+		Assert.DoesNotContain("slot0/completeButton", state);
+		// The second slot completes its own training; its result closes.
+		const string Result = "UI Root (2D)/Camera/CharacterResultUI(Clone)";
+		void CloseResult()
+		{
+			game.Reach(() => LoggedIn.Live(Result + "/bgBoxCollider"), "the training's result");
+			game.Tap("\"" + Result + "/bgBoxCollider\"");
+			game.Reach(() => LoggedIn.Live(Result + "/closeBtn"), "the result's close");
+			game.Tap("\"" + Result + "/closeBtn\"");
+			game.Reach(() => !LoggedIn.Live(Result), "the result closed");
+		}
+		game.Tap("UnitTrainingStateScene/slot1/completeButton");
+		game.Reach(() => second.trainingEnd == null, "the second training completed");
+		CloseResult();
 		Assert.NotNull(leader.trainingEnd);
 		Assert.Equal(100, leader.exp);
 		Assert.Contains("\"ERROR\":1", Post(game, "trainingComplete", new Dictionary<string, string> { { "characterSrl", leader.srl.ToString() }, { "immediate", "0" } }));
@@ -335,12 +352,7 @@ public class UnitTests
 		Assert.Equal(a.crystal, UserDB.instance.crystal);
 
 		// Its result closes, the emptied slot offers no early finish, and the bottom menu leads home.
-		const string Result = "UI Root (2D)/Camera/CharacterResultUI(Clone)";
-		game.Reach(() => LoggedIn.Live(Result + "/bgBoxCollider"), "the training's result");
-		game.Tap("\"" + Result + "/bgBoxCollider\"");
-		game.Reach(() => LoggedIn.Live(Result + "/closeBtn"), "the result's close");
-		game.Tap("\"" + Result + "/closeBtn\"");
-		game.Reach(() => !LoggedIn.Live(Result), "the result closed");
+		CloseResult();
 		Assert.DoesNotContain("ImmCompleteButton", game.host.Show());
 		game.Tap(Nav + "Home\"");
 		game.Reach(() => Application.loadedLevelName == "MainMenu", "MainMenu");
@@ -522,7 +534,7 @@ public class UnitTests
 	/// <summary>
 	/// CharacterExp: three trainings of one wizard each (100 exp) take the knight to its max level, 30, and a
 	/// knight at max level evolves (CharacterEvolve: one wizard and 500 silver make a Knight Lord, 107). The
-	/// training screen leads home, and the hero list on to evolution.
+	/// training screen leads home, the hero list on to evolution, and evolution home again.
 	/// </summary>
 	[Fact]
 	public void AKnightTrainedThreeTimesReachesMaxLevelAndEvolvesIntoAKnightLord()
@@ -571,6 +583,8 @@ public class UnitTests
 		Assert.Equal(silver - 3 * 150 - 500, a.silver);
 		Assert.Equal(a.silver, UserDB.instance.silver);
 		Assert.Equal(107, UserDB.instance.GetUserOwnedCharacter(lord.srl).characterID);
+		game.Tap(Nav + "Home\"");
+		game.Reach(() => Application.loadedLevelName == "MainMenu", "MainMenu");
 	}
 
 	/// <summary>
