@@ -69,12 +69,19 @@ public class MenuTests
 		game.Tap(options + "HomepageBtn");
 		Assert.Equal(GameDB.instance.GetBalanceSettingStrValue("homepage"), Application.lastOpenedURL);
 
-		// The second control type stays chosen when the options open again.
-		game.Tap(options + "Control/controlTypeB", options + "CloseBtn");
+		// The payment law's page opens in a web page popup, which closes.
+		game.Tap(options + "PaymentLawBtn");
+		game.Reach(() => LoggedIn.Live(Camera + "WebViewPopup(Clone)"), "the payment law's page");
+		Assert.Equal(GameDB.instance.GetBalanceSettingStrValue("japan_payment_law"), Object.FindObjectOfType<WebViewPopup>().webviewUrl);
+		game.Tap(Camera + "WebViewPopup(Clone)/CloseBtn");
+
+		// The music switched off and the second control type stay so, ticks and all, when the options open again.
+		game.Tap(options + "checkMusicEnable", options + "Control/controlTypeB", options + "CloseBtn");
 		game.Tap(Camera + "TopSlide/Menu/SETTING");
 		game.Reach(() => LoggedIn.Live(options + "CloseBtn"), "the options again");
 		game.host.Wait(1f);
 		Assert.True(Host.Find(options + "Control/controlTypeB").GetComponent<UICheckbox>().isChecked);
+		Assert.Equal(new[] { 0f, 1f, 0f, 1f }, new[] { "checkMusicEnable", "checkSoundEnable", "Control/controlTypeA", "Control/controlTypeB" }.Select(b => Host.Find(options + b + "/checkSprite").GetComponent<UISprite>().alpha));
 		Assert.Equal(CharacterContolType.Type1_Control, UserDB.instance.characterControlType);
 	}
 
