@@ -145,7 +145,8 @@ public class ShopTests
 		Assert.Contains("Anchor/GuildPanel/LabelGuild: 50", game.host.Show());
 		Assert.Matches(@"Anchor/GuildPanel/ResetTime: \d\d:\d\d:\d\d", game.host.Show());
 
-		// Bought: the cell is sold out and opens no popup.
+		// Bought: the cell shows its sold-out mark and opens no popup.
+		Assert.Contains("Grid/ItemShopGridItem(Clone)/SoldOut: ", game.host.Show(true));
 		game.Tap(Cell);
 		Assert.False(LoggedIn.Live(CostOk.Trim('"')));
 
