@@ -21,6 +21,7 @@ public class RankEventTests
 			game.account.pvpWar = true;
 			game.account.pvpLand = 12;
 			game.account.rankEventSrl = 1;
+			game.account.pvpAttackWin = 1;
 			rivals = Enumerable.Range(1, 11).Select(i => game.server.NewAccount("Rival" + i, "rival-" + i)).ToArray();
 			for (int i = 0; i < rivals.Length; i++)
 			{
@@ -37,6 +38,9 @@ public class RankEventTests
 		Assert.Equal(1, UserDB.instance.pvpRankingEventPrevRecord.rank);
 		game.Tap("\"UI Root (2D)/Camera/PVPWarRankingResultUI(Clone)/CloseBtn\"");
 		game.Reach(() => !LoggedIn.Live("UI Root (2D)/Camera/PVPWarRankingResultUI(Clone)"), "the result closed");
+		// Having fought, Rook sees this week's reward for its rank on the war screen, and no stray slot beside it.
+		Assert.Contains("PVPWarMainScene/infoView/rewardGrid/", game.host.Show());
+		Assert.DoesNotContain("rewardSlotPrefab", game.host.Show());
 
 		lock (game.server.sync)
 		{
