@@ -239,7 +239,7 @@ namespace Player
 				}
 				foreach (UISprite sprite in sprites ? root.GetComponentsInChildren<UISprite>() : new UISprite[0])
 				{
-					if (sprite.enabled)
+					if (sprite.enabled && sprite.alpha > 0f)
 					{
 						sb.Append("  sprite ").Append(Path(sprite.transform)).Append(": ").Append(sprite.spriteName).Append('\n');
 					}

@@ -102,6 +102,10 @@ public class PVPWarMainSceneInfoView : MonoBehaviour
 
     void SetReward()
     {
+        // The scene is entered again after a season reward: the earlier call's slots go first.
+        foreach (Transform child in rewardGrid.transform)
+            Destroy(child.gameObject);
+
         // No rewards are shown before the player has fought at least once.
         if (UserDB.instance.pvpWarUserInfo.attack_win_count + UserDB.instance.pvpWarUserInfo.attack_lost_count <= 0)
         {
@@ -153,8 +157,6 @@ public class PVPWarMainSceneInfoView : MonoBehaviour
                     continue;
                 }
 
-                // Slots are added on every call and none are removed here, so calling this again
-                // adds a second set.
                 CommonTools.AddChild(rewardGrid.gameObject, rewardPrefab).GetComponent<EnterRewardSlot>().UpdateRewardSlot((GiftType)info.type, info.value, info.count, false, 0);
             }
         }

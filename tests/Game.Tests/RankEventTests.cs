@@ -38,9 +38,11 @@ public class RankEventTests
 		Assert.Equal(1, UserDB.instance.pvpRankingEventPrevRecord.rank);
 		game.Tap("\"UI Root (2D)/Camera/PVPWarRankingResultUI(Clone)/CloseBtn\"");
 		game.Reach(() => !LoggedIn.Live("UI Root (2D)/Camera/PVPWarRankingResultUI(Clone)"), "the result closed");
-		// Having fought, Rook sees this week's reward for its rank on the war screen, and no stray slot beside it.
-		Assert.Contains("PVPWarMainScene/infoView/rewardGrid/", game.host.Show());
-		Assert.DoesNotContain("rewardSlotPrefab", game.host.Show());
+		// Having fought, Rook sees this week's reward for its rank on the war screen once, and no stray slot beside it.
+		string shown = game.host.Show();
+		Assert.Contains("PVPWarMainScene/infoView/rewardGrid/rewardPrefab(Clone)/", shown);
+		Assert.DoesNotContain("rewardPrefab(Clone)#1", shown);
+		Assert.DoesNotContain("rewardSlotPrefab", shown);
 
 		lock (game.server.sync)
 		{
