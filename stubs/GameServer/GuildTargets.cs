@@ -747,7 +747,7 @@ namespace GameServer
 
 		/// <summary>
 		/// Takes a lent hero back with its earnings, as the panel counts them: hours lent (up to
-		/// mercenaryrentals_max_time minutes) * 100 * (hero grade + 1) + rentals * 500 silver.
+		/// mercenaryrentals_max_time minutes) * 100 * (hero class_grade + 1) + rentals * 500 silver.
 		/// </summary>
 		[Target("recoveryGuildMercenary")]
 		Dictionary<string, object> RecoveryGuildMercenary(Request r)
@@ -764,12 +764,7 @@ namespace GameServer
 				return Error(ErrMercenary);
 			}
 			int hours = (int)Math.Min((DateTime.Now - m.regDate).TotalHours, data.Balance("mercenaryrentals_max_time") / 60);
-			Dictionary<string, string> info = data.Table("CharacterInfo.txt").FirstOrDefault(x => x["character_id"] == c.id.ToString());
-			int grade = 0;
-			if (info != null && info.ContainsKey("grade"))
-			{
-				int.TryParse(info["grade"], out grade);
-			}
+			int grade = UnitCell(HeroRow(c.id), "class_grade");
 			int cost = hours * 100 * (grade + 1) + m.rentalCount * 500;
 			r.account.silver += cost;
 			r.account.guildMercenaries.Remove(m);

@@ -381,10 +381,21 @@ public class GuildTests
 		game.Tap(Q(hero), Q(Mercenary + "/GuildArrangeMercenaryPanel(Clone)/ArrangeBtn"));
 		game.Reach(() => LoggedIn.Live(Mercenary + "/Slot0/recoveryButton"), "the lent hero");
 		Assert.Equal(UserDB.instance.GetAllUserOwnedCharacters()[0].characterSerial, Assert.Single(game.account.guildMercenaries).srl);
+		// Lent an hour: the earnings taken are the panel's (hours * 100 * (class grade + 1)).
+		lock (game.server.sync)
+		{
+			game.account.guildMercenaries[0].regDate = System.DateTime.Now.AddHours(-1);
+		}
+		game.Tap(Q(Mercenary + "/CloseBtn"));
+		game.Reach(() => !LoggedIn.Live(Mercenary), "the mercenary panel closed");
+		game.Tap("GuildMain/MercenaryBtn");
+		game.Reach(() => LoggedIn.Live(Mercenary + "/Slot0/recoveryButton") && Label(Mercenary + "/Slot0/slot/collectMoney") == "200", "an hour's earnings");
+		int silver = game.account.silver;
 		game.Tap(Q(Mercenary + "/Slot0/recoveryButton"));
 		Submit(game);
 		game.Reach(() => LoggedIn.Live(Mercenary + "/Slot0/arrangeButton"), "the hero back");
 		Assert.Empty(game.account.guildMercenaries);
+		Assert.Equal(silver + 200, game.account.silver);
 		game.Tap(Q(Mercenary + "/CloseBtn"));
 
 		// Carol is expelled; Bob becomes the master.
