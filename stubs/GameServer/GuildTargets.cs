@@ -92,8 +92,8 @@ namespace GameServer
 		const int MercenarySlots = 2;
 		/// <summary>ERRORs of the guild dungeon: not the stage to play, no living hero placed, no battle started.</summary>
 		public const int ErrGuildDungeonStage = 821, ErrGuildDungeonTeam = 822, ErrGuildDungeonBattle = 823;
-		/// <summary>Monday the first guild season began; each season is a week.</summary>
-		static readonly DateTime seasonStart = new DateTime(2026, 1, 5);
+		/// <summary>Thursday 03:00 (local time, as GuildRankPanel counts down to it) the first guild season began; each season is a week.</summary>
+		static readonly DateTime seasonStart = new DateTime(2026, 1, 8, 3, 0, 0);
 
 		IEnumerable<GuildState> Guilds()
 		{
@@ -118,7 +118,7 @@ namespace GameServer
 
 		public static int Season()
 		{
-			return (int)((DateTime.Today - seasonStart).TotalDays / 7) + 1;
+			return (int)((DateTime.Now - seasonStart).TotalDays / 7) + 1;
 		}
 
 		static Dictionary<string, object> SeasonInfo()

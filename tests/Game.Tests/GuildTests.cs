@@ -252,6 +252,10 @@ public class GuildTests
 		game.Tap("\"UI Root (2D)/Camera/Menu/GuildBtn\"");
 		game.Reach(() => UserDB.instance.userGuildInfo.seasonId == season, "the season reward");
 		Assert.Equal(season, game.account.guildSeasonId);
+		// The season ends where GuildRankPanel counts down to: the next Thursday, 03:00 local time.
+		System.DateTime end = UserDB.instance.guildRankSeasonInfo.end_time;
+		Assert.Equal((System.DayOfWeek.Thursday, 3, 0), (end.DayOfWeek, end.Hour, end.Minute));
+		Assert.InRange((end - System.DateTime.Now).TotalDays, 0, 7);
 		Assert.Equal(new[] { (2, 300), (15, 300) }, game.account.gifts.Skip(gifts).Select(g => (g.type, g.value)));
 	}
 
