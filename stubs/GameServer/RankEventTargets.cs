@@ -53,15 +53,15 @@ namespace GameServer
 			a.rankEventSrl = cur;
 		}
 
-		/// <summary>The reward tiers (RankingEvent_Ranking_Reward): condition 1 a rank range, any other a percent range (0 to the client).</summary>
+		/// <summary>The reward tiers (RankingEvent_Ranking_Reward): condition 1 a rank range, any other a percent range (0 to the client); GRADE_ID the tier's PvP grade (ranking_grade_id, PvP_Grade's id).</summary>
 		List<object> RankEventRewards()
 		{
 			List<Dictionary<string, string>> rows = data.Table("RankingEvent_Ranking_Reward.txt");
-			return rows.Select((x, i) =>
+			return rows.Select(x =>
 			{
 				Dictionary<string, object> d = new Dictionary<string, object>
 				{
-					{ "GRADE_ID", i + 1 }, { "CONDITION_TYPE", Cell(x, "condition_type") == 1 ? 1 : 0 }, { "NAME", x["name"] },
+					{ "GRADE_ID", Cell(x, "ranking_grade_id") }, { "CONDITION_TYPE", Cell(x, "condition_type") == 1 ? 1 : 0 }, { "NAME", x["name"] },
 					{ "CONDITION_VALUE_MIN", Cell(x, "condition_value_min") }, { "CONDITION_VALUE_MAX", Cell(x, "condition_value_max") },
 				};
 				for (int n = 0; n < 4; n++)

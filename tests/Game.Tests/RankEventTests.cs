@@ -60,9 +60,12 @@ public class RankEventTests
 		game.Tap(Board + "CloseBtn\"");
 		game.Reach(() => !LoggedIn.Live("UI Root (2D)/Camera/PVPWarRankingEventRankUI(Clone)"), "the board closed");
 
-		// The reward table: a row a grade.
+		// The reward table: a row a grade, the highest (Gold, PvP_Grade 3) for the 1st.
 		game.Tap("PVPWarMainScene/RewardBtn");
 		game.Reach(() => Object.FindObjectsOfType<PVPWarRankingRewardItem>().Length > 0, "the reward table");
+		const string First = "UI Root (2D)/Camera/PVPWarRankingRewardUI(Clone)/gridView/PVPWarRankingRewardItem(Clone)/";
+		Assert.Contains(First + "conditionLabel: 1st", game.host.Show());
+		Assert.Equal(("Gold", "ClassIcon_3"), (Player.Host.Find(First + "nameLabel").GetComponent<UILabel>().text, Player.Host.Find(First + "gradeIcon").GetComponent<UISprite>().spriteName));
 		game.Tap("\"UI Root (2D)/Camera/PVPWarRankingRewardUI(Clone)/CloseBtn\"");
 		game.Reach(() => !LoggedIn.Live("UI Root (2D)/Camera/PVPWarRankingRewardUI(Clone)"), "the reward table closed");
 	}
