@@ -328,7 +328,7 @@ namespace GameServer
 			{
 				return Error(ErrArenaCount);
 			}
-			int coolMinutes = today == 0 ? 0 : data.Balance("arena_battle_cooltime_period_min_" + Math.Min(3, today));
+			int coolMinutes = today == 0 ? 0 : data.Balance("arena_battle_cooltime_period_min_" + Math.Min(4, today));
 			if (a.arenaIgnoreCoolTime == 0 && DateTime.Now < a.arenaLastBattle.AddMinutes(coolMinutes))
 			{
 				return Error(ErrArenaCoolTime);

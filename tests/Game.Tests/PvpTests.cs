@@ -187,38 +187,12 @@ public class PvpTests
 			game.account.arenaDay = System.DateTime.Today;
 			game.account.arenaLastBattle = System.DateTime.Now;
 		}
-		EnterArena(game);
-		game.Tap("\"" + Opp + "/ChallengeBtn\"");
-		game.Reach(() => LoggedIn.Live(Ready), "the ready popup");
-		// After the fourth fight the start button waits out the data's last cool time (15 minutes), then is on.
-		game.host.Wait(1f);
-		Assert.Contains(Ready + "/StartBtn/CoolTime: 14:", game.host.Show());
-		Assert.DoesNotContain("tap " + Ready + "/StartBtn\n", game.host.Show());
-		Assert.Contains(Ready + "/StartBtn/BattleCount: 1/5", game.host.Show());
-		lock (game.server.sync)
-		{
-			game.account.arenaTodayCount = GameDB.instance.GetBalanceSettingValue("arena_enter_count_default");
-			game.account.arenaLastBattle = UserDB.instance.arenaUserInfo.lastBattleTime = System.DateTime.Now.AddMinutes(-15);
-		}
-		game.host.Wait(1f);
-		game.Tap("\"" + Ready + "/StartBtn\"");
-		game.Reach(() => LoggedIn.Live(Popup), "the error popup");
-		Assert.Equal("ArenaMainScene", Application.loadedLevelName);
-		Assert.Equal(2, game.account.arenaRank);
-
-		// A fight a moment ago: the opponent offers only the cool-time reset, which the client refuses
-		// before asking the server when the crystals are too few.
-		game.Tap(Popup + "/submitButton");
-		lock (game.server.sync)
-		{
-			game.account.arenaTodayCount = 1;
-			game.account.arenaLastBattle = System.DateTime.Now;
-		}
 		UserDB.instance.crystal = 0;
-		game.Tap(Nav + "Home\"");
-		game.Reach(() => Application.loadedLevelName == "MainMenu", "the main menu");
 		EnterArena(game);
+		// After the fourth fight the opponent waits out the data's fourth cool time (15 minutes) and offers only
+		// the cool-time reset, which the client refuses before asking the server when the crystals are too few.
 		string screen = game.host.Show();
+		Assert.Contains(Opp + "/coolTimeLabel: 14:", screen);
 		Assert.Contains(Opp + "/CoolTimeBtn", screen);
 		Assert.DoesNotContain(Opp + "/ChallengeBtn", screen);
 		game.Tap("\"" + Opp + "/CoolTimeBtn\"");
@@ -240,6 +214,17 @@ public class PvpTests
 		game.Reach(() => LoggedIn.Live(Ready), "the ready popup");
 		game.host.Wait(1f);
 		Assert.Contains("tap " + Ready + "/StartBtn\n", game.host.Show());
+		Assert.Contains(Ready + "/StartBtn/BattleCount: 1/5", game.host.Show());
+
+		// Past the day's fights the server refuses the start.
+		lock (game.server.sync)
+		{
+			game.account.arenaTodayCount = GameDB.instance.GetBalanceSettingValue("arena_enter_count_default");
+		}
+		game.Tap("\"" + Ready + "/StartBtn\"");
+		game.Reach(() => LoggedIn.Live(Popup), "the error popup");
+		Assert.Equal("ArenaMainScene", Application.loadedLevelName);
+		Assert.Equal(2, game.account.arenaRank);
 	}
 
 	/// <summary>
