@@ -92,8 +92,8 @@ namespace GameServer
 		const int MercenarySlots = 2;
 		/// <summary>ERRORs of the guild dungeon: not the stage to play, no living hero placed, no battle started.</summary>
 		public const int ErrGuildDungeonStage = 821, ErrGuildDungeonTeam = 822, ErrGuildDungeonBattle = 823;
-		/// <summary>Monday the first guild season began; each season is a week.</summary>
-		static readonly DateTime seasonStart = new DateTime(2026, 1, 5);
+		/// <summary>Thursday 03:00 (local time, as GuildRankPanel counts down to it) the first guild season began; each season is a week.</summary>
+		static readonly DateTime seasonStart = new DateTime(2026, 1, 8, 3, 0, 0);
 
 		IEnumerable<GuildState> Guilds()
 		{
@@ -118,7 +118,7 @@ namespace GameServer
 
 		public static int Season()
 		{
-			return (int)((DateTime.Today - seasonStart).TotalDays / 7) + 1;
+			return (int)((DateTime.Now - seasonStart).TotalDays / 7) + 1;
 		}
 
 		static Dictionary<string, object> SeasonInfo()
@@ -750,7 +750,7 @@ namespace GameServer
 
 		/// <summary>
 		/// Takes a lent hero back with its earnings, as the panel counts them: hours lent (up to
-		/// mercenaryrentals_max_time minutes) * 100 * (hero grade + 1) + rentals * 500 silver.
+		/// mercenaryrentals_max_time minutes) * 100 * (hero class_grade + 1) + rentals * 500 silver.
 		/// </summary>
 		[Target("recoveryGuildMercenary")]
 		Dictionary<string, object> RecoveryGuildMercenary(Request r)
@@ -767,12 +767,7 @@ namespace GameServer
 				return Error(ErrMercenary);
 			}
 			int hours = (int)Math.Min((DateTime.Now - m.regDate).TotalHours, data.Balance("mercenaryrentals_max_time") / 60);
-			Dictionary<string, string> info = data.Table("CharacterInfo.txt").FirstOrDefault(x => x["character_id"] == c.id.ToString());
-			int grade = 0;
-			if (info != null && info.ContainsKey("grade"))
-			{
-				int.TryParse(info["grade"], out grade);
-			}
+			int grade = UnitCell(HeroRow(c.id), "class_grade");
 			int cost = hours * 100 * (grade + 1) + m.rentalCount * 500;
 			r.account.silver += cost;
 			r.account.guildMercenaries.Remove(m);

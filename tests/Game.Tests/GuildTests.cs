@@ -252,6 +252,10 @@ public class GuildTests
 		game.Tap("\"UI Root (2D)/Camera/Menu/GuildBtn\"");
 		game.Reach(() => UserDB.instance.userGuildInfo.seasonId == season, "the season reward");
 		Assert.Equal(season, game.account.guildSeasonId);
+		// The season ends where GuildRankPanel counts down to: the next Thursday, 03:00 local time.
+		System.DateTime end = UserDB.instance.guildRankSeasonInfo.end_time;
+		Assert.Equal((System.DayOfWeek.Thursday, 3, 0), (end.DayOfWeek, end.Hour, end.Minute));
+		Assert.InRange((end - System.DateTime.Now).TotalDays, 0, 7);
 		Assert.Equal(new[] { (2, 300), (15, 300) }, game.account.gifts.Skip(gifts).Select(g => (g.type, g.value)));
 	}
 
@@ -381,10 +385,21 @@ public class GuildTests
 		game.Tap(Q(hero), Q(Mercenary + "/GuildArrangeMercenaryPanel(Clone)/ArrangeBtn"));
 		game.Reach(() => LoggedIn.Live(Mercenary + "/Slot0/recoveryButton"), "the lent hero");
 		Assert.Equal(UserDB.instance.GetAllUserOwnedCharacters()[0].characterSerial, Assert.Single(game.account.guildMercenaries).srl);
+		// Lent an hour: the earnings taken are the panel's (hours * 100 * (class grade + 1)).
+		lock (game.server.sync)
+		{
+			game.account.guildMercenaries[0].regDate = System.DateTime.Now.AddHours(-1);
+		}
+		game.Tap(Q(Mercenary + "/CloseBtn"));
+		game.Reach(() => !LoggedIn.Live(Mercenary), "the mercenary panel closed");
+		game.Tap("GuildMain/MercenaryBtn");
+		game.Reach(() => LoggedIn.Live(Mercenary + "/Slot0/recoveryButton") && Label(Mercenary + "/Slot0/slot/collectMoney") == "200", "an hour's earnings");
+		int silver = game.account.silver;
 		game.Tap(Q(Mercenary + "/Slot0/recoveryButton"));
 		Submit(game);
 		game.Reach(() => LoggedIn.Live(Mercenary + "/Slot0/arrangeButton"), "the hero back");
 		Assert.Empty(game.account.guildMercenaries);
+		Assert.Equal(silver + 200, game.account.silver);
 		game.Tap(Q(Mercenary + "/CloseBtn"));
 
 		// Carol is expelled; Bob becomes the master.
