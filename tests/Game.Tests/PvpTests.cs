@@ -192,7 +192,7 @@ public class PvpTests
 		// After the fourth fight the opponent waits out the data's fourth cool time (15 minutes) and offers only
 		// the cool-time reset, which the client refuses before asking the server when the crystals are too few.
 		string screen = game.host.Show();
-		Assert.Contains(Opp + "/coolTimeLabel: 14:", screen);
+		Assert.Contains(Opp + "/CoolTimeBtn/coolTimeLabel: 14:", screen);
 		Assert.Contains(Opp + "/CoolTimeBtn", screen);
 		Assert.DoesNotContain(Opp + "/ChallengeBtn", screen);
 		game.Tap("\"" + Opp + "/CoolTimeBtn\"");
@@ -210,6 +210,7 @@ public class PvpTests
 		game.host.Wait(0.5f);
 		game.Tap("\"UI Root (2D)/Camera/UIPopupCost(Clone)/submitButton\"");
 		game.Reach(() => LoggedIn.Live(Opp + "/ChallengeBtn"), "the challenge again");
+		Assert.DoesNotContain("coolTimeLabel", game.host.Show());
 		game.Tap("\"" + Opp + "/ChallengeBtn\"");
 		game.Reach(() => LoggedIn.Live(Ready), "the ready popup");
 		game.host.Wait(1f);
