@@ -448,16 +448,28 @@ namespace GameServer
 			return answer;
 		}
 
-		/// <summary>The guild dungeon season: no reward table is served, so only the season is stored.</summary>
+		/// <summary>
+		/// The last guild dungeon season's reward into the gift box, once a season: the guild points (GuildDungeon
+		/// guild_point) of the furthest stage the member cleared in it; SEASON_ID is the current season.
+		/// </summary>
 		[Target("guildDungeonSeasonEndReward")]
 		Dictionary<string, object> GuildDungeonSeasonEndReward(Request r)
 		{
-			if (GuildOf(r.account) == null)
+			GuildState g = GuildOf(r.account);
+			if (g == null)
 			{
 				return Error(r.account == null ? ErrNoAccount : ErrNoGuild);
 			}
+			Dictionary<string, object> answer = new Dictionary<string, object> { { "SEASON_ID", Season() } };
+			int point = Cell(GuildDungeonRow(r.account.guildDungeonProgress - 1), "guild_point");
+			if (r.account.guildDungeonSeasonId < Season() && r.account.guildDungeonSeason == Season() - 1 && point > 0)
+			{
+				r.account.AddGift(15, point, 1, "Guild dungeon season reward", g.name);
+				answer["REWARD_GIFT_TYPE"] = 15;
+				answer["REWARD_GIFT_VALUE"] = point;
+			}
 			r.account.guildDungeonSeasonId = Season();
-			return new Dictionary<string, object> { { "SEASON_ID", Season() } };
+			return answer;
 		}
 
 		/// <summary>The account leaves its guild; the master must entrust or release it first.</summary>

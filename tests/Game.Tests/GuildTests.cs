@@ -234,7 +234,10 @@ public class GuildTests
 		game.Reach(() => Application.loadedLevelName == back, back + " again");
 	}
 
-	/// <summary>A guild ranked first last season: its member gets the GuildRankingReward row once, in the gift box.</summary>
+	/// <summary>
+	/// A guild ranked first last season: its member gets the GuildRankingReward row once, in the gift box, and a popup
+	/// with the rank, exp and rewards; closing it brings the guild dungeon's season reward (stage 2 cleared: its guild points).
+	/// </summary>
 	[Fact]
 	public void LastSeasonsRankRewardOnEnteringTheGuild()
 	{
@@ -247,7 +250,9 @@ public class GuildTests
 			game.account.guildSrl = game.account.gsn * 100 + 1;
 			game.account.guildJoinStatus = 2;
 			game.account.guildSeasonId = season - 1;
-			game.account.guildDungeonSeasonId = season;
+			game.account.guildDungeonSeasonId = season - 1;
+			game.account.guildDungeonSeason = season - 1;
+			game.account.guildDungeonProgress = 3;
 		}
 		game.Tap("\"UI Root (2D)/Camera/Menu/GuildBtn\"");
 		game.Reach(() => UserDB.instance.userGuildInfo.seasonId == season, "the season reward");
@@ -257,6 +262,18 @@ public class GuildTests
 		Assert.Equal((System.DayOfWeek.Thursday, 3, 0), (end.DayOfWeek, end.Hour, end.Minute));
 		Assert.InRange((end - System.DateTime.Now).TotalDays, 0, 7);
 		Assert.Equal(new[] { (2, 300), (15, 300) }, game.account.gifts.Skip(gifts).Select(g => (g.type, g.value)));
+
+		const string Reward = "UI Root (2D)/Camera/GuildRankingRewardPopupUI(Clone)/";
+		game.Reach(() => LoggedIn.Live(Reward + "CloseBtn"), "the rank reward popup");
+		Assert.Equal(("Knights finished the season in rank 1.", "50"), (Label(Reward + "rankLabel"), Label(Reward + "expLabel")));
+		Assert.Equal(("300", "300"), (Label(Reward + "reward_0/EnterRewardSlotMoney(Clone)/uiLabel"), Label(Reward + "reward_1/EnterRewardSlotMoney(Clone)/uiLabel")));
+		// The dungeon's season reward waits for the popup to close.
+		Assert.DoesNotContain(game.server.received, r => r.Key == "guildDungeonSeasonEndReward");
+		game.Tap(Q(Reward + "CloseBtn"));
+		game.Reach(() => Object.FindObjectOfType<GuildDungeonRewardPopupUI>() != null, "the dungeon season reward");
+		Assert.False(LoggedIn.Live(Reward + "CloseBtn"));
+		Assert.Contains(game.host.Show().Split('\n'), l => l.Contains("GuildDungeonRewardPopupUI(Clone)/rewardSlot/") && l.EndsWith("uiLabel: 20"));
+		Assert.Equal((15, 20), game.account.gifts.Skip(gifts + 2).Select(g => (g.type, g.value)).Single());
 	}
 
 	[Fact]
