@@ -197,9 +197,11 @@ public class UnitTests
 		game.Reach(() => LoggedIn.Live("RandomCharacterMgr/openUiByCrystal/Single") && Sent(game, "getNewCharacterInfo") == 1, "the summon screen");
 		game.host.Wait(1f);
 		SummonOne(game);
+		GameServer.Character high = a.AddCharacter(103);
+		UserDB.instance.AddUserOwnedCharacter(new UserDB.UserOwnedCharacter(high.srl, high.id, 0, 0), false);
 		List<GameServer.Character> sold = a.characters.Where(c => !a.InParty(c.srl)).ToList();
 		long leader = a.slots[0][0];
-		Assert.Equal(2, sold.Count);
+		Assert.Equal(3, sold.Count);
 
 		game.Tap(Mgr + "invenExpandUI/sellButton");
 		game.Reach(() => Application.loadedLevelName == "UnitSellingScene", "the selling screen");
@@ -226,16 +228,20 @@ public class UnitTests
 		{
 			game.Tap("UnitSellingScene/unitInventory/listView/" + c.srl);
 		}
-		Assert.Contains("2 selected", game.host.Show());
+		Assert.Contains("3 selected", game.host.Show());
+		// CharacterSell at strength 0: grade_N is 100 (N + 1) silver and 10 (N + 1) honor for class grade N;
+		// the grade 3 hero is warned of beside the price.
+		int grades = sold.Sum(c => GameDB.instance.GetCharacterInfo(c.id).grade + 1);
+		const string Warn = "UI Root (2D)/Camera/UIPopupWarning(Clone)/";
 		game.Tap("UnitSellingScene/SellBtn");
-		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/UIPopupWarning(Clone)/submitButton") || LoggedIn.Live("UI Root (2D)/Camera/UIPopup(Clone)/submitButton"), "the sale's popup");
+		game.Reach(() => LoggedIn.Live(Warn + "submitButton"), "the sale's popup");
 		game.host.Wait(1f);
-		string popup = LoggedIn.Live("UI Root (2D)/Camera/UIPopupWarning(Clone)/submitButton") ? "UIPopupWarning" : "UIPopup";
-		game.Tap("\"UI Root (2D)/Camera/" + popup + "(Clone)/submitButton\"");
+		string prompt = game.host.Show();
+		Assert.Contains("Sell the heroes for " + 100 * grades + " silver and " + 10 * grades + " honor?", prompt);
+		Assert.Contains(Warn + "warningPanel/LabelWarningSingle: High-grade heroes are included.", prompt);
+		game.Tap("\"" + Warn + "submitButton\"");
 		game.Reach(() => UserDB.instance.GetUserOwnedCharacter(sold[0].srl) == null, "the sale");
 
-		// CharacterSell at strength 0: grade_N is 100 (N + 1) silver and 10 (N + 1) honor for class grade N.
-		int grades = sold.Sum(c => GameDB.instance.GetCharacterInfo(c.id).grade + 1);
 		Assert.Equal(silver + 100 * grades, a.silver);
 		Assert.Equal(honor + 10 * grades, a.honor);
 		Assert.Equal(a.silver, UserDB.instance.silver);
@@ -267,9 +273,9 @@ public class UnitTests
 		using var game = new LoggedIn();
 		GameServer.Account a = game.account;
 		GameServer.Character leader = a.Find(a.slots[0][0]);
-		GameServer.Character food = a.characters.First(c => c != leader);
-		GameServer.Character other = a.AddCharacter(101);
-		UserDB.instance.AddUserOwnedCharacter(new UserDB.UserOwnedCharacter(other.srl, other.id, 0, 0), false);
+		GameServer.Character other = a.characters.First(c => c != leader);
+		GameServer.Character food = a.AddCharacter(102);
+		UserDB.instance.AddUserOwnedCharacter(new UserDB.UserOwnedCharacter(food.srl, food.id, 0, 0), false);
 		int silver = a.silver;
 		LeaderCard(game, "training");
 		game.Reach(() => LoggedIn.Live("UnitTrainingScene/unitInventory/listView/" + food.srl), "the training screen");
@@ -281,13 +287,19 @@ public class UnitTests
 		game.Tap(Ok);
 		Assert.Equal(0, Sent(game, "setUserTrainingCharacter"));
 
-		// TrainingSetting: 200 silver for a grade 2 target and 50 for a grade 1 material, which gives 100 exp.
+		// TrainingSetting: 200 silver for a grade 2 target and 100 for a grade 2 material, which gives 100 exp;
+		// the material's grade is warned of beside the price and the balance.
+		const string Warn = "UI Root (2D)/Camera/UIPopupWarningCost(Clone)/";
 		game.Tap("UnitTrainingScene/unitInventory/listView/" + food.srl, "UnitTrainingScene/ImmediateBtn");
-		game.Reach(() => LoggedIn.Live(CostOk.Trim('"')), "the price popup");
+		game.Reach(() => LoggedIn.Live(Warn + "submitButton"), "the price popup");
 		game.host.Wait(1f);
-		game.Tap(CostOk);
+		string prompt = game.host.Show();
+		Assert.Contains(Warn + "costPanel/CostLabel: 300", prompt);
+		Assert.Contains(Warn + "ownPanel/OwnLabel: " + silver.ToString("n0"), prompt);
+		Assert.Contains(Warn + "warningPanel/LabelWarningSingle: High-grade heroes are included.", prompt);
+		game.Tap("\"" + Warn + "submitButton\"");
 		game.Reach(() => UserDB.instance.GetUserOwnedCharacter(food.srl) == null, "the training");
-		Assert.Equal(silver - 250, a.silver);
+		Assert.Equal(silver - 300, a.silver);
 		Assert.Equal(100, leader.exp);
 		Assert.Equal(2, a.characters.Count);
 		Assert.Equal(a.silver, UserDB.instance.silver);
