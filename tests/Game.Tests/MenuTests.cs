@@ -75,14 +75,23 @@ public class MenuTests
 		Assert.Equal(GameDB.instance.GetBalanceSettingStrValue("japan_payment_law"), Object.FindObjectOfType<WebViewPopup>().webviewUrl);
 		game.Tap(Camera + "WebViewPopup(Clone)/CloseBtn");
 
-		// The music switched off and the second control type stay so, ticks and all, when the options open again.
-		game.Tap(options + "checkMusicEnable", options + "Control/controlTypeB", options + "CloseBtn");
+		// The music switched off, the second control type and 30 frames a second (45 at first) stay so, ticks and
+		// all, when the options open again; the frame rate also after a restart.
+		string[] rates = { "FrameRate/frameRate30", "FrameRate/frameRate45", "FrameRate/frameRate60" };
+		float[] Ticks(params string[] boxes) => boxes.Select(b => Host.Find(options + b + "/checkSprite").GetComponent<UISprite>().alpha).ToArray();
+		Assert.Equal(new[] { 0f, 1f, 0f }, Ticks(rates));
+		game.Tap(options + "checkMusicEnable", options + "Control/controlTypeB", options + rates[0], options + "CloseBtn");
 		game.Tap(Camera + "TopSlide/Menu/SETTING");
 		game.Reach(() => LoggedIn.Live(options + "CloseBtn"), "the options again");
 		game.host.Wait(1f);
 		Assert.True(Host.Find(options + "Control/controlTypeB").GetComponent<UICheckbox>().isChecked);
-		Assert.Equal(new[] { 0f, 1f, 0f, 1f }, new[] { "checkMusicEnable", "checkSoundEnable", "Control/controlTypeA", "Control/controlTypeB" }.Select(b => Host.Find(options + b + "/checkSprite").GetComponent<UISprite>().alpha));
+		Assert.Equal(new[] { 0f, 1f, 0f, 1f, 1f, 0f, 0f }, Ticks(new[] { "checkMusicEnable", "checkSoundEnable", "Control/controlTypeA", "Control/controlTypeB" }.Concat(rates).ToArray()));
 		Assert.Equal(CharacterContolType.Type1_Control, UserDB.instance.characterControlType);
+		ShopTests.Restart(game);
+		game.Tap(Camera + "TopSlide/Menu/SETTING");
+		game.Reach(() => LoggedIn.Live(options + "CloseBtn"), "the options after a restart");
+		game.host.Wait(1f);
+		Assert.Equal(new[] { 1f, 0f, 0f }, Ticks(rates));
 	}
 
 	[Fact]
