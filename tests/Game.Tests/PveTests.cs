@@ -33,6 +33,41 @@ public class PveTests
 		game.Reach(() => Application.loadedLevelName == "BattleTestScene", "the battle");
 	}
 
+	/// <summary>Bob, with a hero leading his team, made a friend on the server; the login reads him into the friend list.</summary>
+	static GameServer.Account Befriend(LoggedIn game)
+	{
+		GameServer.Account bob;
+		lock (game.server.sync)
+		{
+			bob = game.server.NewAccount("Bob", "bob-device");
+			bob.slots[0][0] = bob.AddCharacter(102).srl;
+			bob.friends[game.account.gsn] = game.account.friends[bob.gsn] = 2;
+		}
+		ShopTests.Restart(game);
+		// The guild is open (the login's GUILD_OFF, which the server stand-in does not send yet): the picker shows its tabs.
+		UserDB.instance.isGuildOff = false;
+		return bob;
+	}
+
+	/// <summary>
+	/// In the helper picker the guild tab shows the mercenaries' panel and the friend tab the friends' again; the
+	/// friend picked there starts the battle (the Start button's effect ends it) and is lent on the server.
+	/// </summary>
+	static void StartWithFriend(LoggedIn game, GameServer.Account friend)
+	{
+		const string Panel = "UI Root (2D)/Camera/RentalFriendCharacterUI(Clone)/RentalUI/ContentsPanel/", Tab = "\"UI Root (2D)/Camera/RentalFriendCharacterUI(Clone)/RentalUI/Tab/tab_";
+		game.Reach(() => LoggedIn.Live(Panel + "friendLeaderPanel/Grid/enabled"), "the friend in the picker");
+		game.Tap(Tab + "1\"");
+		Assert.True(LoggedIn.Live(Panel + "guildMercenaryPanel") && !LoggedIn.Live(Panel + "friendLeaderPanel"));
+		game.Tap(Tab + "0\"");
+		Assert.Contains(Panel + "friendLeaderPanel/Grid/enabled/friendName: Bob", game.host.Show());
+		int stone = game.account.stone;
+		game.Tap("\"" + Panel + "friendLeaderPanel/Grid/enabled\"");
+		StartFromPicker(game);
+		Assert.Equal(friend.gsn.ToString(), game.server.received.Last(p => p.Key == "startUserPvE").Value["friendGsn"]);
+		Assert.Equal(stone + 1, game.account.stone); // the lender's friend_lend_summonstone
+	}
+
 	/// <summary>From the world map's base list: the base played to a win (the rolls seeded) and the map again.</summary>
 	internal static void WinStage(LoggedIn game, int baseId)
 	{
@@ -120,13 +155,14 @@ public class PveTests
 
 	/// <summary>
 	/// The map lists the region's bases; a base whose previous one is not cleared only warns; the first
-	/// base spends its AP on the server, its battle plays to the result, which credits a win, and the map
-	/// comes back.
+	/// base, started with a friend as helper, spends its AP on the server, its battle plays to the result, which
+	/// credits a win, and the map comes back.
 	/// </summary>
 	[Fact]
 	public void StagePlaysFromTheWorldMapToItsResult()
 	{
 		using var game = new LoggedIn();
+		GameServer.Account bob = Befriend(game);
 		int ap = game.account.ap;
 		game.Tap(Nav + "PvE\"");
 		game.Reach(() => LoggedIn.Live("PvEManager/regionRoot/Region1"), "the world map");
@@ -137,7 +173,7 @@ public class PveTests
 		Assert.DoesNotContain("tap PvEManager/baseGrid/Base102\n", game.host.Show());
 
 		game.Tap("PvEManager/baseGrid/Base101");
-		StartFromPicker(game);
+		StartWithFriend(game, bob);
 		Assert.Equal("101", game.server.received.Last(p => p.Key == "startUserPvE").Value["baseId"]);
 		Assert.Equal(ap - 5, game.account.ap);
 		Assert.Equal(ap - 5, UserDB.instance.ap);
