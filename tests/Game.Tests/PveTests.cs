@@ -65,7 +65,7 @@ public class PveTests
 		game.Tap("\"" + Panel + "friendLeaderPanel/Grid/enabled\"");
 		StartFromPicker(game);
 		Assert.Equal(friend.gsn.ToString(), game.server.received.Last(p => p.Key == "startUserPvE").Value["friendGsn"]);
-		Assert.Equal(stone + 1, game.account.stone); // the lender's friend_lend_summonstone
+		Assert.Equal(stone + 1, game.account.stone); // friend_lend_summonstone for a friend's help
 	}
 
 	/// <summary>From the world map's base list: the base played to a win (the rolls seeded) and the map again.</summary>
