@@ -46,6 +46,8 @@ namespace GameServer
 		public long srl;
 		public DateTime regDate;
 		public int rentalCount;
+		/// <summary>When it was last hired (it is again after friend_borrow_period hours).</summary>
+		public DateTime rentalDate;
 	}
 
 	public partial class Account
@@ -712,6 +714,7 @@ namespace GameServer
 						d["NAME"] = a.name;
 						d["LEVEL"] = data.Level(a.exp);
 						d["CHAR_EXP"] = c.exp;
+						d["RENTAL_DATE"] = Time(m.rentalDate);
 						list.Add(d);
 					}
 				}

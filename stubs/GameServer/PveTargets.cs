@@ -132,7 +132,7 @@ namespace GameServer
 			return answer;
 		}
 
-		/// <summary>Spends the AP of a battle and marks it started; the friend helper the form names is lent.</summary>
+		/// <summary>Spends the AP of a battle and marks it started; the friend helper or guild mercenary the form names is lent.</summary>
 		Dictionary<string, object> StartBattle(Request r, int ap, int battleBase)
 		{
 			Account a = r.account;
@@ -157,6 +157,21 @@ namespace GameServer
 				answer["RENTAL_FRIEND_GSN"] = friend;
 				answer["RENTAL_TIME"] = Time(DateTime.Now);
 				a.stone += data.Balance("friend_lend_summonstone");
+			}
+			// A guild member's lent hero is hired for mercenaryrentals_costs silver, once in friend_borrow_period hours.
+			long srl = r.Long("mercenarySrl");
+			GuildMercenary hired = GuildOf(a) == null ? null : Members(GuildOf(a)).SelectMany(m => m.guildMercenaries).FirstOrDefault(m => m.srl == srl);
+			int cost = data.Balance("mercenaryrentals_costs");
+			bool hire = hired != null && hired.rentalDate.AddHours(data.Balance("friend_borrow_period")) <= DateTime.Now && a.silver >= cost;
+			answer["RENTAL_MERCENARY_SUCCESS"] = hire;
+			if (hire)
+			{
+				a.silver -= cost;
+				hired.rentalDate = DateTime.Now;
+				hired.rentalCount++;
+				answer["RENTAL_MERCENARY_SRL"] = srl;
+				answer["RENTAL_MERCENARY_TIME"] = Time(hired.rentalDate);
+				answer["RENTAL_MERCENARY_COST"] = cost;
 			}
 			return answer;
 		}
@@ -456,7 +471,6 @@ namespace GameServer
 				a.crystal -= crystal;
 				answer["CRYSTAL"] = a.crystal;
 			}
-			answer["RENTAL_MERCENARY_SUCCESS"] = false;
 			return answer;
 		}
 

@@ -218,6 +218,7 @@ namespace GameServer
 				{ "BOSS_RAID_INFO", RaidInfo(RaidSrl()) }, { "BOSS_RAID_USER_INFO", RaidUserInfo(a) },
 				{ "SOULSTONE_INFO", a.soulstones.Select(s => (object)new Dictionary<string, object> { { "CHARACTER_ID", s.Key }, { "NUM", s.Value } }).ToList() },
 				{ "FREE_CHARACTER_AVAILABLE_TIME", Time(a.freeCrystalSummon) }, { "ARRANGE_GUILD_MERCENARY_INFO", ArrangedMercenaries(a) },
+				{ "GUILD_MERCENARY_LIST", GuildOf(a) == null ? new List<object>() : GuildMercenaryList(GuildOf(a)) },
 			};
 			// A war record is made on the war screen's first visit (createPvPWarUserInfo); till then the game has none.
 			if (a.pvpWar)

@@ -157,6 +157,61 @@ public class PveTests
 		}
 		LeaveResult(game, "PvE");
 		game.Reach(() => LoggedIn.Live("PvEManager/baseGrid/Base101"), "the base list again");
+		HireGuildMercenary(game);
+	}
+
+	/// <summary>
+	/// A guild member's lent hero, listed in the picker after a restart, hired from its mercenary grid: refused
+	/// while another member's hire keeps it unrentable (the battle goes without it); its period passed, it fights
+	/// beside the team for mercenaryrentals_costs silver, the lender's rental count rises and the picker shows
+	/// it unrentable.
+	/// </summary>
+	static void HireGuildMercenary(LoggedIn game)
+	{
+		const string Grid = "UI Root (2D)/Camera/RentalFriendCharacterUI(Clone)/rentalMercenaryGridView/";
+		GameServer.GuildMercenary lent;
+		lock (game.server.sync)
+		{
+			GameServer.Account bob = game.server.NewAccount("Bob", "bob-device");
+			GameServer.GuildState guild = new GameServer.GuildState { srl = bob.gsn * 100 + 1, name = "Knights", masterGsn = bob.gsn };
+			bob.foundedGuilds.Add(guild);
+			foreach (GameServer.Account a in new[] { bob, game.account })
+			{
+				(a.guildSrl, a.guildJoinStatus) = (guild.srl, 2);
+			}
+			lent = new GameServer.GuildMercenary { srl = bob.AddCharacter(103).srl, regDate = System.DateTime.Now };
+			bob.guildMercenaries.Add(lent);
+		}
+		ShopTests.Restart(game);
+		game.Tap(Nav + "PvE\"");
+		game.Reach(() => LoggedIn.Live("PvEManager/regionRoot/Region1"), "the world map");
+		game.Tap("PvEManager/regionRoot/Region1");
+		game.Reach(() => LoggedIn.Live("PvEManager/baseGrid/Base101"), "the base list");
+		foreach (int hours in new[] { 0, 60 })
+		{
+			// Another member hired it after the hirer's list came; then friend_borrow_period hours pass.
+			lock (game.server.sync)
+			{
+				lent.rentalDate = System.DateTime.Now.AddHours(-hours);
+			}
+			int silver = game.account.silver;
+			game.Tap("PvEManager/baseGrid/Base101");
+			game.Reach(() => LoggedIn.Live(Grid + "enabled"), "the guild mercenary");
+			game.Tap("\"" + Grid + "enabled\"");
+			StartFromPicker(game);
+			Assert.Equal(lent.srl.ToString(), game.server.received.Last(p => p.Key == "startUserPvE").Value["mercenarySrl"]);
+			bool hired = hours > 0;
+			Assert.Equal((hired ? silver - 100 : silver, hired ? 1 : 0), (game.account.silver, lent.rentalCount));
+			Assert.Equal(game.account.silver, UserDB.instance.silver);
+			Ready(game);
+			Assert.Equal(hired, BattleController.instance.userTeam.friendCharacter != null);
+			game.Tap("\"HUD/UI Camera/PlayUI/AnchorBottomLeft/Panel/MenuButton\"", GiveUp);
+			game.Reach(() => LoggedIn.Live(LoggedIn.Popup + "/submitButton"), "the give-up prompt");
+			game.Tap("\"" + LoggedIn.Popup + "/submitButton\"");
+			game.Reach(() => LoggedIn.Live("PvEManager/baseGrid/Base101"), "the map again");
+		}
+		game.Tap("PvEManager/baseGrid/Base101");
+		game.Reach(() => LoggedIn.Live(Grid + "disabled"), "the hired mercenary unrentable");
 	}
 
 	/// <summary>
