@@ -300,6 +300,7 @@ namespace UnityEngine
 			ScriptableObject.s_All.Clear();
 			Resources.Clear();
 			Time.Reset();
+			Input.Reset();
 			Application.Reset();
 			QuitRequested = false;
 			s_DeferAwake = false;

@@ -112,5 +112,19 @@ namespace UnityEngine
 
 		/// <summary>Stand-in only: the value of a named axis.</summary>
 		public static void SetAxis(string axisName, float value) { s_Axes[axisName] = value; }
+
+		/// <summary>With the frame count restarted (Engine.Reset), no key, button or touch of the last run counts.</summary>
+		internal static void Reset()
+		{
+			s_KeyDown.Clear();
+			s_KeyUp.Clear();
+			s_KeysHeld.Clear();
+			for (int i = 0; i < 3; i++)
+			{
+				s_Held[i] = false;
+				s_DownFrame[i] = s_UpFrame[i] = -1;
+			}
+			s_TouchFrame = -1;
+		}
 	}
 }
