@@ -160,7 +160,8 @@ namespace GameServer
 			}
 			// A guild member's lent hero is hired for mercenaryrentals_costs silver, once in friend_borrow_period hours.
 			long srl = r.Long("mercenarySrl");
-			GuildMercenary hired = GuildOf(a) == null ? null : Members(GuildOf(a)).SelectMany(m => m.guildMercenaries).FirstOrDefault(m => m.srl == srl);
+			GuildState guild = GuildOf(a);
+			GuildMercenary hired = guild == null ? null : Members(guild).SelectMany(m => m.guildMercenaries).FirstOrDefault(m => m.srl == srl);
 			int cost = data.Balance("mercenaryrentals_costs");
 			bool hire = hired != null && hired.rentalDate.AddHours(data.Balance("friend_borrow_period")) <= DateTime.Now && a.silver >= cost;
 			answer["RENTAL_MERCENARY_SUCCESS"] = hire;

@@ -193,6 +193,7 @@ namespace GameServer
 				{ "GUILD_POINT", a.guildPoint }, { "ARENA_POINT", a.arenaPoint }, { "RESET_DUNGEON", a.resetDungeon },
 			};
 			Dictionary<string, object> building = BuildingInfo(a);
+			GuildState guild = GuildOf(a);
 			Dictionary<string, object> answer = new Dictionary<string, object>
 			{
 				{ "GRS_KEY", Guid.NewGuid().ToString("N") },
@@ -218,7 +219,7 @@ namespace GameServer
 				{ "BOSS_RAID_INFO", RaidInfo(RaidSrl()) }, { "BOSS_RAID_USER_INFO", RaidUserInfo(a) },
 				{ "SOULSTONE_INFO", a.soulstones.Select(s => (object)new Dictionary<string, object> { { "CHARACTER_ID", s.Key }, { "NUM", s.Value } }).ToList() },
 				{ "FREE_CHARACTER_AVAILABLE_TIME", Time(a.freeCrystalSummon) }, { "ARRANGE_GUILD_MERCENARY_INFO", ArrangedMercenaries(a) },
-				{ "GUILD_MERCENARY_LIST", GuildOf(a) == null ? new List<object>() : GuildMercenaryList(GuildOf(a)) }, { "GUILD_OFF", false },
+				{ "GUILD_MERCENARY_LIST", guild == null ? new List<object>() : GuildMercenaryList(guild) }, { "GUILD_OFF", false },
 			};
 			// A war record is made on the war screen's first visit (createPvPWarUserInfo); till then the game has none.
 			if (a.pvpWar)

@@ -272,8 +272,9 @@ public class GuildTests
 		game.Tap(Q(Reward + "CloseBtn"));
 		game.Reach(() => Object.FindObjectOfType<GuildDungeonRewardPopupUI>() != null, "the dungeon season reward");
 		Assert.False(LoggedIn.Live(Reward + "CloseBtn"));
-		Assert.Single(game.host.Show().Split('\n'), l => l.Contains("GuildDungeonRewardPopupUI(Clone)/") && l.Contains(": "));
-		Assert.Contains(game.host.Show().Split('\n'), l => l.Contains("GuildDungeonRewardPopupUI(Clone)/rewardSlot/") && l.EndsWith("uiLabel: 20"));
+		string[] shown = game.host.Show().Split('\n');
+		Assert.Single(shown, l => l.Contains("GuildDungeonRewardPopupUI(Clone)/") && l.Contains(": "));
+		Assert.Contains(shown, l => l.Contains("GuildDungeonRewardPopupUI(Clone)/rewardSlot/") && l.EndsWith("uiLabel: 20"));
 		Assert.Equal((15, 20), game.account.gifts.Skip(gifts + 2).Select(g => (g.type, g.value)).Single());
 		game.Tap("\"UI Root (2D)/Camera/GuildDungeonRewardPopupUI(Clone)/CloseBtn\"");
 		game.Reach(() => Object.FindObjectOfType<GuildDungeonRewardPopupUI>() == null, "the dungeon season reward closed");

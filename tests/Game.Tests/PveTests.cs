@@ -221,6 +221,12 @@ public class PveTests
 		game.Reach(() => LoggedIn.Live("PvEManager/regionRoot/Region1"), "the world map");
 		game.Tap("PvEManager/regionRoot/Region1");
 		game.Reach(() => LoggedIn.Live("PvEManager/baseGrid/Base101"), "the base list");
+		void GuildTab()
+		{
+			game.Tap("PvEManager/baseGrid/Base101");
+			game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/RentalFriendCharacterUI(Clone)"), "the helper picker");
+			game.Tap(Picker + "Tab/tab_1\"");
+		}
 		foreach (int hours in new[] { 0, 60 })
 		{
 			// Another member hired it after the hirer's list came; then friend_borrow_period hours pass.
@@ -229,9 +235,7 @@ public class PveTests
 				lent.rentalDate = System.DateTime.Now.AddHours(-hours);
 			}
 			int silver = game.account.silver;
-			game.Tap("PvEManager/baseGrid/Base101");
-			game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/RentalFriendCharacterUI(Clone)"), "the helper picker");
-			game.Tap(Picker + "Tab/tab_1\"");
+			GuildTab();
 			game.Reach(() => LoggedIn.Live(Grid + "enabled"), "the guild mercenary");
 			game.Tap("\"" + Grid + "enabled\"");
 			StartFromPicker(game);
@@ -246,9 +250,7 @@ public class PveTests
 			game.Tap("\"" + LoggedIn.Popup + "/submitButton\"");
 			game.Reach(() => LoggedIn.Live("PvEManager/baseGrid/Base101"), "the map again");
 		}
-		game.Tap("PvEManager/baseGrid/Base101");
-		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/RentalFriendCharacterUI(Clone)"), "the helper picker");
-		game.Tap(Picker + "Tab/tab_1\"");
+		GuildTab();
 		game.Reach(() => LoggedIn.Live(Grid + "disabled"), "the hired mercenary unrentable");
 	}
 
