@@ -513,7 +513,8 @@ public class PvpTests
 	/// <summary>
 	/// The defender's hired guard fights in the auto attack, as in the battle by hand: against a team like the
 	/// attacker's and its guard the attack is lost. The fight is the defender's record only, so the attacker's war
-	/// screen lists no defence for it; the defender's lists it with the attacker's power of the attack.
+	/// screen lists no defence for it; the defender's lists it with the attacker's power of the attack, and its main
+	/// menu then shows the defence on its alert bar, whose tap opens the war.
 	/// </summary>
 	[Fact]
 	public void WarAutoAttackMeetsTheGuardAndIsNoDefenceOfTheAttacker()
@@ -558,5 +559,10 @@ public class PvpTests
 		game.host.Wait(2f);
 		EnterWar(game);
 		Assert.Equal(("Alice", power), UserDB.instance.pvpWarRecords.Select(x => (x.opp_name, x.opp_power)).Single());
+		// Back home, the main menu's alert bar tells of the defence, and its tap leads to the war.
+		game.Tap(Nav + "Home\"");
+		game.Reach(() => game.host.Show().Contains("/TopShortcutPanel/Label: Your base held against Alice.\n"), "the defence's alert");
+		game.Tap("\"UI Root (2D)/Camera/TopShortcutPanel\"");
+		game.Reach(() => Application.loadedLevelName == "PVPWarMainScene", "the PvP war from the alert");
 	}
 }
