@@ -228,10 +228,47 @@ public class GuildTests
 		game.Reach(() => Application.loadedLevelName == back || LoggedIn.Live(ResultScreen), "the result");
 		if (LoggedIn.Live(ResultScreen))
 		{
-			game.host.Wait(5f);
+			game.Reach(() => LoggedIn.Live(ResultScreen + "/OkButton"), "the result's OK");
 			PveTests.LeaveResult(game, back);
 		}
 		game.Reach(() => Application.loadedLevelName == back, back + " again");
+
+		// Stage 1 cleared (set on the server when the battle was lost) and the hero back at full hp: after a restart the cleared
+		// stage, the locked one and stage 2's clear list answer their messages, and stage 2 opens by a tap and is fought.
+		lock (game.server.sync)
+		{
+			(game.account.guildDungeonProgress, game.account.guildDungeonHeroes[hero]) = (2, new GameServer.GuildDungeonHero { hp = 1000 });
+			game.account.guildDungeonEnemies.Clear();
+		}
+		ShopTests.Restart(game);
+		game.Tap("\"UI Root (2D)/Camera/Menu/GuildBtn\"");
+		game.Reach(() => Application.loadedLevelName == "GuildMain", "GuildMain");
+		game.Tap("GuildMain/DungeonBtn");
+		game.Reach(() => LoggedIn.Live("GuildDungeon/Stages/Stage2/titleLable"), "the guild dungeon again");
+		foreach ((string stage, string message) in new[] { ("Stage1", "You have already cleared this stage."), ("Stage3", "Clear the previous stage first."), ("Stage2/ClearUsers", "No one has cleared this stage yet.") })
+		{
+			game.Tap("GuildDungeon/Stages/" + stage);
+			game.Reach(() => LoggedIn.Live(Popup + "/_messageBox/content") && Label(Popup + "/_messageBox/content") == message, stage + ": " + message);
+			Submit(game);
+		}
+		game.Tap("GuildDungeon/Stages/Stage2");
+		game.Reach(() => Application.loadedLevelName == "GuildDungeonInfo", "GuildDungeonInfo of stage 2");
+		game.host.Wait(1f);
+		game.Tap("GuildDungeonInfo/StartBtn");
+		game.host.Wait(1f);
+		game.Tap(Arrange + "/SaveBtn\"");
+		game.Reach(() => Application.loadedLevelName == "BattleTestScene", "the battle of stage 2");
+		Assert.Equal(2, game.account.guildDungeonBattle);
+		game.Reach(() => LoggedIn.Live("HUD/UI Camera/ReadyUI/AnchorBottomCenter/Panel/ReadyComplete"), "the ready panel");
+		game.host.Wait(10f);
+		game.Tap("\"HUD/UI Camera/ReadyUI/AnchorBottomCenter/Panel/ReadyComplete\"", "\"HUD/UI Camera/PlayUI/AnchorBottomRight/Panel/UserAiButton\"");
+		Assert.True(game.host.WaitFor(() => game.account.guildDungeonBattle == 0 || LoggedIn.Live(Retreat), 600f), "stage 2's end\n" + game.host.Show());
+		if (LoggedIn.Live(Retreat))
+		{
+			game.host.Wait(1f);
+			game.Tap("\"" + Retreat + "\"");
+		}
+		game.Reach(() => game.account.guildDungeonBattle == 0, "stage 2's result");
 	}
 
 	/// <summary>
