@@ -58,6 +58,7 @@ public class PveTests
 		game.Tap(Tab + "1\"");
 		Assert.True(LoggedIn.Live(Panel + "guildMercenaryPanel") && !LoggedIn.Live(Panel + "friendLeaderPanel"));
 		game.Tap(Tab + "0\"");
+		Assert.All(new[] { "tab_0/labelTab0: Friends\n", "tab_1/labelTab1: Guild Mercenaries\n" }, c => Assert.Contains("RentalUI/Tab/" + c, game.host.Show()));
 		Assert.Contains(Panel + "friendLeaderPanel/Grid/enabled/friendName: Bob", game.host.Show());
 		int stone = game.account.stone;
 		game.Tap("\"" + Panel + "friendLeaderPanel/Grid/enabled\"");
