@@ -646,6 +646,14 @@ namespace GameServer
 				return Error(a == null ? ErrNoAccount : ErrPvpNoOpp);
 			}
 			JoinRankEvent(a);
+			Dictionary<string, object> answer = new Dictionary<string, object> { { "PVP_WAR_INFO", WarInfo(a) }, { "PVP_WAR_BUILDING_INFO", BuildingInfo(a) }, { "PVP_WAR_RECORD", WarRecords(a) } };
+			AddRankEvent(a, answer);
+			return answer;
+		}
+
+		/// <summary>PVP_WAR_RECORD: the fights against the account, as LoadPVPWarRecord reads them (the war screen's list, the main menu's alert).</summary>
+		List<object> WarRecords(Account a)
+		{
 			List<object> records = new List<object>();
 			foreach (PvpRecord rec in a.pvpRecords)
 			{
@@ -662,9 +670,7 @@ namespace GameServer
 					});
 				}
 			}
-			Dictionary<string, object> answer = new Dictionary<string, object> { { "PVP_WAR_INFO", WarInfo(a) }, { "PVP_WAR_BUILDING_INFO", BuildingInfo(a) }, { "PVP_WAR_RECORD", records } };
-			AddRankEvent(a, answer);
-			return answer;
+			return records;
 		}
 
 		/// <summary>EVENT_LIST of the fever (bonus) events: none run on this server.</summary>

@@ -20,7 +20,7 @@ namespace GameServer
 		static readonly DateTime RankEventEpoch = new DateTime(2026, 1, 5);
 
 		/// <summary>The serial of the week's event holding the given day (1 from the epoch's week).</summary>
-		static int RankEventSrl(DateTime t)
+		public static int RankEventSrl(DateTime t)
 		{
 			return (int)((t.Date - RankEventEpoch).TotalDays / 7) + 1;
 		}
@@ -36,6 +36,15 @@ namespace GameServer
 		int RankEventRank(Account a, int srl)
 		{
 			return RankEventBoard(srl).FindIndex(x => x.Key == a) + 1;
+		}
+
+		/// <summary>PRE_SEASON_RANKERS: the players of the last ended week's event placed in its rank-range tiers (condition 1), each a JSON text {GSN, NAME}.</summary>
+		List<object> PreSeasonRankers()
+		{
+			List<Dictionary<string, string>> tiers = data.Table("RankingEvent_Ranking_Reward.txt").Where(x => Cell(x, "condition_type") == 1).ToList();
+			return RankEventBoard(RankEventSrl(DateTime.Now) - 1).Select((x, i) => new { x.Key, rank = i + 1 })
+				.Where(x => tiers.Any(t => Cell(t, "condition_value_min") <= x.rank && x.rank <= Cell(t, "condition_value_max")))
+				.Select(x => (object)System.Text.Json.JsonSerializer.Serialize(new Dictionary<string, object> { { "GSN", x.Key.gsn }, { "NAME", x.Key.name } })).ToList();
 		}
 
 		/// <summary>On entering the war: an older event joined is frozen as the previous record (its reward then due), the current one joined.</summary>

@@ -225,7 +225,9 @@ namespace GameServer
 			if (a.pvpWar)
 			{
 				answer["PVP_WAR_INFO"] = WarInfo(a);
+				answer["PVP_WAR_RECORD"] = WarRecords(a);
 			}
+			answer["PRE_SEASON_RANKERS"] = PreSeasonRankers();
 			return answer;
 		}
 
