@@ -268,8 +268,10 @@ public class PvpTests
 	[Fact]
 	public void WarAutoAttackTakesTheTaxAndALand()
 	{
-		using var game = new LoggedIn("Alice");
-		GameServer.Account rival = Other(game, "Rival");
+		// The defender's device first, then Alice's.
+		using var game = new LoggedIn("Rival");
+		GameServer.Account rival = game.account;
+		string rivalDevice = Application.persistentDataPath;
 		lock (game.server.sync)
 		{
 			rival.pvpWar = true;
@@ -277,15 +279,17 @@ public class PvpTests
 			rival.towerLevel[0] = 0;
 			rival.towerDurability[0] = 100;
 		}
+		game.NewDevice();
+		GameServer.Account alice = game.NewAccount("Alice");
 		EnterWar(game);
-		Assert.True(game.account.pvpWar);
-		int silver = game.account.silver;
+		Assert.True(alice.pvpWar);
+		int silver = alice.silver;
 
 		game.Tap("PVPWarMainScene/ExploreBtn");
 		game.Reach(() => game.server.received.Any(r => r.Key == "pvpWarOppUserInfo"), "the opponent's base");
 		game.host.Wait(1f);
 		Assert.Equal(rival.gsn, MemPlayerPrefs.instance.GetInt64("PvPOppUserGsn"));
-		Assert.Equal(4, game.account.pvpAttackAp);
+		Assert.Equal(4, alice.pvpAttackAp);
 		game.Tap("\"UI Root (2D)/Camera/PVPWarExploreResultOppUser(Clone)/ButtonAutoOk\"");
 		game.Reach(() => Application.loadedLevelName == "AutoBattleScene", "the replay");
 		game.host.Wait(5f);
@@ -294,10 +298,10 @@ public class PvpTests
 		game.host.Wait(1f);
 
 		// The server played the fight (the attacker strikes first in a mirror): half the stored tax, a land, honor.
-		Assert.Equal(1, game.account.pvpLand);
-		Assert.Equal(silver + 400, game.account.silver);
+		Assert.Equal(1, alice.pvpLand);
+		Assert.Equal(silver + 400, alice.silver);
 		Assert.Equal(400, rival.taxSilver);
-		Assert.Equal(GameDB.instance.GetBalanceSettingValue("pvp_ranking_event_honorpoint"), game.account.honor);
+		Assert.Equal(GameDB.instance.GetBalanceSettingValue("pvp_ranking_event_honorpoint"), alice.honor);
 		Assert.Equal(1, rival.pvpDefenseLost);
 		Assert.True(rival.pvpRecords.Single().oppWin);
 		// The lost defence wears the rival's tower.
@@ -305,8 +309,17 @@ public class PvpTests
 		Assert.Equal(silver + 400, UserDB.instance.silver);
 		// The replay's result counts the tax taken up to its sum and shows the honour earned.
 		game.Reach(() => game.host.Show().Contains("resultUi/ResultCommon/GoldInfo/Money: 400\n"), "the tax counted");
-		Assert.Contains("resultUi/VictoryPvP/Reward/HonorLabel: " + game.account.honor, game.host.Show());
+		Assert.Contains("resultUi/VictoryPvP/Reward/HonorLabel: " + alice.honor, game.host.Show());
 		CloseReplayResult(game, "PVPWarMainScene");
+
+		// The defender's device logs in: its first main menu tells of the lost base.
+		Engine.Reset();
+		new Player.Host(rivalDevice, game.host.serverUrl);
+		game.ToLoginPanel();
+		game.Tap("Init/Login/LoginButton");
+		game.Reach(() => Application.loadedLevelName == "MainMenu", "the defender's main menu");
+		game.host.Wait(2f);
+		Assert.Contains("UI Root (2D)/Camera/TopShortcutPanel/Label: Your base fell to Alice.\n", game.host.Show());
 	}
 
 	[Fact]

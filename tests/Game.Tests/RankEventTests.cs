@@ -4,7 +4,8 @@ using Xunit;
 
 /// <summary>
 /// The PvP ranking event popups: the reward of the event last joined claimed on entering the war, and the
-/// current event's board paged from the war screen's rank button.
+/// current event's board paged from the war screen's rank button; last week's 1st offered on another player's main
+/// menu, with its team.
 /// </summary>
 public class RankEventTests
 {
@@ -15,19 +16,20 @@ public class RankEventTests
 	{
 		using var game = new LoggedIn("Rook");
 		GameServer.Account[] rivals;
+		int lastWeek = GameServer.GameServer.RankEventSrl(System.DateTime.Now) - 1;
 		lock (game.server.sync)
 		{
 			// Last week's event: Rook with the most land, eleven rivals behind it.
 			game.account.pvpWar = true;
 			game.account.pvpLand = 12;
-			game.account.rankEventSrl = 1;
+			game.account.rankEventSrl = lastWeek;
 			game.account.pvpAttackWin = 1;
 			rivals = Enumerable.Range(1, 11).Select(i => game.server.NewAccount("Rival" + i, "rival-" + i)).ToArray();
 			for (int i = 0; i < rivals.Length; i++)
 			{
 				rivals[i].pvpWar = true;
 				rivals[i].pvpLand = i + 1;
-				rivals[i].rankEventSrl = 1;
+				rivals[i].rankEventSrl = lastWeek;
 			}
 		}
 		game.Tap("\"UI Root (2D)/Camera/AnchorBottom/NavigationMenu/MenuPanel/Grid/PvPWar\"");
@@ -74,5 +76,16 @@ public class RankEventTests
 		Assert.Equal(("Gold", "ClassIcon_3"), (Player.Host.Find(First + "nameLabel").GetComponent<UILabel>().text, Player.Host.Find(First + "gradeIcon").GetComponent<UISprite>().spriteName));
 		game.Tap("\"UI Root (2D)/Camera/PVPWarRankingRewardUI(Clone)/CloseBtn\"");
 		game.Reach(() => !LoggedIn.Live("UI Root (2D)/Camera/PVPWarRankingRewardUI(Clone)"), "the reward table closed");
+
+		// Another player's main menu offers last week's 1st; the tap shows Rook's team, its leader first.
+		game.NewDevice();
+		game.NewAccount("Pawn");
+		game.Reach(() => game.host.Show().Contains("UI Root (2D)/Camera/TopShortcutPanel/Label: See the team of Rook\n"), "Rook offered");
+		game.Tap("\"UI Root (2D)/Camera/TopShortcutPanel\"");
+		const string Team = "UI Root (2D)/Camera/FriendInfoPanel(Clone)";
+		game.Reach(() => LoggedIn.Live(Team), "Rook's team");
+		string leader = GameDB.instance.GetCharacterInfo(game.account.characters.Single(c => c.srl == game.account.slots[game.account.activeUnit][0]).id).name;
+		Assert.Contains(Team + "/friendName: Rook\n", game.host.Show());
+		Assert.Contains(Team + "/FriendInfoSlot_0/labelName: " + leader + "\n", game.host.Show());
 	}
 }
