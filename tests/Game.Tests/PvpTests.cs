@@ -258,6 +258,17 @@ public class PvpTests
 		Assert.DoesNotContain(Info + "/LikeBtn", game.host.Show());
 		ClosePopup(game, Info);
 	}
+
+	/// <summary>The defender's device started again on its data folder and logged in, up to the main menu.</summary>
+	static void DefenderLogsIn(LoggedIn game, string device)
+	{
+		Engine.Reset();
+		new Player.Host(device, game.host.serverUrl);
+		game.ToLoginPanel();
+		game.Tap("Init/Login/LoginButton");
+		game.Reach(() => Application.loadedLevelName == "MainMenu", "the defender's main menu");
+	}
+
 	static void EnterWar(LoggedIn game)
 	{
 		game.Tap(Nav + "PvPWar\"");
@@ -313,13 +324,8 @@ public class PvpTests
 		CloseReplayResult(game, "PVPWarMainScene");
 
 		// The defender's device logs in: its first main menu tells of the lost base.
-		Engine.Reset();
-		new Player.Host(rivalDevice, game.host.serverUrl);
-		game.ToLoginPanel();
-		game.Tap("Init/Login/LoginButton");
-		game.Reach(() => Application.loadedLevelName == "MainMenu", "the defender's main menu");
-		game.host.Wait(2f);
-		Assert.Contains("UI Root (2D)/Camera/TopShortcutPanel/Label: Your base fell to Alice.\n", game.host.Show());
+		DefenderLogsIn(game, rivalDevice);
+		game.Reach(() => game.host.Show().Contains("UI Root (2D)/Camera/TopShortcutPanel/Label: Your base fell to Alice.\n"), "the lost base's alert");
 	}
 
 	[Fact]
@@ -526,8 +532,8 @@ public class PvpTests
 	/// <summary>
 	/// The defender's hired guard fights in the auto attack, as in the battle by hand: against a team like the
 	/// attacker's and its guard the attack is lost. The fight is the defender's record only, so the attacker's war
-	/// screen lists no defence for it; the defender's lists it with the attacker's power of the attack, and its main
-	/// menu then shows the defence on its alert bar, whose tap opens the war.
+	/// screen lists no defence for it. The defender's first main menu after its login shows the defence on its alert
+	/// bar, whose tap opens the war, which lists it with the attacker's power of the attack.
 	/// </summary>
 	[Fact]
 	public void WarAutoAttackMeetsTheGuardAndIsNoDefenceOfTheAttacker()
@@ -564,18 +570,12 @@ public class PvpTests
 		{
 			alice.characters.ForEach(c => c.exp += 1000);
 		}
-		Engine.Reset();
-		new Player.Host(rivalDevice, game.host.serverUrl);
-		game.ToLoginPanel();
-		game.Tap("Init/Login/LoginButton");
-		game.Reach(() => Application.loadedLevelName == "MainMenu", "the defender's main menu");
-		game.host.Wait(2f);
-		EnterWar(game);
-		Assert.Equal(("Alice", power), UserDB.instance.pvpWarRecords.Select(x => (x.opp_name, x.opp_power)).Single());
-		// Back home, the main menu's alert bar tells of the defence, and its tap leads to the war.
-		game.Tap(Nav + "Home\"");
+		DefenderLogsIn(game, rivalDevice);
+		// Its first main menu's alert bar tells of the defence, and its tap leads to the war.
 		game.Reach(() => game.host.Show().Contains("/TopShortcutPanel/Label: Your base held against Alice.\n"), "the defence's alert");
 		game.Tap("\"UI Root (2D)/Camera/TopShortcutPanel\"");
 		game.Reach(() => Application.loadedLevelName == "PVPWarMainScene", "the PvP war from the alert");
+		game.host.Wait(1f);
+		Assert.Equal(("Alice", power), UserDB.instance.pvpWarRecords.Select(x => (x.opp_name, x.opp_power)).Single());
 	}
 }
