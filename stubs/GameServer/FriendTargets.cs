@@ -55,12 +55,29 @@ namespace GameServer
 			return leader == null ? null : CharacterInfo(leader);
 		}
 
-		Dictionary<string, object> FriendInfo(Account o, int state)
+		/// <summary>
+		/// The row account a gets for o: its state, o's leader, a's last loan of o (UNIT_RENTAL_DATE) and gift to o
+		/// (SEND_AP_TIME), and o's last friend battle against a (MATCH_DATE; MATCH_RESULT true when a's team held).
+		/// </summary>
+		Dictionary<string, object> FriendInfo(Account a, Account o, int state)
 		{
 			Dictionary<string, object> d = new Dictionary<string, object>
 			{
 				{ "FRIEND_GSN", o.gsn }, { "FRIEND_NAME", o.name }, { "FRIEND_STATE", state }, { "LEVEL", data.Level(o.exp) }, { "MAZE", 0 },
 			};
+			if (a.friendLoans.TryGetValue(o.gsn, out DateTime loan))
+			{
+				d["UNIT_RENTAL_DATE"] = Time(loan);
+			}
+			if (a.stoneSent.TryGetValue(o.gsn, out DateTime sent))
+			{
+				d["SEND_AP_TIME"] = Time(sent);
+			}
+			if (o.friendMatchDate.TryGetValue(a.gsn, out DateTime match))
+			{
+				d["MATCH_DATE"] = Time(match);
+				d["MATCH_RESULT"] = !o.friendMatchWin[a.gsn];
+			}
 			Character leader = Leader(o);
 			if (leader != null)
 			{
@@ -80,7 +97,7 @@ namespace GameServer
 			{
 				return Error(ErrNoAccount);
 			}
-			return new Dictionary<string, object> { { "FRIEND_LIST", FriendRecords(r.account).Select(f => (object)FriendInfo(f.Key, f.Value)).ToList() } };
+			return new Dictionary<string, object> { { "FRIEND_LIST", FriendRecords(r.account).Select(f => (object)FriendInfo(r.account, f.Key, f.Value)).ToList() } };
 		}
 
 		/// <summary>FRIEND: the name of the player of that name, empty when there is none.</summary>

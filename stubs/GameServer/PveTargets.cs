@@ -20,6 +20,8 @@ namespace GameServer
 		/// <summary>Entries of the limited bases today, and the day they count for.</summary>
 		public int pveEnterCount;
 		public DateTime pveEnterDay;
+		/// <summary>Friend gsn -> when this account last had that friend's leader lent as helper.</summary>
+		public Dictionary<long, DateTime> friendLoans = new Dictionary<long, DateTime>();
 		/// <summary>Ancient war zone: the frontier (dungeon id * 100 + stage entered, 0 before its first stage), a replay of a cleared dungeon (the same, 0 for none), the cleared dungeons and today's as bits (dungeon id - 1), the resets bought today.</summary>
 		public int dungeonProgress = 100;
 		public int clrDungeonProgress;
@@ -149,13 +151,16 @@ namespace GameServer
 			a.battleBase = battleBase;
 			a.pveResultBase = 0;
 			a.battleSrl++;
+			// A friend is lent once in friend_borrow_period hours.
 			long friend = r.Long("friendGsn");
-			bool lent = friend != 0 && a.friends.ContainsKey(friend);
+			bool lent = friend != 0 && a.friends.ContainsKey(friend)
+				&& !(a.friendLoans.TryGetValue(friend, out DateTime loan) && loan.AddHours(data.Balance("friend_borrow_period")) > DateTime.Now);
 			Dictionary<string, object> answer = new Dictionary<string, object> { { "USER_AP_INFO", ApInfo(a) }, { "RENTAL_SUCCESS", lent } };
 			if (lent)
 			{
+				a.friendLoans[friend] = DateTime.Now;
 				answer["RENTAL_FRIEND_GSN"] = friend;
-				answer["RENTAL_TIME"] = Time(DateTime.Now);
+				answer["RENTAL_TIME"] = Time(a.friendLoans[friend]);
 				a.stone += data.Balance("friend_lend_summonstone");
 			}
 			// A guild member's lent hero is hired for mercenaryrentals_costs silver, once in friend_borrow_period hours.

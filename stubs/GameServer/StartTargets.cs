@@ -262,7 +262,7 @@ namespace GameServer
 				Account friend;
 				if (accounts.TryGetValue(f.Key, out friend))
 				{
-					list.Add(FriendInfo(friend, f.Value));
+					list.Add(FriendInfo(r.account, friend, f.Value));
 				}
 			}
 			return new Dictionary<string, object>

@@ -204,6 +204,7 @@ public class PveTests
 	{
 		const string Picker = "\"UI Root (2D)/Camera/RentalFriendCharacterUI(Clone)/RentalUI/";
 		const string Grid = "UI Root (2D)/Camera/RentalFriendCharacterUI(Clone)/RentalUI/ContentsPanel/guildMercenaryPanel/Grid/";
+		const string Friends = "UI Root (2D)/Camera/RentalFriendCharacterUI(Clone)/RentalUI/ContentsPanel/friendLeaderPanel/Grid/";
 		GameServer.GuildMercenary lent;
 		lock (game.server.sync)
 		{
@@ -224,6 +225,8 @@ public class PveTests
 		void GuildTab()
 		{
 			game.Tap("PvEManager/baseGrid/Base101");
+			// Bob, lent before the restart, is greyed in the friend tab until friend_borrow_period hours pass.
+			game.Reach(() => LoggedIn.Live(Friends + "disabled/FriendInfoPanel/RemainTime"), "the friend lent unrentable");
 			game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/RentalFriendCharacterUI(Clone)"), "the helper picker");
 			game.Tap(Picker + "Tab/tab_1\"");
 		}

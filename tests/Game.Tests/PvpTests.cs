@@ -385,6 +385,17 @@ public class PvpTests
 		Assert.Equal(3, bob.gifts.Single().type);
 		Assert.Equal(stone + 1, game.account.stone);
 
+		// After a restart (Alice's team filled by two more heroes) the list still has it spent.
+		lock (game.server.sync)
+		{
+			game.account.slots[0][1] = game.account.AddCharacter(101).srl;
+			game.account.slots[0][2] = game.account.AddCharacter(101).srl;
+		}
+		ShopTests.Restart(game);
+		game.Tap(Nav + "Friend\"");
+		game.Reach(() => LoggedIn.Live(FriendRow + "/BattleBtn"), "the friend list again");
+		Assert.DoesNotContain(FriendRow + "/StoneBtn", game.host.Show());
+
 		// The battle against Bob's team spends the friend-battle AP and loads the battle.
 		int ap = game.account.ap;
 		game.Tap(FriendRow + "/BattleBtn");
@@ -398,7 +409,22 @@ public class PvpTests
 		game.Tap("\"HUD/UI Camera/ReadyUI/AnchorBottomCenter/Panel/ReadyComplete\"", "\"HUD/UI Camera/PlayUI/AnchorBottomRight/Panel/UserAiButton\"");
 		game.Reach(() => game.server.received.Any(r => r.Key == "friendBattleResult"), "the battle's end");
 		Assert.Equal(0, game.account.friendBattleOpp);
-		Assert.Equal(game.server.received.Last(r => r.Key == "friendBattleResult").Value["win"] == "1", game.account.friendMatchWin[bob.gsn]);
+		Assert.Equal("1", game.server.received.Last(r => r.Key == "friendBattleResult").Value["win"]);
+		Assert.True(game.account.friendMatchWin[bob.gsn]);
+
+		// Bob, logged in on a device of his own, finds the battle he lost: Alice the last invader, LOSE and the date in his friend list.
+		game.NewDevice();
+		lock (game.server.sync)
+		{
+			(bob.deviceId, bob.tutorial, bob.tutorialBitFlag) = (SystemInfo.deviceUniqueIdentifier, game.account.tutorial, game.account.tutorialBitFlag);
+		}
+		game.Tap("Init/Login/LoginButton");
+		game.Reach(() => Application.loadedLevelName == "MainMenu", "Bob's main menu");
+		Assert.Equal(game.account.gsn, UserDB.instance.lastInvaderFriendGsn);
+		game.Tap(Nav + "Friend\"");
+		game.Reach(() => LoggedIn.Live(FriendRow + "/BattleBtn"), "Bob's friend list");
+		Assert.Contains(FriendRow + "/uiMatchResultLabel: LOSE", game.host.Show());
+		Assert.Contains(FriendRow + "/uiMatchDate: " + System.DateTime.Today.ToString("yyyy.MM.") + System.DateTime.Today.Day, game.host.Show());
 	}
 
 	[Fact]
