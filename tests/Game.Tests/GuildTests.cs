@@ -189,18 +189,22 @@ public class GuildTests
 
 		// The battle, left to the auto button: a win clears stage 1 for the guild, a loss keeps where it stood.
 		GameServer.GuildState guild = game.account.foundedGuilds[0];
-		game.Reach(() => LoggedIn.Live("HUD/UI Camera/ReadyUI/AnchorBottomCenter/Panel/ReadyComplete"), "the ready panel");
-		game.host.Wait(10f);
-		game.Tap("\"HUD/UI Camera/ReadyUI/AnchorBottomCenter/Panel/ReadyComplete\"", "\"HUD/UI Camera/PlayUI/AnchorBottomRight/Panel/UserAiButton\"");
-		const string Retreat = "HUD/UI Camera/DefeatUI/AnchorCenter/Panel/Retreat";
-		Assert.True(game.host.WaitFor(() => game.server.received.Any(r => r.Key == "userGuildDungeonResult") || LoggedIn.Live(Retreat), 600f), "the battle's end\n" + game.host.Show());
-		if (LoggedIn.Live(Retreat))
+		void Fight(System.Func<bool> ended)
 		{
-			// Lost: no resurrection stone, so the player retreats.
-			game.host.Wait(1f);
-			game.Tap("\"" + Retreat + "\"");
-			game.Reach(() => game.server.received.Any(r => r.Key == "userGuildDungeonResult"), "the defeat reported");
+			game.Reach(() => LoggedIn.Live("HUD/UI Camera/ReadyUI/AnchorBottomCenter/Panel/ReadyComplete"), "the ready panel");
+			game.host.Wait(10f);
+			game.Tap("\"HUD/UI Camera/ReadyUI/AnchorBottomCenter/Panel/ReadyComplete\"", "\"HUD/UI Camera/PlayUI/AnchorBottomRight/Panel/UserAiButton\"");
+			const string Retreat = "HUD/UI Camera/DefeatUI/AnchorCenter/Panel/Retreat";
+			Assert.True(game.host.WaitFor(() => ended() || LoggedIn.Live(Retreat), 600f), "the battle's end\n" + game.host.Show());
+			if (LoggedIn.Live(Retreat))
+			{
+				// Lost: no resurrection stone, so the player retreats.
+				game.host.Wait(1f);
+				game.Tap("\"" + Retreat + "\"");
+				game.Reach(ended, "the defeat reported");
+			}
 		}
+		Fight(() => game.server.received.Any(r => r.Key == "userGuildDungeonResult"));
 		System.Collections.Generic.Dictionary<string, string> result;
 		lock (game.server.sync)
 		{
@@ -259,16 +263,7 @@ public class GuildTests
 		game.Tap(Arrange + "/SaveBtn\"");
 		game.Reach(() => Application.loadedLevelName == "BattleTestScene", "the battle of stage 2");
 		Assert.Equal(2, game.account.guildDungeonBattle);
-		game.Reach(() => LoggedIn.Live("HUD/UI Camera/ReadyUI/AnchorBottomCenter/Panel/ReadyComplete"), "the ready panel");
-		game.host.Wait(10f);
-		game.Tap("\"HUD/UI Camera/ReadyUI/AnchorBottomCenter/Panel/ReadyComplete\"", "\"HUD/UI Camera/PlayUI/AnchorBottomRight/Panel/UserAiButton\"");
-		Assert.True(game.host.WaitFor(() => game.account.guildDungeonBattle == 0 || LoggedIn.Live(Retreat), 600f), "stage 2's end\n" + game.host.Show());
-		if (LoggedIn.Live(Retreat))
-		{
-			game.host.Wait(1f);
-			game.Tap("\"" + Retreat + "\"");
-		}
-		game.Reach(() => game.account.guildDungeonBattle == 0, "stage 2's result");
+		Fight(() => game.account.guildDungeonBattle == 0);
 	}
 
 	/// <summary>
