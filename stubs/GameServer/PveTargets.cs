@@ -134,6 +134,12 @@ namespace GameServer
 			return answer;
 		}
 
+		/// <summary>Whether friend_borrow_period hours have passed since a helper's last loan (never lent: yes).</summary>
+		bool BorrowPeriodPassed(DateTime last)
+		{
+			return last.AddHours(data.Balance("friend_borrow_period")) <= DateTime.Now;
+		}
+
 		/// <summary>Spends the AP of a battle and marks it started; the friend helper or guild mercenary the form names is lent.</summary>
 		Dictionary<string, object> StartBattle(Request r, int ap, int battleBase)
 		{
@@ -153,8 +159,7 @@ namespace GameServer
 			a.battleSrl++;
 			// A friend is lent once in friend_borrow_period hours.
 			long friend = r.Long("friendGsn");
-			bool lent = friend != 0 && a.friends.ContainsKey(friend)
-				&& !(a.friendLoans.TryGetValue(friend, out DateTime loan) && loan.AddHours(data.Balance("friend_borrow_period")) > DateTime.Now);
+			bool lent = friend != 0 && a.friends.ContainsKey(friend) && BorrowPeriodPassed(a.friendLoans.GetValueOrDefault(friend));
 			Dictionary<string, object> answer = new Dictionary<string, object> { { "USER_AP_INFO", ApInfo(a) }, { "RENTAL_SUCCESS", lent } };
 			if (lent)
 			{
@@ -168,7 +173,7 @@ namespace GameServer
 			GuildState guild = GuildOf(a);
 			GuildMercenary hired = guild == null ? null : Members(guild).SelectMany(m => m.guildMercenaries).FirstOrDefault(m => m.srl == srl);
 			int cost = data.Balance("mercenaryrentals_costs");
-			bool hire = hired != null && hired.rentalDate.AddHours(data.Balance("friend_borrow_period")) <= DateTime.Now && a.silver >= cost;
+			bool hire = hired != null && BorrowPeriodPassed(hired.rentalDate) && a.silver >= cost;
 			answer["RENTAL_MERCENARY_SUCCESS"] = hire;
 			if (hire)
 			{
