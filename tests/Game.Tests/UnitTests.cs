@@ -394,6 +394,8 @@ public class UnitTests
 		Assert.Equal(500, a.silver);
 		Assert.Null(a.Find(twin.srl));
 		Assert.Equal(1, UserDB.instance.GetUserOwnedCharacter(leader.srl).strengthGrade);
+		game.Tap(Nav + "Home\"");
+		game.Reach(() => Application.loadedLevelName == "MainMenu", "MainMenu");
 
 		// The next grade costs 2000, more than is left, and no grade comes without its material.
 		GameServer.Character twin2 = a.AddCharacter(leader.id);
