@@ -54,6 +54,8 @@ public class BattleTests
 				game.Tap("\"HUD/UI Camera/PlayUI/AnchorTopRight/Panel/TurnEnd\"");
 			}
 		}
+		// No resurrection stone: the revive costs crystals.
+		Assert.Contains("label " + Defeat + "Desc_01: Revive with crystals?\n", game.host.Show());
 		game.Tap("\"" + Defeat + "RetryButton\"");
 		game.Reach(() => game.host.Show().Contains("Not enough AP."), "the offer of AP");
 		game.host.Wait(0.5f);
