@@ -147,10 +147,15 @@ public class GuildTests
 			game.account.guildSrl = game.account.gsn * 100 + 1;
 			game.account.guildJoinStatus = 2;
 		}
-		game.Tap("\"UI Root (2D)/Camera/Menu/GuildBtn\"");
-		game.Reach(() => Application.loadedLevelName == "GuildMain", "GuildMain");
-		game.Tap("GuildMain/DungeonBtn");
-		game.Reach(() => LoggedIn.Live("GuildDungeon/Stages/Stage1/titleLable") && Label("GuildDungeon/GuildName") == "Knights", "the guild dungeon");
+		bool Map() => LoggedIn.Live("GuildDungeon/Stages/Stage1/titleLable") && Label("GuildDungeon/GuildName") == "Knights";
+		void OpenDungeon()
+		{
+			game.Tap("\"UI Root (2D)/Camera/Menu/GuildBtn\"");
+			game.Reach(() => Application.loadedLevelName == "GuildMain", "GuildMain");
+			game.Tap("GuildMain/DungeonBtn");
+			game.Reach(Map, "the guild dungeon");
+		}
+		OpenDungeon();
 
 		// The ranking opens on its players' tab; the guild tab lists the guild.
 		const string Rank = "UI Root (2D)/Camera/GuildDungeonRankPanel(Clone)/";
@@ -161,6 +166,17 @@ public class GuildTests
 		Assert.False(LoggedIn.Live(Rank + "UserRank"));
 		game.Tap(Q(Rank + "CloseBtn"));
 		game.Reach(() => !LoggedIn.Live(Rank.TrimEnd('/')), "the ranking closed");
+
+		// From a stage the bottom menu goes back to the map, and home.
+		foreach ((string nav, string scene) in new[] { ("Back", "GuildDungeon"), ("Home", "MainMenu") })
+		{
+			game.Reach(Map, "the guild dungeon");
+			game.Tap("GuildDungeon/Stages/Stage1");
+			game.Reach(() => Application.loadedLevelName == "GuildDungeonInfo", "GuildDungeonInfo");
+			game.Tap(Q("UI Root (2D)/Camera/AnchorBottom/NavigationMenu/MenuPanel/Grid/" + nav));
+			game.Reach(() => Application.loadedLevelName == scene, scene);
+		}
+		OpenDungeon();
 		game.Tap("GuildDungeon/Stages/Stage1");
 		game.Reach(() => Application.loadedLevelName == "GuildDungeonInfo", "GuildDungeonInfo");
 		game.host.Wait(1f);
@@ -245,16 +261,20 @@ public class GuildTests
 			game.account.guildDungeonEnemies.Clear();
 		}
 		ShopTests.Restart(game);
-		game.Tap("\"UI Root (2D)/Camera/Menu/GuildBtn\"");
-		game.Reach(() => Application.loadedLevelName == "GuildMain", "GuildMain");
-		game.Tap("GuildMain/DungeonBtn");
-		game.Reach(() => LoggedIn.Live("GuildDungeon/Stages/Stage2/titleLable"), "the guild dungeon again");
+		OpenDungeon();
 		foreach ((string stage, string message) in new[] { ("Stage1", "You have already cleared this stage."), ("Stage3", "Clear the previous stage first."), ("Stage2/ClearUsers", "No one has cleared this stage yet.") })
 		{
 			game.Tap("GuildDungeon/Stages/" + stage);
 			game.Reach(() => LoggedIn.Live(Popup + "/_messageBox/content") && Label(Popup + "/_messageBox/content") == message, stage + ": " + message);
 			Submit(game);
 		}
+
+		// Stage 1's clear list names Alice and closes by its button.
+		const string Clear = "UI Root (2D)/Camera/GuildDungeonClearPanel(Clone)";
+		game.Tap("GuildDungeon/Stages/Stage1/ClearUsers");
+		game.Reach(() => LoggedIn.Live(Clear + "/Scroll/Grid/gridItemPrefab(Clone)") && Label(Clear + "/Scroll/Grid/gridItemPrefab(Clone)/uiName") == "Alice", "the clear list");
+		game.Tap(Q(Clear + "/CloseBtn"));
+		game.Reach(() => !LoggedIn.Live(Clear), "the clear list closed");
 		game.Tap("GuildDungeon/Stages/Stage2");
 		game.Reach(() => Application.loadedLevelName == "GuildDungeonInfo", "GuildDungeonInfo of stage 2");
 		game.host.Wait(1f);
