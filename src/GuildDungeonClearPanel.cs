@@ -42,6 +42,7 @@ public class GuildDungeonClearPanel : MonoBehaviour {
         // z -35.
         prefab.transform.localPosition = new Vector3(prefab.transform.localPosition.x, prefab.transform.localPosition.y, -35f);
         var type = CommonTools.AddChild(parentUI.gameObject, prefab).GetComponent<GuildDungeonClearPanel>();
+        instance = type;
         type.dungeonId = dungeonId;
         type.GetGuildDungeonClearUserToServer();
         return type;
