@@ -196,6 +196,83 @@ public class PveTests
 	}
 
 	/// <summary>
+	/// Today's weekly region is on the map, locked until Stage 1-2 is cleared; then its base is fought, counts a
+	/// weekly battle and the map reopens its bases. The week's battles used up, a start is refused and the reset
+	/// prompt buys them back for crystals; on a day with a limited base (not Sunday), its fourth entry of the day
+	/// offers a charge for crystals, which lets the start go on. Each limited base the code names is the sixth of
+	/// its weekly region.
+	/// </summary>
+	[Fact]
+	public void WeeklyRegionOfTodayIsFoughtAndItsCountsBoughtBack()
+	{
+		using var game = new LoggedIn();
+		// Whatever today is, each of the six limited bases is in its weekly region's base list.
+		Assert.All(Enumerable.Range(10001, 6), r => Assert.Contains(r * 100 + 6, GameDB.instance.GetPvERegion(r).GetBaseIds().Where(CommonHelper.IsEnterLimitBaseId)));
+		int region = 10000 + (int)System.DateTime.Now.DayOfWeek, first = region * 100 + 1, limited = region * 100 + 6;
+		string week = "PvEManager/regionRoot/WeekRegion" + region, bases = "PvEManager/baseGrid/Base";
+		void Week()
+		{
+			game.Tap(Nav + "PvE\"");
+			game.Reach(() => LoggedIn.Live(week), "the weekly region");
+			game.Tap(week);
+		}
+		Week();
+		Assert.Contains("Clear the previous stage first.", game.host.Show());
+		Assert.False(LoggedIn.Live(bases + first));
+
+		lock (game.server.sync)
+		{
+			// Stages 1-1 and 1-2 cleared, and the weekly region's fifth base; 50 crystals.
+			foreach (int cleared in new[] { 101, 102, limited - 1 })
+			{
+				game.account.pveClears[cleared] = new[] { cleared / 100, 1000, 3 };
+			}
+			game.account.crystal = 50;
+		}
+		ShopTests.Restart(game);
+		Week();
+		game.Reach(() => LoggedIn.Live(bases + limited), "the weekly bases");
+		game.Tap(bases + first);
+		StartFromPicker(game);
+		Assert.Equal((1, 1), (game.account.weekPveCount, UserDB.instance.week_pve_count));
+		AutoBattle(game, "userPvEResult");
+		LeaveResult(game, "PvE");
+		game.Reach(() => LoggedIn.Live(bases + first), "the weekly bases again");
+
+		// The week's battles used up: the start is refused (421) and the prompt resets them for 10 crystals.
+		lock (game.server.sync)
+		{
+			game.account.weekPveCount = GameServer.GameServer.WeekPveLimit;
+		}
+		game.Tap(bases + first);
+		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/RentalFriendCharacterUI(Clone)"), "the helper picker");
+		game.Tap(Start);
+		game.Reach(() => LoggedIn.Live(Cost), "the weekly reset's price");
+		Assert.Equal(GameServer.GameServer.WeekPveLimit, game.account.weekPveCount);
+		game.host.Wait(0.5f);
+		game.Tap("\"" + Cost + "\"");
+		game.Reach(() => UserDB.instance.week_pve_count == 0 && game.account.weekPveCount == 0, "the weekly reset");
+		Assert.Equal((40, 40), (game.account.crystal, UserDB.instance.crystal));
+		if (!CommonHelper.IsEnterLimitBaseId(limited))
+		{
+			return;
+		}
+
+		// Today's three entries of the limited base used: the fourth asks 20 crystals for more, and the start goes on.
+		lock (game.server.sync)
+		{
+			(game.account.pveEnterCount, game.account.pveEnterDay) = (GameServer.GameServer.PveEnterLimit, System.DateTime.Today);
+		}
+		game.Tap(bases + limited);
+		game.Reach(() => LoggedIn.Live(Cost), "the entry charge's price");
+		game.host.Wait(0.5f);
+		game.Tap("\"" + Cost + "\"");
+		StartFromPicker(game);
+		Assert.Equal(limited.ToString(), game.server.received.Last(p => p.Key == "startUserPvE").Value["baseId"]);
+		Assert.Equal((20, 1, 1), (game.account.crystal, game.account.pveEnterCount, game.account.weekPveCount));
+	}
+
+	/// <summary>
 	/// A guild member's lent hero, listed in the picker's guild tab after a restart, hired from there: refused
 	/// while another member's hire keeps it unrentable (the battle goes without it); its period passed, it fights
 	/// beside the team for mercenaryrentals_costs silver, the lender's rental count rises and the picker shows
