@@ -41,6 +41,15 @@ public class AccountCertifier : Singleton<AccountCertifier>
         accountCertType = AccountCertificationType.None;           
         _impl = null;
 
+        if (_cachedImplMap.Count == 0)
+        {
+            if (callback != null)
+            {
+                callback();
+            }
+            return;
+        }
+
         // The trigger counts every map entry, null ones included; a null entry never calls back,
         // so the callback would then never fire.
         ResetAllTrigger trigger = new ResetAllTrigger(callback, _cachedImplMap.Count);
