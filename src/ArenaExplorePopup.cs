@@ -117,6 +117,7 @@ public class ArenaExplorePopup : MonoBehaviour
 	{
 		ClearOppUserList();
 		arenaUserInfo.InitMyInfo();
+		battleStartBtn.isEnabled = false;
 
 		if (list == null || list.Count == 0) {
 			return;
@@ -177,7 +178,7 @@ public class ArenaExplorePopup : MonoBehaviour
 			}
 			sender.SendMessage("SetSelectionMark", true);
 
-			// Selecting a row enables the start button; a refresh does not disable it again.
+			// Selecting a row enables the start button; a refresh disables it again.
 			oppUserGsn = sender.GetComponent<ArenaUserInfoItem>().gsn;
 			battleStartBtn.isEnabled = true;
 		}
