@@ -11,9 +11,9 @@ public class ArenaBattleLogPopup : MonoBehaviour
 
 	void Awake()
 	{
-		// Only one popup is kept in instance; an older one has its component destroyed.
+		// Only one popup is kept in instance; an older one is destroyed.
 		if (instance != null) {
-			Destroy(instance);
+			Destroy(instance.gameObject);
 		}
 
 		instance = this;

@@ -22,8 +22,8 @@ public class ArenaRankingPopup : MonoBehaviour
 
 	private void Awake()
 	{
-		// Only one ranking popup is tracked at a time; a new one replaces the old reference.
-		if(instance != null) Destroy(instance);
+		// Only one ranking popup is kept at a time; a new one destroys the old one.
+		if(instance != null) Destroy(instance.gameObject);
 		instance = this;
 	}
 

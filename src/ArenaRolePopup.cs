@@ -15,7 +15,7 @@ public class ArenaRolePopup : MonoBehaviour
 	{
 		if(instance != null)
 		{
-			Destroy(instance);
+			Destroy(instance.gameObject);
 			instance = null;
 		}
 
