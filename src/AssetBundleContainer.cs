@@ -25,7 +25,7 @@ public class AssetBundleContainer
 	        return loadedAssets[assetName];
 	    }
 
-	    if (!assetBundle.Contains(assetName))
+	    if (assetBundle == null || !assetBundle.Contains(assetName))
 	    {
 	        return null;    
 	    }
