@@ -189,7 +189,7 @@ public class AssetBundleManager : MonoBehaviour
             using (WWW myWWW = WWW.LoadFromCacheOrDownload(ab.url, ab.version))
             {
                 while (!myWWW.isDone)
-                    break;
+                    System.Threading.Thread.Sleep(1);
 
                 if (!string.IsNullOrEmpty(myWWW.error))
                     throw new Exception("WWW download: " + bundleName + " " + myWWW.error);
@@ -236,6 +236,13 @@ public class AssetBundleManager : MonoBehaviour
                     yield return null;
                 }
 
+                if (!string.IsNullOrEmpty(www.error))
+                {
+                    instance.lastError = www.error;
+                    CommonTools.LogError(www.error);
+                    yield break;
+                }
+
                 progressDelegate(1f);
                 abContainer.assetBundle = www.assetBundle;
 
@@ -273,9 +280,9 @@ public class AssetBundleManager : MonoBehaviour
 			yield return new WaitForEndOfFrame();
 			using(WWW www = WWW.LoadFromCacheOrDownload(item.Value.url, item.Value.version))
 			{
+				yield return www;
 				if(!string.IsNullOrEmpty(www.error))
 					throw new Exception("asset reload: " + item.Value.url + " " + www.error);
-				yield return www;
 				item.Value.assetBundle = www.assetBundle;
 			}
 		}
