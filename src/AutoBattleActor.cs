@@ -109,9 +109,9 @@ public class AutoBattleActor : MonoBehaviour
 			hpBarBg.spriteId = hpBar.GetSpriteIdByName("InGame_HP_BG");
 		}
 		
-		// Refills the bar with the current _maxHp and recolours it. The maxHp parameter is not
-		// read here.
-		ResetHp(_maxHp);	
+		// Refills the bar with the given maxHp and recolours it. The maxHp parameter becomes the
+		// new maximum here.
+		ResetHp(maxHp);	
 		
 		// The HUD height is the top of the collider in local space. For a Y-axis capsule it uses
 		// half the height, otherwise only the radius. A missing or other collider type gives 0.
