@@ -47,8 +47,8 @@ public class BattleTrigger : MonoBehaviour {
 	public int				actionCount = 1;
 	
 	/// <summary>
-	/// The action index is never reset, so a later StartAction carries on from where the last run
-	/// stopped, and runs nothing once all actions have played.
+	/// The action index is reset at the start of each run, so every StartAction plays the actions
+	/// from the first one.
 	/// </summary>
 	int		index = 0;
 	
@@ -74,6 +74,7 @@ public class BattleTrigger : MonoBehaviour {
 	    // WaitForSeconds uses it as seconds.
 	    float actionValue = 0;
 	    string actionValueStr = string.Empty;
+		index = 0;
 		while (index < actions.Length) {
 		    actionValue = actions [index].value;
 		    actionValueStr = actions [index].value_str;
