@@ -223,11 +223,10 @@ public class BattleTutorialController : TutorialController
 	// 유저 터치 락 해제
 	protected override void UserControllUnlockWithoutLetterBox()
 	{	
-		// This passes true, so the NGUI screen lock stays on while only battle control is
-		// released.
+		// This passes false, so the NGUI screen lock is released along with battle control.
 		if(tapLock != null)
 		{
-			tapLock.ScreenLock(true);			// NGUI 입력락
+			tapLock.ScreenLock(false);			// NGUI 입력락 해제..
 		}
 		BattleController.instance.UserControllLock(false);
 	}
