@@ -384,6 +384,10 @@ public class BattleUIManager : MonoBehaviour
 				{
 					ap = 0;
 				}
+				else if( BattleController.instance.battleSetupInfo.gameMode == BattleSetupInfo.GameMode.Maze )
+				{
+					ap = GameDB.instance.GetMazeBase( BattleController.instance.baseID ).ap;
+				}
 				else
 				{
 					ap = GameDB.instance.GetPvEBaseInfo( BattleController.instance.baseID ).ap;
@@ -1202,6 +1206,8 @@ public class BattleUIManager : MonoBehaviour
 			apCost = GameDB.instance.GetDungeonStageInfo( _battleController.regionID, _battleController.baseID ).ap;
 			break;
 		case BattleSetupInfo.GameMode.GuildDungeon:
+			CommonTools.UnlockInputForNGUI();
+			CommonTools.BackToLastLevel();
 			return;
 		case BattleSetupInfo.GameMode.InfinityTower:
 			apCost = 0;
