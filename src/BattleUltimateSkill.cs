@@ -90,6 +90,8 @@ public class BattleUltimateSkill
 
 	public void TurnEnd()
     {
+        if (skillInfo == null)
+            return;
 		IsReserved = false;
     }
 
