@@ -56,10 +56,10 @@ public class BattleUltimateSkillAreaDamage : BattleUltimateSkill
 			if (col)
 			{
 				float distance = 0.0f;
-				// Map objects are measured along a ray from the owner, not from the hit target; if
-				// the ray misses, distance stays 0 and the object is attacked.
-				col.bounds.IntersectRay(new Ray(owner.centerPos, diff.normalized), out distance);
-				if (distance <= totalRange)
+				// Map objects are measured along a ray from the hit target; if
+				// the ray misses, the object is not attacked.
+				bool hit = col.bounds.IntersectRay(new Ray(target.centerPos, diff.normalized), out distance);
+				if (hit && distance <= totalRange)
 				{
 					owner.AreaAttack(mapObject.Value, AttackType.AttackType_Missile, newAttackInfo);	
 				}
