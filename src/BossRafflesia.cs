@@ -214,7 +214,7 @@ public class BossRafflesia : BigBoss
 
 		BattleController.instance.SendMessage ("OnActorDamaged", this);
 
-        if (currentHp <= 0)
+        if (currentHp <= 0 && fsm.currentstate != "dead")
         {
             Die();
         }
