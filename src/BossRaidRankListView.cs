@@ -76,9 +76,8 @@ public class BossRaidRankListView : MonoBehaviour
             }
             else
             {
-                // Falls back to totalCount/10, which is one past the last page when the count is a
-                // multiple of ten, and is not capped at ten pages.
-                ChangePage(totalCount/10);
+                // Falls back to the last page that holds entries, capped at ten pages.
+                ChangePage(Mathf.Min((totalCount-1)/10, 9));
             }
         }
         else if(sender.name == "preButton")
@@ -110,9 +109,9 @@ public class BossRaidRankListView : MonoBehaviour
             }
             else
             {
-                // Rank is 1-based, so rank 10 maps to page 1 and rank 100 to page 10, past the ten
+                // Rank is 1-based, so rank 10 maps to page 0 and rank 100 to page 9, within the ten
                 // page cap.
-                ChangePage(UserDB.instance.bossRaidUserInfo.rank / 10);
+                ChangePage((UserDB.instance.bossRaidUserInfo.rank - 1) / 10);
             }
         }
     }
