@@ -23,7 +23,7 @@ public class ChangeDirectionZone : MonoBehaviour {
 
             // Zeroing velocity first makes the new direction replace, not add to, the old motion.
             actor.rigidbody.velocity = Vector3.zero;
-            actor.rigidbody.AddForce(force * speed, ForceMode.Acceleration);
+            actor.rigidbody.AddForce(force * speed, ForceMode.VelocityChange);
         }
     }
 }
