@@ -405,12 +405,12 @@ public class CharacterResultUI : MonoBehaviour
         int afterLv = character.level;
         int afterExpPercent = CharacterHelper.GetExpPercent(character.grade, character.level, character.exp);
 
-        // The loop runs one step per percent: each level gained adds 100 steps plus the change in
-        // percent within the level. Example: level 3 at 40% to level 5 at 10% gives 2*100 +
-        // (10-40) = 170 steps. If the percent falls and no level is gained, the count is negative
-        // and the loop is skipped.
-        int loopCount = (afterLv - beforeLv) * 100 + (afterExpPercent - beforeExpPercent);
-        for (int i = 0; i < loopCount; ++i)
+        // The loop runs one step per percent: each level gained adds 101 steps (0 to 100) plus the
+        // change in percent within the level, and the last step shows the final percent. Example:
+        // level 3 at 40% to level 5 at 10% gives 2*101 + (10-40) = 172 steps. If the percent falls
+        // and no level is gained, the count is negative and the loop is skipped.
+        int loopCount = (afterLv - beforeLv) * 101 + (afterExpPercent - beforeExpPercent);
+        for (int i = 0; i <= loopCount; ++i)
         {
             // Modulo 101 makes the counter wrap from 100 back to 0, so each level shows both 100%
             // and 0%. Example: starting at 95%, step 5 shows 100% and step 6 shows 0%.
@@ -420,8 +420,9 @@ public class CharacterResultUI : MonoBehaviour
             expBar.sliderValue = curExpPercent / 100f;
 
             // Every time the counter wraps to 0, the level label goes up by one and the stats are
-            // refreshed for the new level, with a short pause so the level-up is visible.
-            if (curExpPercent == 0)
+            // refreshed for the new level, with a short pause so the level-up is visible. A 0 at
+            // step 0 is only the starting value, not a wrap.
+            if (beforeExpPercent + i != 0 && curExpPercent == 0)
             {
                 ++beforeLv;
                 character.level = beforeLv;

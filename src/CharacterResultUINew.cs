@@ -574,7 +574,7 @@ public class CharacterResultUINew : MonoBehaviour {
 		// levels times 101 plus the change in percent. Example: from level 3 at 40% to level 5 at
 		// 20% gives 2 * 101 + 20 - 40 = 182 steps.
 		int loopCount = (afterLevelUpEvolution - levelBeforeEvolution) * 101 + afterExpPercent - beforeExpPercent;
-		for (int i = 0; i < loopCount; i++) 
+		for (int i = 0; i <= loopCount; i++) 
 		{
 			// The percent wraps from 100 back to 0, which is why the modulus is 101 and not 100.
 			// Each wrap marks one level gained.
