@@ -193,6 +193,7 @@ public class CharacterSkillChangeConfirmUI : MonoBehaviour
 	{
 		if(!string.IsNullOrEmpty(error))
 		{
+			BtnSet_AfterChagne.SetActive(true);
 			return;
 		}
 		
