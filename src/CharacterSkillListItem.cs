@@ -29,6 +29,7 @@ public class CharacterSkillListItem : MonoBehaviour
 	private int mSkillGrade;
 	
 	private CharacterSKillMgrUI.ShowMode mShowMode;
+	private bool mViewLayoutApplied;
 	
 	private void Awake()
 	{
@@ -284,10 +285,14 @@ public class CharacterSkillListItem : MonoBehaviour
 		
 		mSkillLevel = level;
 		
-		// View mode narrows the row by shrinking the collider and background by 200 units each
-		// time it runs, and moves the skill type label and the info panel into the freed space.
-		GetComponent<BoxCollider>().size -= new Vector3(200, 0, 0);
-		(transform.FindChild("BG")).localScale -= new Vector3(200, 0, 0);
+		// View mode narrows the row by shrinking the collider and background by 200 units the
+		// first time it runs, and moves the skill type label and the info panel into the freed space.
+		if (!mViewLayoutApplied)
+		{
+			GetComponent<BoxCollider>().size -= new Vector3(200, 0, 0);
+			(transform.FindChild("BG")).localScale -= new Vector3(200, 0, 0);
+			mViewLayoutApplied = true;
+		}
 		(transform.FindChild("SkillType")).localPosition = new Vector3(-220, 0, 0);
 		SkillInfoUI.transform.localPosition = new Vector3(60, 0, 0);
 
