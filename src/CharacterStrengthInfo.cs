@@ -20,12 +20,13 @@ public class CharacterStrengthInfo : MonoBehaviour
         classdesc.text = Localization.instance.Get("CHARACTER_STRENGTH_INFO_DESC_" + (int)characterInfo.classType);
         classicon.spriteName = "Unit_CharacInfo_ClassIcon_" + (int)characterInfo.classType + "_Big";
         // Old rows are cleared before rebuilding. Destroy is deferred to the end of the frame, so
-        // the grid may still count them when Reposition runs.
+        // they are detached from the grid first and Reposition does not count them.
         if (uiGrid.transform.GetComponentInChildren<CharacterStrengthInfoItem>())
         {
             CharacterStrengthInfoItem[] strengthInfoItems = uiGrid.transform.GetComponentsInChildren<CharacterStrengthInfoItem>();
             foreach (CharacterStrengthInfoItem strengthInfoItem in strengthInfoItems)
             {
+                strengthInfoItem.transform.parent = null;
                 Destroy(strengthInfoItem.gameObject);
             }
         }

@@ -102,9 +102,13 @@ public class PVPWarMainSceneInfoView : MonoBehaviour
 
     void SetReward()
     {
-        // The scene is entered again after a season reward: the earlier call's slots go first.
+        // The scene is entered again after a season reward: the earlier call's slots go first. Destroy
+        // waits for the frame's end, so they are hidden too and Reposition skips them.
         foreach (Transform child in rewardGrid.transform)
+        {
+            child.gameObject.SetActive(false);
             Destroy(child.gameObject);
+        }
 
         // No rewards are shown before the player has fought at least once.
         if (UserDB.instance.pvpWarUserInfo.attack_win_count + UserDB.instance.pvpWarUserInfo.attack_lost_count <= 0)

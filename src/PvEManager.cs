@@ -197,8 +197,12 @@ public class PvEManager : MonoBehaviour
 		if (region == null)
 			return;
 
+		// Destroy waits for the frame's end: the old buttons are hidden first, so Reposition skips them.
 		foreach (Transform child in baseGrid.transform)
+		{
+			child.gameObject.SetActive(false);
 			Destroy(child.gameObject);
+		}
 
 		GameObject basePrefab = Resources.Load("Prefabs/UI/PvE/BaseButton") as GameObject;
 		foreach (int baseId in region.GetBaseIds())
