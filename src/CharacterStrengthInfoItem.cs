@@ -30,7 +30,7 @@ public class CharacterStrengthInfoItem : MonoBehaviour
         namecom.text = charClassInfo.class_name;
         gradecom.text = "(+" + strengthGrade + ")";
         desccom.text = charClassInfo.class_desc;
-        if (currentStrengthGrade == strengthGrade)
+        if (currentStrengthGrade == strengthGrade && selected)
         {
             selected.SetActive(true);
         }
