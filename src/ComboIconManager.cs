@@ -93,17 +93,17 @@ public class ComboIconManager : MonoBehaviour
 
 		if (_countComboTotal > maxComboIcon)
 		{
-			comboCountLabel.color = new Color(255, 50, 50);
+			comboCountLabel.color = new Color32(255, 50, 50, 255);
 			comboCountLabel.transform.localScale = new Vector3(250, 250, 1);
 		}
 		else if (_countComboTotal > 10)
 		{
-			comboCountLabel.color = new Color(255, 160, 40);
+			comboCountLabel.color = new Color32(255, 160, 40, 255);
 			comboCountLabel.transform.localScale = new Vector3(200, 200, 1);
 		}
 		else
 		{
-			comboCountLabel.color = new Color(220, 255, 90);
+			comboCountLabel.color = new Color32(220, 255, 90, 255);
 			comboCountLabel.transform.localScale = new Vector3(150, 150, 1);
 		}
 
