@@ -148,6 +148,7 @@ public class CompositionPanel_2 : MonoBehaviour
                 // slot.
                 if (itemcharacter.characterInfo.classType != addMaterial.characterInfo.classType)
                 {
+                    unitInven.AddItem(materialAddSlot.objectserial);
                     materialAddSlot.RemoveItem();
                 }
             }
