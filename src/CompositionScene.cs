@@ -214,6 +214,7 @@ public class CompositionScene : MonoBehaviour {
 					CostLabel.text = UnitSlotHelper.GetFusionCost(exper).ToString();
 
 					compositionButton.SetActive(true);
+					sourceCancelBtn.SetActive(true);
 
 					// A zero result id means no chart entry matches, shown as the unknown
 					// silhouette.
