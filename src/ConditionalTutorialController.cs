@@ -234,7 +234,7 @@ public class ConditionalTutorialController : TutorialController
 		}
 		else {
 			// 튜토리얼 영구완료
-			UserDB.instance.tutorial_bit_flag |= tutorial_id;
+			UserDB.instance.tutorial_bit_flag |= GetBitFlagNum( tutorial_id );
 
 			// 서버에 저장하지 않음.
 			ShowLetterBox( true );
