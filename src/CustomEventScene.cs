@@ -400,10 +400,10 @@ public class CustomEventScene : MonoBehaviour
         }
         else
         {
-            // Scans from the end toward the start and stops at the first threshold above the
-            // player's score. With the table in ascending order, that is the highest unreached
-            // reward, not the next one.
-            for (int i = tempcustomeventscoreReward.Count - 1; i >= 0; i--)
+            // Scans from the start toward the end and stops at the first threshold above the
+            // player's score. With the table in ascending order, that is the nearest unreached
+            // reward.
+            for (int i = 0; i < tempcustomeventscoreReward.Count; i++)
             {
                 if (tempcustomeventscoreReward[i].score > UserDB.instance.userCustomEventScore)
                 {
