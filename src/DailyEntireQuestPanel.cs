@@ -190,8 +190,8 @@ public class DailyEntireQuestPanel : MonoBehaviour
     {
         if (state == UIPopupState.SUBMIT)
         {
-            // The local check uses 10 crystals, not the price shown on the button.
-            if (CommonTools.CheckMoney(MoneyType.Crystal, 10) == true)
+            // The local check uses the price shown on the button.
+            if (CommonTools.CheckMoney(MoneyType.Crystal, GameDB.instance.GetBalanceSettingValue("quest_complet_crystal")) == true)
             {
                 StartCoroutine(NetworkManager.instance.RequestImmediateCommitDailyQuest(100, OnImmediateOKNetworkResult));
             }
