@@ -63,11 +63,11 @@ public class DiscoveLock : MonoBehaviour
 				bool prohibit = ((lockParam / 100) % 10) == (int)Difficultlist.GameDifficult.DIFFICULT_HARD;
 
 				GameDB.UnlockMenuInfo info = GameDB.instance.GetUnlockInfoByContentsCode("PvEDifficulty");
-				UserDB.UserPvECompletionInfo userCompletionInfo = UserDB.instance.GetPvECompletionInfo(info.pve_base_id);
+				UserDB.UserPvECompletionInfo userCompletionInfo = info != null ? UserDB.instance.GetPvECompletionInfo(info.pve_base_id) : null;
 
 				// Locked while the required tutorial is not reached or the unlock base has no
 				// completion record.
-				bool hardmode = info.tutorial_id > UserDB.instance.current_tutorial || userCompletionInfo == null; 
+				bool hardmode = info != null && (info.tutorial_id > UserDB.instance.current_tutorial || userCompletionInfo == null); 
 
 				showFlag = (CheckPveLock() || (prohibit == false && hardmode) );
 			}
