@@ -147,6 +147,7 @@ public class Dock : MonoBehaviour
 
 	private void InitDockIconRectInfo()
 	{
+		mActiveChild = 0;
 		UIRoot		uiRoot = UIRoot.list[0];
 		Camera		uiCamera = uiRoot.GetComponentInChildren<Camera>();
         foreach (Transform child in base.transform)
