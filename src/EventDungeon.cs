@@ -113,9 +113,8 @@ public class EventDungeon : MonoBehaviour
 		// battle starts at the top.
 		MemPlayerPrefs.instance.DeleteKey("LastEventDungeonSrl");
 
-		// Needs at least one dungeon left after CheckTimeOut; with an empty list, itemList[0]
-		// throws.
-		selectedItem = itemList[i].gameObject;
+		// With no dungeon left after CheckTimeOut, nothing is selected.
+		selectedItem = itemList.Count > 0 ? itemList[i].gameObject : null;
 		UpdateSelectedInfo();
 
 		// Passes OnStartBattle as the retry callback, so a retry after a defeat goes through the
@@ -195,7 +194,7 @@ public class EventDungeon : MonoBehaviour
 
 	private void OnStartBattle()
 	{
-		EventDungeonGridItem item = selectedItem.GetComponent<EventDungeonGridItem>();
+		EventDungeonGridItem item = selectedItem != null ? selectedItem.GetComponent<EventDungeonGridItem>() : null;
 		if (item != null)
 		{
 			UserDB.instance.selectGameMode = BattleSetupInfo.GameMode.EventDungeon;
@@ -454,8 +453,10 @@ public class EventDungeon : MonoBehaviour
 		GameObject prefGridItem = Resources.Load("Prefabs/UI/EventDungeonGridItem") as GameObject;
 		itemList.Clear();
 		// The includeInactive argument is true so hidden items are destroyed too. itemList is
-		// rebuilt, but selectedItem still refers to a destroyed item.
+		// rebuilt, and selectedItem is moved to the rebuilt item of the same dungeon.
 		EventDungeonGridItem[] dungeonItem = dungeonGridView.GetComponentsInChildren<EventDungeonGridItem>(true);
+		long selectedSrl = selectedItem ? selectedItem.GetComponent<EventDungeonGridItem>().info.event_srl : 0;
+		selectedItem = null;
 
 		foreach( EventDungeonGridItem item in dungeonItem )
 		{
@@ -467,8 +468,13 @@ public class EventDungeon : MonoBehaviour
 			gridItem.UpdateGridItem(info,RefreshList);
 			itemList.Add(gridItem);
 			UIEventListener.Get(gridItem.gameObject).onClick += OnItemClick;
+			if (info.event_srl == selectedSrl)
+				selectedItem = gridItem.gameObject;
 		}
 		dungeonGridView.Reposition();
+		if (selectedItem == null && itemList.Count > 0)
+			selectedItem = itemList[0].gameObject;
+		UpdateSelectedInfo();
 	}
 
 	private void UpdateSelectedInfo()
