@@ -101,6 +101,13 @@ public class EventNotice : MonoBehaviour
 			using(WWW www = new WWW(e.imageUrl))
 			{
 				yield return www;
+				if(string.IsNullOrEmpty(www.error) == false)
+				{
+					Debug.LogError( www.error );
+					// An empty datapath makes AttachTexture hide the image for this event.
+					e.datapath = string.Empty;
+					yield break;
+				}
 				
 				texture = www.texture;
 				byte[] bytes= texture.EncodeToPNG();
