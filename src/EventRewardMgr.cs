@@ -494,8 +494,8 @@ public class EventRewardMgr : MonoBehaviour
     }
 
     /// <summary>
-    /// These statics live for the whole process. The Load methods that clear their list first (sale
-    /// and package) replace its contents; LoadRandomCharacterEvent only appends.
+    /// These statics live for the whole process. The Load methods that clear their list (sale,
+    /// package and random character) replace its contents.
     /// </summary>
     public static List<RandomCharacterEventInfo> randomCharacterEventList = new List<RandomCharacterEventInfo>();
     public static List<SaleEventInfo> saleEventList = new List<SaleEventInfo>();
@@ -529,8 +529,9 @@ public class EventRewardMgr : MonoBehaviour
             return false;
         }
 
-        // Entries are appended without clearing first, so calling this again duplicates events. A
+        // The list is cleared before entries are added, so calling this again replaces events. A
         // non-list value throws InvalidCastException.
+        randomCharacterEventList.Clear();
         foreach (object info in (List<object>)eventInfo)
         {
             RandomCharacterEventInfo eventItem = new RandomCharacterEventInfo(info);
@@ -873,11 +874,12 @@ public class EventRewardMgr : MonoBehaviour
                     {
                         // Reached when the record count equals maxPackageCount. A popup is still
                         // offered if any record has bought fewer than that product's limit.
+                        bool popupShown = false;
                         foreach (var userInfo in itemInfo.userPackageInfos)
                         {
                             for (int i = 0; i < 3; ++i)
                             {
-                                if (itemInfo.packageEventInfos.product_id[i] == userInfo.product_id &&
+                                if (!popupShown && itemInfo.packageEventInfos.product_id[i] == userInfo.product_id &&
                                     itemInfo.packageEventInfos.max_buy_count[i] > userInfo.buy_count)
                                 {
                                     if (showPopUp && itemInfo.packageEventInfos.use_popup && !checkTIME)
@@ -887,6 +889,7 @@ public class EventRewardMgr : MonoBehaviour
 
                                         PackageItemEventPopup eventPopupObject = itemObj.GetComponent<PackageItemEventPopup>();
                                         eventPopupObject.InitPackageItemEventPopup(itemInfo, oncloseevent);
+                                        popupShown = true;
                                     }
                                     else
                                         return true;
