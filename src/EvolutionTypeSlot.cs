@@ -31,6 +31,10 @@ public class EvolutionTypeSlot : MonoBehaviour
 			return;
 		}
 		
+		ClassIcon.gameObject.SetActive(true);
+		targetGrade.gameObject.SetActive(true);
+		targetSprite.gameObject.SetActive(true);
+
 		tk2dAnimatedSprite sprite = targetSprite.GetComponent<tk2dAnimatedSprite>();
 		GameObject obj = AssetBundleManager.instance.LoadCharacterAsset(characterInfo.prefab[0]);
 		// Only the animation and color are copied from the loaded asset, keeping this sprite's own
