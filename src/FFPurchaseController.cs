@@ -50,7 +50,7 @@ public class FFPurchaseController : FFEventDispatcher
 	void Awake()
 	{
 		// A second copy destroys itself so that only one receiver exists for billing callbacks.
-		if (instance!=null)
+		if (instance!=null && instance!=this)
 		{
 			Destroy(base.gameObject);
 			return;
