@@ -19,8 +19,10 @@ public class FacebookManager : MonoBehaviour
 	{
 		init = () => {
 			// 처음 한번만 인스턴스 생성, 이후 스텝은 instance 리턴만 함
-			GameObject go = new GameObject("FacebookManager");
-			_instance = go.AddComponent<FacebookManager>();
+			if (_instance == null) {
+				GameObject go = new GameObject("FacebookManager");
+				_instance = go.AddComponent<FacebookManager>();
+			}
 			current = then;
 
 			return _instance;
