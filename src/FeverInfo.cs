@@ -58,7 +58,7 @@ public class FeverInfo : MonoBehaviour
 	
 	void UpdateRemainTime()
 	{
-		// Once the end time has passed nothing is updated, and the label keeps its last text.
+		// Once the end time has passed the label shows 00:00:00 and the countdown stops.
 		if ( DateTime.Compare(lateEndTime, DateTime.Now) > 0 )
 		{
 			TimeSpan remainTime = lateEndTime.Subtract( DateTime.Now );
@@ -82,6 +82,11 @@ public class FeverInfo : MonoBehaviour
 				uiRemainTime.text = "00:00:00";
 				feverStatus = false;
 			}
+		}
+		else
+		{
+			uiRemainTime.text = "00:00:00";
+			feverStatus = false;
 		}
 	}
 	

@@ -409,8 +409,7 @@ public class RandomCharacterMgr : MonoBehaviour
         if (summonEventFlag == false)
             return;
 
-        // Once the end time is past, the label keeps its last text and the flag stays on, so this
-        // check runs every frame.
+        // Once the end time is past, the label shows 00:00:00 and the flag is cleared.
         if (summonRemainEventTime.CompareTo(DateTime.Now) > 0)
         {
             TimeSpan span = summonRemainEventTime.Subtract(DateTime.Now);
@@ -435,6 +434,11 @@ public class RandomCharacterMgr : MonoBehaviour
                 uiSummonEventRemainTime.text = "00:00:00";
                 summonEventFlag = false;
             }
+        }
+        else
+        {
+            uiSummonEventRemainTime.text = "00:00:00";
+            summonEventFlag = false;
         }
     }
     
@@ -465,6 +469,11 @@ public class RandomCharacterMgr : MonoBehaviour
                 uiCrystalEventRemainTime.text = "00:00:00";
                 crystalEventFlag = false;
             }
+        }
+        else
+        {
+            uiCrystalEventRemainTime.text = "00:00:00";
+            crystalEventFlag = false;
         }
     }
 
