@@ -26,6 +26,7 @@ public class FriendGridItem : MonoBehaviour {
 	public GameObject objVisitButtonBig;
 
 	private UserDB.UserFriendInfo friendInfo;
+	private bool oppUserInfoLoaded;
 
 	/// <summary>
 	/// Returns empty for a null or empty time, and also when parsing throws, since the catch only
@@ -171,15 +172,17 @@ public class FriendGridItem : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The opponent info request finishes before the battle start request is sent. Input is
+	/// The battle start request is sent only after the opponent info request succeeds. Input is
 	/// unlocked after both, even if a request fails.
 	/// </summary>
 	IEnumerator ReadyBattle()
 	{
 		if (this.friendInfo.gsn != 0) {
 			// 상대방 데이터 불러온다.
+			oppUserInfoLoaded = false;
 			yield return StartCoroutine (NetworkManager.instance.RequestFriendBattleUserInfo (this.friendInfo.gsn, OnPvPOppUserInfo));
-			yield return StartCoroutine (NetworkManager.instance.RequestFriendBattleStart (this.friendInfo.gsn, OnPvPStart));
+			if (oppUserInfoLoaded)
+				yield return StartCoroutine (NetworkManager.instance.RequestFriendBattleStart (this.friendInfo.gsn, OnPvPStart));
 			CommonTools.UnlockInputForNGUI();
 		} else {
 			CommonTools.UnlockInputForNGUI();
@@ -227,6 +230,7 @@ public class FriendGridItem : MonoBehaviour {
 		MemPlayerPrefs.instance.SetObject ("PvPOppUserCharacterInfo", oppCharacters);
 		MemPlayerPrefs.instance.SetObject ("PvPOppUserSlotInfo", slotInfo);
 		MemPlayerPrefs.instance.SetInt ("PVPOppUserBaseID", baseId);
+		oppUserInfoLoaded = true;
 	}
 
 	void OnPvPStart (Dictionary<string, object> result, string error) {
