@@ -21,7 +21,7 @@ public class FriendListView : MonoBehaviour
 
 	public void UpdateList(List<object> friendList)
 	{
-		// Rows are only added, never removed. Extra old rows keep their previous labels.
+		// Rows are only added, never removed. Extra old rows have their labels cleared.
 		if (transform.childCount < friendList.Count) {
 			int addCount = friendList.Count - transform.childCount;
 			for (int i=0; i < addCount; i++) {
@@ -34,6 +34,11 @@ public class FriendListView : MonoBehaviour
 			Dictionary<string, object> friend = friendList[i] as Dictionary<string, object>;
 			Transform t = this.transform.GetChild(i);
 			t.GetComponentInChildren<UILabel>().text = Convert.ToString(friend["friendName"]);
+		}
+
+		for (int i=friendList.Count; i<transform.childCount; i++)
+		{
+			transform.GetChild(i).GetComponentInChildren<UILabel>().text = "";
 		}
 	
 		gameObject.GetComponent<UIGrid>().Reposition();
