@@ -43,9 +43,9 @@ public static class GaV3Manager
 		impl.sessionTimeout			= 1800;
 		impl.dispatchPeriod			= 1800;
 
+		RemoveHandlers ();
 		var events = GameApp.UniqueInstance.events;
-		// The handlers are added on each Create and never removed, so repeated Create calls stack
-		// the subscriptions.
+		// The handlers are removed before being added on each Create, and removed again on reset.
 		events.createUser.handler	+= OnSetUserId;
 		events.enterServer.handler	+= OnSetUserId;
 		events.sceneLoad.handler	+= OnLoadScene;
@@ -58,8 +58,20 @@ public static class GaV3Manager
 		impl.StartSession ();
 	}
 
+	private static void RemoveHandlers ()
+	{
+		var events = GameApp.UniqueInstance.events;
+		events.createUser.handler	-= OnSetUserId;
+		events.enterServer.handler	-= OnSetUserId;
+		events.sceneLoad.handler	-= OnLoadScene;
+		events.tutorialSkip.handler	-= OnTutorialSkip;
+		events.loseFocus.handler	-= OnLostFocus;
+		events.quit.handler			-= OnQuit;
+	}
+
 	private static void OnReset ()
 	{
+		RemoveHandlers ();
 		impl.StopSession ();
 		impl.Dispose ();
 		GameObject.Destroy (impl.gameObject);
