@@ -11,6 +11,7 @@ public partial class GameDB : MonoBehaviour
 	static GameDB _instance;
 
 	GameDB.State _state = State.Unloaded;
+	bool _syncLoading = false;
 	Dictionary<int, MapInfo> _mapInfos = new Dictionary<int, MapInfo>();
 	Dictionary<int, CharacterInfo> _characterInfos = new Dictionary<int, CharacterInfo>();
 	Dictionary<int, CharacterActionInfo> _characterActionInfos = new Dictionary<int, CharacterActionInfo>();
@@ -483,7 +484,10 @@ public partial class GameDB : MonoBehaviour
 			// loaders run strictly in array order. A table that reads another must come after it
 			// in the array; the infinity tower loader, for example, needs balance settings and
 			// sits after LoadBalanceSettingDB.
-			yield return StartCoroutine(loadings[n]);
+			if (_syncLoading)
+				RunLoaderSync(loadings[n]);
+			else
+				yield return StartCoroutine(loadings[n]);
 			
 			if (target != null)
 			{
@@ -516,11 +520,36 @@ public partial class GameDB : MonoBehaviour
 	public void SyncLoadGameDB()
 	{
 		// Steps the enumerator by hand with no Unity scheduler, so a "yield return null" only
-		// gives up one step. A nested "yield return StartCoroutine(...)" is a value handed back,
-		// not awaited here, so this loop does not wait for the per-table loaders the way
-		// LoadGameDB does under Unity.
-		System.Collections.IEnumerator enumerator = LoadGameDB();
-		while(enumerator.MoveNext());
+		// gives up one step. Each per-table loader is run to its end by hand before the next one
+		// starts, so the order matches LoadGameDB under Unity.
+		_syncLoading = true;
+		try
+		{
+			System.Collections.IEnumerator enumerator = LoadGameDB();
+			while(enumerator.MoveNext());
+		}
+		finally
+		{
+			_syncLoading = false;
+		}
+	}
+
+	private static void RunLoaderSync(System.Collections.IEnumerator routine)
+	{
+		Stack<System.Collections.IEnumerator> stack = new Stack<System.Collections.IEnumerator>();
+		stack.Push(routine);
+		while (stack.Count > 0)
+		{
+			System.Collections.IEnumerator top = stack.Peek();
+			if (!top.MoveNext())
+			{
+				stack.Pop();
+				continue;
+			}
+			System.Collections.IEnumerator nested = top.Current as System.Collections.IEnumerator;
+			if (nested != null)
+				stack.Push(nested);
+		}
 	}
 	
 	System.Collections.IEnumerator LoadCharacterDB()
