@@ -119,10 +119,10 @@ public class Guild : MonoBehaviour
 			gsn = System.Convert.ToInt64(data["GSN"]);
 			name = System.Convert.ToString(data["NAME"]);
 			level = System.Convert.ToInt32(data["LEVEL"]);
-			// CHARACTER_SRL is read before the ContainsKey test, so a missing key throws there and
-			// the else branch is not reached by that path.
+			// CHARACTER_SRL must be present. A record without CHARACTER_ID has no leader character
+			// details and gets a null leader.
 			characterSrl = System.Convert.ToInt64(data["CHARACTER_SRL"]);
-			if (data.ContainsKey("CHARACTER_SRL"))
+			if (data.ContainsKey("CHARACTER_ID"))
 			{
 				int characterId = System.Convert.ToInt32(data["CHARACTER_ID"]);
 				int strengthGrade = System.Convert.ToInt32(data["STRENGTH_GRADE"]);
