@@ -100,11 +100,11 @@ public class GuildArrangeMercenaryPanel : MonoBehaviour
 
 	void OnArrange()
 	{
-		// This assumes a hero has been selected, since arrangeSelectedItem is read without a null
-		// check.
+		// The delegate is only invoked when a hero has been selected.
 		if(_closeDelegate != null)
 		{
-			_closeDelegate(arrangeSelectedItem.characterSrl);
+			if (arrangeSelectedItem != null)
+				_closeDelegate(arrangeSelectedItem.characterSrl);
 			_closeDelegate = null;
 		}
 		OnClose();
@@ -131,7 +131,10 @@ public class GuildArrangeMercenaryPanel : MonoBehaviour
 		// Clicking the selected item again returns it to normal. Clicking another moves the
 		// selection to it.
 		if (sender.GetComponent<GuildArrangeMercenaryItem>() == selectedItem)
+		{
 			selectedItem.OnNormaled ();
+			arrangeSelectedItem = null;
+		}
 		else
 		{
 			if(selectedItem)
