@@ -42,6 +42,7 @@ public class GuildDungeonUnitInvenItem : MonoBehaviour
 		// Empty also clears character and hides all marks, so it has to run before the fields are
 		// set again.
 		Empty(false);
+		selectFlag = false;
 
 		character = info;
         this.dungeonCharacter = dungeonCharacter;
