@@ -11,9 +11,9 @@ public class GuildListPanel : MonoBehaviour {
 	private int		totalCount;
 	private int		totalPage
 	{
-		// Integer division drops any remainder: 9 guilds give 9 / 4 = 2 pages, and 3 guilds give
-		// 0, which makes the next-page button do nothing.
-		get { return (int)System.Math.Truncate((double)this.totalCount / 4d); }
+		// A partial last page counts as a whole page: 9 guilds give 3 pages, and 3 guilds give
+		// 1.
+		get { return (int)System.Math.Ceiling((double)this.totalCount / 4d); }
 	}
 
 	// Use this for initialization
@@ -60,7 +60,7 @@ public class GuildListPanel : MonoBehaviour {
 	
 	void OnNextPageButton()
 	{
-		// Paging stops at page 100 or at the truncated page count, whichever comes first.
+		// Paging stops at page 100 or at the page count, whichever comes first.
 		if (this.page >= 100 || this.page >= this.totalPage)
 			return;
 		
