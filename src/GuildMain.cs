@@ -195,12 +195,16 @@ public class GuildMain : MonoBehaviour {
 		if(UserDB.instance.userGuildInfo.seasonId < UserDB.instance.guildRankSeasonInfo.season_id)
 		{
 			// A reward is requested only when the stored season is older and the current time lies
-			// inside the new season's window; outside that window neither the rank reward nor the
-			// dungeon reward is checked.
+			// inside the new season's window; outside that window only the dungeon reward is
+			// checked.
 			if(DateTime.Now > UserDB.instance.guildRankSeasonInfo.start_time &&
 				DateTime.Now < UserDB.instance.guildRankSeasonInfo.end_time)
 			{
 				StartCoroutine(NetworkManager.instance.RequestGuildRankSeasonEndReward(OnGetGuildRankSeasonEndRewardResult));
+			}
+			else
+			{
+				CheckDungeonSeasonReward();
 			}
 		}
 		else
