@@ -54,7 +54,10 @@ public class GuildMercenaryCharacterItem : MonoBehaviour
 			}
 			else
 			{
-				_CheckEnable(true);
+				if (state == GridITemState.Disabled)
+					OnNormaled();
+				else
+					_CheckEnable(true);
 			}
 		}
 	}
@@ -155,15 +158,15 @@ public class GuildMercenaryCharacterItem : MonoBehaviour
 		// 아직 렌탈할 수 없는 용병
 		if (info.IsRentalable() == false)
 		{
+			OnDisabled();
+			
 			// If the grandparent is inactive, the method returns before StartCoroutine, which
-			// cannot run on an inactive object, and before OnDisabled. OnEnable later restarts the
-			// countdown and dims the item, but state is not set to Disabled.
+			// cannot run on an inactive object. OnEnable later restarts the countdown and dims
+			// the item.
 			if(transform.parent.parent.gameObject.activeSelf == false)
 				return;
 			
 			StartCoroutine(UpdateRemainTime(info));
-			
-			OnDisabled();
 		}
 		else
 		{
