@@ -146,6 +146,10 @@ public class GuildMercenaryPanel : MonoBehaviour {
 			}
 
 			TimeSpan totalTime = DateTime.Now - regDateTime;
+			// A registration time at or after the local clock shows zero and keeps ticking.
+			if(totalTime.TotalSeconds < 0) {
+				totalTime = TimeSpan.Zero;
+			}
 			// Past the cap the label freezes at the maximum hours and earnings are computed from
 			// those hours, then the loop stops.
 			if(totalTime.TotalSeconds > recoveryTimeMS) {
@@ -158,11 +162,6 @@ public class GuildMercenaryPanel : MonoBehaviour {
 			remainTimeLabel_0.text = string.Format(
 					"{0:D2}:{1:D2}:{2:D2}", (int)totalTime.TotalHours, totalTime.Minutes, totalTime.Seconds);
 			slot_0.UpdateCollectMoney((int)totalTime.TotalHours);
-
-			// A registration time at or after the local clock shows zero once and stops ticking.
-			if(totalTime.TotalSeconds <= 0) {
-				break;
-			}
 
 			yield return new WaitForSeconds(1.0f);
 		}
@@ -182,6 +181,9 @@ public class GuildMercenaryPanel : MonoBehaviour {
 			}
 
 			TimeSpan totalTime = DateTime.Now - regDateTime;
+			if(totalTime.TotalSeconds < 0) {
+				totalTime = TimeSpan.Zero;
+			}
 
 			if(totalTime.TotalSeconds > recoveryTimeMS) {
 				int hour = recoveryTime / 60;
@@ -194,10 +196,6 @@ public class GuildMercenaryPanel : MonoBehaviour {
 			remainTimeLabel_1.text = string.Format(
 					"{0:D2}:{1:D2}:{2:D2}", (int)totalTime.TotalHours, totalTime.Minutes, totalTime.Seconds);
 			slot_1.UpdateCollectMoney((int)totalTime.TotalHours);
-
-			if(totalTime.TotalSeconds <= 0) {
-				break;
-			}
 
 			yield return new WaitForSeconds(1.0f);
 		}
