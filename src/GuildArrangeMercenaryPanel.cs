@@ -74,6 +74,7 @@ public class GuildArrangeMercenaryPanel : MonoBehaviour
 		resourceObj.transform.localPosition = new Vector3(resourceObj.transform.localPosition.x, resourceObj.transform.localPosition.y, parentUI.localPosition.z-10);
 		GameObject newObj = CommonTools.AddChild(parentUI.gameObject, resourceObj) as GameObject;
 		GuildArrangeMercenaryPanel panel = newObj.GetComponent<GuildArrangeMercenaryPanel>();
+		instance = panel;
 		// The inventory must be filled first, because UpdateCharacterList pages through it.
 		panel.InitCharacterInventory();
 		panel.UpdateCharacterList();

@@ -98,6 +98,7 @@ public class GuildDungeonArrangeUnitPanel : MonoBehaviour
 		resourceObj.transform.localPosition = new Vector3(resourceObj.transform.localPosition.x, resourceObj.transform.localPosition.y, parentUI.localPosition.z - 30);
 		GameObject newObj = CommonTools.AddChild(parentUI.gameObject, resourceObj) as GameObject;
 		GuildDungeonArrangeUnitPanel panel = newObj.GetComponent<GuildDungeonArrangeUnitPanel>();
+		instance = panel;
 
 		// Order matters here. Slots are emptied first, then the inventory sets selectList and
 		// tempArrangeCount, and only then are the counts and lists drawn.

@@ -60,6 +60,7 @@ public class GuildDungeonRankPanel : MonoBehaviour {
         // This also writes the z value onto the shared prefab asset.
         prefab.transform.localPosition = new Vector3(prefab.transform.localPosition.x, prefab.transform.localPosition.y, -35f);
         var type = CommonTools.AddChild(parentUI.gameObject, prefab).GetComponent<GuildDungeonRankPanel>();
+        instance = type;
 
         type.GetGuildDungeonUserRankToServer();
         return type;

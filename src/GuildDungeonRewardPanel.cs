@@ -34,6 +34,7 @@ public class GuildDungeonRewardPanel : MonoBehaviour {
         // This sets z to -40 on the prefab asset, placing it in front of the other panels at -35.
         prefab.transform.localPosition = new Vector3(prefab.transform.localPosition.x, prefab.transform.localPosition.y, -40f);
         var type = CommonTools.AddChild(parentUI.gameObject, prefab).GetComponent<GuildDungeonRewardPanel>();
+        instance = type;
         type.UpdateReward();
         return type;
     }

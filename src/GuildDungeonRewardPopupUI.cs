@@ -50,6 +50,7 @@ public class GuildDungeonRewardPopupUI : MonoBehaviour {
 		obj.transform.localPosition = new Vector3(obj.transform.localPosition.x, obj.transform.localPosition.y, -50);
 		GameObject popup = CommonTools.AddChild(parentUI.gameObject, obj, true);
 		GuildDungeonRewardPopupUI pUI = popup.GetComponent<GuildDungeonRewardPopupUI>();
+		instance = pUI;
 		pUI.SetInfo(rewardType, rewardValue);
 		
 		return pUI;

@@ -52,6 +52,7 @@ public class GuildJoinRequestManagePanel : MonoBehaviour {
 		obj.transform.localPosition = new Vector3(obj.transform.localPosition.x, obj.transform.localPosition.y, -10);
 		GameObject popup = CommonTools.AddChild(parentUI.gameObject, obj, true);
 		GuildJoinRequestManagePanel pUI = popup.GetComponent<GuildJoinRequestManagePanel>();
+		instance = pUI;
 		
 		return pUI;
 	}

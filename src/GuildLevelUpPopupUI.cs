@@ -68,6 +68,7 @@ public class GuildLevelUpPopupUI : MonoBehaviour {
 		obj.transform.localPosition = new Vector3(obj.transform.localPosition.x, obj.transform.localPosition.y, parentUI.localPosition.z - 20);
 		GameObject popup = CommonTools.AddChild(parentUI.gameObject, obj, true);
 		GuildLevelUpPopupUI pUI = popup.GetComponent<GuildLevelUpPopupUI>();
+		instance = pUI;
 		// The delegate is static, so a popup that is shown again replaces the previous callback.
 		pUI.SetCloseDelegate(del);
 		pUI.SetInfo(beforeLv, afterLv);

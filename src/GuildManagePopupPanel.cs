@@ -60,6 +60,7 @@ public class GuildManagePopupPanel : MonoBehaviour
 		GameObject go = CommonTools.AddChild(parentUI.gameObject, prefab, true);
 		
 		GuildManagePopupPanel popup = go.GetComponent<GuildManagePopupPanel>();
+		instance = popup;
 		
 		return popup;
 	}

@@ -52,6 +52,7 @@ public class GuildMemberManagePanel : MonoBehaviour
 		GameObject go = CommonTools.AddChild(parentUI.gameObject, prefab, true);
 		
 		GuildMemberManagePanel popup = go.GetComponent<GuildMemberManagePanel>();
+		instance = popup;
 		
 		// The list is fetched right away, so each Show sends a fresh request to the server.
 		popup.GetMemberListToServer();

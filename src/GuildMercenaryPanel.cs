@@ -70,6 +70,7 @@ public class GuildMercenaryPanel : MonoBehaviour {
 		tempObj.transform.localPosition = new Vector3(tempObj.transform.localPosition.x, tempObj.transform.localPosition.y, -50.0f);
 		GameObject go = CommonTools.AddChild(parentUI.gameObject, tempObj);
 		GuildMercenaryPanel uiInstance = go.GetComponent<GuildMercenaryPanel>();
+		instance = uiInstance;
 
 		uiInstance.GetArrangeMercenaryToServer();
 

@@ -73,6 +73,7 @@ public class GuildRankPanel : MonoBehaviour {
 				tempObj.transform.localPosition.y, parentUI.localPosition.z - 20);
 		GameObject go = CommonTools.AddChild(parentUI.gameObject, tempObj);
 		GuildRankPanel uiInstance = go.GetComponent<GuildRankPanel>();
+		instance = uiInstance;
 
 		uiInstance.UpdateRankingResetTime();
 		uiInstance.GetRankTotalCountToServer();

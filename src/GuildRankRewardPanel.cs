@@ -57,6 +57,7 @@ public class GuildRankRewardPanel : MonoBehaviour
 		prefabObj.transform.localPosition = new Vector3(prefabObj.transform.localPosition.x, prefabObj.transform.localPosition.y, parentUI.localPosition.z - 10); 
 		
 		GuildRankRewardPanel classObj = CommonTools.AddChild(parentUI.gameObject, prefabObj).GetComponent<GuildRankRewardPanel>();
+		instance = classObj;
 		
 		classObj.Initialize();
 		

@@ -75,6 +75,7 @@ public class GuildRankingRewardPopupUI : MonoBehaviour
 		prefabObj.transform.localPosition = new Vector3(prefabObj.transform.localPosition.x, prefabObj.transform.localPosition.y, -50); 
 		
 		GuildRankingRewardPopupUI classObj = CommonTools.AddChild(parentUI.gameObject, prefabObj).GetComponent<GuildRankingRewardPopupUI>();
+		instance = classObj;
 		
         // del may be null. Closing then only destroys the popup.
         classObj.SetInfo(rank, exp, rewardType_0, rewardValue_0, rewardType_1, rewardValue_1);

@@ -48,6 +48,7 @@ public class GuildSettingPopupPanel : MonoBehaviour
 		prefabObj.transform.localPosition = new Vector3(prefabObj.transform.localPosition.x, prefabObj.transform.localPosition.y, -10); 
 		
 		GuildSettingPopupPanel classObj = CommonTools.AddChild(parentUI.gameObject, prefabObj).GetComponent<GuildSettingPopupPanel>();
+		instance = classObj;
 		
 		classObj.GetGuildConfigToServer();
 		
@@ -109,7 +110,7 @@ public class GuildSettingPopupPanel : MonoBehaviour
 			return;
 		}
 		
-		int condition									= Convert.ToInt32(conditionInput.text);
+		int condition									= Convert.ToInt32(dblValue);
 		// joinType is whatever JoinTypeSelection last set, or 0 if it never ran.
 		StartCoroutine(NetworkManager.instance.RequestConfigGuild(UserDB.instance.userGuildInfo.guildSrl, joinType, condition, noticeInput.text, introInput.text, OnConfigGuildResult));
 	}

@@ -62,6 +62,7 @@ public class OpenEventNotice : MonoBehaviour {
 		// This sets z on the prefab asset itself, so every later instance inherits -20.
 		prefabGo.transform.localPosition = new Vector3(prefabGo.transform.localPosition.x , prefabGo.transform.localPosition.y , -20f);
 		OpenEventNotice eventGO = CommonTools.AddChild(parentUI.gameObject , prefabGo  , true).GetComponent<OpenEventNotice>();
+		instance = eventGO;
 
 		return eventGO;
 	}

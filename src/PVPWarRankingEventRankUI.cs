@@ -71,6 +71,7 @@ public class PVPWarRankingEventRankUI : MonoBehaviour {
 
 		GameObject go_obj = CommonTools.AddChild(parentUI.gameObject, go);
 		PVPWarRankingEventRankUI ui = go_obj.GetComponent<PVPWarRankingEventRankUI>();
+		instance = ui;
 		// The tab is set before isCurrentEvent because the request below reads isCurrentEvent to
 		// pick the current or previous event.
 		ui.UpdateTabButton(0);

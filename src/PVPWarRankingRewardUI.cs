@@ -42,6 +42,7 @@ public class PVPWarRankingRewardUI : MonoBehaviour {
 
 		GameObject go_obj = CommonTools.AddChild(parentUI.gameObject, go);
 		PVPWarRankingRewardUI ui = go_obj.GetComponent<PVPWarRankingRewardUI>();
+		instance = ui;
 		if(isCurrent) {
 			ui.UpdateReward();
 		} else {

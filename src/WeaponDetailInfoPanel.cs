@@ -102,6 +102,7 @@ public class WeaponDetailInfoPanel : MonoBehaviour
 		go.transform.localPosition = new Vector3 (go.transform.localPosition.x, go.transform.localPosition.y, -10);
 		
 		WeaponDetailInfoPanel weaponDetailInfoPanel = CommonTools.AddChild(parentUI.gameObject, go).GetComponent<WeaponDetailInfoPanel>();
+		instance = weaponDetailInfoPanel;
 		weaponDetailInfoPanel.UpdateInfo(itemID, strengthgrade);
 
 		return weaponDetailInfoPanel;
@@ -121,6 +122,7 @@ public class WeaponDetailInfoPanel : MonoBehaviour
 		go.transform.localPosition = new Vector3 (go.transform.localPosition.x, go.transform.localPosition.y, -10);
 
 		WeaponDetailInfoPanel weaponDetailInfoPanel = CommonTools.AddChild(parentUI.gameObject, go).GetComponent<WeaponDetailInfoPanel>();
+		instance = weaponDetailInfoPanel;
 		weaponDetailInfoPanel.UpdateInfo(weapon, characterSrl);
 
 		return weaponDetailInfoPanel;
