@@ -589,13 +589,14 @@ public class InfinityTowerAdventurerUi : MonoBehaviour
     }
 
     /// <summary>
-    /// On a server error this returns at once: onEnd is not called and the splash stays on screen
-    /// with no way to retry.
+    /// On a server error this closes the splash the same way as a cancel and calls onEnd with
+    /// false.
     /// </summary>
     void _OnGoReponse(Dictionary<string, object> result, string error)
     {
         if (!String.IsNullOrEmpty(error))
         {
+            OnCancel(null);
             return;
         }
 
