@@ -48,7 +48,7 @@ public class InfinityTowerRound : MonoBehaviour
 			var slot = slotS[lastIndex];
 			slotS.RemoveAt(lastIndex);
 			slot.transform.parent = null;
-			Destroy(slot);
+			Destroy(slot.gameObject);
 		}
 		
 		var xform = begin;
