@@ -234,7 +234,7 @@ public class Init : MonoBehaviour
                             // again when the quit prompt is cancelled and the banner popup
                             // reopens.
                             innerTexture = imageWWW.texture;
-                            innerImage.GetComponent<UITexture>().material.mainTextureScale = new Vector2(568, 302);
+                            innerImage.GetComponent<UITexture>().material.mainTextureScale = Vector2.one;
                         }
                     }
 
@@ -293,7 +293,7 @@ public class Init : MonoBehaviour
                 innerImage = Instantiate(Resources.Load("Prefabs/Etc/InspectionBannerImage")) as GameObject;
 
                 innerImage.GetComponent<UITexture>().mainTexture = innerTexture;
-                innerImage.GetComponent<UITexture>().material.mainTextureScale = new Vector2(568, 302);
+                innerImage.GetComponent<UITexture>().material.mainTextureScale = Vector2.one;
             }
 
             UIPopup popup = CommonTools.MessageBox(InspectionBannerText,
@@ -1063,13 +1063,14 @@ public class Init : MonoBehaviour
 
     void OnTutorialResult(Dictionary<string, object> result, string error)
     {
-        // An error or a missing TUTORIAL key returns with input left locked and the login wait
-        // panel still shown.
-        if (!string.IsNullOrEmpty(error))
+        // An error or a missing TUTORIAL key unlocks input, hides the login wait panel and
+        // returns.
+        if (!string.IsNullOrEmpty(error) || !result.ContainsKey("TUTORIAL"))
+        {
+            CommonTools.UnlockInputForNGUI();
+            loginWait.SetActive(false);
             return;
-
-        if (!result.ContainsKey("TUTORIAL"))
-            return;
+        }
 
         CommonTools.LockInputForNGUI();
 
