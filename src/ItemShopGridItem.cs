@@ -223,9 +223,10 @@ public class ItemShopGridItem : MonoBehaviour {
 			foreach(EventRewardMgr.SaleEventInfo saleEvent in EventRewardMgr.saleEventList){
 				for(int i = 0 ; i < saleEvent.saleEventProductInfo.Count ; i ++){
 					if(saleEvent.saleEventProductInfo[i].product_id == productID){
-						// Throws if the prefab has no "Event" child, because the null check above
-						// does not cover this line.
-						plusEvent.gameObject.SetActive(true);
+						// Skipped if the prefab has no "Event" child.
+						if(plusEvent != null){
+							plusEvent.gameObject.SetActive(true);
+						}
 						if(nameLabel != null){
 							nameLabel.color = new Color32((byte)255,(byte)255,(byte)255,(byte)255);
 						}
