@@ -124,27 +124,27 @@ public class LWFWidget : MonoBehaviour
 			++cnt;
 		}
 
-		// Both sizes take the first UIRoot's manualHeight, so UIRoot.list must not be empty.
-		int width = UIRoot.list[0].manualHeight;
-		int height = width;
+		// Height is the first UIRoot's manualHeight and width follows the screen aspect, so UIRoot.list must not be empty.
+		int height = UIRoot.list[0].manualHeight;
+		int width = Mathf.RoundToInt(height * (float)Screen.width / Screen.height);
 		
 		
 		switch(_scaleType)
 		{
 			case ScaleType.FIT_FOR_HEIGHT:
-				_lwfObject.FitForHeight(width);
+				_lwfObject.FitForHeight(height);
 				break;
 				
 			case ScaleType.FIT_FOR_WIDTH:
-				_lwfObject.FitForWidth(height);
+				_lwfObject.FitForWidth(width);
 				break;
 				
 			case ScaleType.SCALE_FOR_HEIGHT:
-				_lwfObject.ScaleForHeight(width);
+				_lwfObject.ScaleForHeight(height);
 				break;
 				
 			case ScaleType.SCALE_FOR_WIDTH:
-				_lwfObject.ScaleForWidth(height);
+				_lwfObject.ScaleForWidth(width);
 				break;
 		}
 	}
