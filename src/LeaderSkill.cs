@@ -44,9 +44,9 @@ public class LeaderSkill
 
 		Character anyCharacter = null;
 
-		// A fallback pick is drawn only when the dictionary holds four or more entries. With fewer
-		// entries, rndIndex stays -1, so the result can be empty.
-		int rndIndex = characterDict.Count < 4 ? -1 : Random.Range(0, characterDict.Count);
+		// A fallback pick is drawn for any non-empty dictionary, so the result is empty only when
+		// the dictionary is.
+		int rndIndex = Random.Range(0, characterDict.Count);
 
 		int internalIndex = 0;
 
@@ -65,7 +65,7 @@ public class LeaderSkill
 			internalIndex += 1;
 		}
 
-		// With four or more entries, the result is never empty: if every roll failed, the one
+		// With one or more entries, the result is never empty: if every roll failed, the one
 		// entry at the random index is returned instead.
 		if(findCharacters.Count == 0 && anyCharacter != null)
 		{
