@@ -112,12 +112,14 @@ public class LoginRewardEventPanel : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Only characterid is read; the grade and level arguments are ignored. GetCharacterInfo must
-	/// return a character here, since its fields are read without a null check.
+	/// Only characterid is read; the grade and level arguments are ignored. If GetCharacterInfo
+	/// returns no character, the featured character is left as it is.
 	/// </summary>
 	void SetSpecialRewardCharacter(int characterid , int maxStrengthgrade ,int level)
 	{
 		GameDB.CharacterInfo character = GameDB.instance.GetCharacterInfo(characterid);
+		if (character == null)
+			return;
 		SimpleInfoPanel.transform.FindChild("NameLabel").GetComponent<UILabel>().text = character.name;
 		SimpleInfoPanel.transform.FindChild("ClassIcon").GetComponent<UISprite>().spriteName = character.GetClassIcon(true);
 		SimpleInfoPanel.transform.FindChild("HeroRarityIcon").GetComponent<HeroRarityIcon>().SetHeroRarityUI(character);
