@@ -27,7 +27,7 @@ public class MagnetZone : MonoBehaviour
             // depend on distance.
             Vector3 targetDirection = this.gameObject.transform.position - other.gameObject.transform.position;
             actor.rigidbody.velocity = Vector3.zero;
-            actor.rigidbody.AddForce(targetDirection.normalized * speed, ForceMode.Acceleration);
+            actor.rigidbody.AddForce(targetDirection.normalized * speed, ForceMode.VelocityChange);
         }
 
         actorList.Add(actor.GetInstanceID());
