@@ -66,19 +66,17 @@ public class MainMenu : MonoBehaviour
 		UserDB.GameSetupInfo fx = UserDB.instance.GetGameSetup("maineffect");
 		if (fx != null)
 		{
-			// An empty effect name returns from Start early, so everything below is skipped,
-			// including the shortcut checks, the character animations, the popup-tracker
-			// subscription and the event request.
+			// An empty effect name is logged and no effect is instantiated; the rest of Start
+			// still runs.
 			if (string.IsNullOrEmpty(fx.value1)) 
 			{
 				CommonTools.LogError("effect camera data is Null!");
-				return;
 			}
 
 			// The effect prefab is parented under the scene object named "EffectCamera"; if that
 			// object is absent, nothing is instantiated.
 			GameObject obj = GameObject.Find("EffectCamera");
-			if (obj != null)
+			if (obj != null && !string.IsNullOrEmpty(fx.value1))
 			{
 				string path = "Prefabs/EffectsFx/";
 				path += fx.value1;
