@@ -25,6 +25,7 @@ public class MainMenuUnitSlot : MonoBehaviour {
 		
 		// An unknown id also falls back to the placeholder.
 		if (characterInfo != null) {
+			ani.color = Color.white;
 			ani.SetCharacter(characterInfo.characterID, strengthGrade);
 			grade.gameObject.SetActive (true);
 			grade.UpdateGrade(characterInfo.grade);
