@@ -214,12 +214,12 @@ public class MapObject : Actor {
 		if(destroyBomb) {
 			// The blast mask leaves out the Default and 3DObject layers.
 			int layerMask = ~LayerMask.GetMask("Default","3DObject");
-			Collider[] cols = Physics.OverlapSphere(transform.localPosition, bombRadius, layerMask);
+			Collider[] cols = Physics.OverlapSphere(transform.position, bombRadius, layerMask);
 
 			foreach (Collider col in cols) {
 				if(col.gameObject.rigidbody) {
 					// Bomb power is multiplied by 10000: power 100 gives force 1,000,000.
-					col.gameObject.rigidbody.AddExplosionForce(bombPower*10000f, transform.localPosition, bombRadius);
+					col.gameObject.rigidbody.AddExplosionForce(bombPower*10000f, transform.position, bombRadius);
 				}
 
 				Actor ac = col.GetComponent<Actor>();
