@@ -240,7 +240,7 @@ public class Missile : MonoBehaviour
                 }
 
                 // A bomb always ends on its first qualifying hit, whatever the pass count.
-                DestroyMissile();
+                _enemyPass = -1;
             }
             else
             {
