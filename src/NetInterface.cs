@@ -98,8 +98,11 @@ public class NetInterfaceComponent : MonoBehaviour
 				// per request.
 				if (www.error != null)
 				{
-					www.Dispose();
-					www = null;
+					if (i < maxRetries - 1)
+					{
+						www.Dispose();
+						www = null;
+					}
 				}
 				else
 				{
@@ -108,8 +111,14 @@ public class NetInterfaceComponent : MonoBehaviour
 				}
 			}
 			
-			if (succeeded)
+			if (www != null)
 			{
+				if (!succeeded)
+				{
+					// After every attempt fails the last www is kept, logged and still handed on.
+					Debug.LogError( string.Format( "{1}  is failed! ({0})", www.url, www.error ) );
+				}
+				
 				if (request.dispatcher != null)
 				{
 					// The dispatcher runs only when callback is also set, so a null client drops
@@ -123,11 +132,6 @@ public class NetInterfaceComponent : MonoBehaviour
 				{
 					request.callback.SendMessage(request.methodName, www, SendMessageOptions.DontRequireReceiver);
 				}
-			}
-			else if (www != null)
-			{
-				// After every attempt fails www is null, so nothing is logged.
-				Debug.LogError( string.Format( "{1}  is failed! ({0})", www.url, www.error ) );
 			}
 			
 			if (www != null)
