@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -19,19 +20,26 @@ public class NgAnimation
 		int index = 0;
 
 		/// 원본 Clip들을 백업.
-		AnimationClip[] arrClip = new AnimationClip[tarAnimation.GetClipCount() - tarIndex + 1];
+		AnimationClip[] arrClip = new AnimationClip[tarAnimation.GetClipCount() - tarIndex - 1];
+		List<AnimationClip> clips = new List<AnimationClip>();
 		foreach (AnimationState state in tarAnimation)
+		{
+		    clips.Add(state.clip);
+		}
+		foreach (AnimationClip clip in clips)
 		{
 		    if (tarIndex == index)
 		    {
-		        tarAnimation.RemoveClip(state.clip);
+		        tarAnimation.RemoveClip(clip);
 		    }
 
 		    if (tarIndex < index)
 		    {
-		        arrClip[index - tarIndex - 1] = state.clip;
-		        tarAnimation.RemoveClip(state.clip);
+		        arrClip[index - tarIndex - 1] = clip;
+		        tarAnimation.RemoveClip(clip);
 		    }
+
+		    ++index;
 		}
 
 		/// 백업 클립들을 지우고 변경할 클립을 추가한 후에 다시 롤백시킴.
