@@ -169,6 +169,7 @@ public class MultiCharacterResultUI : MonoBehaviour {
 	/// </summary>
 	void EndDramatic() {
 		for (int i = 0; i < childs.Length; i++) {
+			childs[i].StopAllCoroutines();
 			childs[i].EndDramatic();
 			childs[i].collider.enabled = true;
 		}

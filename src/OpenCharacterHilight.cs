@@ -142,6 +142,7 @@ public class OpenCharacterHilight : MonoBehaviour {
 			return;
 		}
 		StopAllCoroutines();
+		characterItem.StopAllCoroutines();
 		StartCoroutine(StartDramaticUI(false));
 	}
 
