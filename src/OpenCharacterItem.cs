@@ -65,6 +65,7 @@ public class OpenCharacterItem : MonoBehaviour {
 
 	public void SetInfo(long characterSrl, bool isNew, bool isBig) {
 		this.characterSrl = characterSrl;
+		luckyEffect.SetActive(false);
 
 		var userOwnedCharacter = UserDB.instance.GetUserOwnedCharacter(characterSrl);
 
@@ -117,6 +118,7 @@ public class OpenCharacterItem : MonoBehaviour {
 		// Serial 0 makes characterGrade and the click handler fall back to characterId.
 		characterSrl = 0;
 		characterId = charId;
+		luckyEffect.SetActive(false);
 
 		if (effect == null) {
 			var prefab = Resources.Load("Prefabs/UI/OpenCharacterResult/OpenCharacterEffect") as GameObject;
