@@ -201,7 +201,7 @@ public class OpenCharacterResultOne : MonoBehaviour {
 		UserDB.instance.AddUserOwnedCharacter(characterInfo, true);
 
 		// 기존 불필요 캐릭터 삭제
-		int removeCharacterSrl = System.Convert.ToInt32(result["DEL_CHAR"]);
+		long removeCharacterSrl = System.Convert.ToInt64(result["DEL_CHAR"]);
 
 		// 기존 캐릭터가 파티에 등록되어 있을 수 있음으로 해당 슬롯에 새로운 캐릭터 Srl을 넣어준다
 		List<UserDB.CharacterSlotInfo> slotInfosByCharacter = UserDB.instance.GetSlotInfoByCharacterSrl( removeCharacterSrl );
