@@ -329,6 +329,8 @@ public class OpenCharacterUi : MonoBehaviour
             if (!availableIsInfo || _notYetCrystalSummon)
 
             {
+                singleButton.active = current >= singleCost;
+
                 singleButton.freeRoot.SetActive(false);
 
                 singleButton.paidRoot.SetActive(true);
@@ -343,6 +345,8 @@ public class OpenCharacterUi : MonoBehaviour
             else if (freeSummon)
 
             {
+                singleButton.active = true;
+
                 singleButton.freeRoot.SetActive(true);
 
                 singleButton.paidRoot.SetActive(false);
@@ -359,8 +363,7 @@ public class OpenCharacterUi : MonoBehaviour
 
 
 
-                // The single button is only restyled in the countdown branch; in the other two
-                // branches it keeps its earlier state.
+                // The single button is restyled in every branch; here it follows the balance.
                 singleButton.active = current >= singleCost;
 
 
