@@ -87,7 +87,7 @@ public class OpenEventNotice : MonoBehaviour {
 				WWW www = new WWW (imageUrl);
 				yield return www;
 				
-				if( www.isDone )
+				if( www.isDone && string.IsNullOrEmpty(www.error) )
 				{
 					Texture2D Savetx = www.texture;//원본 이미지를 가져옵니다.
 					
