@@ -13,9 +13,9 @@ public class OpenRecAndroid : MonoBehaviour
 	{
 		string version = Application.unityVersion;
 
-		// Only the first character is parsed, so "5.6.1" gives 5 and "2017.4" gives 2; a non-digit
-		// first character throws FormatException.
-		int versionNum = int.Parse(version.Substring (0,1));
+		// The part before the first '.' is parsed, so "5.6.1" gives 5 and "2017.4" gives 2017; a
+		// non-numeric major part throws FormatException.
+		int versionNum = int.Parse(version.Split('.')[0]);
 		
 		if(versionNum >= 5 )
 		{
