@@ -55,8 +55,8 @@ public class OpenRecAudioRecorder : MonoBehaviour
     
     public bool Recording {
         get { return recording; }
-        // The setter ignores value and always sets true.
-        set { recording = true; }
+        // The setter stores the given value.
+        set { recording = value; }
     }
 
     //delay fix
@@ -77,6 +77,7 @@ public class OpenRecAudioRecorder : MonoBehaviour
         {
             // Bytes per second for stereo 16-bit: at 48000 Hz this is 192000.
             rate = AudioSettings.outputSampleRate * 4;//(2 bytes per sample = 16bit; * 2 channel)
+            outputRate = AudioSettings.outputSampleRate;
             // The SDK is told the actual mixer rate so its audio timing matches the bytes written.
             OpenVideoCaptureInterface.OPENREC_setSampleRate(AudioSettings.outputSampleRate);
             scaleFactor = 16400;
@@ -270,9 +271,9 @@ public class OpenRecAudioRecorder : MonoBehaviour
         {
             if (needSpectrum)
             {
-                // Every 128 samples feed one of 16 bands, so a block longer than 2048 samples
-                // would index past the array.
-                spectrumIndex = i / (128);
+                // Every 128 samples feed one of 16 bands; samples past 2048 go into the last
+                // band.
+                spectrumIndex = Mathf.Min(i / (128), spectrums.Length - 1);
                 spectrums[spectrumIndex] += Mathf.Abs(dataSource[i]);
             }
             if (recordingFlag)
