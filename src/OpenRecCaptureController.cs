@@ -328,6 +328,10 @@ public class OpenRecCaptureController:MonoBehaviour
     
     
     void OnDestroy(){
+        if(_instance != this)
+        {
+            return;
+        }
         if(_instance != null)
         {
             _instance.OnStartedEvent -= OnStarted;
