@@ -139,6 +139,9 @@ public class OpenRecInstance : MonoBehaviour
 		controller.OnRecxUIShown -= OnRecxShown;
 		controller.OnRecxUIHidden -= OnRecxHidden;
 		controller.OnRecxFaceCameraSettingHidden -= OnRecxFaceCameraSettingHidden;
+		controller.OnVideoWillUpload -= OnVideoWillUpload;
+		controller.OnVideoUploadProgress -= OnVideoUploadProgress;
+		controller.OnVideoFinishedUpload -= OnVideoFinishedUpload;
 	}
 	
 	public void SetNickName(string nick)
