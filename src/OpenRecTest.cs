@@ -93,8 +93,10 @@ public class OpenRecTest : MonoBehaviour
 	void OnDestroy()
 	{
 		
-	    // controller can be null here when no instance existed at Start, in which case these lines
-	    // throw.
+	    // controller can be null here when no instance existed at Start, in which case there is
+	    // nothing to unregister.
+	    if (controller == null)
+	        return;
 	    controller.OnStartedEvent-=OnStarted;
 		controller.OnStoppedEvent-=OnStopped;
 		controller.OnRecxFaceCameraSettingHidden -= OnRecxFaceCameraSettingHidden;
