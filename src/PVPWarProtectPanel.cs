@@ -151,8 +151,8 @@ public class PVPWarProtectPanel : MonoBehaviour
     // 만료까지 남은 시간 텍스트 업데이트
     private IEnumerator RefreshRemainTimer()
     {
-        // Ticks once a second; once the time runs out it hides the panel and effect and the loop
-        // ends.
+        // Ticks once a second; once the time runs out it hides the panel and effect, shows the buy
+        // button and the loop ends.
         while (true)
         {
             TimeSpan ts = UserDB.instance.pvpWarUserInfo.protect_time - DateTime.Now;
@@ -170,6 +170,7 @@ public class PVPWarProtectPanel : MonoBehaviour
             {
                 statusInfoPanel.gameObject.SetActive(false);
                 shalterEffect.SetActive(false);
+                SetProtectUI(false);
                 break;
             }
 
