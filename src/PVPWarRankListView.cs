@@ -72,12 +72,12 @@ public class PVPWarRankListView : MonoBehaviour
         }
         else if (sender.name == "next2Button")
         {
-            // Jumps ten pages while the page after that still has rows; otherwise goes to
-            // totalCount / 10, which is page 3 for 35 rows.
+            // Jumps ten pages while the page after that still has rows; otherwise goes to the
+            // last page with rows, capped at page 99, which is page 3 for 35 rows.
             if (page + 10 < 100 && totalCount > (page + 11) * 10)
                 ChangePage(page + 10);
             else
-                ChangePage(totalCount / 10);
+                ChangePage(Math.Min((totalCount - 1) / 10, 99));
             
         }
         else if (sender.name == "preButton")
@@ -106,7 +106,7 @@ public class PVPWarRankListView : MonoBehaviour
             else
             {
                 // Rank 25 opens page 2, the page holding rows 20 to 29.
-                ChangePage(UserDB.instance.pvpWarUserInfo.rank / 10);
+                ChangePage((UserDB.instance.pvpWarUserInfo.rank - 1) / 10);
             }
         }
     }
