@@ -122,6 +122,11 @@ public class PackageItemEventPopup : MonoBehaviour
 
 				texture.mainTexture = downloadImage;
 
+				if (!string.IsNullOrEmpty(download.error))
+				{
+					yield break;
+				}
+
 				// A cache write failure is only logged. The image is still shown and the download
 				// repeats next time.
 				try {
