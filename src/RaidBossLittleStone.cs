@@ -757,6 +757,10 @@ public class RaidBossLittleStone : BigBoss
 
                     BattleController.instance.comTeam.AddCharacter(characterObj);
                 }
+                else
+                {
+                    Destroy(gameObj1);
+                }
             }
         }
 
