@@ -219,7 +219,7 @@ public class RaidBossRedDragon : BigBoss {
 	//보스 담당의 스킬이 아닌경우엔 내부에서 함수 불러서 처리.
 	public override void SetDamage(int damage, string partsname) {
 		string bossDamageRatio = GameDB.instance.GetBalanceSettingStrValue("bossraid_damage_ratio");
-		float ratio = System.Convert.ToSingle(bossDamageRatio);
+		float ratio = System.Convert.ToSingle(bossDamageRatio, System.Globalization.CultureInfo.InvariantCulture);
 		// Cast truncates toward zero, so small hits with a ratio below 1 can deal 0.
 		int realDamage = (int)(damage * ratio);
 
@@ -729,7 +729,7 @@ public class RaidBossRedDragon : BigBoss {
 				Vector3 prechoosepos = slotpos[r];
 
 				// Tries up to 5 random slots to find a placement without collision. When all tries
-				// fail the instantiated character is left unplaced and not added to the team.
+				// fail the instantiated character is destroyed and not added to the team.
 				int tcount = 5;	//5번의 시도를 거치면 빠져나감, 없을경우 스폰안시킴;
 				while(tcount > 0) {
 					SphereCollider col = characterObj.GetComponent<SphereCollider>();
@@ -756,6 +756,9 @@ public class RaidBossRedDragon : BigBoss {
 
 					yield return new WaitForSeconds(1f);
 					BattleController.instance.comTeam.AddCharacter(characterObj);
+				}
+				else {
+					Destroy(characterObj.gameObject);
 				}
 			}
 		}

@@ -213,7 +213,7 @@ public class RaidBossStone : BigBoss
 	// override from IHitAble
 	public override void SetDamage(int damage, string partsname) {
 		string ratioStr = GameDB.instance.GetBalanceSettingStrValue("bossraid_damage_ratio");
-		float ratio = Convert.ToSingle(ratioStr);
+		float ratio = Convert.ToSingle(ratioStr, System.Globalization.CultureInfo.InvariantCulture);
 		int adjustDamage = (int)(damage * ratio);
 
 
@@ -622,6 +622,9 @@ public class RaidBossStone : BigBoss
 					EffectManager.PlayFxEffect("FX_Raidboss_Summon", characterObj.transform, new Vector3(0f, 0f, 0f), true, 5f, FxEffectPriority.Normal);
 					yield return new WaitForSeconds(1f);
 					BattleController.instance.comTeam.AddCharacter(characterObj);
+				}
+				else {
+					Destroy(characterObj.gameObject);
 				}
 			}
 		}
