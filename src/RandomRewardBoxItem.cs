@@ -133,7 +133,10 @@ public class RandomRewardBoxItem : MonoBehaviour
             uiClassIcon.gameObject.SetActive(false);
             var character = GameDB.instance.GetCharacterInfo(rewardBox.rewardValue);
             // The soul stone value is a character id. The label uses that character's name.
-            uiName.text = string.Format(Localization.instance.Get("SOULSTONE_ITEM_DESC"), character.name);
+            if (character != null)
+            {
+                uiName.text = string.Format(Localization.instance.Get("SOULSTONE_ITEM_DESC"), character.name);
+            }
         }
         else if (rewardBox.rewardType == (int)GiftType.SUMMON_STONE)
         {
