@@ -64,6 +64,9 @@ public class RegionButton : MonoBehaviour {
    // The region mapped from UI id 1 is the first one and is always unlocked, since it has no
    // previous region to clear.
    int FirstId = GameDB.instance.GetPvERegionByUIRegion(1, difficult);
+   if (FirstId == 0) {
+    FirstId = 1;
+   }
    int PrevId = GameDB.instance.GetPvEPrevRegionID(normalregionid);
    int prevProcessValue = UserDB.instance.GetPvERegionProgress(PrevId);
 
