@@ -128,6 +128,7 @@ public class RentalFriendCharacterGridItem : MonoBehaviour
 	public void UpdateGridItem(UserDB.UserFriendInfo info)
 	{
 		cachedInfo = info;
+		StopAllCoroutines();
 
 		_UpdateGridItem(info.gsn, info.name, info.leaderCharacter);
 		_UpdateCategory(info.gsn > 0
