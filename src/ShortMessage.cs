@@ -13,7 +13,7 @@ public class ShortMessage : MonoBehaviour {
 
 	public static GameObject Show(string text, Vector2 screenPos) {
 
-		if(shortMessageDic.ContainsKey( text ) )
+		if(shortMessageDic.ContainsKey( text ) && shortMessageDic[text] != null)
 			return shortMessageDic[text];
 
 		UIRoot root = UIRoot.list[0];
@@ -54,8 +54,8 @@ public class ShortMessage : MonoBehaviour {
 
 
 	/// <summary>
-	/// Must run before the object goes away, otherwise the entry stays and the same text can never
-	/// appear again.
+	/// Should run before the object goes away so its entry is removed; a stale entry for a destroyed
+	/// object is replaced on the next Show.
 	/// </summary>
 	public void ShortMessageDestory()
 	{
