@@ -20,7 +20,7 @@ public class SilverShopUI : MonoBehaviour
 
 	void Awake()
 	{
-	  
+		instance = this;
 	}
 
 	void Start()
