@@ -125,9 +125,9 @@ public class SkillInfoItem:MonoBehaviour {
 		mLevel = _level;
 
         // Not being strengthenable takes precedence over the level-30 check; both give MAX.
-        if (!info.enable_skill_strength) {
+        if (level && !info.enable_skill_strength) {
             level.text = "MAX";
-        }else if (mLevel >= 30) {//30레벨은 무조건 MAX
+        }else if (level && mLevel >= 30) {//30레벨은 무조건 MAX
 			level.text = "MAX";
 		}
 
