@@ -72,14 +72,14 @@ public class TimeBomb : MapObject
 
         StartCoroutine(Explosion());
 
-        // The overlap sphere is centred on localPosition, not world position.
-        Collider[] colliders = Physics.OverlapSphere(transform.localPosition, bombRadius);
+        // The overlap sphere is centred on the world position.
+        Collider[] colliders = Physics.OverlapSphere(transform.position, bombRadius);
 
         foreach (Collider coll in colliders)
         {
             if (coll.gameObject.rigidbody)
             {
-                coll.gameObject.rigidbody.AddExplosionForce(bombPower * 10000f, transform.localPosition, bombRadius);
+                coll.gameObject.rigidbody.AddExplosionForce(bombPower * 10000f, transform.position, bombRadius);
             }
 
             Actor act = coll.GetComponent<Actor>();
