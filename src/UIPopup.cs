@@ -66,14 +66,20 @@ public class UIPopup : MonoBehaviour
 	}
 
 	/// <summary>
-	/// OnDestroy assumes all three buttons are assigned. A popup built without one of them throws
-	/// here before input is unlocked and the tracker is told the popup closed.
+	/// OnDestroy clears only the buttons that are assigned, then unlocks input and tells the tracker
+	/// the popup closed.
 	/// </summary>
 	void OnDestroy()
 	{
-		submitButton.onClick = null;
-		cancelButton.onClick = null;
-		thirdButton.onClick = null;
+		if (submitButton) {
+			submitButton.onClick = null;
+		}
+		if (cancelButton) {
+			cancelButton.onClick = null;
+		}
+		if (thirdButton) {
+			thirdButton.onClick = null;
+		}
 
 		submitButton = null;
 		cancelButton = null;
