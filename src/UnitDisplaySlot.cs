@@ -91,9 +91,9 @@ public class UnitDisplaySlot : MonoBehaviour
 		
 		GameDB.CharacterInfo characterInfo = GameDB.instance.GetCharacterInfo(character.characterID);
 		
-		// The AI character id is stored in characterSrl, so this slot reports itself as non-empty.
-		// OnCharacterInfo then looks that id up as a user-owned serial.
-		characterSrl = character.aiCharacterId;
+		// AI characters have no owned serial; the character id is kept so OnCharacterInfo can open details.
+		characterSrl = 0;
+		characterId = character.characterID;
 		strengthGrade = character.strengthGrade;
 		classType = characterInfo.classType;
 		level = character.level;
@@ -157,6 +157,8 @@ public class UnitDisplaySlot : MonoBehaviour
 	void ShowDiscoverPlace(int characterID) {
 	
 		GameDB.CharacterInfo info = GameDB.instance.GetCharacterInfo(characterID);
+		if (info == null)
+			return;
 
 		// The panel goes under the camera of the first UIRoot. A z of -210 keeps its placement in
 		// front along that camera's depth.
