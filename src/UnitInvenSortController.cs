@@ -129,8 +129,13 @@ public class UnitInvenSortController : MonoBehaviour
 		if( null != label )
 		{
 			var uiLabel = label.GetComponent<UILabel>();
-			// Appends to the existing text, so each call adds another direction word.
-			uiLabel.text = uiLabel.text + valueString;
+			// Replaces any direction word already at the end of the text with the current one.
+			var baseText = uiLabel.text;
+			if( !string.IsNullOrEmpty(inasc) && baseText.EndsWith(inasc) )
+				baseText = baseText.Substring(0, baseText.Length - inasc.Length);
+			else if( !string.IsNullOrEmpty(desc) && baseText.EndsWith(desc) )
+				baseText = baseText.Substring(0, baseText.Length - desc.Length);
+			uiLabel.text = baseText + valueString;
 		}
 
 	}
