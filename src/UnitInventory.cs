@@ -589,7 +589,7 @@ public class ItemDataCompareStat : ItemDataCompareBase
 			int dataRowIndex = row * this.columnCount;
 
 			// 실 존재하는 데이터의 열 갯수, 컬럼 interval 기준으로 갯수
-			int dataColumnCount = Mathf.Min(this.columnCount, itemDataList.Count - dataRowIndex);
+			int dataColumnCount = Mathf.Clamp(itemDataList.Count - dataRowIndex, 0, this.columnCount);
 
 			// Pool 행 인덱스, Pool에서 데이터에 매치되는 행 인덱스
 			int itemRowIndex = row % this.rowCountPool;
@@ -773,6 +773,8 @@ public class ItemDataCompareStat : ItemDataCompareBase
 		_DisableTable_Hack();
 		isStarted = true;
 		ResetPosition();
+		if (listScrollValue != 0f)
+			parentPanel.SetDragAmount(0f, listScrollValue, false);
     }
 
 
@@ -1018,7 +1020,7 @@ public class ItemDataCompareStat : ItemDataCompareBase
 		float newListScrollValue = (float)rowIndex / (float)(listItemUiPool.rowCount - 1);
 
 		// Before Start only the value is stored; LayoutListView puts it back after its layout
-		// pass.
+		// pass, and Start applies it after its position reset.
 		if (!isStarted)
 			listScrollValue = newListScrollValue;
 		else
