@@ -749,6 +749,8 @@ public class UnitStrengthScene : MonoBehaviour
         InitMaterialCharacter();
         UpdateMaterialCharacter();
         InitInventory();
+        unitInventory.RemoveItem(targetSerial);
+        unitInventory.Refresh();
     }
 
     public void OnOpenRandomCharacter()
@@ -1254,7 +1256,7 @@ public class UnitStrengthScene : MonoBehaviour
                     return;
                 }
             }
-            else if (charaData.grade == Math.Abs(materialIds[1]) - 1 && materialIds[1] < 0)
+            if (charaData.grade == Math.Abs(materialIds[1]) - 1 && materialIds[1] < 0)
             {
                 if (material_2.Count < strengthInfo.material_2_count)
                 { 
@@ -1262,7 +1264,7 @@ public class UnitStrengthScene : MonoBehaviour
                     return;
                 }
             }
-            else if (charaData.grade == Math.Abs(materialIds[2]) - 1 && materialIds[2] < 0)
+            if (charaData.grade == Math.Abs(materialIds[2]) - 1 && materialIds[2] < 0)
             {
                 if (material_3.Count < strengthInfo.material_3_count)
                 { 
