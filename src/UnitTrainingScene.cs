@@ -237,6 +237,9 @@ public class UnitTrainingScene : MonoBehaviour {
 		}
 		
 		UserDB.UserOwnedCharacter destUnit = UserDB.instance.GetUserOwnedCharacter(mTrainingDestSrl);
+		if(destUnit == null) {
+			return;
+		}
 		// Checked after the empty check so that an empty selection shows its own message first.
 		if(destUnit.level >= destUnit.characterInfo.max_level) {
 			CommonTools.MessageBox(Localization.instance.Get("UNITTRAININGSCENE_MSG07"), UIPopupType.OK, null, null, null, false);
