@@ -21,6 +21,8 @@ public class UnitTrainingStateSlotItem : MonoBehaviour {
   public GameObject              ImmCompleteButton;
 
   private UserDB.UserCharacterTraining mTrainingInfo;
+  private Coroutine mRemainCoroutine;
+  private Coroutine mBonusCoroutine;
 
   public long characterSrl { get; private set; }
 
@@ -29,6 +31,7 @@ public class UnitTrainingStateSlotItem : MonoBehaviour {
   /// characterSrl to 0.
   /// </summary>
   public void SetTrainingInfo(UserDB.UserCharacterTraining info) {
+    StopSlotCoroutines();
     if (info == null) {
       Empty();
       return;
@@ -59,7 +62,7 @@ public class UnitTrainingStateSlotItem : MonoBehaviour {
     System.DateTime endDate = startDate.AddMinutes(mTrainingInfo.trainingPeriod);
     TrainingStatus trainingState = mTrainingInfo.GetTrainingStatus();
     if (trainingState == TrainingStatus.Training) {
-      StartCoroutine(UpdateRemainTrainingTime(info));
+      mRemainCoroutine = StartCoroutine(UpdateRemainTrainingTime(info));
     }
     else {
       // ts is the time since the end. The complete-mark animation plays only for a zero-length
@@ -73,6 +76,7 @@ public class UnitTrainingStateSlotItem : MonoBehaviour {
   }
 
   public void Empty() {
+    StopSlotCoroutines();
     characterSrl = 0;
 
     emptyPanel.SetActive(true);
@@ -80,6 +84,17 @@ public class UnitTrainingStateSlotItem : MonoBehaviour {
     completeMark.SetActive(false);
     completeButton.SetActive(false);
     remainTimePanel.SetActive(false);
+  }
+
+  private void StopSlotCoroutines() {
+    if (mRemainCoroutine != null) {
+      StopCoroutine(mRemainCoroutine);
+      mRemainCoroutine = null;
+    }
+    if (mBonusCoroutine != null) {
+      StopCoroutine(mBonusCoroutine);
+      mBonusCoroutine = null;
+    }
   }
 
   void SetCharacterIllust(string illustName, Color32 color) {
@@ -159,7 +174,9 @@ public class UnitTrainingStateSlotItem : MonoBehaviour {
       completeMark.GetComponent<TweenAlpha>().enabled = true;
     }
 
-    StartCoroutine(UpdateRemainBonusTime(info));
+    if (mBonusCoroutine != null)
+      StopCoroutine(mBonusCoroutine);
+    mBonusCoroutine = StartCoroutine(UpdateRemainBonusTime(info));
   }
 
   void OnCompleteButton() {
