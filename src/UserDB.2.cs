@@ -434,10 +434,9 @@ public partial class UserDB : MonoBehaviour {
 		// Guild dateViewer의 용병 정보를 사용하는 패치 추가
 		if( character == null )
 		{
-			// This takes the mercenary leader whenever one is stored, without comparing its serial
-			// to characterSrl.
+			// This takes the stored mercenary leader only when its serial matches characterSrl.
 			Guild.MercenaryInfo rentalMercenaryInfo = MemPlayerPrefs.instance.GetObject("RentalMercenaryInfo") as Guild.MercenaryInfo;
-			if( rentalMercenaryInfo != null )
+			if( rentalMercenaryInfo != null && rentalMercenaryInfo.leaderCharacter != null && rentalMercenaryInfo.leaderCharacter.characterSerial == characterSrl )
 			{
 				character = rentalMercenaryInfo.leaderCharacter;
 			}
