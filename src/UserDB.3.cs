@@ -47,9 +47,10 @@ public partial class UserDB : MonoBehaviour
                     return true;
                 }
 
-                // A first base in a linked region is gated on the last base ID of this same
+                // A first base in a linked region is gated on the last base ID of the previous
                 // region, as GetBaseIds returns it, having a completion record.
-                List<int> vBaseIds = pveRegion.GetBaseIds();
+                GameDB.GamePvERegion prevRegion = GameDB.instance.GetPvERegion(pveRegion.prev_region);
+                List<int> vBaseIds = prevRegion != null ? prevRegion.GetBaseIds() : null;
                 if (vBaseIds != null && vBaseIds.Count > 0)
                 {
                     int nLastBaseid = vBaseIds[vBaseIds.Count - 1];
