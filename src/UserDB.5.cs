@@ -238,10 +238,10 @@ public partial class UserDB : MonoBehaviour
 
 	public bool LoadFriendsForKakaoSync(Dictionary<string, object> data)
 	{
-		// Checks for FRIEND_GSN at the top level but reads FRIEND_LIST, so the call proceeds only
-		// when both keys are present. Friends without a KAKAO_ID are skipped. For a repeated id
+		// Checks for FRIEND_LIST at the top level, so the call proceeds only when that key is
+		// present. Friends without a KAKAO_ID are skipped. For a repeated id
 		// the first gsn is kept.
-		if (data == null || data.ContainsKey("FRIEND_GSN") == false) return false;
+		if (data == null || data.ContainsKey("FRIEND_LIST") == false) return false;
 		this.friendListForKakaoSync.Clear();
 
 		List<object> fList = data["FRIEND_LIST"] as List<object>;
