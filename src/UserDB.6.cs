@@ -1013,13 +1013,12 @@ public partial class UserDB : MonoBehaviour
 		
 		public void SetWeaponSlot(WeaponSlot slot)
 		{
-			// GetEquipWeaponData returns null for empty slots, so after this copy those slots hold
-			// null instead of an id -1 entry. Methods that index and then dereference, such as
-			// GetWeaponCount and ReleaseWeapon, will then throw on those slots.
-			weaponSlot[WeaponSlotType.Attack] = slot.GetEquipWeaponData(WeaponSlotType.Attack);
-			weaponSlot[WeaponSlotType.Defense] = slot.GetEquipWeaponData(WeaponSlotType.Defense);
-			weaponSlot[WeaponSlotType.Accessory] = slot.GetEquipWeaponData(WeaponSlotType.Accessory);
-			weaponSlot[WeaponSlotType.RuneStone] = slot.GetEquipWeaponData(WeaponSlotType.RuneStone);
+			// GetEquipWeaponData returns null for empty slots, so those slots get a fresh id -1
+			// entry instead.
+			weaponSlot[WeaponSlotType.Attack] = slot.GetEquipWeaponData(WeaponSlotType.Attack) ?? new WeaponSlotData(-1, 0);
+			weaponSlot[WeaponSlotType.Defense] = slot.GetEquipWeaponData(WeaponSlotType.Defense) ?? new WeaponSlotData(-1, 0);
+			weaponSlot[WeaponSlotType.Accessory] = slot.GetEquipWeaponData(WeaponSlotType.Accessory) ?? new WeaponSlotData(-1, 0);
+			weaponSlot[WeaponSlotType.RuneStone] = slot.GetEquipWeaponData(WeaponSlotType.RuneStone) ?? new WeaponSlotData(-1, 0);
 		}
 		
 		// 장비된 무기 정보를 얻는다. 없을 경우 null을 리턴한다.
