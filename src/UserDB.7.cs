@@ -397,6 +397,9 @@ public partial class UserDB : MonoBehaviour
             this.strengthGrade = userOwnedCharacter.strengthGrade;
             this.exp = userOwnedCharacter.exp;
             this.added_skill_id = (int[])userOwnedCharacter.added_skill_id.Clone();
+            this.added_skill_lv = (int[])userOwnedCharacter.added_skill_lv.Clone();
+            this.leader_skill_lv = userOwnedCharacter.leader_skill_lv;
+            this.character_skill_lv = userOwnedCharacter.character_skill_lv;
             this.isUnlocked = userOwnedCharacter.isUnlocked;
             this.strength_point = userOwnedCharacter.strength_point;
             // The weapon slots are copied through SetWeaponSlot, so the copy keeps its own
