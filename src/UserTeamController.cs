@@ -1065,6 +1065,7 @@ public class UserTeamController : AITeamController
 		// collision marks are cleared explicitly below.
 		archerGuideLineSet.SetActive(false);
 		blackWizardGuideLine.SetActive(false);
+		blackWizardGuideArrow.SetActive(false);
 		DisableCollisionMark();
 
 		if (selectedCharacter)
