@@ -92,12 +92,12 @@ public class WarpZone : Zone
 
     private bool IsOverlaped(SphereCollider c1, SphereCollider c2)
     {
-        float distance = (c1.center - c2.center).magnitude;
+        float distance = (c1.bounds.center - c2.bounds.center).magnitude;
         if (distance <= c1.radius || distance <= c2.radius)
         {
             return true;
         }
 
-        return true;
+        return false;
     }
 }
