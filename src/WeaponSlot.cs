@@ -230,6 +230,7 @@ public class WeaponSlot : MonoBehaviour
 				else
 				{
 					this.uiSlotRare.alpha = 0.0f;
+					uiSlotRare.GetComponent<TweenAlpha>().enabled = false;
 				}
 			}
 
