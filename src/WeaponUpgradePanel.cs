@@ -386,15 +386,16 @@ public class WeaponUpgradePanel : MonoBehaviour
 		MonoSingleton<ExternalSDKManager>.UniqueInstance.sendAppsFlyerEvent("weapon strength", wsEventMap);
 
 		UserDB.UserOwnedCharacter ownerCharacter = UserDB.instance.GetUserOwnedCharacter(ownerCharacterSrl);
-		// Silver and weaponData's grade have already changed by this point. An unknown owner stops
-		// before materials are removed and before the effect plays.
+		// Silver and weaponData's grade have already changed by this point. An unknown owner only
+		// skips the owner's slot update; materials are still removed and the effect still plays.
 		if (ownerCharacter == null)
         {
             CommonTools.Log("유효하지 않은 캐릭터 입니다. srl:" + ownerCharacterSrl);
-            return;
         }
-
-		ownerCharacter.weaponSlot.StrengthUpgrade(weaponId, weaponData.strengthGrade);
+		else
+		{
+			ownerCharacter.weaponSlot.StrengthUpgrade(weaponId, weaponData.strengthGrade);
+		}
 
 		// The materials consumed are those listed for the grade before the upgrade, so the lookup
 		// uses the returned grade minus one. For example, going from +3 to +4 returns 4, and the
