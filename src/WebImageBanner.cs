@@ -119,9 +119,9 @@ public class WebImageBanner : MonoBehaviour
 						Vector3 offset = new Vector3((float)loadedBannerCount * bannerStride, 0, 0);
 
 						instance = NGUITools.AddChild(bannerRoot.gameObject, bannerPrefab);
-						// OnBannerClick parses this name; the trailing comma ends the link when it
-						// is split.
-						instance.name = string.Format("loadlevel:{0},", link);
+						// OnBannerClick parses this name; a link with a colon is kept as a web
+						// address, otherwise the trailing comma ends the level name when it is split.
+						instance.name = link.Contains(":") ? link : string.Format("loadlevel:{0},", link);
 						instance.transform.localPosition = offset;
 
 						var listener = UIEventListener.Get(instance);
