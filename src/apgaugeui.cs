@@ -88,7 +88,7 @@ public class APGaugeUI : MonoBehaviour {
 				// apUpdatedTime moves forward by whole periods rather than jumping to now, so the
 				// leftover time counts toward the next point. After 12 minutes with a 5-minute
 				// period, two points are added and 2 minutes carry over.
-				while (DateTime.Now - UserDB.instance.apUpdatedTime > recoveryTime) {
+				while (UserDB.instance.ap < UserDB.instance.maxAp && DateTime.Now - UserDB.instance.apUpdatedTime > recoveryTime) {
 					UserDB.instance.apUpdatedTime = UserDB.instance.apUpdatedTime + recoveryTime;
 					UserDB.instance.ap += 1;
 					// Yields after each point, so a long absence is credited one point per frame.
