@@ -512,11 +512,13 @@ public class Setting : MonoBehaviour {
 
 	void OnControlTypeA(bool check){
 		if(check){
+			needsave = true;
 			UserDB.instance.characterControlType = CharacterContolType.Classic_Control;
 		}
 	}
 	void OnControlTypeB(bool check){
 		if(check){
+			needsave = true;
 			UserDB.instance.characterControlType = CharacterContolType.Type1_Control;
 		}
 	}
