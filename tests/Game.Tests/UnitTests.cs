@@ -497,8 +497,22 @@ public class UnitTests
 		game.Tap("\"" + Change + "BtnSet_BeforeChagne/BtnChange\"");
 		game.Reach(() => LoggedIn.Live(Change + "BtnSet_AfterChagne/BtnDecide"), "the rolled skill");
 		Assert.Equal((crystal - 50, before), (a.crystal, leader.addedSkillId[2]));
+		// A decision the server refuses (the roll lost there) shows the error, and the decision is offered again.
+		long[] offer = a.skillOffer;
+		lock (game.server.sync)
+		{
+			a.skillOffer = null;
+		}
 		game.Tap("\"" + Change + "BtnSet_AfterChagne/BtnDecide\"");
-		game.Reach(() => Sent(game, "changeSkillSlotDecide") == 1 && !LoggedIn.Live(Change.TrimEnd('/')), "the decision");
+		game.Reach(() => LoggedIn.Live(LoggedIn.Popup + "/submitButton"), "the error");
+		game.Tap("\"" + LoggedIn.Popup + "/submitButton\"");
+		game.Reach(() => LoggedIn.Live(Change + "BtnSet_AfterChagne/BtnDecide"), "the decision offered again");
+		lock (game.server.sync)
+		{
+			a.skillOffer = offer;
+		}
+		game.Tap("\"" + Change + "BtnSet_AfterChagne/BtnDecide\"");
+		game.Reach(() => Sent(game, "changeSkillSlotDecide") == 2 && !LoggedIn.Live(Change.TrimEnd('/')), "the decision");
 		Assert.Equal(leader.addedSkillId[2], UserDB.instance.GetUserOwnedCharacter(leader.srl).added_skill_id[2]);
 	}
 
