@@ -27,7 +27,13 @@ public class EventDungeonTests
 		game.Reach(() => game.server.received.Any(p => p.Key == "getPvEEventInfo") && UserDB.instance.eventdungeonList.Count == 2 && LoggedIn.Live("PvEManager/eventRegionButton"), "the event region button");
 		game.Tap("PvEManager/eventRegionButton");
 		game.Reach(() => LoggedIn.Live("EventDungeon/dungeonGridView/EventDungeonGridItem2"), "the event list");
-		game.Tap("EventDungeon/dungeonGridView/EventDungeonGridItem2", "EventDungeon/StartButton");
+		game.Tap("EventDungeon/dungeonGridView/EventDungeonGridItem2");
+		// The other event ends while the list is open (its end time reached): its row's countdown rebuilds the
+		// list without it, and the chosen event stays chosen for the start.
+		UserDB.instance.eventdungeonList.First(e => e.event_srl == 1).enddate = System.DateTime.Now;
+		game.Reach(() => UserDB.instance.eventdungeonList.Count == 1, "the list rebuilt");
+		game.host.Wait(1f);
+		game.Tap("EventDungeon/StartButton");
 
 		PveTests.StartFromPicker(game);
 		// While the boss makes its entrance the battle is not ready yet: nothing offers to start it.
