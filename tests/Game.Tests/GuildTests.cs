@@ -455,6 +455,12 @@ public class GuildTests
 		game.Tap(Q(Mercenary + "/Slot0/arrangeButton"));
 		string hero = Mercenary + "/GuildArrangeMercenaryPanel(Clone)/Panel/gridView/gridItemPrefab(Clone)";
 		game.Reach(() => LoggedIn.Live(hero), "the heroes to lend");
+		// Arranging with no hero chosen (one chosen, then unchosen) only closes the list.
+		game.Tap(Q(hero), Q(hero), Q(Mercenary + "/GuildArrangeMercenaryPanel(Clone)/ArrangeBtn"));
+		game.Reach(() => !LoggedIn.Live(Mercenary + "/GuildArrangeMercenaryPanel(Clone)"), "the list closed");
+		Assert.DoesNotContain(game.server.received, r => r.Key == "setGuildMercenary");
+		game.Tap(Q(Mercenary + "/Slot0/arrangeButton"));
+		game.Reach(() => LoggedIn.Live(hero), "the heroes to lend");
 		game.Tap(Q(hero), Q(Mercenary + "/GuildArrangeMercenaryPanel(Clone)/ArrangeBtn"));
 		game.Reach(() => LoggedIn.Live(Mercenary + "/Slot0/recoveryButton"), "the lent hero");
 		Assert.Equal(UserDB.instance.GetAllUserOwnedCharacters()[0].characterSerial, Assert.Single(game.account.guildMercenaries).srl);
