@@ -493,6 +493,24 @@ public class PveTests
 		LeaveResult(game, "InfinityTower");
 		// The adventurer's battle took no ticket.
 		Assert.Equal(1, game.account.towerUsed);
+
+		// Another win brings the adventurer again; when the server no longer has it to offer (enterAdventurer
+		// answers an error), the splash closes and the tower comes back.
+		game.Reach(() => LoggedIn.Live("InfinityTowerScene/signRoot/1"), "the tower's levels");
+		game.Tap("InfinityTowerScene/signRoot/1", "InfinityTowerScene/EnterBtn");
+		game.Reach(() => Application.loadedLevelName == "BattleTestScene", "the battle");
+		Random.seed = 2;
+		Assert.Equal("1", AutoBattle(game, "infinityTower/clear")["win"]);
+		game.Tap("\"" + Result + "OkButton\"");
+		game.Reach(() => LoggedIn.Live(Result + "CharacterExp/OkButton"), "the exp screen");
+		game.Tap("\"" + Result + "CharacterExp/OkButton\"");
+		game.Reach(() => LoggedIn.Live(Adventurer + "GoBtn"), "the adventurer");
+		lock (game.server.sync)
+		{
+			game.account.towerAdventurer = 0;
+		}
+		game.Tap("\"" + Adventurer + "GoBtn\"");
+		game.Reach(() => Application.loadedLevelName == "InfinityTower" && !LoggedIn.Live(Adventurer + "GoBtn"), "the tower again");
 	}
 
 	/// <summary>
