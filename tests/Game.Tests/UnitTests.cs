@@ -394,6 +394,11 @@ public class UnitTests
 		Assert.Equal(500, a.silver);
 		Assert.Null(a.Find(twin.srl));
 		Assert.Equal(1, UserDB.instance.GetUserOwnedCharacter(leader.srl).strengthGrade);
+		// Closed, the result leaves the screen for the next grade, where the leader is no material of its own.
+		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/CharacterResultUINew(Clone)/closeBtn"), "the result");
+		game.Tap("\"UI Root (2D)/Camera/CharacterResultUINew(Clone)/closeBtn\"");
+		game.Reach(() => !LoggedIn.Live("UI Root (2D)/Camera/CharacterResultUINew(Clone)"), "the next grade");
+		Assert.False(LoggedIn.Live("UnitStrengthScene/unitInventory/listView/" + leader.srl));
 		game.Tap(Nav + "Home\"");
 		game.Reach(() => Application.loadedLevelName == "MainMenu", "MainMenu");
 
