@@ -74,6 +74,7 @@ public class GuildArrangeMercenaryPanel : MonoBehaviour
 		resourceObj.transform.localPosition = new Vector3(resourceObj.transform.localPosition.x, resourceObj.transform.localPosition.y, parentUI.localPosition.z-10);
 		GameObject newObj = CommonTools.AddChild(parentUI.gameObject, resourceObj) as GameObject;
 		GuildArrangeMercenaryPanel panel = newObj.GetComponent<GuildArrangeMercenaryPanel>();
+		instance = panel;
 		// The inventory must be filled first, because UpdateCharacterList pages through it.
 		panel.InitCharacterInventory();
 		panel.UpdateCharacterList();
@@ -100,11 +101,11 @@ public class GuildArrangeMercenaryPanel : MonoBehaviour
 
 	void OnArrange()
 	{
-		// This assumes a hero has been selected, since arrangeSelectedItem is read without a null
-		// check.
+		// The delegate is only invoked when a hero has been selected.
 		if(_closeDelegate != null)
 		{
-			_closeDelegate(arrangeSelectedItem.characterSrl);
+			if (arrangeSelectedItem != null)
+				_closeDelegate(arrangeSelectedItem.characterSrl);
 			_closeDelegate = null;
 		}
 		OnClose();
@@ -131,7 +132,10 @@ public class GuildArrangeMercenaryPanel : MonoBehaviour
 		// Clicking the selected item again returns it to normal. Clicking another moves the
 		// selection to it.
 		if (sender.GetComponent<GuildArrangeMercenaryItem>() == selectedItem)
+		{
 			selectedItem.OnNormaled ();
+			arrangeSelectedItem = null;
+		}
 		else
 		{
 			if(selectedItem)

@@ -394,6 +394,11 @@ public class UnitTests
 		Assert.Equal(500, a.silver);
 		Assert.Null(a.Find(twin.srl));
 		Assert.Equal(1, UserDB.instance.GetUserOwnedCharacter(leader.srl).strengthGrade);
+		// Closed, the result leaves the screen for the next grade, where the leader is no material of its own.
+		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/CharacterResultUINew(Clone)/closeBtn"), "the result");
+		game.Tap("\"UI Root (2D)/Camera/CharacterResultUINew(Clone)/closeBtn\"");
+		game.Reach(() => !LoggedIn.Live("UI Root (2D)/Camera/CharacterResultUINew(Clone)"), "the next grade");
+		Assert.False(LoggedIn.Live("UnitStrengthScene/unitInventory/listView/" + leader.srl));
 		game.Tap(Nav + "Home\"");
 		game.Reach(() => Application.loadedLevelName == "MainMenu", "MainMenu");
 
@@ -497,8 +502,22 @@ public class UnitTests
 		game.Tap("\"" + Change + "BtnSet_BeforeChagne/BtnChange\"");
 		game.Reach(() => LoggedIn.Live(Change + "BtnSet_AfterChagne/BtnDecide"), "the rolled skill");
 		Assert.Equal((crystal - 50, before), (a.crystal, leader.addedSkillId[2]));
+		// A decision the server refuses (the roll lost there) shows the error, and the decision is offered again.
+		long[] offer = a.skillOffer;
+		lock (game.server.sync)
+		{
+			a.skillOffer = null;
+		}
 		game.Tap("\"" + Change + "BtnSet_AfterChagne/BtnDecide\"");
-		game.Reach(() => Sent(game, "changeSkillSlotDecide") == 1 && !LoggedIn.Live(Change.TrimEnd('/')), "the decision");
+		game.Reach(() => LoggedIn.Live(LoggedIn.Popup + "/submitButton"), "the error");
+		game.Tap("\"" + LoggedIn.Popup + "/submitButton\"");
+		game.Reach(() => LoggedIn.Live(Change + "BtnSet_AfterChagne/BtnDecide"), "the decision offered again");
+		lock (game.server.sync)
+		{
+			a.skillOffer = offer;
+		}
+		game.Tap("\"" + Change + "BtnSet_AfterChagne/BtnDecide\"");
+		game.Reach(() => Sent(game, "changeSkillSlotDecide") == 2 && !LoggedIn.Live(Change.TrimEnd('/')), "the decision");
 		Assert.Equal(leader.addedSkillId[2], UserDB.instance.GetUserOwnedCharacter(leader.srl).added_skill_id[2]);
 	}
 
