@@ -12,7 +12,7 @@ public partial class GameDB : MonoBehaviour
 	/// <summary>
 	/// Stat slots of CharacterInfo.stats and growth_factor, in eStatType order.
 	/// </summary>
-	static class ST
+	static class StatSlot
 	{
 		public const int Hp = (int)eStatType.HP;
 		public const int Power = (int)eStatType.Power;
