@@ -82,7 +82,7 @@ public partial class GameDB : MonoBehaviour
 		/// </summary>
 		public bool is_hero
 		{
-			get { return characterType != (int)global::CharacterType.FusionMaterial; }
+			get { return characterType != (int)CharacterType.FusionMaterial; }
 		}
 
 		public string GetClassIcon(bool bigIcon = false)
