@@ -35,8 +35,6 @@ public class CharacterInfoUI : MonoBehaviour
 	public UILabel skillLabel;
 	public UILabel skillDescLabel;
 
-	static readonly string[] buttonNames = { "skill", "strength", "evolution", "training", "equip", "arrange", "release" };
-
 	UserDB.UserOwnedCharacter userCharacter;
 	GameDB.GameAICharacter aiCharacter;
 	GameDB.CharacterInfo info;
