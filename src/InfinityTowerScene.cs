@@ -91,9 +91,9 @@ public class InfinityTowerScene : MonoBehaviour
 		}
 
 		int lastLevel = levelCount - 1;
-		int level0 = MemPlayerPrefs.instance.GetString("GAME_MODE", string.Empty) == BattleSetupInfo.GameMode.InfinityTower.ToString()
+		int startLevel = MemPlayerPrefs.instance.GetString("GAME_MODE", string.Empty) == BattleSetupInfo.GameMode.InfinityTower.ToString()
 			? MemPlayerPrefs.instance.GetInt("selectedBaseID", 1) : userInfo.clearLevel + 1;
-		OnLevelSelected(Mathf.Clamp(level0, 1, lastLevel));
+		OnLevelSelected(Mathf.Clamp(startLevel, 1, lastLevel));
 	}
 
 	/// <summary>Selects a level: refreshes every sign and shows the level's details.</summary>
