@@ -701,7 +701,7 @@ public static class CommonTools
 		}
 		Dictionary<string, object> slots = result["SLOTINFO"] as Dictionary<string, object>;
 		List<long> slotInfo = new List<long>();
-		for (int i = 0; i < 6; ++i)
+		for (int i = 0; i < UserDB.CharacterSlotMax; ++i)
 			slotInfo.Add(System.Convert.ToInt64(slots["SLOT_" + i]));
 
 		GameObject go = AddChild(GetUIRootCamera().gameObject, Resources.Load("Prefabs/UI/Friend/FriendInfoPanel") as GameObject, true);
