@@ -787,7 +787,6 @@ public class Character : Actor
 				if (dist > reach)
 				{
 					action.goState = CharacterGoState.ArcherMove;
-					action.throwerPower = maxPower;
 					reach = ExpectedDistByMove(maxPower);
 				}
 			}
