@@ -12,7 +12,7 @@ public partial class GameDB : MonoBehaviour
 	/// <summary>
 	/// Stat slots of CharacterInfo.stats and growth_factor, in eStatType order.
 	/// </summary>
-	static class ST
+	static class StatSlot
 	{
 		public const int Hp = (int)eStatType.HP;
 		public const int Power = (int)eStatType.Power;
@@ -82,7 +82,7 @@ public partial class GameDB : MonoBehaviour
 		/// </summary>
 		public bool is_hero
 		{
-			get { return characterType != (int)global::CharacterType.FusionMaterial; }
+			get { return characterType != (int)CharacterType.FusionMaterial; }
 		}
 
 		public string GetClassIcon(bool bigIcon = false)
