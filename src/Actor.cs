@@ -125,7 +125,7 @@ public class Actor : MonoBehaviour
 	GameObject skillEffect;
 
     static readonly int samplecount = 15;
-    protected float ajg = 0;
+    protected float timeSinceCollision = 0;
     protected Queue<Vector2> collectVec = new Queue<Vector2>(samplecount);
     int collectcount = 0;
 
@@ -346,7 +346,7 @@ public class Actor : MonoBehaviour
 	{
         // Time in seconds since the last collision. Collision handlers reset it to 0 so that sound
         // effects do not pile up.
-        ajg += Time.deltaTime;
+        timeSinceCollision += Time.deltaTime;
 	}
 
     protected void FixedUpdate()
@@ -797,7 +797,7 @@ public class Actor : MonoBehaviour
         collisionCount++;
 
         /// !!!!!!!!!  SFX 중복 음원 재생을 막기위한 코드 강제 초기화
-        ajg = 0;
+        timeSinceCollision = 0;
     }
 
 	protected virtual void OnCollisionAttackSide(Actor target)
@@ -806,7 +806,7 @@ public class Actor : MonoBehaviour
 			oppCollisionCount++;
 
         /// !!!!!!!!!  SFX 중복 음원 재생을 막기위한 코드 강제 초기화
-        ajg = 0;
+        timeSinceCollision = 0;
 	}
 
 	protected virtual void OnCollisionDefenceSide(Actor target)
