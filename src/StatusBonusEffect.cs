@@ -74,10 +74,10 @@ public class ComboBonusEffect
 				// multiplies velocity by 1.2; a zero base leaves it as is.
 				if ( owner.cachedRigidBody.velocity.sqrMagnitude > float.Epsilon )
 				{
-					float kkk = 1.0f;
+					float speedRatio = 1.0f;
 					if ( statValue > 0 )
-						kkk = (float)(statValue + plusValue) / (float)statValue;
-					owner.cachedRigidBody.velocity *= kkk;
+						speedRatio = (float)(statValue + plusValue) / (float)statValue;
+					owner.cachedRigidBody.velocity *= speedRatio;
 				}
 			}
 
