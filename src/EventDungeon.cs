@@ -412,9 +412,9 @@ public class EventDungeon : MonoBehaviour
 
 			foreach( object slot in boxRewardList )
 			{
-				List<object> m_azsgetReward = slot as List<object>;
+				List<object> slotRewards = slot as List<object>;
 
-				foreach( object item in m_azsgetReward)
+				foreach( object item in slotRewards)
 				{
 					Dictionary<string, object> dropBoxInfo = item as Dictionary<string, object>;
 					DropBoxItem.DropBoxInfo info = new DropBoxItem.DropBoxInfo();
