@@ -1389,9 +1389,9 @@ public class Team : MonoBehaviour
                 Vector3 CC = sphereCollider.bounds.center;
                 // Depth is dropped so only the 2D distance counts.
                 CC.z = 0;
-                Vector3 abost = v - CC;
+                Vector3 offset = v - CC;
 
-                float distance = abost.magnitude;
+                float distance = offset.magnitude;
                 if (distance <= radius + sphereCollider.bounds.size.x / 2)
                 {
                     if (iter.Value.GetInstanceID() != id)
