@@ -795,10 +795,10 @@ public class RaidBossLittleStone : BigBoss
             // Scales the warning line so its sprite height matches the missile's world radius.
             // Example: radius 50 at x scale 2 gives 100; with a sprite max y of 25 the y scale is
             // 4.
-            var no = missile.GetComponent<SphereCollider>().radius * missile.transform.localScale.x;
+            var missileRadius = missile.GetComponent<SphereCollider>().radius * missile.transform.localScale.x;
 
             var b = prefab.transform.Find("01").GetComponent<tk2dSprite>().GetBounds().max;
-            var propf = no / b.y;
+            var propf = missileRadius / b.y;
 
             for (var index = 0; index < action.fire_count; ++index)
             {
