@@ -132,12 +132,12 @@ public class GuildMercenaryPanel : MonoBehaviour {
 
 	/// <summary>
 	/// Shows elapsed time since placement, capped at the configured maximum. The setting is in
-	/// minutes, so recoveryTimeMS is seconds despite its name: 1440 minutes gives 86400 seconds and
+	/// minutes, so recoveryTimeSec is the cap in seconds: 1440 minutes gives 86400 seconds and
 	/// a cap label of 24:00:00.
 	/// </summary>
 	private IEnumerator UpdatePassTime_0(string regDate) {
 		int recoveryTime = GameDB.instance.GetBalanceSettingValue("mercenaryrentals_max_time");
-		int recoveryTimeMS = recoveryTime * 60;
+		int recoveryTimeSec = recoveryTime * 60;
 		DateTime regDateTime = DateTime.Parse(regDate);
 		while(true) {
 			// Clearing the flag through SetArrangeUI_0(false) ends this loop on its next tick;
@@ -153,7 +153,7 @@ public class GuildMercenaryPanel : MonoBehaviour {
 			}
 			// Past the cap the label freezes at the maximum hours and earnings are computed from
 			// those hours, then the loop stops.
-			if(totalTime.TotalSeconds > recoveryTimeMS) {
+			if(totalTime.TotalSeconds > recoveryTimeSec) {
 				int hour = recoveryTime / 60;
 				remainTimeLabel_0.text = string.Format("{0:D2}:{1:D2}:{2:D2}", hour, 0, 0);
 				slot_0.UpdateCollectMoney(hour);
@@ -174,7 +174,7 @@ public class GuildMercenaryPanel : MonoBehaviour {
 	/// </summary>
 	private IEnumerator UpdatePassTime_1(string regDate) {
 		int recoveryTime = GameDB.instance.GetBalanceSettingValue("mercenaryrentals_max_time");
-		int recoveryTimeMS = recoveryTime * 60;
+		int recoveryTimeSec = recoveryTime * 60;
 		DateTime regDateTime = DateTime.Parse(regDate);
 		while(true) {
 			if(runUpdatePassTime_1 == false) {
@@ -186,7 +186,7 @@ public class GuildMercenaryPanel : MonoBehaviour {
 				totalTime = TimeSpan.Zero;
 			}
 
-			if(totalTime.TotalSeconds > recoveryTimeMS) {
+			if(totalTime.TotalSeconds > recoveryTimeSec) {
 				int hour = recoveryTime / 60;
 				remainTimeLabel_1.text = string.Format(
 					"{0:D2}:{1:D2}:{2:D2}", hour, 0, 0);
