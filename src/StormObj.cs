@@ -163,11 +163,11 @@ public class StormObj : MonoBehaviour
                 pos2.z = 0;
                 Vector3 dir = pos1 - pos2;
 
-                // Plain distance despite the name; it is compared against the summed radii, not a
+                // Plain distance; it is compared against the summed radii, not a
                 // squared value.
-                float distanceSq = dir.magnitude;
+                float distance = dir.magnitude;
 
-                if (distanceSq <= radius + (col2.bounds.size.x / 2))
+                if (distance <= radius + (col2.bounds.size.x / 2))
                 {
                     AttackInfo attackInfo = new AttackInfo();
 
