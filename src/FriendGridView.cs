@@ -40,9 +40,9 @@ public class FriendGridView : MonoBehaviour {
 		// 그리드뷰포지션.
 		Vector3 parentPos = this.transform.parent.transform.localPosition;
 		float basePosY = parentPos.y;
-		// Despite its name, this is three times the clip height. Rows farther than that from the
+		// This is three times the clip height. Rows farther than that from the
 		// view are deactivated to save drawing.
-		int halfHeight = (int)(this.transform.parent.GetComponent<UIPanel>().clipRange.w) * 3;
+		int activeRange = (int)(this.transform.parent.GetComponent<UIPanel>().clipRange.w) * 3;
 		GameObject item;
 		
 		for (int i = 0; i < this.transform.childCount; ++i) {
@@ -50,7 +50,7 @@ public class FriendGridView : MonoBehaviour {
 			// The parent's y is added because scrolling moves the panel opposite to the rows'
 			// local y.
 			float dist = System.Math.Abs(item.transform.localPosition.y + basePosY);
-			if (dist <= halfHeight) {
+			if (dist <= activeRange) {
 				item.SetActive(true);
 			} else {
 				item.SetActive(false);

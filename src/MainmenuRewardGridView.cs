@@ -42,9 +42,9 @@ public class MainmenuRewardGridView : MonoBehaviour
 	void Update () {
 		float panelPos = transform.parent.transform.localPosition.y;
 
-		// Despite the name, the range is three times the clip height, e.g. a clip height of 400
+		// The range is three times the clip height, e.g. a clip height of 400
 		// keeps rows within 1200 units active.
-		int halfHeight = (int)transform.parent.GetComponent<UIPanel>().clipRange.w *3;
+		int activeRange = (int)transform.parent.GetComponent<UIPanel>().clipRange.w *3;
 		GameObject childGo = null;
 
 		for( int i = 0 ; i < transform.childCount; i++ )
@@ -53,7 +53,7 @@ public class MainmenuRewardGridView : MonoBehaviour
 			// Adding the panel offset to the child's y gives its distance from the view origin
 			// while the panel is dragged.
 			float height_gap = System.Math.Abs(childGo.transform.localPosition.y + panelPos);
-			if(height_gap <= halfHeight)
+			if(height_gap <= activeRange)
 			{
 				childGo.SetActive(true);
 			}
