@@ -95,12 +95,12 @@ public class PPAndroidSample : PPDelegate
         GUILayout.Label(logMsg);
         GUILayout.EndScrollView();
 
-        // Despite its name, left is the top y of both button columns, and buttonY is the step
+        // top is the top y of both button columns, and buttonY is the step
         // between rows.
-        int left = 250;
+        int top = 250;
 		int buttonY = 45;
 
-        Rect rect = new Rect(10, left, 200f, 40f);
+        Rect rect = new Rect(10, top, 200f, 40f);
         if (GUI.Button(rect, "login"))
         {
             PPPlugController.login();
@@ -159,7 +159,7 @@ public class PPAndroidSample : PPDelegate
 
         // Starts a second column 20 pixels to the right of the first and back at the top row.
         rect.x += (rect.width + 20);
-        rect.y = left;
+        rect.y = top;
 
         if (GUI.Button(rect, "request-get member info"))
         {
