@@ -136,7 +136,7 @@ namespace UnityEngine
 			for (int i = 0; i < args.Length; i++)
 			{
 				AndroidJavaObject o = args[i] as AndroidJavaObject;
-				a[i] = o != null ? (o.m_Instance ?? (object)o.m_Type) : args[i];
+				a[i] = o != null ? (o.m_Instance ?? o.m_Type) : args[i];
 			}
 			return a;
 		}

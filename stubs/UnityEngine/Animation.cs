@@ -290,7 +290,7 @@ namespace UnityEngine
 
 		IEnumerable<ParticleSystem> Tree(bool withChildren)
 		{
-			return withChildren ? (IEnumerable<ParticleSystem>)GetComponentsInChildren<ParticleSystem>() : new[] { this };
+			return withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this };
 		}
 
 		public void Play(bool withChildren = true)

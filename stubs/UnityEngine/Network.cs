@@ -179,7 +179,7 @@ namespace UnityEngine
 				else if (c == ' ')
 					sb.Append('+');
 				else
-					sb.Append('%').Append(((int)b).ToString("x2"));
+					sb.Append('%').Append(b.ToString("x2"));
 			}
 			return sb.ToString();
 		}

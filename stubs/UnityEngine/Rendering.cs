@@ -433,7 +433,7 @@ namespace UnityEngine
 			m_Width = w;
 			m_Height = h;
 			m_Pixels = new Color32[w * h];
-			m_Encoded = data.Length > 8 && data[0] == 0x89 && data[1] == (byte)'P' ? data : null;
+			m_Encoded = data.Length > 8 && data[0] == 0x89 && data[1] == 'P' ? data : null;
 			return true;
 		}
 
