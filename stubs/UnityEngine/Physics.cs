@@ -466,7 +466,7 @@ namespace UnityEngine
 				if (!now.ContainsKey(k))
 				{
 					s_Pairs.Remove(k);
-					s_Rel.Remove(k);
+					s_Impacts.Remove(k);
 				}
 			s_Touching = now;
 			foreach (var e in events)
@@ -503,7 +503,7 @@ namespace UnityEngine
 							: (shapes[i].bounds.ClosestPoint(shapes[j].bounds.center) + shapes[j].bounds.ClosestPoint(shapes[i].bounds.center)) * 0.5f;
 						Rigidbody.Resolve(ra, rb, normal, depth);
 						if (first)
-							s_Rel[key] = new[] { rel, point, normal };
+							s_Impacts[key] = new[] { rel, point, normal };
 					}
 					if (!first)
 						continue;
@@ -514,7 +514,8 @@ namespace UnityEngine
 			}
 		}
 
-		static readonly Dictionary<long, Vector3[]> s_Rel = new Dictionary<long, Vector3[]>();
+		/// <summary>Of each solid pair in touch: its relative velocity, contact point and normal (a to b), for the Collision it is sent.</summary>
+		static readonly Dictionary<long, Vector3[]> s_Impacts = new Dictionary<long, Vector3[]>();
 
 		static long Key(Collider a, Collider b)
 		{
@@ -525,9 +526,9 @@ namespace UnityEngine
 		static void Deliver(string message, Collider a, Collider b)
 		{
 			bool trigger = message.StartsWith("OnTrigger");
-			Vector3[] rel = null;
+			Vector3[] impact = null;
 			if (!trigger)
-				s_Rel.TryGetValue(Key(a, b), out rel);
+				s_Impacts.TryGetValue(Key(a, b), out impact);
 			for (int side = 0; side < 2; side++)
 			{
 				Collider self = side == 0 ? a : b, other = side == 0 ? b : a;
@@ -536,13 +537,13 @@ namespace UnityEngine
 				object arg = other;
 				if (!trigger)
 				{
-					Vector3 normal = rel == null ? Vector3.zero : (side == 0 ? -rel[2] : rel[2]);
+					Vector3 normal = impact == null ? Vector3.zero : (side == 0 ? -impact[2] : impact[2]);
 					arg = new Collision
 					{
 						collider = other,
 						rigidbody = other.attachedRigidbody,
-						relativeVelocity = rel == null ? Vector3.zero : (side == 0 ? -rel[0] : rel[0]),
-						contacts = new[] { new ContactPoint { point = rel == null ? self.transform.position : rel[1], normal = normal, thisCollider = self, otherCollider = other } }
+						relativeVelocity = impact == null ? Vector3.zero : (side == 0 ? -impact[0] : impact[0]),
+						contacts = new[] { new ContactPoint { point = impact == null ? self.transform.position : impact[1], normal = normal, thisCollider = self, otherCollider = other } }
 					};
 				}
 				self.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
