@@ -42,20 +42,20 @@ namespace UnityEngine
 			var request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
 			if (postData != null)
 				request.Content = new ByteArrayContent(postData);
-			bool contentType = false;
+			bool hasContentType = false;
 			if (headers != null)
 				foreach (DictionaryEntry h in headers)
 				{
 					string name = h.Key.ToString(), value = h.Value == null ? "" : h.Value.ToString();
 					if (name.Equals("Content-Type", StringComparison.OrdinalIgnoreCase))
-						contentType = true;
+						hasContentType = true;
 					if (!request.Headers.TryAddWithoutValidation(name, value) && request.Content != null)
 					{
 						request.Content.Headers.Remove(name);
 						request.Content.Headers.TryAddWithoutValidation(name, value);
 					}
 				}
-			if (request.Content != null && !contentType)
+			if (request.Content != null && !hasContentType)
 				request.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
 			Engine.DownloadStarted();
 			Task.Run(() => Send(request));
