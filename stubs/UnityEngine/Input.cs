@@ -119,7 +119,7 @@ namespace UnityEngine
 			s_KeyDown.Clear();
 			s_KeyUp.Clear();
 			s_KeysHeld.Clear();
-			for (int i = 0; i < 3; i++)
+			for (int i = 0; i < s_Held.Length; i++)
 			{
 				s_Held[i] = false;
 				s_DownFrame[i] = s_UpFrame[i] = -1;
