@@ -1,4 +1,4 @@
-// Stands in for the game's server: the targets of the unit jobs (teams, inventory slots, selling,
+// Stands in for the game's server: the unit targets (teams, inventory slots, selling,
 // summons, skills, training, strengthen, fusion, evolution, soul stones, the illustrated book).
 using System;
 using System.Collections.Generic;
@@ -73,7 +73,7 @@ namespace GameServer
 
 	public partial class GameServer
 	{
-		/// <summary>ERROR codes of the unit jobs, with the game's GAMEERR_ texts.</summary>
+		/// <summary>ERROR codes of the unit targets, with the game's GAMEERR_ texts.</summary>
 		public const int ErrCrystal = 7, ErrNoHero = 121, ErrMaxStrength = 122, ErrInParty = 123, ErrSilver = 124,
 			ErrStone = 125, ErrInventoryFull = 126, ErrMaterial = 127, ErrHonor = 512;
 
