@@ -1,5 +1,5 @@
 // Stands in for the game's server: the targets of the PvE world map and its battles (start, result,
-// give-up, revival), the ancient war zone dungeons, the event dungeons, the infinity tower and the maze.
+// give-up, revival), the ancient war zone dungeons and the infinity tower.
 using System;
 using System.Collections.Generic;
 using System.Linq;
