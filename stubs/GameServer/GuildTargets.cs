@@ -782,7 +782,7 @@ namespace GameServer
 				return Error(ErrMercenary);
 			}
 			int hours = (int)Math.Min((DateTime.Now - m.regDate).TotalHours, data.Balance("mercenaryrentals_max_time") / 60);
-			int grade = UnitCell(HeroRow(c.id), "class_grade");
+			int grade = Cell(HeroRow(c.id), "class_grade");
 			int cost = hours * 100 * (grade + 1) + m.rentalCount * 500;
 			r.account.silver += cost;
 			r.account.guildMercenaries.Remove(m);

@@ -128,22 +128,22 @@ namespace GameServer
 					continue;
 				}
 				// The level its exp reaches (CharacterExp of its class grade; a level the table lacks needs 100).
-				int grade = UnitCell(hero, "class_grade"), level = UnitCell(hero, "max_level");
-				while (level > 1 && c.exp < (UnitRow("CharacterExp.txt", "level", level) is Dictionary<string, string> e ? UnitCell(e, "grade_" + grade) : 100))
+				int grade = Cell(hero, "class_grade"), level = Cell(hero, "max_level");
+				while (level > 1 && c.exp < (UnitRow("CharacterExp.txt", "level", level) is Dictionary<string, string> e ? Cell(e, "grade_" + grade) : 100))
 				{
 					level--;
 				}
 				Dictionary<string, string> cls = UnitRow("CharacterClassInfo.txt", "class_key", hero["class_key_prefix"] + c.strengthGrade);
 				int[] weapon = WeaponStats(c, hero);
-				int[] stat = new[] { "hp", "power", "defence" }.Select((k, i) => weapon[i] + UnitCell(hero, k)
-					+ (int)(Real(hero, "growth_factor_" + k) * (float)Math.Pow(level - 1, 1.3f) + UnitCell(cls, "strength_bonus_" + k))).ToArray();
-				int skill = UnitRow("LeaderSkillInfo.txt", "leader_skill_id", UnitCell(hero, "leader_skill_id")) is Dictionary<string, string> leader
-					? (int)(float)Math.Pow(UnitCell(leader, "leader_skill_grade"), 1.3f) * c.leaderSkillLv * 20 : 0;
-				int[] skills = { UnitCell(hero, "character_skill_id"), c.addedSkillId[0], c.addedSkillId[1], c.addedSkillId[2] };
+				int[] stat = new[] { "hp", "power", "defence" }.Select((k, i) => weapon[i] + Cell(hero, k)
+					+ (int)(Real(hero, "growth_factor_" + k) * (float)Math.Pow(level - 1, 1.3f) + Cell(cls, "strength_bonus_" + k))).ToArray();
+				int skill = UnitRow("LeaderSkillInfo.txt", "leader_skill_id", Cell(hero, "leader_skill_id")) is Dictionary<string, string> leader
+					? (int)(float)Math.Pow(Cell(leader, "leader_skill_grade"), 1.3f) * c.leaderSkillLv * 20 : 0;
+				int[] skills = { Cell(hero, "character_skill_id"), c.addedSkillId[0], c.addedSkillId[1], c.addedSkillId[2] };
 				int[] levels = { c.characterSkillLv, c.addedSkillLv[0], c.addedSkillLv[1], c.addedSkillLv[2] };
 				for (int i = 0; i < 4; i++)
 				{
-					skill += skills[i] > 0 ? (int)(float)Math.Pow(UnitCell(UnitRow("SkillInfo.txt", "skill_id", skills[i]), "skill_grade"), 1.3f) * levels[i] * 20 : 0;
+					skill += skills[i] > 0 ? (int)(float)Math.Pow(Cell(UnitRow("SkillInfo.txt", "skill_id", skills[i]), "skill_grade"), 1.3f) * levels[i] * 20 : 0;
 				}
 				sum += (int)((int)(stat[0] * (stat[1] + stat[2]) * 0.00015f) + skill + (float)Math.Pow(c.strengthGrade, 1.5f) * 20);
 			}
@@ -162,18 +162,18 @@ namespace GameServer
 			for (int slot = 0; slot < 3; slot++)
 			{
 				Dictionary<string, string> w = WeaponRow(worn[slot][0]);
-				if (w != null && (slot < 2 || UnitCell(w, "stat_type") == 0))
+				if (w != null && (slot < 2 || Cell(w, "stat_type") == 0))
 				{
-					add[slot == 2 ? 0 : slot + 1] += UnitCell(w, "value") + (int)(Real(w, "value_added") * worn[slot][1]);
+					add[slot == 2 ? 0 : slot + 1] += Cell(w, "value") + (int)(Real(w, "value_added") * worn[slot][1]);
 				}
 			}
 			Dictionary<string, string> set = UnitRow("WeaponSetInfo.txt", "id", string.Join("_", worn.Select(w => w[0])));
-			if (set != null && (UnitCell(set, "set_character_original_id") == 0 || UnitCell(set, "set_character_original_id") == UnitCell(hero, "character_original_id")))
+			if (set != null && (Cell(set, "set_character_original_id") == 0 || Cell(set, "set_character_original_id") == Cell(hero, "character_original_id")))
 			{
 				int least = worn.Min(w => w[1]);
-				add[0] += UnitCell(set, "hp") + UnitCell(set, "hp_add") * least;
-				add[1] += UnitCell(set, "power") + UnitCell(set, "power_add") * least;
-				add[2] += UnitCell(set, "defense") + UnitCell(set, "defense_add") * least;
+				add[0] += Cell(set, "hp") + Cell(set, "hp_add") * least;
+				add[1] += Cell(set, "power") + Cell(set, "power_add") * least;
+				add[2] += Cell(set, "defense") + Cell(set, "defense_add") * least;
 			}
 			return add;
 		}

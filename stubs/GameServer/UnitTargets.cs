@@ -97,11 +97,6 @@ namespace GameServer
 			return data.Table(table).FirstOrDefault(r => r.TryGetValue(column, out string v) && v == value.ToString());
 		}
 
-		int UnitCell(Dictionary<string, string> row, string column)
-		{
-			return row != null && row.TryGetValue(column, out string v) && int.TryParse(v, out int n) ? n : 0;
-		}
-
 		/// <summary>CharacterInfo row of a hero id.</summary>
 		Dictionary<string, string> HeroRow(int id)
 		{
@@ -236,8 +231,8 @@ namespace GameServer
 		/// </summary>
 		public int NewSlot(Account a)
 		{
-			int open = UnitCell(data.Table("UserLevelTable.txt").ElementAtOrDefault(data.Level(a.exp) - 1), "max_team_character");
-			return data.Table("SlotOpenReward.txt").Select(row => UnitCell(row, "Slot No")).Where(s => s <= open && !a.openedSlots.Contains(s)).DefaultIfEmpty(0).Min();
+			int open = Cell(data.Table("UserLevelTable.txt").ElementAtOrDefault(data.Level(a.exp) - 1), "max_team_character");
+			return data.Table("SlotOpenReward.txt").Select(row => Cell(row, "Slot No")).Where(s => s <= open && !a.openedSlots.Contains(s)).DefaultIfEmpty(0).Min();
 		}
 
 		/// <summary>The hero SlotOpenReward gives for the team slot that has just opened; it takes that slot of the active team.</summary>
@@ -249,7 +244,7 @@ namespace GameServer
 				return Error(ErrNoAccount);
 			}
 			int slot = NewSlot(r.account);
-			int id = UnitCell(UnitRow("SlotOpenReward.txt", "Slot No", slot), "charID");
+			int id = Cell(UnitRow("SlotOpenReward.txt", "Slot No", slot), "charID");
 			if (id == 0)
 			{
 				return new Dictionary<string, object>();
@@ -296,12 +291,12 @@ namespace GameServer
 			{
 				Dictionary<string, string> hero = HeroRow(c.id);
 				Dictionary<string, string> price = UnitRow("CharacterSell.txt", "strength_grade", c.strengthGrade);
-				string grade = "grade_" + UnitCell(hero, "class_grade");
+				string grade = "grade_" + Cell(hero, "class_grade");
 				bool gold = hero != null && hero["race"] == "GoldMaterial";
-				silver += UnitCell(price, (gold ? "goldfairy_" : string.Empty) + grade);
-				if (UnitCell(hero, "character_type") != 1)
+				silver += Cell(price, (gold ? "goldfairy_" : string.Empty) + grade);
+				if (Cell(hero, "character_type") != 1)
 				{
-					honor += UnitCell(price, grade + "_honorpoint");
+					honor += Cell(price, grade + "_honorpoint");
 				}
 				r.account.characters.Remove(c);
 			}
@@ -326,7 +321,7 @@ namespace GameServer
 		/// <summary>One summon panel's costs, counts, grade range and (crystal) free summon.</summary>
 		Dictionary<string, object> SummonInfo(Account a, string kind)
 		{
-			List<int> grades = SummonPool().Select(h => UnitCell(h, "class_grade")).DefaultIfEmpty(1).ToList();
+			List<int> grades = SummonPool().Select(h => Cell(h, "class_grade")).DefaultIfEmpty(1).ToList();
 			Dictionary<string, object> d = new Dictionary<string, object>
 			{
 				{ "desc", string.Empty },
@@ -416,7 +411,7 @@ namespace GameServer
 			List<object> heroes = new List<object>(), firsts = new List<object>();
 			for (int i = 0; i < count; i++)
 			{
-				int id = UnitCell(pool[unitRandom.Next(pool.Count)], "character_id");
+				int id = Cell(pool[unitRandom.Next(pool.Count)], "character_id");
 				bool first = !KnownHero(a, id);
 				Character c = GiveHero(a, id);
 				heroes.Add(CharacterInfo(c));
@@ -437,13 +432,13 @@ namespace GameServer
 		/// <summary>Skill id a hero's added-skill slot holds: its own, or the hero's preset (character_skill_id_2/_3).</summary>
 		int AddedSkill(Character c, int slot)
 		{
-			return c.addedSkillId[slot] != 0 || slot > 1 ? c.addedSkillId[slot] : UnitCell(HeroRow(c.id), "character_skill_id_" + (slot + 2));
+			return c.addedSkillId[slot] != 0 || slot > 1 ? c.addedSkillId[slot] : Cell(HeroRow(c.id), "character_skill_id_" + (slot + 2));
 		}
 
 		/// <summary>A skill of SkillInfo (not the empty row 0) other than the one given.</summary>
 		int RollSkill(int other)
 		{
-			List<int> ids = data.Table("SkillInfo.txt").Select(x => UnitCell(x, "skill_id")).Where(id => id > 0 && id != other).ToList();
+			List<int> ids = data.Table("SkillInfo.txt").Select(x => Cell(x, "skill_id")).Where(id => id > 0 && id != other).ToList();
 			return ids.Count == 0 ? other : ids[unitRandom.Next(ids.Count)];
 		}
 
@@ -517,14 +512,14 @@ namespace GameServer
 				return Error(ErrNoHero);
 			}
 			int level = leader ? c.leaderSkillLv : own ? c.characterSkillLv : c.addedSkillLv[slot];
-			int grade = leader ? UnitCell(UnitRow("LeaderSkillInfo.txt", "leader_skill_id", UnitCell(HeroRow(c.id), "leader_skill_id")), "leader_skill_grade")
-				: UnitCell(UnitRow("SkillInfo.txt", "skill_id", own ? UnitCell(HeroRow(c.id), "character_skill_id") : AddedSkill(c, slot)), "skill_grade");
+			int grade = leader ? Cell(UnitRow("LeaderSkillInfo.txt", "leader_skill_id", Cell(HeroRow(c.id), "leader_skill_id")), "leader_skill_grade")
+				: Cell(UnitRow("SkillInfo.txt", "skill_id", own ? Cell(HeroRow(c.id), "character_skill_id") : AddedSkill(c, slot)), "skill_grade");
 			Dictionary<string, string> row = UnitRow("SkillStrength.txt", "skill_lv", level);
 			if (level >= 30 || row == null || grade < 0 || grade > 5)
 			{
 				return Error(ErrMaxStrength);
 			}
-			int cost = UnitCell(row, "skill_" + "edcbas"[grade] + "_material_cost");
+			int cost = Cell(row, "skill_" + "edcbas"[grade] + "_material_cost");
 			if (r.account.silver < cost)
 			{
 				return Error(ErrSilver);
@@ -593,9 +588,9 @@ namespace GameServer
 			foreach (Character m in materials)
 			{
 				Dictionary<string, string> mHero = HeroRow(m.id);
-				Dictionary<string, string> table = UnitRow("TrainingMaterialExp.txt", "id", UnitCell(mHero, "material_exp_id"));
-				int e = UnitCell(table, "strength_grade_" + Math.Min(5, m.strengthGrade / 10));
-				exp += UnitCell(hero, "character_original_id") == UnitCell(mHero, "character_original_id") ? e * UnitCell(table, "exp_multiple") : e;
+				Dictionary<string, string> table = UnitRow("TrainingMaterialExp.txt", "id", Cell(mHero, "material_exp_id"));
+				int e = Cell(table, "strength_grade_" + Math.Min(5, m.strengthGrade / 10));
+				exp += Cell(hero, "character_original_id") == Cell(mHero, "character_original_id") ? e * Cell(table, "exp_multiple") : e;
 			}
 			return exp;
 		}
@@ -622,15 +617,15 @@ namespace GameServer
 			{
 				return Error(ErrInParty);
 			}
-			Dictionary<string, string> setting = UnitRow("TrainingSetting.txt", "grade", UnitCell(HeroRow(target.id), "class_grade"));
-			int cost = UnitCell(setting, "target_cost") + materials.Sum(m => UnitCell(UnitRow("TrainingSetting.txt", "grade", UnitCell(HeroRow(m.id), "class_grade")), "material_cost"));
+			Dictionary<string, string> setting = UnitRow("TrainingSetting.txt", "grade", Cell(HeroRow(target.id), "class_grade"));
+			int cost = Cell(setting, "target_cost") + materials.Sum(m => Cell(UnitRow("TrainingSetting.txt", "grade", Cell(HeroRow(m.id), "class_grade")), "material_cost"));
 			if (r.account.silver < cost)
 			{
 				return Error(ErrSilver);
 			}
 			bool immediate = r.Int("immediate") == 1;
 			int exp = TrainingExp(target, materials);
-			int period = immediate ? 0 : UnitCell(setting, "training_period");
+			int period = immediate ? 0 : Cell(setting, "training_period");
 			r.account.silver -= cost;
 			r.account.characters.RemoveAll(materials.Contains);
 			DateTime now = DateTime.Now;
@@ -742,8 +737,8 @@ namespace GameServer
 			{
 				List<long> srls = SrlList(r["material_" + n]) ?? new List<long>();
 				List<Character> ms = srls.Select(s => r.account.Find(s)).Distinct().ToList();
-				if (ms.Count != srls.Count || ms.Count != UnitCell(rule, "material_" + n + "_count")
-					|| ms.Any(m => m == null || m == target || m.id != UnitCell(rule, "material_" + n + "_" + cls + "_id")))
+				if (ms.Count != srls.Count || ms.Count != Cell(rule, "material_" + n + "_count")
+					|| ms.Any(m => m == null || m == target || m.id != Cell(rule, "material_" + n + "_" + cls + "_id")))
 				{
 					return Error(ErrMaterial);
 				}
@@ -753,7 +748,7 @@ namespace GameServer
 			{
 				return Error(ErrInParty);
 			}
-			int cost = UnitCell(rule, "cost");
+			int cost = Cell(rule, "cost");
 			if (r.account.silver < cost)
 			{
 				return Error(ErrSilver);
@@ -772,10 +767,10 @@ namespace GameServer
 			List<Dictionary<string, string>> pool = SummonPool();
 			for (; grade > 0; grade--)
 			{
-				List<Dictionary<string, string>> of = pool.Where(h => UnitCell(h, "class_grade") == grade).ToList();
+				List<Dictionary<string, string>> of = pool.Where(h => Cell(h, "class_grade") == grade).ToList();
 				if (of.Count > 0)
 				{
-					return UnitCell(of[unitRandom.Next(of.Count)], "character_id");
+					return Cell(of[unitRandom.Next(of.Count)], "character_id");
 				}
 			}
 			return 0;
@@ -785,14 +780,14 @@ namespace GameServer
 		bool MaxLevel(Character c)
 		{
 			Dictionary<string, string> hero = HeroRow(c.id);
-			Dictionary<string, string> need = UnitRow("CharacterExp.txt", "level", UnitCell(hero, "max_level"));
-			return need != null && c.exp >= UnitCell(need, "grade_" + UnitCell(hero, "class_grade"));
+			Dictionary<string, string> need = UnitRow("CharacterExp.txt", "level", Cell(hero, "max_level"));
+			return need != null && c.exp >= Cell(need, "grade_" + Cell(hero, "class_grade"));
 		}
 
 		/// <summary>Whether the hero is at its max level and strength grade 10 (class grade + 1).</summary>
 		bool Maxed(Character c)
 		{
-			return MaxLevel(c) && c.strengthGrade == (UnitCell(HeroRow(c.id), "class_grade") + 1) * 10;
+			return MaxLevel(c) && c.strengthGrade == (Cell(HeroRow(c.id), "class_grade") + 1) * 10;
 		}
 
 		/// <summary>
@@ -816,11 +811,11 @@ namespace GameServer
 			{
 				return Error(ErrInParty);
 			}
-			if (materials.Any(m => !Maxed(m) || UnitCell(HeroRow(m.id), "class_grade") != UnitCell(HeroRow(materials[0].id), "class_grade")))
+			if (materials.Any(m => !Maxed(m) || Cell(HeroRow(m.id), "class_grade") != Cell(HeroRow(materials[0].id), "class_grade")))
 			{
 				return Error(ErrMaterial);
 			}
-			int id = HeroOfGrade(Math.Min(4, UnitCell(HeroRow(materials[0].id), "class_grade") + 1));
+			int id = HeroOfGrade(Math.Min(4, Cell(HeroRow(materials[0].id), "class_grade") + 1));
 			if (id == 0)
 			{
 				return Error(ErrNoHero);
@@ -851,7 +846,7 @@ namespace GameServer
 			Character target = r.account == null ? null : r.account.Find(r.Long("characterSrl"));
 			Dictionary<string, string> rule = target == null ? null : UnitRow("CharacterEvolve.txt", "character_id", target.id);
 			int type = r.Int("evolutionType");
-			if (rule == null || type < 0 || type > 2 || UnitCell(rule, "abc"[type] + "_result_id") == 0)
+			if (rule == null || type < 0 || type > 2 || Cell(rule, "abc"[type] + "_result_id") == 0)
 			{
 				return Error(ErrNoHero);
 			}
@@ -865,7 +860,7 @@ namespace GameServer
 			{
 				List<long> srls = SrlList(r["material_" + n]) ?? new List<long>();
 				List<Character> ms = srls.Select(s => r.account.Find(s)).Distinct().ToList();
-				if (ms.Count != srls.Count || ms.Count != UnitCell(rule, p + "count_" + n) || ms.Any(m => m == null || m == target || m.id != UnitCell(rule, p + "id_" + n)))
+				if (ms.Count != srls.Count || ms.Count != Cell(rule, p + "count_" + n) || ms.Any(m => m == null || m == target || m.id != Cell(rule, p + "id_" + n)))
 				{
 					return Error(ErrMaterial);
 				}
@@ -875,13 +870,13 @@ namespace GameServer
 			{
 				return Error(ErrInParty);
 			}
-			int cost = UnitCell(rule, "cost");
+			int cost = Cell(rule, "cost");
 			if (r.account.silver < cost)
 			{
 				return Error(ErrSilver);
 			}
 			r.account.silver -= cost;
-			Character made = GiveHero(r.account, UnitCell(rule, "abc"[type] + "_result_id"));
+			Character made = GiveHero(r.account, Cell(rule, "abc"[type] + "_result_id"));
 			made.exp = target.exp;
 			List<object> released = target.equip.Values.Select(w => (object)new Dictionary<string, object> { { "WEAPON_ID", w[0] } }).ToList();
 			foreach (int[] w in target.equip.Values)
@@ -919,7 +914,7 @@ namespace GameServer
 				return Error(ErrCrystal);
 			}
 			r.account.crystal -= cost;
-			Character made = GiveHero(r.account, HeroOfGrade(UnitCell(HeroRow(old.id), "class_grade")));
+			Character made = GiveHero(r.account, HeroOfGrade(Cell(HeroRow(old.id), "class_grade")));
 			for (int u = 0; u < 3; u++)
 			{
 				int i = Array.IndexOf(r.account.slots[u], old.srl);
@@ -937,7 +932,7 @@ namespace GameServer
 		Dictionary<string, object> SoulStoneSummon(Request r)
 		{
 			int id = r.Int("characterid");
-			int need = UnitCell(HeroRow(id), "soulstone_count");
+			int need = Cell(HeroRow(id), "soulstone_count");
 			if (r.account == null || need <= 0)
 			{
 				return Error(ErrNoHero);

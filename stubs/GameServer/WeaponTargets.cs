@@ -50,7 +50,7 @@ namespace GameServer
 			{
 				return Error(ErrMaterial);
 			}
-			int slot = UnitCell(w, "slot_type");
+			int slot = Cell(w, "slot_type");
 			Dictionary<string, object> d = new Dictionary<string, object>();
 			if (c.equip.TryGetValue(slot, out int[] old))
 			{
@@ -71,7 +71,7 @@ namespace GameServer
 		{
 			c = r.account.Find(r.Long("characterSrl"));
 			on = null;
-			return c != null && w != null && c.equip.TryGetValue(UnitCell(w, "slot_type"), out on) && on[0] == r.Int("weaponID");
+			return c != null && w != null && c.equip.TryGetValue(Cell(w, "slot_type"), out on) && on[0] == r.Int("weaponID");
 		}
 
 		/// <summary>Takes the weapon off the hero back into the inventory; its strength is lost.</summary>
@@ -88,7 +88,7 @@ namespace GameServer
 			{
 				return Error(ErrNoHero);
 			}
-			c.equip.Remove(UnitCell(w, "slot_type"));
+			c.equip.Remove(Cell(w, "slot_type"));
 			AddWeapon(r.account.weapons, id, 1);
 			return new Dictionary<string, object> { { "CHARACTER_SRL", c.srl }, { "WEAPON_ID", id } };
 		}
@@ -107,7 +107,7 @@ namespace GameServer
 			{
 				return Error(ErrMaterial);
 			}
-			int price = UnitCell(UnitRow("WeaponSell.txt", "strength_grade", 0), "grade_" + UnitCell(w, "grade")) * count;
+			int price = Cell(UnitRow("WeaponSell.txt", "strength_grade", 0), "grade_" + Cell(w, "grade")) * count;
 			AddWeapon(r.account.weapons, id, -count);
 			r.account.silver += price;
 			return new Dictionary<string, object> { { "SALE_PRICE", price }, { "DEL_WEAPON_ID", id }, { "DEL_WEAPON_COUNT", count } };
@@ -131,28 +131,28 @@ namespace GameServer
 				return Error(ErrNoHero);
 			}
 			Dictionary<string, string> rule = data.Table("WeaponStrength.txt").FirstOrDefault(x =>
-				UnitCell(x, "weapon_id") == id && UnitCell(x, "strength_grade_min") <= on[1] && on[1] < UnitCell(x, "strength_grade_max"));
+				Cell(x, "weapon_id") == id && Cell(x, "strength_grade_min") <= on[1] && on[1] < Cell(x, "strength_grade_max"));
 			if (rule == null)
 			{
 				return Error(ErrMaxStrength);
 			}
-			int cost = UnitCell(UnitRow("WeaponStrengthCost.txt", "strength_grade", on[1]), "grade_" + UnitCell(w, "grade"));
+			int cost = Cell(UnitRow("WeaponStrengthCost.txt", "strength_grade", on[1]), "grade_" + Cell(w, "grade"));
 			if (r.account.silver < cost)
 			{
 				return Error(ErrSilver);
 			}
 			for (int i = 1; i <= 3; i++)
 			{
-				if (UnitCell(rule, "material_id_" + i) > 0 && WeaponCount(r.account.weapons, UnitCell(rule, "material_id_" + i)) < UnitCell(rule, "material_count_" + i))
+				if (Cell(rule, "material_id_" + i) > 0 && WeaponCount(r.account.weapons, Cell(rule, "material_id_" + i)) < Cell(rule, "material_count_" + i))
 				{
 					return Error(ErrMaterial);
 				}
 			}
 			for (int i = 1; i <= 3; i++)
 			{
-				if (UnitCell(rule, "material_id_" + i) > 0)
+				if (Cell(rule, "material_id_" + i) > 0)
 				{
-					AddWeapon(r.account.weapons, UnitCell(rule, "material_id_" + i), -UnitCell(rule, "material_count_" + i));
+					AddWeapon(r.account.weapons, Cell(rule, "material_id_" + i), -Cell(rule, "material_count_" + i));
 				}
 			}
 			r.account.silver -= cost;
