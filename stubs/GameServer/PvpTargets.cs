@@ -129,21 +129,21 @@ namespace GameServer
 				}
 				// The level its exp reaches (CharacterExp of its class grade; a level the table lacks needs 100).
 				int grade = Cell(hero, "class_grade"), level = Cell(hero, "max_level");
-				while (level > 1 && c.exp < (UnitRow("CharacterExp.txt", "level", level) is Dictionary<string, string> e ? Cell(e, "grade_" + grade) : 100))
+				while (level > 1 && c.exp < (Row("CharacterExp.txt", "level", level) is Dictionary<string, string> e ? Cell(e, "grade_" + grade) : 100))
 				{
 					level--;
 				}
-				Dictionary<string, string> cls = UnitRow("CharacterClassInfo.txt", "class_key", hero["class_key_prefix"] + c.strengthGrade);
+				Dictionary<string, string> cls = Row("CharacterClassInfo.txt", "class_key", hero["class_key_prefix"] + c.strengthGrade);
 				int[] weapon = WeaponStats(c, hero);
 				int[] stat = new[] { "hp", "power", "defence" }.Select((k, i) => weapon[i] + Cell(hero, k)
 					+ (int)(Real(hero, "growth_factor_" + k) * (float)Math.Pow(level - 1, 1.3f) + Cell(cls, "strength_bonus_" + k))).ToArray();
-				int skill = UnitRow("LeaderSkillInfo.txt", "leader_skill_id", Cell(hero, "leader_skill_id")) is Dictionary<string, string> leader
+				int skill = Row("LeaderSkillInfo.txt", "leader_skill_id", Cell(hero, "leader_skill_id")) is Dictionary<string, string> leader
 					? (int)(float)Math.Pow(Cell(leader, "leader_skill_grade"), 1.3f) * c.leaderSkillLv * 20 : 0;
 				int[] skills = { Cell(hero, "character_skill_id"), c.addedSkillId[0], c.addedSkillId[1], c.addedSkillId[2] };
 				int[] levels = { c.characterSkillLv, c.addedSkillLv[0], c.addedSkillLv[1], c.addedSkillLv[2] };
 				for (int i = 0; i < 4; i++)
 				{
-					skill += skills[i] > 0 ? (int)(float)Math.Pow(Cell(UnitRow("SkillInfo.txt", "skill_id", skills[i]), "skill_grade"), 1.3f) * levels[i] * 20 : 0;
+					skill += skills[i] > 0 ? (int)(float)Math.Pow(Cell(Row("SkillInfo.txt", "skill_id", skills[i]), "skill_grade"), 1.3f) * levels[i] * 20 : 0;
 				}
 				sum += (int)((int)(stat[0] * (stat[1] + stat[2]) * 0.00015f) + skill + (float)Math.Pow(c.strengthGrade, 1.5f) * 20);
 			}
@@ -167,7 +167,7 @@ namespace GameServer
 					add[slot == 2 ? 0 : slot + 1] += Cell(w, "value") + (int)(Real(w, "value_added") * worn[slot][1]);
 				}
 			}
-			Dictionary<string, string> set = UnitRow("WeaponSetInfo.txt", "id", string.Join("_", worn.Select(w => w[0])));
+			Dictionary<string, string> set = Row("WeaponSetInfo.txt", "id", string.Join("_", worn.Select(w => w[0])));
 			if (set != null && (Cell(set, "set_character_original_id") == 0 || Cell(set, "set_character_original_id") == Cell(hero, "character_original_id")))
 			{
 				int least = worn.Min(w => w[1]);

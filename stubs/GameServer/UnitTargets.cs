@@ -92,7 +92,7 @@ namespace GameServer
 		}
 
 		/// <summary>The row of a table whose column holds the value, or null.</summary>
-		Dictionary<string, string> UnitRow(string table, string column, object value)
+		Dictionary<string, string> Row(string table, string column, object value)
 		{
 			return data.Table(table).FirstOrDefault(r => r.TryGetValue(column, out string v) && v == value.ToString());
 		}
@@ -100,7 +100,7 @@ namespace GameServer
 		/// <summary>CharacterInfo row of a hero id.</summary>
 		Dictionary<string, string> HeroRow(int id)
 		{
-			return UnitRow("CharacterInfo.txt", "character_id", id);
+			return Row("CharacterInfo.txt", "character_id", id);
 		}
 
 		List<object> AllSlotInfo(Account a)
@@ -244,7 +244,7 @@ namespace GameServer
 				return Error(ErrNoAccount);
 			}
 			int slot = NewSlot(r.account);
-			int id = Cell(UnitRow("SlotOpenReward.txt", "Slot No", slot), "charID");
+			int id = Cell(Row("SlotOpenReward.txt", "Slot No", slot), "charID");
 			if (id == 0)
 			{
 				return new Dictionary<string, object>();
@@ -290,7 +290,7 @@ namespace GameServer
 			foreach (Character c in sold)
 			{
 				Dictionary<string, string> hero = HeroRow(c.id);
-				Dictionary<string, string> price = UnitRow("CharacterSell.txt", "strength_grade", c.strengthGrade);
+				Dictionary<string, string> price = Row("CharacterSell.txt", "strength_grade", c.strengthGrade);
 				string grade = "grade_" + Cell(hero, "class_grade");
 				bool gold = hero != null && hero["race"] == "GoldMaterial";
 				silver += Cell(price, (gold ? "goldfairy_" : string.Empty) + grade);
@@ -512,9 +512,9 @@ namespace GameServer
 				return Error(ErrNoHero);
 			}
 			int level = leader ? c.leaderSkillLv : own ? c.characterSkillLv : c.addedSkillLv[slot];
-			int grade = leader ? Cell(UnitRow("LeaderSkillInfo.txt", "leader_skill_id", Cell(HeroRow(c.id), "leader_skill_id")), "leader_skill_grade")
-				: Cell(UnitRow("SkillInfo.txt", "skill_id", own ? Cell(HeroRow(c.id), "character_skill_id") : AddedSkill(c, slot)), "skill_grade");
-			Dictionary<string, string> row = UnitRow("SkillStrength.txt", "skill_lv", level);
+			int grade = leader ? Cell(Row("LeaderSkillInfo.txt", "leader_skill_id", Cell(HeroRow(c.id), "leader_skill_id")), "leader_skill_grade")
+				: Cell(Row("SkillInfo.txt", "skill_id", own ? Cell(HeroRow(c.id), "character_skill_id") : AddedSkill(c, slot)), "skill_grade");
+			Dictionary<string, string> row = Row("SkillStrength.txt", "skill_lv", level);
 			if (level >= 30 || row == null || grade < 0 || grade > 5)
 			{
 				return Error(ErrMaxStrength);
@@ -588,7 +588,7 @@ namespace GameServer
 			foreach (Character m in materials)
 			{
 				Dictionary<string, string> mHero = HeroRow(m.id);
-				Dictionary<string, string> table = UnitRow("TrainingMaterialExp.txt", "id", Cell(mHero, "material_exp_id"));
+				Dictionary<string, string> table = Row("TrainingMaterialExp.txt", "id", Cell(mHero, "material_exp_id"));
 				int e = Cell(table, "strength_grade_" + Math.Min(5, m.strengthGrade / 10));
 				exp += Cell(hero, "character_original_id") == Cell(mHero, "character_original_id") ? e * Cell(table, "exp_multiple") : e;
 			}
@@ -617,8 +617,8 @@ namespace GameServer
 			{
 				return Error(ErrInParty);
 			}
-			Dictionary<string, string> setting = UnitRow("TrainingSetting.txt", "grade", Cell(HeroRow(target.id), "class_grade"));
-			int cost = Cell(setting, "target_cost") + materials.Sum(m => Cell(UnitRow("TrainingSetting.txt", "grade", Cell(HeroRow(m.id), "class_grade")), "material_cost"));
+			Dictionary<string, string> setting = Row("TrainingSetting.txt", "grade", Cell(HeroRow(target.id), "class_grade"));
+			int cost = Cell(setting, "target_cost") + materials.Sum(m => Cell(Row("TrainingSetting.txt", "grade", Cell(HeroRow(m.id), "class_grade")), "material_cost"));
 			if (r.account.silver < cost)
 			{
 				return Error(ErrSilver);
@@ -726,7 +726,7 @@ namespace GameServer
 			{
 				return Error(ErrNoHero);
 			}
-			Dictionary<string, string> rule = UnitRow("CharacterStrength.txt", "strength_grade", target.strengthGrade);
+			Dictionary<string, string> rule = Row("CharacterStrength.txt", "strength_grade", target.strengthGrade);
 			if (rule == null)
 			{
 				return Error(ErrMaxStrength);
@@ -780,7 +780,7 @@ namespace GameServer
 		bool MaxLevel(Character c)
 		{
 			Dictionary<string, string> hero = HeroRow(c.id);
-			Dictionary<string, string> need = UnitRow("CharacterExp.txt", "level", Cell(hero, "max_level"));
+			Dictionary<string, string> need = Row("CharacterExp.txt", "level", Cell(hero, "max_level"));
 			return need != null && c.exp >= Cell(need, "grade_" + Cell(hero, "class_grade"));
 		}
 
@@ -844,7 +844,7 @@ namespace GameServer
 		Dictionary<string, object> CharacterEvolution(Request r)
 		{
 			Character target = r.account == null ? null : r.account.Find(r.Long("characterSrl"));
-			Dictionary<string, string> rule = target == null ? null : UnitRow("CharacterEvolve.txt", "character_id", target.id);
+			Dictionary<string, string> rule = target == null ? null : Row("CharacterEvolve.txt", "character_id", target.id);
 			int type = r.Int("evolutionType");
 			if (rule == null || type < 0 || type > 2 || Cell(rule, "abc"[type] + "_result_id") == 0)
 			{

@@ -10,7 +10,7 @@ namespace GameServer
 		/// <summary>WeaponInfo row of a weapon id.</summary>
 		Dictionary<string, string> WeaponRow(int id)
 		{
-			return UnitRow("WeaponInfo.txt", "weapon_id", id);
+			return Row("WeaponInfo.txt", "weapon_id", id);
 		}
 
 		static int WeaponCount(Dictionary<int, int> bag, int id)
@@ -107,7 +107,7 @@ namespace GameServer
 			{
 				return Error(ErrMaterial);
 			}
-			int price = Cell(UnitRow("WeaponSell.txt", "strength_grade", 0), "grade_" + Cell(w, "grade")) * count;
+			int price = Cell(Row("WeaponSell.txt", "strength_grade", 0), "grade_" + Cell(w, "grade")) * count;
 			AddWeapon(r.account.weapons, id, -count);
 			r.account.silver += price;
 			return new Dictionary<string, object> { { "SALE_PRICE", price }, { "DEL_WEAPON_ID", id }, { "DEL_WEAPON_COUNT", count } };
@@ -136,7 +136,7 @@ namespace GameServer
 			{
 				return Error(ErrMaxStrength);
 			}
-			int cost = Cell(UnitRow("WeaponStrengthCost.txt", "strength_grade", on[1]), "grade_" + Cell(w, "grade"));
+			int cost = Cell(Row("WeaponStrengthCost.txt", "strength_grade", on[1]), "grade_" + Cell(w, "grade"));
 			if (r.account.silver < cost)
 			{
 				return Error(ErrSilver);
