@@ -77,7 +77,7 @@ namespace GameServer
 		public const int ErrCrystal = 7, ErrNoHero = 121, ErrMaxStrength = 122, ErrInParty = 123, ErrSilver = 124,
 			ErrStone = 125, ErrInventoryFull = 126, ErrMaterial = 127, ErrHonor = 512;
 
-		readonly Random unitRandom = new Random();
+		readonly Random random = new Random();
 
 		static List<long> SrlList(string json)
 		{
@@ -411,7 +411,7 @@ namespace GameServer
 			List<object> heroes = new List<object>(), firsts = new List<object>();
 			for (int i = 0; i < count; i++)
 			{
-				int id = Cell(pool[unitRandom.Next(pool.Count)], "character_id");
+				int id = Cell(pool[random.Next(pool.Count)], "character_id");
 				bool first = !KnownHero(a, id);
 				Character c = GiveHero(a, id);
 				heroes.Add(CharacterInfo(c));
@@ -439,7 +439,7 @@ namespace GameServer
 		int RollSkill(int other)
 		{
 			List<int> ids = data.Table("SkillInfo.txt").Select(x => Cell(x, "skill_id")).Where(id => id > 0 && id != other).ToList();
-			return ids.Count == 0 ? other : ids[unitRandom.Next(ids.Count)];
+			return ids.Count == 0 ? other : ids[random.Next(ids.Count)];
 		}
 
 		/// <summary>The hero of the form's character_srl and its added-skill slot (0-2), or null.</summary>
@@ -770,7 +770,7 @@ namespace GameServer
 				List<Dictionary<string, string>> of = pool.Where(h => Cell(h, "class_grade") == grade).ToList();
 				if (of.Count > 0)
 				{
-					return Cell(of[unitRandom.Next(of.Count)], "character_id");
+					return Cell(of[random.Next(of.Count)], "character_id");
 				}
 			}
 			return 0;
