@@ -422,7 +422,7 @@ namespace GameServer
 			int cost = data.Balance("arena_cooltime_unlock_crystal");
 			if (a.crystal < cost)
 			{
-				return Error(7);
+				return Error(ErrCrystalLack);
 			}
 			a.crystal -= cost;
 			a.arenaIgnoreCoolTime = 1;
@@ -870,7 +870,7 @@ namespace GameServer
 			}
 			if (a.crystal < cost)
 			{
-				return Error(7);
+				return Error(ErrCrystalLack);
 			}
 			a.crystal -= cost;
 			a.pvpAttackAp = data.Balance("pvp_attack_count");
@@ -895,7 +895,7 @@ namespace GameServer
 			}
 			if (a.crystal < cost)
 			{
-				return Error(7);
+				return Error(ErrCrystalLack);
 			}
 			a.crystal -= cost;
 			a.pvpShieldCount++;
@@ -934,7 +934,7 @@ namespace GameServer
 			int cost = Cell(next, "upgrade_cost");
 			if (a.silver < cost)
 			{
-				return Error(802);
+				return Error(ErrSilverLack);
 			}
 			a.silver -= cost;
 			return new Dictionary<string, object> { { "SILVER_COST", cost } };
@@ -1030,7 +1030,7 @@ namespace GameServer
 			int cost = (row == null ? 0 : Cell(row, "repair_silver_per_1")) * (100 - a.towerDurability[slot]);
 			if (a.silver < cost)
 			{
-				return Error(802);
+				return Error(ErrSilverLack);
 			}
 			a.silver -= cost;
 			a.towerDurability[slot] = 100;
