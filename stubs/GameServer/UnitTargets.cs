@@ -75,7 +75,7 @@ namespace GameServer
 	{
 		/// <summary>ERROR codes of the unit targets, with the game's GAMEERR_ texts.</summary>
 		public const int ErrCrystal = 7, ErrNoHero = 121, ErrMaxStrength = 122, ErrInParty = 123, ErrSilver = 124,
-			ErrStone = 125, ErrInventoryFull = 126, ErrMaterial = 127, ErrHonor = 512;
+			ErrStone = 125, ErrInventoryFull = 126, ErrMaterial = 127;
 
 		readonly Random random = new Random();
 
