@@ -673,7 +673,7 @@ namespace GameServer
 			List<Account> ranking = CustomEventRanking();
 			return new Dictionary<string, object>
 			{
-				{ "TOTAL_COUNT", ranking.Count }, { "RANKLIST", ranking.Skip(r.Int("rankpage") * 10).Take(10).Select(a => (object)RankRow(a)).ToList() },
+				{ "TOTAL_COUNT", ranking.Count }, { "RANKLIST", ranking.Skip(r.Int("rankpage") * RankPage).Take(RankPage).Select(a => (object)RankRow(a)).ToList() },
 			};
 		}
 

@@ -88,7 +88,7 @@ namespace GameServer
 		public const int ErrArenaNoRecord = 861, ErrArenaCount = 862, ErrArenaCoolTime = 863;
 		/// <summary>Turns of a simulated fight before it is judged by the HP left.</summary>
 		const int FightTurns = 30;
-		/// <summary>Rows of a team-power ranking page, and the pages shown (Ranking.Next stops at 10).</summary>
+		/// <summary>Rows of a ranking page (the team-power ranking's Ranking.Next counts 10 a page, and shows 10 pages at most).</summary>
 		const int RankPage = 10;
 		/// <summary>Battle log entries kept (arena and war).</summary>
 		const int ArenaLogSize = 20;
