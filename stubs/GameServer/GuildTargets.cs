@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json;
 
 namespace GameServer
 {
@@ -925,9 +926,9 @@ namespace GameServer
 			long[] slots;
 			try
 			{
-				slots = System.Text.Json.JsonSerializer.Deserialize<long[]>(r["slots"]);
+				slots = JsonSerializer.Deserialize<long[]>(r["slots"]);
 			}
-			catch (System.Text.Json.JsonException)
+			catch (JsonException)
 			{
 				return Error(ErrUnknownTarget);
 			}
@@ -1001,14 +1002,14 @@ namespace GameServer
 			int[] hps, dead, enemies, enemyHps, enemyDead;
 			try
 			{
-				srls = System.Text.Json.JsonSerializer.Deserialize<long[]>(r["srl"]) ?? new long[0];
-				hps = System.Text.Json.JsonSerializer.Deserialize<int[]>(r["hp"]) ?? new int[0];
-				dead = System.Text.Json.JsonSerializer.Deserialize<int[]>(r["dead"]) ?? new int[0];
-				enemies = System.Text.Json.JsonSerializer.Deserialize<int[]>(r["enemyindex"]) ?? new int[0];
-				enemyHps = System.Text.Json.JsonSerializer.Deserialize<int[]>(r["enemyhp"]) ?? new int[0];
-				enemyDead = System.Text.Json.JsonSerializer.Deserialize<int[]>(r["enemydead"]) ?? new int[0];
+				srls = JsonSerializer.Deserialize<long[]>(r["srl"]) ?? new long[0];
+				hps = JsonSerializer.Deserialize<int[]>(r["hp"]) ?? new int[0];
+				dead = JsonSerializer.Deserialize<int[]>(r["dead"]) ?? new int[0];
+				enemies = JsonSerializer.Deserialize<int[]>(r["enemyindex"]) ?? new int[0];
+				enemyHps = JsonSerializer.Deserialize<int[]>(r["enemyhp"]) ?? new int[0];
+				enemyDead = JsonSerializer.Deserialize<int[]>(r["enemydead"]) ?? new int[0];
 			}
-			catch (System.Text.Json.JsonException)
+			catch (JsonException)
 			{
 				return Error(ErrUnknownTarget);
 			}

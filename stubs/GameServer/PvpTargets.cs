@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json;
 
 namespace GameServer
 {
@@ -846,7 +847,7 @@ namespace GameServer
 		Dictionary<string, object> GetPvPRank(Request r)
 		{
 			List<Account> ranked = accounts.Values.Where(o => o.pvpWar).OrderByDescending(o => o.pvpLand).ThenBy(o => o.gsn).ToList();
-			List<object> rows = ranked.Skip(Math.Max(0, r.Int("page")) * RankPage).Take(RankPage).Select(o => (object)System.Text.Json.JsonSerializer.Serialize(new Dictionary<string, object>
+			List<object> rows = ranked.Skip(Math.Max(0, r.Int("page")) * RankPage).Take(RankPage).Select(o => (object)JsonSerializer.Serialize(new Dictionary<string, object>
 			{
 				{ "RANK", ranked.IndexOf(o) + 1 }, { "NAME", o.name }, { "LAND", o.pvpLand }, { "EXP", o.exp }, { "GRADE", o.pvpGrade }, { "GSN", o.gsn },
 			})).ToList();

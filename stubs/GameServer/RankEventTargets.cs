@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json;
 
 namespace GameServer
 {
@@ -44,7 +45,7 @@ namespace GameServer
 			List<Dictionary<string, string>> tiers = data.Table("RankingEvent_Ranking_Reward.txt").Where(x => Cell(x, "condition_type") == 1).ToList();
 			return RankEventBoard(RankEventSrl(DateTime.Now) - 1).Select((x, i) => new { x.Key, rank = i + 1 })
 				.Where(x => tiers.Any(t => Cell(t, "condition_value_min") <= x.rank && x.rank <= Cell(t, "condition_value_max")))
-				.Select(x => (object)System.Text.Json.JsonSerializer.Serialize(new Dictionary<string, object> { { "GSN", x.Key.gsn }, { "NAME", x.Key.name } })).ToList();
+				.Select(x => (object)JsonSerializer.Serialize(new Dictionary<string, object> { { "GSN", x.Key.gsn }, { "NAME", x.Key.name } })).ToList();
 		}
 
 		/// <summary>On entering the war: an older event joined is frozen as the previous record (its reward then due), the current one joined.</summary>
