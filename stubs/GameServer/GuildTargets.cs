@@ -629,9 +629,8 @@ namespace GameServer
 		[Target("deportGuildMember")]
 		Dictionary<string, object> DeportGuildMember(Request r)
 		{
-			GuildState g;
 			Account member;
-			Dictionary<string, object> err = OtherMember(r, "deportGsn", out g, out member);
+			Dictionary<string, object> err = OtherMember(r, "deportGsn", out _, out member);
 			if (err != null)
 			{
 				return err;

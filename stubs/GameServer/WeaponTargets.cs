@@ -84,7 +84,7 @@ namespace GameServer
 			}
 			int id = r.Int("weaponID");
 			Dictionary<string, string> w = WeaponRow(id);
-			if (!Worn(r, w, out Character c, out int[] on))
+			if (!Worn(r, w, out Character c, out _))
 			{
 				return Error(ErrNoHero);
 			}
