@@ -1,6 +1,5 @@
 // Stands in for the game's server: the account's own targets (moving it to another device, the
 // password reward, withdrawal, push settings) and the event notices sent with the login.
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

@@ -1,6 +1,5 @@
 // Stands in for the game's server: the game tables it shares with the client, read from the same
 // asset the game loads (its parsedGameDBs: filename, header, rows[].values).
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;

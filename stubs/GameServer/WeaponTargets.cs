@@ -1,5 +1,4 @@
 // Stands in for the game's server: the weapon targets (equip, release, sell, strengthen).
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
