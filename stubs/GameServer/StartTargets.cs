@@ -172,7 +172,6 @@ namespace GameServer
 		/// <summary>Everything Login.OnLoginResult and UserDB's loaders read, from the account's state.</summary>
 		Dictionary<string, object> LoginAnswer(Account a)
 		{
-			DateTime now = DateTime.Now;
 			// First: it rolls the war zone's day over, so USER_INFO's RESET_DUNGEON below is today's.
 			Dictionary<string, object> dungeon = DungeonInfo(a);
 			Dictionary<string, object> user = new Dictionary<string, object>
