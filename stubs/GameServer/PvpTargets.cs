@@ -637,7 +637,7 @@ namespace GameServer
 			return new Dictionary<string, object> { { "PVP_WAR_INFO", WarInfo(a) } };
 		}
 
-		/// <summary>The war record, the base and the fights against the account (no ranking event runs).</summary>
+		/// <summary>The war record, the base, the fights against the account and the week's ranking event, joined on entering.</summary>
 		[Target("enterPvPWarSceneInfo")]
 		Dictionary<string, object> EnterPvPWarSceneInfo(Request r)
 		{
