@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json;
 
 namespace GameServer
 {
@@ -628,9 +629,8 @@ namespace GameServer
 		[Target("deportGuildMember")]
 		Dictionary<string, object> DeportGuildMember(Request r)
 		{
-			GuildState g;
 			Account member;
-			Dictionary<string, object> err = OtherMember(r, "deportGsn", out g, out member);
+			Dictionary<string, object> err = OtherMember(r, "deportGsn", out _, out member);
 			if (err != null)
 			{
 				return err;
@@ -782,7 +782,7 @@ namespace GameServer
 				return Error(ErrMercenary);
 			}
 			int hours = (int)Math.Min((DateTime.Now - m.regDate).TotalHours, data.Balance("mercenaryrentals_max_time") / 60);
-			int grade = UnitCell(HeroRow(c.id), "class_grade");
+			int grade = Cell(HeroRow(c.id), "class_grade");
 			int cost = hours * 100 * (grade + 1) + m.rentalCount * 500;
 			r.account.silver += cost;
 			r.account.guildMercenaries.Remove(m);
@@ -925,9 +925,9 @@ namespace GameServer
 			long[] slots;
 			try
 			{
-				slots = System.Text.Json.JsonSerializer.Deserialize<long[]>(r["slots"]);
+				slots = JsonSerializer.Deserialize<long[]>(r["slots"]);
 			}
-			catch (System.Text.Json.JsonException)
+			catch (JsonException)
 			{
 				return Error(ErrUnknownTarget);
 			}
@@ -1001,14 +1001,14 @@ namespace GameServer
 			int[] hps, dead, enemies, enemyHps, enemyDead;
 			try
 			{
-				srls = System.Text.Json.JsonSerializer.Deserialize<long[]>(r["srl"]) ?? new long[0];
-				hps = System.Text.Json.JsonSerializer.Deserialize<int[]>(r["hp"]) ?? new int[0];
-				dead = System.Text.Json.JsonSerializer.Deserialize<int[]>(r["dead"]) ?? new int[0];
-				enemies = System.Text.Json.JsonSerializer.Deserialize<int[]>(r["enemyindex"]) ?? new int[0];
-				enemyHps = System.Text.Json.JsonSerializer.Deserialize<int[]>(r["enemyhp"]) ?? new int[0];
-				enemyDead = System.Text.Json.JsonSerializer.Deserialize<int[]>(r["enemydead"]) ?? new int[0];
+				srls = JsonSerializer.Deserialize<long[]>(r["srl"]) ?? new long[0];
+				hps = JsonSerializer.Deserialize<int[]>(r["hp"]) ?? new int[0];
+				dead = JsonSerializer.Deserialize<int[]>(r["dead"]) ?? new int[0];
+				enemies = JsonSerializer.Deserialize<int[]>(r["enemyindex"]) ?? new int[0];
+				enemyHps = JsonSerializer.Deserialize<int[]>(r["enemyhp"]) ?? new int[0];
+				enemyDead = JsonSerializer.Deserialize<int[]>(r["enemydead"]) ?? new int[0];
 			}
-			catch (System.Text.Json.JsonException)
+			catch (JsonException)
 			{
 				return Error(ErrUnknownTarget);
 			}

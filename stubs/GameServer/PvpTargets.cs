@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json;
 
 namespace GameServer
 {
@@ -88,7 +89,7 @@ namespace GameServer
 		public const int ErrArenaNoRecord = 861, ErrArenaCount = 862, ErrArenaCoolTime = 863;
 		/// <summary>Turns of a simulated fight before it is judged by the HP left.</summary>
 		const int FightTurns = 30;
-		/// <summary>Rows of a team-power ranking page, and the pages shown (Ranking.Next stops at 10).</summary>
+		/// <summary>Rows of a ranking page (the team-power ranking's Ranking.Next counts 10 a page, and shows 10 pages at most).</summary>
 		const int RankPage = 10;
 		/// <summary>Battle log entries kept (arena and war).</summary>
 		const int ArenaLogSize = 20;
@@ -128,22 +129,22 @@ namespace GameServer
 					continue;
 				}
 				// The level its exp reaches (CharacterExp of its class grade; a level the table lacks needs 100).
-				int grade = UnitCell(hero, "class_grade"), level = UnitCell(hero, "max_level");
-				while (level > 1 && c.exp < (UnitRow("CharacterExp.txt", "level", level) is Dictionary<string, string> e ? UnitCell(e, "grade_" + grade) : 100))
+				int grade = Cell(hero, "class_grade"), level = Cell(hero, "max_level");
+				while (level > 1 && c.exp < (Row("CharacterExp.txt", "level", level) is Dictionary<string, string> e ? Cell(e, "grade_" + grade) : 100))
 				{
 					level--;
 				}
-				Dictionary<string, string> cls = UnitRow("CharacterClassInfo.txt", "class_key", hero["class_key_prefix"] + c.strengthGrade);
+				Dictionary<string, string> cls = Row("CharacterClassInfo.txt", "class_key", hero["class_key_prefix"] + c.strengthGrade);
 				int[] weapon = WeaponStats(c, hero);
-				int[] stat = new[] { "hp", "power", "defence" }.Select((k, i) => weapon[i] + UnitCell(hero, k)
-					+ (int)(Real(hero, "growth_factor_" + k) * (float)Math.Pow(level - 1, 1.3f) + UnitCell(cls, "strength_bonus_" + k))).ToArray();
-				int skill = UnitRow("LeaderSkillInfo.txt", "leader_skill_id", UnitCell(hero, "leader_skill_id")) is Dictionary<string, string> leader
-					? (int)(float)Math.Pow(UnitCell(leader, "leader_skill_grade"), 1.3f) * c.leaderSkillLv * 20 : 0;
-				int[] skills = { UnitCell(hero, "character_skill_id"), c.addedSkillId[0], c.addedSkillId[1], c.addedSkillId[2] };
+				int[] stat = new[] { "hp", "power", "defence" }.Select((k, i) => weapon[i] + Cell(hero, k)
+					+ (int)(Real(hero, "growth_factor_" + k) * (float)Math.Pow(level - 1, 1.3f) + Cell(cls, "strength_bonus_" + k))).ToArray();
+				int skill = Row("LeaderSkillInfo.txt", "leader_skill_id", Cell(hero, "leader_skill_id")) is Dictionary<string, string> leader
+					? (int)(float)Math.Pow(Cell(leader, "leader_skill_grade"), 1.3f) * c.leaderSkillLv * 20 : 0;
+				int[] skills = { Cell(hero, "character_skill_id"), c.addedSkillId[0], c.addedSkillId[1], c.addedSkillId[2] };
 				int[] levels = { c.characterSkillLv, c.addedSkillLv[0], c.addedSkillLv[1], c.addedSkillLv[2] };
 				for (int i = 0; i < 4; i++)
 				{
-					skill += skills[i] > 0 ? (int)(float)Math.Pow(UnitCell(UnitRow("SkillInfo.txt", "skill_id", skills[i]), "skill_grade"), 1.3f) * levels[i] * 20 : 0;
+					skill += skills[i] > 0 ? (int)(float)Math.Pow(Cell(Row("SkillInfo.txt", "skill_id", skills[i]), "skill_grade"), 1.3f) * levels[i] * 20 : 0;
 				}
 				sum += (int)((int)(stat[0] * (stat[1] + stat[2]) * 0.00015f) + skill + (float)Math.Pow(c.strengthGrade, 1.5f) * 20);
 			}
@@ -162,18 +163,18 @@ namespace GameServer
 			for (int slot = 0; slot < 3; slot++)
 			{
 				Dictionary<string, string> w = WeaponRow(worn[slot][0]);
-				if (w != null && (slot < 2 || UnitCell(w, "stat_type") == 0))
+				if (w != null && (slot < 2 || Cell(w, "stat_type") == 0))
 				{
-					add[slot == 2 ? 0 : slot + 1] += UnitCell(w, "value") + (int)(Real(w, "value_added") * worn[slot][1]);
+					add[slot == 2 ? 0 : slot + 1] += Cell(w, "value") + (int)(Real(w, "value_added") * worn[slot][1]);
 				}
 			}
-			Dictionary<string, string> set = UnitRow("WeaponSetInfo.txt", "id", string.Join("_", worn.Select(w => w[0])));
-			if (set != null && (UnitCell(set, "set_character_original_id") == 0 || UnitCell(set, "set_character_original_id") == UnitCell(hero, "character_original_id")))
+			Dictionary<string, string> set = Row("WeaponSetInfo.txt", "id", string.Join("_", worn.Select(w => w[0])));
+			if (set != null && (Cell(set, "set_character_original_id") == 0 || Cell(set, "set_character_original_id") == Cell(hero, "character_original_id")))
 			{
 				int least = worn.Min(w => w[1]);
-				add[0] += UnitCell(set, "hp") + UnitCell(set, "hp_add") * least;
-				add[1] += UnitCell(set, "power") + UnitCell(set, "power_add") * least;
-				add[2] += UnitCell(set, "defense") + UnitCell(set, "defense_add") * least;
+				add[0] += Cell(set, "hp") + Cell(set, "hp_add") * least;
+				add[1] += Cell(set, "power") + Cell(set, "power_add") * least;
+				add[2] += Cell(set, "defense") + Cell(set, "defense_add") * least;
 			}
 			return add;
 		}
@@ -422,7 +423,7 @@ namespace GameServer
 			int cost = data.Balance("arena_cooltime_unlock_crystal");
 			if (a.crystal < cost)
 			{
-				return Error(7);
+				return Error(ErrCrystalLack);
 			}
 			a.crystal -= cost;
 			a.arenaIgnoreCoolTime = 1;
@@ -636,7 +637,7 @@ namespace GameServer
 			return new Dictionary<string, object> { { "PVP_WAR_INFO", WarInfo(a) } };
 		}
 
-		/// <summary>The war record, the base and the fights against the account (no ranking event runs).</summary>
+		/// <summary>The war record, the base, the fights against the account and the week's ranking event, joined on entering.</summary>
 		[Target("enterPvPWarSceneInfo")]
 		Dictionary<string, object> EnterPvPWarSceneInfo(Request r)
 		{
@@ -846,7 +847,7 @@ namespace GameServer
 		Dictionary<string, object> GetPvPRank(Request r)
 		{
 			List<Account> ranked = accounts.Values.Where(o => o.pvpWar).OrderByDescending(o => o.pvpLand).ThenBy(o => o.gsn).ToList();
-			List<object> rows = ranked.Skip(Math.Max(0, r.Int("page")) * RankPage).Take(RankPage).Select(o => (object)System.Text.Json.JsonSerializer.Serialize(new Dictionary<string, object>
+			List<object> rows = ranked.Skip(Math.Max(0, r.Int("page")) * RankPage).Take(RankPage).Select(o => (object)JsonSerializer.Serialize(new Dictionary<string, object>
 			{
 				{ "RANK", ranked.IndexOf(o) + 1 }, { "NAME", o.name }, { "LAND", o.pvpLand }, { "EXP", o.exp }, { "GRADE", o.pvpGrade }, { "GSN", o.gsn },
 			})).ToList();
@@ -870,7 +871,7 @@ namespace GameServer
 			}
 			if (a.crystal < cost)
 			{
-				return Error(7);
+				return Error(ErrCrystalLack);
 			}
 			a.crystal -= cost;
 			a.pvpAttackAp = data.Balance("pvp_attack_count");
@@ -895,7 +896,7 @@ namespace GameServer
 			}
 			if (a.crystal < cost)
 			{
-				return Error(7);
+				return Error(ErrCrystalLack);
 			}
 			a.crystal -= cost;
 			a.pvpShieldCount++;
@@ -934,7 +935,7 @@ namespace GameServer
 			int cost = Cell(next, "upgrade_cost");
 			if (a.silver < cost)
 			{
-				return Error(802);
+				return Error(ErrSilverLack);
 			}
 			a.silver -= cost;
 			return new Dictionary<string, object> { { "SILVER_COST", cost } };
@@ -1030,7 +1031,7 @@ namespace GameServer
 			int cost = (row == null ? 0 : Cell(row, "repair_silver_per_1")) * (100 - a.towerDurability[slot]);
 			if (a.silver < cost)
 			{
-				return Error(802);
+				return Error(ErrSilverLack);
 			}
 			a.silver -= cost;
 			a.towerDurability[slot] = 100;
