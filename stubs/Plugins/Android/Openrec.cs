@@ -20,8 +20,7 @@ namespace AndroidPlugins
 		public static void setFrameRate(int frameRate) { _frameRate = frameRate; }
 		public static int getFrameRate() { return _frameRate; }
 		public static string getVersion() { return string.Empty; }
-		/// <summary>0: RECXSDKSupportedStatusNotSupported.</summary>
-		public static int isSupported() { return 0; }
+		public static int isSupported() { return (int)RECXSDKSupportedStatus.RECXSDKSupportedStatusNotSupported; }
 		public static bool isRecording() { return false; }
 		public static bool isPaused() { return false; }
 	}
