@@ -97,7 +97,7 @@ namespace Player
 					Type(Find(words[1]), string.Join(" ", words.Skip(2)));
 					return string.Empty;
 				case "key":
-					Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
+					Key(Enum.Parse<KeyCode>(words[1]));
 					return string.Empty;
 				case "flick":
 					return Flick(Find(words[1]), float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture), float.Parse(words[3], System.Globalization.CultureInfo.InvariantCulture));

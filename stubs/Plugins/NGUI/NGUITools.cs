@@ -33,7 +33,7 @@ public static class NGUITools
 	/// <summary>A copy of the prefab as a child at the parent's origin, on the parent's layer.</summary>
 	public static GameObject AddChild(GameObject parent, GameObject prefab)
 	{
-		GameObject go = Object.Instantiate(prefab) as GameObject;
+		GameObject go = Object.Instantiate(prefab);
 		Attach(parent, go);
 		return go;
 	}
