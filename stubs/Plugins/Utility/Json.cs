@@ -81,10 +81,9 @@ namespace MiniJSON
 				sb.Append((bool)value ? "true" : "false");
 			else if (value is IDictionary)
 			{
-				IDictionary dict = (IDictionary)value;
 				sb.Append('{');
 				bool first = true;
-				foreach (DictionaryEntry entry in dict)
+				foreach (DictionaryEntry entry in (IDictionary)value)
 				{
 					if (!first)
 						sb.Append(',');
