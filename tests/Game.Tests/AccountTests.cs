@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The account's jobs: settings kept across a restart, the password, withdrawal to a new account with a
+/// The account: settings kept across a restart, the password, withdrawal to a new account with a
 /// referrer, moving an account to a second device by name and password (then its unfinished intro and starter choice), and the
 /// event notice banners.
 /// </summary>

@@ -2,7 +2,7 @@ using System.Linq;
 using Xunit;
 
 /// <summary>
-/// The illustrated book (43): the heroes owned by class, and the collection event whose milestones are each sent once to the gift box.
+/// The illustrated book: the heroes owned by class, and the collection event whose milestones are each sent once to the gift box.
 /// </summary>
 public class BookTests
 {

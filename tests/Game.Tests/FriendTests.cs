@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The friend jobs, from the main menu's friend button (Friend scene): requests sent by name and from the
+/// Friends, from the main menu's friend button (Friend scene): requests sent by name and from the
 /// recommended players, requests received from other accounts of the server, accepted or turned away.
 /// </summary>
 public class FriendTests

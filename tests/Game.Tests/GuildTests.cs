@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The guild jobs, from the main menu's guild button: browse, create and join (GuildScene), then the
+/// The guild, from the main menu's guild button: browse, create and join (GuildScene), then the
 /// guild home and its management (GuildMain).
 /// </summary>
 public class GuildTests

@@ -9,7 +9,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Where the jobs' tests begin: the start walked as a user does (consent, login, a new account, the intro, the
+/// Where the tests begin: the start walked as a user does (consent, login, a new account, the intro, the
 /// starter choice, the main menu's tutorial) up to the main menu, with the server stand-in on a free loopback port and a fresh data folder
 /// (one device; NewDevice starts another on the same server, NewAccount makes an account there).
 /// </summary>

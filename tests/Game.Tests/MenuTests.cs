@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The main menu's jobs, in-process from a fresh account at the main menu: the hub, the free rewards,
+/// The main menu, in-process from a fresh account at the main menu: the hub, the free rewards,
 /// the gift box, the daily quests, the coupons, the events and the maintenance notice.
 /// </summary>
 public class MenuTests

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The player-versus-player jobs: the arena (opponents above the account's rank, a server-simulated fight
+/// Player versus player: the arena (opponents above the account's rank, a server-simulated fight
 /// replayed in AutoBattleScene, ranks swapped on a win), the team-power ranking and a player's units seen
 /// from it.
 /// </summary>

@@ -176,7 +176,7 @@ public class RaidTests
 	}
 
 	/// <summary>
-	/// The PvP war fight played by hand (job 19): the explored base's Ok starts the battle, which plays to its
+	/// The PvP war fight played by hand: the explored base's Ok starts the battle, which plays to its
 	/// end; the lost fight is reported and counted, the defender keeps its tax, and the war screen comes back.
 	/// With a second hero in the team the next fight is won: the result counts the tax taken up and shows the honour.
 	/// </summary>

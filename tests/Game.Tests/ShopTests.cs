@@ -4,8 +4,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The shop jobs from the main menu: the item shop (49), packages (50), the monthly pass (51), the
-/// crystal to silver exchange (52), purchases restored at login (53) and the coupon events.
+/// The shops from the main menu: the item shop, packages, the monthly pass, the crystal to silver
+/// exchange, purchases restored at login and the coupon events.
 /// </summary>
 public class ShopTests
 {

@@ -3,7 +3,7 @@ using Player;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 14: the main-menu tutorial of a new account (FETutorial over the TutorialTable rows), saved step by step, and its skip.</summary>
+/// <summary>The main-menu tutorial of a new account (FETutorial over the TutorialTable rows), saved step by step, and its skip.</summary>
 public class TutorialTests
 {
 	const string Secretary = "UI Root (2D)/Camera/Secretary(Clone)/content";

@@ -5,8 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The unit jobs from the main menu: the teams and the hero inventory (32), summons (41) and selling
-/// heroes (34).
+/// The units from the main menu: the teams and the hero inventory, summons and selling heroes.
 /// </summary>
 public class UnitTests
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using Player;
 using Xunit;
 
-/// <summary>The weapon job (42) from the main menu: sell, equip, strengthen (with a rune won in play) and release.</summary>
+/// <summary>The weapons from the main menu: sell, equip, strengthen (with a rune won in play) and release.</summary>
 public class WeaponTests
 {
 	const string W = "WeaponSelectManager/";
