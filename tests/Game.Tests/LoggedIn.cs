@@ -86,7 +86,7 @@ public sealed class LoggedIn : IDisposable
 	/// <summary>A fresh data folder (one device), the engine reset for a start on it.</summary>
 	string Folder()
 	{
-		data.Add(Path.Combine(Path.GetTempPath(), "job-" + Guid.NewGuid().ToString("N")));
+		data.Add(Path.Combine(Path.GetTempPath(), "device-" + Guid.NewGuid().ToString("N")));
 		Engine.Reset();
 		return data[data.Count - 1];
 	}
