@@ -13,7 +13,6 @@ public class PvpTests
 	const string Nav = "\"UI Root (2D)/Camera/AnchorBottom/NavigationMenu/MenuPanel/Grid/";
 	const string FriendRow = "@FriendScene/Friends/Grid/FriendGridItem(Clone)";
 
-	/// <summary>Another account of the server with heroes filling the first slots of its first team.</summary>
 	/// <summary>Alice and Bob friends on the server; Alice's friend list open with Bob's row.</summary>
 	static GameServer.Account FriendListWithBob(LoggedIn game)
 	{
@@ -30,6 +29,7 @@ public class PvpTests
 		return bob;
 	}
 
+	/// <summary>Another account of the server with heroes filling the first slots of its first team.</summary>
 	static GameServer.Account Other(LoggedIn game, string name, int heroes = 1)
 	{
 		lock (game.server.sync)
