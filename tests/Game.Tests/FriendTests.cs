@@ -121,7 +121,7 @@ public class FriendTests
 		int crystal = game.account.crystal;
 		using System.Net.Http.HttpClient http = new System.Net.Http.HttpClient();
 		var second = new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string> { { "gsn", game.account.gsn.ToString() }, { "name", Other(game, "Carol").name } });
-		Assert.Contains("\"ERROR\":104", http.PostAsync(game.server.url + "recommenduser", second).Result.Content.ReadAsStringAsync().Result);
+		Assert.Contains("\"ERROR\":" + GameServer.GameServer.ErrAlreadyReceived, http.PostAsync(game.server.url + "recommenduser", second).Result.Content.ReadAsStringAsync().Result);
 		Assert.Equal((bob.gsn, crystal), (game.account.recommender, game.account.crystal));
 	}
 

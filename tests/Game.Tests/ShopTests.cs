@@ -395,10 +395,10 @@ public class ShopTests
 			http.PostAsync(game.server.url + target, new System.Net.Http.FormUrlEncodedContent(form.ToDictionary(f => f.Item1, f => f.Item2))).Result.Content.ReadAsStringAsync().Result;
 		(string, string)[] purchase = { ("receipt", "{\"orderId\":\"HAND.1\",\"productId\":\"crystal_10\",\"purchaseState\":0}"), ("signature", ""), ("productid", "crystal_10") };
 
-		Assert.Contains("\"ERROR\":9", Post("buyItemIAB", purchase.Append(("gsn", a.gsn.ToString())).ToArray()));
+		Assert.Contains("\"ERROR\":" + GameServer.GameServer.ErrSession, Post("buyItemIAB", purchase.Append(("gsn", a.gsn.ToString())).ToArray()));
 		// Any request naming the account opens a session for the caller; the store still holds no such purchase.
 		Post("getTutorial", ("gsn", a.gsn.ToString()));
-		Assert.Contains("\"ERROR\":521", Post("buyItemIAB", purchase));
+		Assert.Contains("\"ERROR\":" + GameServer.GameServer.ErrReceipt, Post("buyItemIAB", purchase));
 		Assert.Equal(crystal, a.crystal);
 		Assert.Empty(a.orders);
 	}

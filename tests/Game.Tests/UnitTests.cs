@@ -86,7 +86,7 @@ public class UnitTests
 		Assert.Contains("2/105", game.host.Show());
 
 		// A team naming a hero the account does not own is refused whole.
-		Assert.Contains("\"ERROR\":121", Post(game, "setUserCharacterSlotInfo", new Dictionary<string, string> { { "unitIdx", "0" }, { "slots", "[" + knight + ",42]" } }));
+		Assert.Contains("\"ERROR\":" + GameServer.GameServer.ErrNoHero, Post(game, "setUserCharacterSlotInfo", new Dictionary<string, string> { { "unitIdx", "0" }, { "slots", "[" + knight + ",42]" } }));
 		Assert.Equal(knight, a.slots[0][1]);
 
 		// Stages 1-3 and 2-2 cleared and level 2 reached, as the login tells the game: teams 2 and 3 open,
@@ -182,8 +182,8 @@ public class UnitTests
 		Assert.Equal(2, Sent(game, "getNewCharacter"));
 
 		// The server holds the same line, and a second free summon the same day is refused.
-		Assert.Contains("\"ERROR\":7", Post(game, "getNewCharacter", new Dictionary<string, string> { { "summonType", "Crystal" }, { "isMulti", "true" }, { "isFree", "false" } }));
-		Assert.Contains("\"ERROR\":1", Post(game, "getNewCharacter", new Dictionary<string, string> { { "summonType", "Crystal" }, { "isMulti", "false" }, { "isFree", "true" } }));
+		Assert.Contains("\"ERROR\":" + GameServer.GameServer.ErrCrystal, Post(game, "getNewCharacter", new Dictionary<string, string> { { "summonType", "Crystal" }, { "isMulti", "true" }, { "isFree", "false" } }));
+		Assert.Contains("\"ERROR\":" + GameServer.GameServer.ErrUnknownTarget, Post(game, "getNewCharacter", new Dictionary<string, string> { { "summonType", "Crystal" }, { "isMulti", "false" }, { "isFree", "true" } }));
 		Assert.Equal(heroes + 2, a.characters.Count);
 	}
 
@@ -248,7 +248,7 @@ public class UnitTests
 		Assert.Null(UserDB.instance.GetUserOwnedCharacter(sold[0].srl));
 
 		// Asked directly, the server refuses the team's hero and sells nothing.
-		Assert.Contains("\"ERROR\":123", Post(game, "sellCharacter", new Dictionary<string, string> { { "characterSrlList", "[" + leader + "]" } }));
+		Assert.Contains("\"ERROR\":" + GameServer.GameServer.ErrInParty, Post(game, "sellCharacter", new Dictionary<string, string> { { "characterSrlList", "[" + leader + "]" } }));
 		Assert.Single(a.characters);
 	}
 
@@ -305,7 +305,7 @@ public class UnitTests
 		Assert.Equal(100, UserDB.instance.GetUserOwnedCharacter(leader.srl).exp);
 
 		// A hero in the team cannot be fed.
-		Assert.Contains("\"ERROR\":123", Post(game, "setUserTrainingCharacter", new Dictionary<string, string> { { "targetSrl", other.srl.ToString() }, { "materials", "[" + leader.srl + "]" }, { "immediate", "0" } }));
+		Assert.Contains("\"ERROR\":" + GameServer.GameServer.ErrInParty, Post(game, "setUserTrainingCharacter", new Dictionary<string, string> { { "targetSrl", other.srl.ToString() }, { "materials", "[" + leader.srl + "]" }, { "immediate", "0" } }));
 
 		// Timed: the leader trains for the 120 minutes of grade 2, then is finished early for a crystal a
 		// training_complete_crystal (10) minutes left.
@@ -351,7 +351,7 @@ public class UnitTests
 		CloseResult();
 		Assert.NotNull(leader.trainingEnd);
 		Assert.Equal(100, leader.exp);
-		Assert.Contains("\"ERROR\":1", Post(game, "trainingComplete", new Dictionary<string, string> { { "characterSrl", leader.srl.ToString() }, { "immediate", "0" } }));
+		Assert.Contains("\"ERROR\":" + GameServer.GameServer.ErrUnknownTarget, Post(game, "trainingComplete", new Dictionary<string, string> { { "characterSrl", leader.srl.ToString() }, { "immediate", "0" } }));
 		int crystal = a.crystal;
 		game.host.Wait(1f);
 		game.Tap("UnitTrainingStateScene/slot0/remainTimePanel/ImmCompleteButton");
@@ -403,8 +403,8 @@ public class UnitTests
 
 		// The next grade costs 2000, more than is left, and no grade comes without its material.
 		GameServer.Character twin2 = a.AddCharacter(leader.id);
-		Assert.Contains("\"ERROR\":124", Post(game, "characterStrength", new Dictionary<string, string> { { "dest_csn", leader.srl.ToString() }, { "material_1", "[" + twin2.srl + "]" }, { "material_2", "[]" }, { "material_3", "[]" } }));
-		Assert.Contains("\"ERROR\":127", Post(game, "characterStrength", new Dictionary<string, string> { { "dest_csn", leader.srl.ToString() }, { "material_1", "[]" }, { "material_2", "[]" }, { "material_3", "[]" } }));
+		Assert.Contains("\"ERROR\":" + GameServer.GameServer.ErrSilver, Post(game, "characterStrength", new Dictionary<string, string> { { "dest_csn", leader.srl.ToString() }, { "material_1", "[" + twin2.srl + "]" }, { "material_2", "[]" }, { "material_3", "[]" } }));
+		Assert.Contains("\"ERROR\":" + GameServer.GameServer.ErrMaterial, Post(game, "characterStrength", new Dictionary<string, string> { { "dest_csn", leader.srl.ToString() }, { "material_1", "[]" }, { "material_2", "[]" }, { "material_3", "[]" } }));
 		Assert.Equal(1, leader.strengthGrade);
 	}
 
@@ -434,7 +434,7 @@ public class UnitTests
 		Assert.NotNull(UserDB.instance.GetUserOwnedCharacter(a.characters.Last().srl));
 
 		// Three wizard stones are not ten.
-		Assert.Contains("\"ERROR\":127", Post(game, "soulstonesummon", new Dictionary<string, string> { { "characterid", "104" } }));
+		Assert.Contains("\"ERROR\":" + GameServer.GameServer.ErrMaterial, Post(game, "soulstonesummon", new Dictionary<string, string> { { "characterid", "104" } }));
 
 		// The book: every hero the account has had; the collection event tab shows.
 		game.Tap("OpenCharacterResultOne/bgBoxCollider");
@@ -560,7 +560,7 @@ public class UnitTests
 		Assert.NotNull(UserDB.instance.GetUserOwnedCharacter(made.srl));
 
 		// One hero alone fuses into nothing.
-		Assert.Contains("\"ERROR\":127", Post(game, "getCharacterFusion", new Dictionary<string, string> { { "materials", "[" + made.srl + "]" } }));
+		Assert.Contains("\"ERROR\":" + GameServer.GameServer.ErrMaterial, Post(game, "getCharacterFusion", new Dictionary<string, string> { { "materials", "[" + made.srl + "]" } }));
 	}
 
 	/// <summary>
@@ -580,7 +580,7 @@ public class UnitTests
 			UserDB.instance.AddUserOwnedCharacter(new UserDB.UserOwnedCharacter(w.srl, w.id, 0, 0), false);
 		}
 		GameServer.Character wizard = wizards[3];
-		Assert.Contains("\"ERROR\":127", Post(game, "characterEvolution", new Dictionary<string, string> { { "characterSrl", knight.srl.ToString() }, { "evolutionType", "0" }, { "material_1", "[" + wizard.srl + "]" }, { "material_2", "[]" }, { "material_3", "[]" } }));
+		Assert.Contains("\"ERROR\":" + GameServer.GameServer.ErrMaterial, Post(game, "characterEvolution", new Dictionary<string, string> { { "characterSrl", knight.srl.ToString() }, { "evolutionType", "0" }, { "material_1", "[" + wizard.srl + "]" }, { "material_2", "[]" }, { "material_3", "[]" } }));
 		int silver = a.silver;
 
 		HeroCard(game, knight.srl, "training");
