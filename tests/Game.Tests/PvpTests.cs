@@ -111,7 +111,7 @@ public class PvpTests
 
 		// The rank reward is paid at 21:00, the hour the arena counts down to: nothing since the last one,
 		// then (the last paid before it) the reward of rank 2 to the gift box, shown on the next visit.
-		System.DateTime payout = System.DateTime.Today.AddHours(21);
+		System.DateTime payout = System.DateTime.Today.AddHours(GameServer.GameServer.ArenaRewardHour);
 		payout = System.DateTime.Now < payout ? payout.AddDays(-1) : payout;
 		lock (game.server.sync)
 		{
