@@ -175,7 +175,7 @@ public class MenuTests
 		game.Reach(() => Object.FindObjectsOfType<DailyQuestListItem>().Count(q => q.state == DailyQuestListItem.MissionState.Completed) == 2, "the reloaded quests");
 
 		// The first row's reward each time: a rewarded quest moves to the end of the list.
-		foreach (int id in new[] { 1, 8 })
+		foreach (int id in new[] { GameServer.GameServer.QuestPvE, GameServer.GameServer.QuestSummon })
 		{
 			Assert.Equal(id, Host.Find("Mission/Daily/Grid/001").GetComponent<DailyQuestListItem>().mQuestID);
 			game.Tap("Mission/Daily/Grid/001/reward_button");
@@ -370,7 +370,7 @@ public class MenuTests
 		Assert.True(game.account.customEventScore > 0);
 		Assert.Equal(2, game.account.huntCounts[0]);
 		Assert.Equal(1, game.account.huntCounts[2]);
-		Assert.Equal(1, UserDB.instance.GetUserQuestCompleteCount(1));
+		Assert.Equal(1, UserDB.instance.GetUserQuestCompleteCount(GameServer.GameServer.QuestPvE));
 		silver = game.account.silver;
 
 		// Home through the result screens and the map, then a free summon, then the quests.
@@ -383,7 +383,7 @@ public class MenuTests
 		game.host.Wait(1f);
 		game.Tap("RandomCharacterMgr/openUiByCrystal/Single");
 		game.Reach(() => Application.loadedLevelName == "OpenCharacterResultOne", "the summon result");
-		Assert.Equal(1, game.account.questCounts[8]);
+		Assert.Equal(1, game.account.questCounts[GameServer.GameServer.QuestSummon]);
 		game.host.Wait(1f);
 		game.Tap("OpenCharacterResultOne/bgBoxCollider");
 		game.Reach(() => LoggedIn.Live("OpenCharacterResultOne/unitmgrBtn"), "the result buttons");
@@ -394,7 +394,7 @@ public class MenuTests
 		game.Tap(Camera + "TopSlide/Menu/MISSION");
 		game.Reach(() => Object.FindObjectsOfType<DailyQuestListItem>().Count(q => q.state == DailyQuestListItem.MissionState.Completed) == 2, "both quests done");
 		game.Tap("Mission/Daily/Grid/001/reward_button");
-		game.Reach(() => UserDB.instance.HaveGivenUserQuestReward(1), "the stage quest rewarded");
+		game.Reach(() => UserDB.instance.HaveGivenUserQuestReward(GameServer.GameServer.QuestPvE), "the stage quest rewarded");
 		Assert.Equal(silver + 500, game.account.silver);
 	}
 
