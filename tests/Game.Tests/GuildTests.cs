@@ -25,7 +25,7 @@ public class GuildTests
 	}
 
 	/// <summary>The path quoted for a command (it has spaces).</summary>
-	static string Q(string path)
+	static string Quoted(string path)
 	{
 		return "\"" + path + "\"";
 	}
@@ -93,33 +93,33 @@ public class GuildTests
 		}
 		game.Tap("GuildMain/ManageBtn");
 		game.Reach(() => LoggedIn.Live(Manage + "/JoinRequestBtn"), "the management popup");
-		game.Tap(Q(Manage + "/JoinRequestBtn"));
+		game.Tap(Quoted(Manage + "/JoinRequestBtn"));
 		const string Request = Manage + "/GuildJoinRequestManagePanel(Clone)/Scroll/Grid/GuildJoinRequestItem(Clone)";
 		game.Reach(() => LoggedIn.Live(Request + "#1/RejectBtn") && Label(Request + "#1/uiName") == "Carol", "the join request rows");
-		game.Tap(Q(Request + "#1/RejectBtn"));
+		game.Tap(Quoted(Request + "#1/RejectBtn"));
 		game.Reach(() => carol.guildJoinStatus == 0 && !LoggedIn.Live(Request + "#1"), "Carol turned away");
-		game.Tap(Q(Request + "/AcceptBtn"));
+		game.Tap(Quoted(Request + "/AcceptBtn"));
 		game.Reach(() => bob.guildJoinStatus == 2 && Label("GuildMain/Info/Members") == "2/20", "Bob in the guild");
 		Assert.Equal(0L, carol.guildSrl);
 
 		// The settings: a join level that is no number is refused; then the level, notice and join type are saved.
 		const string Setting = Manage + "/GuildSettingPopupPanel(Clone)";
-		game.Tap(Q(Manage + "/ConfigBtn"));
+		game.Tap(Quoted(Manage + "/ConfigBtn"));
 		game.Reach(() => LoggedIn.Live(Setting + "/joinTypeCombo/Label"), "the settings");
 		// The saved settings arrive after the popup opens and fill its fields.
 		game.host.Wait(1f);
-		game.host.Run("type " + Q(Setting + "/conditionInput") + " ten");
-		game.Tap(Q(Setting + "/SaveBtn"));
+		game.host.Run("type " + Quoted(Setting + "/conditionInput") + " ten");
+		game.Tap(Quoted(Setting + "/SaveBtn"));
 		Submit(game);
 		Assert.DoesNotContain(game.server.received, r => r.Key == "configGuild");
-		game.host.Run("type " + Q(Setting + "/conditionInput") + " 5");
-		game.host.Run("type " + Q(Setting + "/noticeInput") + " Welcome");
-		game.Tap(Q(Setting + "/joinTypeCombo"));
-		game.Tap(Q(Setting + "/joinTypeCombo/RECRUIT_STATUS_ITEM_2"), Q(Setting + "/SaveBtn"));
+		game.host.Run("type " + Quoted(Setting + "/conditionInput") + " 5");
+		game.host.Run("type " + Quoted(Setting + "/noticeInput") + " Welcome");
+		game.Tap(Quoted(Setting + "/joinTypeCombo"));
+		game.Tap(Quoted(Setting + "/joinTypeCombo/RECRUIT_STATUS_ITEM_2"), Quoted(Setting + "/SaveBtn"));
 		Submit(game);
 		Assert.Equal((5, "Welcome", 2), (guild.joinCondition, guild.notice, guild.joinType));
 		game.Reach(() => Label("GuildMain/Info/Notice") == "Welcome", "the new notice");
-		game.Tap(Q(Setting + "/CloseBtn"), Q(Manage + "/CloseBtn"));
+		game.Tap(Quoted(Setting + "/CloseBtn"), Quoted(Manage + "/CloseBtn"));
 
 		// The master cannot leave the guild (only hand it over or disband it); disbanding lets every member go.
 		game.Tap("GuildMain/WithdrawBtn");
@@ -128,7 +128,7 @@ public class GuildTests
 		Assert.Equal((guild.srl, 2), (game.account.guildSrl, game.account.guildJoinStatus));
 		game.Tap("GuildMain/ManageBtn");
 		game.Reach(() => LoggedIn.Live(Manage + "/ReleaseBtn"), "the management popup");
-		game.Tap(Q(Manage + "/ReleaseBtn"));
+		game.Tap(Quoted(Manage + "/ReleaseBtn"));
 		Submit(game);
 		Submit(game);
 		game.Reach(() => Application.loadedLevelName == "MainMenu", "the main menu");
@@ -161,10 +161,10 @@ public class GuildTests
 		const string Rank = "UI Root (2D)/Camera/GuildDungeonRankPanel(Clone)/";
 		game.Tap("GuildDungeon/RankBtn");
 		game.Reach(() => LoggedIn.Live(Rank + "UserRank/Scroll/Grid/gridItemPrefab(Clone)"), "the ranking");
-		game.Tap(Q(Rank + "tab_1"));
+		game.Tap(Quoted(Rank + "tab_1"));
 		Assert.Equal("Knights", Label(Rank + "GuildRank/Scroll/Grid/gridItemPrefab(Clone)/nameLabel"));
 		Assert.False(LoggedIn.Live(Rank + "UserRank"));
-		game.Tap(Q(Rank + "CloseBtn"));
+		game.Tap(Quoted(Rank + "CloseBtn"));
 		game.Reach(() => !LoggedIn.Live(Rank.TrimEnd('/')), "the ranking closed");
 
 		// From a stage the bottom menu goes back to the map, and home.
@@ -173,7 +173,7 @@ public class GuildTests
 			game.Reach(Map, "the guild dungeon");
 			game.Tap("GuildDungeon/Stages/Stage1");
 			game.Reach(() => Application.loadedLevelName == "GuildDungeonInfo", "GuildDungeonInfo");
-			game.Tap(Q("UI Root (2D)/Camera/AnchorBottom/NavigationMenu/MenuPanel/Grid/" + nav));
+			game.Tap(Quoted("UI Root (2D)/Camera/AnchorBottom/NavigationMenu/MenuPanel/Grid/" + nav));
 			game.Reach(() => Application.loadedLevelName == scene, scene);
 		}
 		OpenDungeon();
@@ -273,7 +273,7 @@ public class GuildTests
 		const string Clear = "UI Root (2D)/Camera/GuildDungeonClearPanel(Clone)";
 		game.Tap("GuildDungeon/Stages/Stage1/ClearUsers");
 		game.Reach(() => LoggedIn.Live(Clear + "/Scroll/Grid/gridItemPrefab(Clone)") && Label(Clear + "/Scroll/Grid/gridItemPrefab(Clone)/uiName") == "Alice", "the clear list");
-		game.Tap(Q(Clear + "/CloseBtn"));
+		game.Tap(Quoted(Clear + "/CloseBtn"));
 		game.Reach(() => !LoggedIn.Live(Clear), "the clear list closed");
 		game.Tap("GuildDungeon/Stages/Stage2");
 		game.Reach(() => Application.loadedLevelName == "GuildDungeonInfo", "GuildDungeonInfo of stage 2");
@@ -321,7 +321,7 @@ public class GuildTests
 		Assert.Equal(("300", "300"), (Label(Reward + "reward_0/EnterRewardSlotMoney(Clone)/uiLabel"), Label(Reward + "reward_1/EnterRewardSlotMoney(Clone)/uiLabel")));
 		// The dungeon's season reward waits for the popup to close.
 		Assert.DoesNotContain(game.server.received, r => r.Key == "guildDungeonSeasonEndReward");
-		game.Tap(Q(Reward + "CloseBtn"));
+		game.Tap(Quoted(Reward + "CloseBtn"));
 		game.Reach(() => Object.FindObjectOfType<GuildDungeonRewardPopupUI>() != null, "the dungeon season reward");
 		Assert.False(LoggedIn.Live(Reward + "CloseBtn"));
 		string[] shown = game.host.Show().Split('\n');
@@ -439,29 +439,29 @@ public class GuildTests
 		Assert.False(LoggedIn.Live(Member + "/praiseButton"));
 		// The server counts a team's power as the game does (Bob never fought and has no power reported).
 		Assert.Equal(CharacterHelper.GetMyTeamAndSkillPower().ToString(), Label(Member + "/uiTeamPower"));
-		game.Tap(Q(Member + "#2/praiseButton"));
+		game.Tap(Quoted(Member + "#2/praiseButton"));
 		Submit(game);
-		game.Tap(Q(Member + "#1/praiseButton"));
+		game.Tap(Quoted(Member + "#1/praiseButton"));
 		Submit(game);
 		Assert.Equal((1, 0), (bob.contributiveness, carol.contributiveness));
 		Assert.False(LoggedIn.Live(Member + "#1/praiseButton"));
-		game.Tap(Q(Praise + "/CloseBtn"));
+		game.Tap(Quoted(Praise + "/CloseBtn"));
 
 		// A hero lent to the guild (the button's badge: a slot is free), then taken back.
 		const string Mercenary = "UI Root (2D)/Camera/GuildMercenaryPanel(Clone)";
 		game.Reach(() => LoggedIn.Live("GuildMain/MercenaryBtn/Alarm/Icon"), "the mercenary badge");
 		game.Tap("GuildMain/MercenaryBtn");
 		game.Reach(() => LoggedIn.Live(Mercenary + "/Slot0/arrangeButton"), "the mercenary panel");
-		game.Tap(Q(Mercenary + "/Slot0/arrangeButton"));
+		game.Tap(Quoted(Mercenary + "/Slot0/arrangeButton"));
 		string hero = Mercenary + "/GuildArrangeMercenaryPanel(Clone)/Panel/gridView/gridItemPrefab(Clone)";
 		game.Reach(() => LoggedIn.Live(hero), "the heroes to lend");
 		// Arranging with no hero chosen (one chosen, then unchosen) only closes the list.
-		game.Tap(Q(hero), Q(hero), Q(Mercenary + "/GuildArrangeMercenaryPanel(Clone)/ArrangeBtn"));
+		game.Tap(Quoted(hero), Quoted(hero), Quoted(Mercenary + "/GuildArrangeMercenaryPanel(Clone)/ArrangeBtn"));
 		game.Reach(() => !LoggedIn.Live(Mercenary + "/GuildArrangeMercenaryPanel(Clone)"), "the list closed");
 		Assert.DoesNotContain(game.server.received, r => r.Key == "setGuildMercenary");
-		game.Tap(Q(Mercenary + "/Slot0/arrangeButton"));
+		game.Tap(Quoted(Mercenary + "/Slot0/arrangeButton"));
 		game.Reach(() => LoggedIn.Live(hero), "the heroes to lend");
-		game.Tap(Q(hero), Q(Mercenary + "/GuildArrangeMercenaryPanel(Clone)/ArrangeBtn"));
+		game.Tap(Quoted(hero), Quoted(Mercenary + "/GuildArrangeMercenaryPanel(Clone)/ArrangeBtn"));
 		game.Reach(() => LoggedIn.Live(Mercenary + "/Slot0/recoveryButton"), "the lent hero");
 		Assert.Equal(UserDB.instance.GetAllUserOwnedCharacters()[0].characterSerial, Assert.Single(game.account.guildMercenaries).srl);
 		// Lent an hour: the earnings taken are the panel's (hours * 100 * (class grade + 1)).
@@ -469,29 +469,29 @@ public class GuildTests
 		{
 			game.account.guildMercenaries[0].regDate = System.DateTime.Now.AddHours(-1);
 		}
-		game.Tap(Q(Mercenary + "/CloseBtn"));
+		game.Tap(Quoted(Mercenary + "/CloseBtn"));
 		game.Reach(() => !LoggedIn.Live(Mercenary), "the mercenary panel closed");
 		game.Tap("GuildMain/MercenaryBtn");
 		game.Reach(() => LoggedIn.Live(Mercenary + "/Slot0/recoveryButton") && Label(Mercenary + "/Slot0/slot/collectMoney") == "200", "an hour's earnings");
 		int silver = game.account.silver;
-		game.Tap(Q(Mercenary + "/Slot0/recoveryButton"));
+		game.Tap(Quoted(Mercenary + "/Slot0/recoveryButton"));
 		Submit(game);
 		game.Reach(() => LoggedIn.Live(Mercenary + "/Slot0/arrangeButton"), "the hero back");
 		Assert.Empty(game.account.guildMercenaries);
 		Assert.Equal(silver + 200, game.account.silver);
-		game.Tap(Q(Mercenary + "/CloseBtn"));
+		game.Tap(Quoted(Mercenary + "/CloseBtn"));
 
 		// Carol is expelled; Bob becomes the master.
 		const string Row = Manage + "/GuildMemberManagePanel(Clone)/Scroll/Grid/GuildMemberManageItem(Clone)";
 		game.Tap("GuildMain/ManageBtn");
 		game.Reach(() => LoggedIn.Live(Manage + "/MemberBtn"), "the management popup");
-		game.Tap(Q(Manage + "/MemberBtn"));
+		game.Tap(Quoted(Manage + "/MemberBtn"));
 		game.Reach(() => LoggedIn.Live(Row + "#1/deportationButton") && Label(Row + "#1/uiName") == "Carol", "the members to manage");
-		game.Tap(Q(Row + "#1/deportationButton"));
+		game.Tap(Quoted(Row + "#1/deportationButton"));
 		Submit(game);
 		game.Reach(() => carol.guildSrl == 0 && Label("GuildMain/Info/Members") == "2/20", "Carol expelled");
 		Submit(game);
-		game.Tap(Q(Row + "/entrustButton"));
+		game.Tap(Quoted(Row + "/entrustButton"));
 		Submit(game);
 		Submit(game);
 		game.Reach(() => Application.loadedLevelName == "MainMenu", "the main menu");
