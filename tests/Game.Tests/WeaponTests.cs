@@ -6,9 +6,9 @@ using Xunit;
 /// <summary>The weapons from the main menu: sell, equip, strengthen (with a rune won in play) and release.</summary>
 public class WeaponTests
 {
-	const string W = "WeaponSelectManager/";
+	const string Manager = "WeaponSelectManager/";
 	const string Item = "\"WeaponSelectManager/weaponManagerPanel/listView/WeaponSlot(Clone)\"";
-	const string Attack = W + "equipWeaponPanel/equipWeaponMain/weaponSlotPanel/slots/attackSlot";
+	const string Attack = Manager + "equipWeaponPanel/equipWeaponMain/weaponSlotPanel/slots/attackSlot";
 	const string Ok = "\"UI Root (2D)/Camera/UIPopup(Clone)/submitButton\"";
 	const string Upgrade = "\"UI Root (2D)/Camera/WeaponUpgradePanel(Clone)\"";
 
@@ -42,16 +42,16 @@ public class WeaponTests
 		game.Reach(() => LoggedIn.Live(Item.Trim('"')), "the weapon list");
 
 		// Nothing chosen: the sale button takes no tap.
-		Assert.DoesNotContain("tap " + W + "saleButton\n", game.host.Show());
+		Assert.DoesNotContain("tap " + Manager + "saleButton\n", game.host.Show());
 
 		// The attack filter lists the swords alone (its tab is then off): two are sold at once, through the count
 		// popup (WeaponSell grade_1 is 100 each), and the last goes on the team leader's attack slot.
-		game.Tap(W + "weaponManagerPanel/filterButtonList/Attack");
-		Assert.DoesNotContain("tap " + W + "weaponManagerPanel/filterButtonList/Attack\n", game.host.Show());
-		Transform list = Host.Find(W + "weaponManagerPanel/listView").transform;
+		game.Tap(Manager + "weaponManagerPanel/filterButtonList/Attack");
+		Assert.DoesNotContain("tap " + Manager + "weaponManagerPanel/filterButtonList/Attack\n", game.host.Show());
+		Transform list = Host.Find(Manager + "weaponManagerPanel/listView").transform;
 		game.Reach(() => Enumerable.Range(0, list.childCount).Count(i => list.GetChild(i).gameObject.activeSelf) == 1, "the swords");
 		Assert.Equal(1001, Host.Find(Item.Trim('"')).GetComponent<WeaponSlot>().weapon.id);
-		game.Tap(Item, W + "saleButton");
+		game.Tap(Item, Manager + "saleButton");
 		game.Reach(() => LoggedIn.Live("UI Root (2D)/Camera/WeaponSellUI(Clone)"), "the count popup");
 		game.Tap("\"UI Root (2D)/Camera/WeaponSellUI(Clone)/PlusBtn\"", "\"UI Root (2D)/Camera/WeaponSellUI(Clone)/OkBtn\"");
 		game.Reach(() => UserDB.instance.GetWeaponCount(1001) == 1 && UserDB.instance.silver == silver + 200, "the sale");
@@ -59,7 +59,7 @@ public class WeaponTests
 		Assert.Equal(silver + 200, a.silver);
 		Answer(game);
 		game.Reach(() => Host.Find(Item.Trim('"')).GetComponent<WeaponSlot>().weapon.id == 1001, "the last sword");
-		game.Tap(Item, W + "equipButton");
+		game.Tap(Item, Manager + "equipButton");
 		Answer(game);
 		game.Reach(() => a.Find(hero).equip.ContainsKey(0), "the equipped sword");
 		Assert.Equal(new[] { 1001, 0 }, a.Find(hero).equip[0]);
@@ -67,7 +67,7 @@ public class WeaponTests
 		game.Reach(() => UserDB.instance.GetUserOwnedCharacter(hero).weaponSlot.GetWeaponCount() == 1, "the sword on the hero");
 
 		// +1 for WeaponStrengthCost's 200 silver and the won rune; with no rune left the next is refused.
-		game.Tap(Attack, W + "strengthButton");
+		game.Tap(Attack, Manager + "strengthButton");
 		game.Reach(() => LoggedIn.Live(Upgrade.Trim('"')), "the upgrade panel");
 		game.Tap(Upgrade.TrimEnd('"') + "/objStrengthButton\"");
 		game.Reach(() => a.Find(hero).equip[0][1] == 1 && UserDB.instance.silver == a.silver, "the strengthened sword");
@@ -90,7 +90,7 @@ public class WeaponTests
 		game.Tap(Upgrade.TrimEnd('"') + "/objCancelButton\"");
 
 		// Released with its strength: the game warns first, then the sword is back in the bag.
-		game.Tap(W + "releaseButton");
+		game.Tap(Manager + "releaseButton");
 		Answer(game);
 		game.Reach(() => !a.Find(hero).equip.ContainsKey(0) && UserDB.instance.GetWeaponCount(1001) == 1, "the released sword");
 		Assert.Equal(1, a.weapons[1001]);
