@@ -402,8 +402,8 @@ public class UnitTests
 		game.Reach(() => Application.loadedLevelName == "MainMenu", "MainMenu");
 
 		// The next grade costs 2000, more than is left, and no grade comes without its material.
-		GameServer.Character twin2 = a.AddCharacter(leader.id);
-		Assert.Contains("\"ERROR\":" + GameServer.GameServer.ErrSilver, Post(game, "characterStrength", new Dictionary<string, string> { { "dest_csn", leader.srl.ToString() }, { "material_1", "[" + twin2.srl + "]" }, { "material_2", "[]" }, { "material_3", "[]" } }));
+		GameServer.Character nextTwin = a.AddCharacter(leader.id);
+		Assert.Contains("\"ERROR\":" + GameServer.GameServer.ErrSilver, Post(game, "characterStrength", new Dictionary<string, string> { { "dest_csn", leader.srl.ToString() }, { "material_1", "[" + nextTwin.srl + "]" }, { "material_2", "[]" }, { "material_3", "[]" } }));
 		Assert.Contains("\"ERROR\":" + GameServer.GameServer.ErrMaterial, Post(game, "characterStrength", new Dictionary<string, string> { { "dest_csn", leader.srl.ToString() }, { "material_1", "[]" }, { "material_2", "[]" }, { "material_3", "[]" } }));
 		Assert.Equal(1, leader.strengthGrade);
 	}
