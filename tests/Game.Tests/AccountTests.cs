@@ -130,8 +130,8 @@ public class AccountTests
 		game.Tap(Config + "/WithdrawBtn");
 		Assert.Equal("Delete your account? This cannot be undone.", PopupText(game, Config + "/UIPopup(Clone)"));
 		// The settings panel, counted as a popup, goes with the main menu: nothing calls into the menu torn down.
-		var errors = new System.IO.StringWriter();
-		System.IO.TextWriter stderr = System.Console.Error;
+		var errors = new StringWriter();
+		TextWriter stderr = System.Console.Error;
 		System.Console.SetError(errors);
 		try
 		{

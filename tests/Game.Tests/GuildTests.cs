@@ -221,7 +221,7 @@ public class GuildTests
 			}
 		}
 		Fight(() => game.server.received.Any(r => r.Key == "userGuildDungeonResult"));
-		System.Collections.Generic.Dictionary<string, string> result;
+		Dictionary<string, string> result;
 		lock (game.server.sync)
 		{
 			// Taken once the server has finished the request.
