@@ -100,7 +100,7 @@ public class RaidTests
 		game.Reach(() => game.host.Show().Contains(string.Format("Value_Attack_score: {0:n0}", mine.best)), "the result screen");
 		Assert.Equal(dealt >= 10000, mine.slayer);
 
-		var (answer, error) = Report(game, 500);
+		var (_, error) = Report(game, 500);
 		Assert.False(string.IsNullOrEmpty(error));
 		Assert.Equal(mine.best, game.account.raids.Single().accum);
 	}
