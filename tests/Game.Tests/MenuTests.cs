@@ -360,7 +360,6 @@ public class MenuTests
 	public void AStageClearAndASummonMoveTheQuestsTheScoreAndTheHunt()
 	{
 		using var game = new LoggedIn();
-		int silver;
 		PveTests.StartFirstStage(game, ready: false);
 		// The engine's rolls are seeded so that the auto battle plays the same, won, way each run.
 		Random.seed = 2;
@@ -371,7 +370,7 @@ public class MenuTests
 		Assert.Equal(2, game.account.huntCounts[0]);
 		Assert.Equal(1, game.account.huntCounts[2]);
 		Assert.Equal(1, UserDB.instance.GetUserQuestCompleteCount(GameServer.GameServer.QuestPvE));
-		silver = game.account.silver;
+		int silver = game.account.silver;
 
 		// Home through the result screens and the map, then a free summon, then the quests.
 		game.Tap("\"" + Camera + "objGameResultPrefab(Clone)/OkButton\"");
