@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The account's jobs: settings kept across a restart, the password, withdrawal to a new account with a
+/// The account: settings kept across a restart, the password, withdrawal to a new account with a
 /// referrer, moving an account to a second device by name and password (then its unfinished intro and starter choice), and the
 /// event notice banners.
 /// </summary>
@@ -130,8 +130,8 @@ public class AccountTests
 		game.Tap(Config + "/WithdrawBtn");
 		Assert.Equal("Delete your account? This cannot be undone.", PopupText(game, Config + "/UIPopup(Clone)"));
 		// The settings panel, counted as a popup, goes with the main menu: nothing calls into the menu torn down.
-		var errors = new System.IO.StringWriter();
-		System.IO.TextWriter stderr = System.Console.Error;
+		var errors = new StringWriter();
+		TextWriter stderr = System.Console.Error;
 		System.Console.SetError(errors);
 		try
 		{

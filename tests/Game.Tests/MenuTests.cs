@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The main menu's jobs, in-process from a fresh account at the main menu: the hub, the free rewards,
+/// The main menu, in-process from a fresh account at the main menu: the hub, the free rewards,
 /// the gift box, the daily quests, the coupons, the events and the maintenance notice.
 /// </summary>
 public class MenuTests
@@ -175,7 +175,7 @@ public class MenuTests
 		game.Reach(() => Object.FindObjectsOfType<DailyQuestListItem>().Count(q => q.state == DailyQuestListItem.MissionState.Completed) == 2, "the reloaded quests");
 
 		// The first row's reward each time: a rewarded quest moves to the end of the list.
-		foreach (int id in new[] { 1, 8 })
+		foreach (int id in new[] { GameServer.GameServer.QuestPvE, GameServer.GameServer.QuestSummon })
 		{
 			Assert.Equal(id, Host.Find("Mission/Daily/Grid/001").GetComponent<DailyQuestListItem>().mQuestID);
 			game.Tap("Mission/Daily/Grid/001/reward_button");
@@ -360,7 +360,6 @@ public class MenuTests
 	public void AStageClearAndASummonMoveTheQuestsTheScoreAndTheHunt()
 	{
 		using var game = new LoggedIn();
-		int silver;
 		PveTests.StartFirstStage(game, ready: false);
 		// The engine's rolls are seeded so that the auto battle plays the same, won, way each run.
 		Random.seed = 2;
@@ -370,8 +369,8 @@ public class MenuTests
 		Assert.True(game.account.customEventScore > 0);
 		Assert.Equal(2, game.account.huntCounts[0]);
 		Assert.Equal(1, game.account.huntCounts[2]);
-		Assert.Equal(1, UserDB.instance.GetUserQuestCompleteCount(1));
-		silver = game.account.silver;
+		Assert.Equal(1, UserDB.instance.GetUserQuestCompleteCount(GameServer.GameServer.QuestPvE));
+		int silver = game.account.silver;
 
 		// Home through the result screens and the map, then a free summon, then the quests.
 		game.Tap("\"" + Camera + "objGameResultPrefab(Clone)/OkButton\"");
@@ -383,7 +382,7 @@ public class MenuTests
 		game.host.Wait(1f);
 		game.Tap("RandomCharacterMgr/openUiByCrystal/Single");
 		game.Reach(() => Application.loadedLevelName == "OpenCharacterResultOne", "the summon result");
-		Assert.Equal(1, game.account.questCounts[8]);
+		Assert.Equal(1, game.account.questCounts[GameServer.GameServer.QuestSummon]);
 		game.host.Wait(1f);
 		game.Tap("OpenCharacterResultOne/bgBoxCollider");
 		game.Reach(() => LoggedIn.Live("OpenCharacterResultOne/unitmgrBtn"), "the result buttons");
@@ -394,7 +393,7 @@ public class MenuTests
 		game.Tap(Camera + "TopSlide/Menu/MISSION");
 		game.Reach(() => Object.FindObjectsOfType<DailyQuestListItem>().Count(q => q.state == DailyQuestListItem.MissionState.Completed) == 2, "both quests done");
 		game.Tap("Mission/Daily/Grid/001/reward_button");
-		game.Reach(() => UserDB.instance.HaveGivenUserQuestReward(1), "the stage quest rewarded");
+		game.Reach(() => UserDB.instance.HaveGivenUserQuestReward(GameServer.GameServer.QuestPvE), "the stage quest rewarded");
 		Assert.Equal(silver + 500, game.account.silver);
 	}
 

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The player-versus-player jobs: the arena (opponents above the account's rank, a server-simulated fight
+/// Player versus player: the arena (opponents above the account's rank, a server-simulated fight
 /// replayed in AutoBattleScene, ranks swapped on a win), the team-power ranking and a player's units seen
 /// from it.
 /// </summary>
@@ -13,7 +13,6 @@ public class PvpTests
 	const string Nav = "\"UI Root (2D)/Camera/AnchorBottom/NavigationMenu/MenuPanel/Grid/";
 	const string FriendRow = "@FriendScene/Friends/Grid/FriendGridItem(Clone)";
 
-	/// <summary>Another account of the server with heroes filling the first slots of its first team.</summary>
 	/// <summary>Alice and Bob friends on the server; Alice's friend list open with Bob's row.</summary>
 	static GameServer.Account FriendListWithBob(LoggedIn game)
 	{
@@ -30,6 +29,7 @@ public class PvpTests
 		return bob;
 	}
 
+	/// <summary>Another account of the server with heroes filling the first slots of its first team.</summary>
 	static GameServer.Account Other(LoggedIn game, string name, int heroes = 1)
 	{
 		lock (game.server.sync)
@@ -111,7 +111,7 @@ public class PvpTests
 
 		// The rank reward is paid at 21:00, the hour the arena counts down to: nothing since the last one,
 		// then (the last paid before it) the reward of rank 2 to the gift box, shown on the next visit.
-		System.DateTime payout = System.DateTime.Today.AddHours(21);
+		System.DateTime payout = System.DateTime.Today.AddHours(GameServer.GameServer.ArenaRewardHour);
 		payout = System.DateTime.Now < payout ? payout.AddDays(-1) : payout;
 		lock (game.server.sync)
 		{

@@ -4,8 +4,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The shop jobs from the main menu: the item shop (49), packages (50), the monthly pass (51), the
-/// crystal to silver exchange (52), purchases restored at login (53) and the coupon events.
+/// The shops from the main menu: the item shop, packages, the monthly pass, the crystal to silver
+/// exchange, purchases restored at login and the coupon events.
 /// </summary>
 public class ShopTests
 {
@@ -395,10 +395,10 @@ public class ShopTests
 			http.PostAsync(game.server.url + target, new System.Net.Http.FormUrlEncodedContent(form.ToDictionary(f => f.Item1, f => f.Item2))).Result.Content.ReadAsStringAsync().Result;
 		(string, string)[] purchase = { ("receipt", "{\"orderId\":\"HAND.1\",\"productId\":\"crystal_10\",\"purchaseState\":0}"), ("signature", ""), ("productid", "crystal_10") };
 
-		Assert.Contains("\"ERROR\":9", Post("buyItemIAB", purchase.Append(("gsn", a.gsn.ToString())).ToArray()));
+		Assert.Contains("\"ERROR\":" + GameServer.GameServer.ErrSession, Post("buyItemIAB", purchase.Append(("gsn", a.gsn.ToString())).ToArray()));
 		// Any request naming the account opens a session for the caller; the store still holds no such purchase.
 		Post("getTutorial", ("gsn", a.gsn.ToString()));
-		Assert.Contains("\"ERROR\":521", Post("buyItemIAB", purchase));
+		Assert.Contains("\"ERROR\":" + GameServer.GameServer.ErrReceipt, Post("buyItemIAB", purchase));
 		Assert.Equal(crystal, a.crystal);
 		Assert.Empty(a.orders);
 	}
