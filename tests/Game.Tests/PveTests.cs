@@ -477,14 +477,7 @@ public class PveTests
 		game.Tap(Nav + "InfinityTower\"");
 		game.Reach(() => LoggedIn.Live("InfinityTowerScene/ticketLabel"), "the tower");
 		game.Tap("InfinityTowerScene/EnterBtn");
-		game.Reach(() => Application.loadedLevelName == "BattleTestScene", "the battle");
-		// The engine's rolls are seeded here so that the auto battle plays the same, won, way each run.
-		Random.seed = 2;
-		Assert.Equal("1", AutoBattle(game, "infinityTower/clear")["win"]);
-		game.Tap("\"" + Result + "OkButton\"");
-		game.Reach(() => LoggedIn.Live(Result + "CharacterExp/OkButton"), "the exp screen");
-		game.Tap("\"" + Result + "CharacterExp/OkButton\"");
-		game.Reach(() => LoggedIn.Live(Adventurer + "GoBtn"), "the adventurer");
+		WonToTheAdventurer();
 		Assert.Contains("Enemy/Name: Rival", game.host.Show());
 		game.Tap("\"" + Adventurer + "GoBtn\"");
 		var result = AutoBattle(game, "infinityTower/clearAdventurer");
@@ -498,19 +491,26 @@ public class PveTests
 		// answers an error), the splash closes and the tower comes back.
 		game.Reach(() => LoggedIn.Live("InfinityTowerScene/signRoot/1"), "the tower's levels");
 		game.Tap("InfinityTowerScene/signRoot/1", "InfinityTowerScene/EnterBtn");
-		game.Reach(() => Application.loadedLevelName == "BattleTestScene", "the battle");
-		Random.seed = 2;
-		Assert.Equal("1", AutoBattle(game, "infinityTower/clear")["win"]);
-		game.Tap("\"" + Result + "OkButton\"");
-		game.Reach(() => LoggedIn.Live(Result + "CharacterExp/OkButton"), "the exp screen");
-		game.Tap("\"" + Result + "CharacterExp/OkButton\"");
-		game.Reach(() => LoggedIn.Live(Adventurer + "GoBtn"), "the adventurer");
+		WonToTheAdventurer();
 		lock (game.server.sync)
 		{
 			game.account.towerAdventurer = 0;
 		}
 		game.Tap("\"" + Adventurer + "GoBtn\"");
 		game.Reach(() => Application.loadedLevelName == "InfinityTower" && !LoggedIn.Live(Adventurer + "GoBtn"), "the tower again");
+
+		// A tower battle won on auto, through its result and exp screens, to the adventurer it brings. The engine's
+		// rolls are seeded so that the battle plays the same, won, way each run.
+		void WonToTheAdventurer()
+		{
+			game.Reach(() => Application.loadedLevelName == "BattleTestScene", "the battle");
+			Random.seed = 2;
+			Assert.Equal("1", AutoBattle(game, "infinityTower/clear")["win"]);
+			game.Tap("\"" + Result + "OkButton\"");
+			game.Reach(() => LoggedIn.Live(Result + "CharacterExp/OkButton"), "the exp screen");
+			game.Tap("\"" + Result + "CharacterExp/OkButton\"");
+			game.Reach(() => LoggedIn.Live(Adventurer + "GoBtn"), "the adventurer");
+		}
 	}
 
 	/// <summary>
