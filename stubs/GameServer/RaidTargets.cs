@@ -300,7 +300,7 @@ namespace GameServer
 			int page = Math.Max(0, r.Int("rankpage"));
 			return new Dictionary<string, object>
 			{
-				{ "TOTAL_COUNT", rank.Count }, { "START_RANK", page * RankPage + 1 }, { "RANK_LIST", RankList(rank.Skip(page * RankPage).Take(RankPage).ToList()) },
+				{ "TOTAL_COUNT", rank.Count }, { "START_RANK", page * RankPage }, { "RANK_LIST", RankList(rank.Skip(page * RankPage).Take(RankPage).ToList()) },
 			};
 		}
 
