@@ -696,9 +696,8 @@ public class AutoBattleCharacter : AutoBattleActor
 		{
 		case BuffType.Power:
 		case BuffType.Defence:
-			nomalBuffFx.OnStopBuff(this, buff);
-			break;
 		case BuffType.Speed:
+			nomalBuffFx.OnStopBuff(this, buff);
 			break;
 		case BuffType.InActiveSkill:
 			break;
