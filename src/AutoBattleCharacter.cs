@@ -608,6 +608,8 @@ public class AutoBattleCharacter : AutoBattleActor
 			DetachBuff(type);
 		}
 		
+		nomalBuffFx.OnTurnEnd(this);
+		
 		// Returns true when at least one buff expired this turn.
 		return removedBuff.Count != 0;
 	}
