@@ -693,6 +693,7 @@ public class AutoBattleCharacter : AutoBattleActor
 		}
 		
 		Buff buff = buffList[type];
+		buffList.Remove(type);
 		
 		switch (type)
 		{
@@ -739,8 +740,6 @@ public class AutoBattleCharacter : AutoBattleActor
 			}
 			break;
 		}
-		
-		buffList.Remove(type);
 		
 		Invoke("RefreshBuffIcon", 0.5f);
 	}
