@@ -608,6 +608,8 @@ public class AutoBattleCharacter : AutoBattleActor
 			DetachBuff(type);
 		}
 		
+		nomalBuffFx.OnTurnEnd(this);
+		
 		// Returns true when at least one buff expired this turn.
 		return removedBuff.Count != 0;
 	}
@@ -691,14 +693,14 @@ public class AutoBattleCharacter : AutoBattleActor
 		}
 		
 		Buff buff = buffList[type];
+		buffList.Remove(type);
 		
 		switch (type)
 		{
 		case BuffType.Power:
 		case BuffType.Defence:
-			nomalBuffFx.OnStopBuff(this, buff);
-			break;
 		case BuffType.Speed:
+			nomalBuffFx.OnStopBuff(this, buff);
 			break;
 		case BuffType.InActiveSkill:
 			break;
@@ -738,8 +740,6 @@ public class AutoBattleCharacter : AutoBattleActor
 			}
 			break;
 		}
-		
-		buffList.Remove(type);
 		
 		Invoke("RefreshBuffIcon", 0.5f);
 	}
