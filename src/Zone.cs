@@ -44,13 +44,13 @@ public class Zone : MonoBehaviour
     }
 
     /// <summary>
-    /// Fires for every resident of the given side, whatever invokeTime is set to.
+    /// Fires for every resident of the given side when invokeTime is TurnStart.
     /// </summary>
     public void OnTurnStart(TeamSide teamSide)
     {
         foreach (var kv in enteredActors)
         {
-            if( kv.Value.side == teamSide)
+            if( kv.Value.side == teamSide && invokeTime == InvokeTime.TurnStart )
                 DoAction(kv.Value);
         }
     }
