@@ -446,10 +446,9 @@ public class Actor : MonoBehaviour
 		}
 
 		// VCS Battle
-        if (BattleController.instance.battleSetupInfo.gameMode == BattleSetupInfo.GameMode.PvP_Preview || BattleController.instance.battleSetupInfo.gameMode == BattleSetupInfo.GameMode.PvP_Rank_Event_Preview)
+        if ((BattleController.instance.battleSetupInfo.gameMode == BattleSetupInfo.GameMode.PvP_Preview || BattleController.instance.battleSetupInfo.gameMode == BattleSetupInfo.GameMode.PvP_Rank_Event_Preview) && hpBar)
         {
-            // In the preview modes every bar uses the my-team sprite. This branch runs without
-            // checking hpBar, so an actor without an hp bar fails here.
+            // In the preview modes every bar uses the my-team sprite.
             hpBar.spriteId = hpBar.GetSpriteIdByName("InGame_HP_Bar_MyTeam");
             hpBarBg.spriteId = hpBarBg.GetSpriteIdByName("InGame_HP_BG");
 
