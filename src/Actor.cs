@@ -238,8 +238,8 @@ public class Actor : MonoBehaviour
     }
 
     /// <summary>
-    /// Repeats Awake's setup. It does not call actorHUD.SetActor, and every run creates another
-    /// TargetForHudText object and another set of damage UI objects.
+    /// Repeats Awake's setup. It does not call actorHUD.SetActor, every run creates another
+    /// TargetForHudText object, and the damage UI objects are replaced by a new set.
     /// </summary>
     protected void ReAwake()
     {
@@ -308,6 +308,10 @@ public class Actor : MonoBehaviour
             GameObject UICamera = GameObject.Find("UI Camera");
             Camera ui_camera = UICamera.GetComponent<Camera>();
             GameObject Prefab_DamageUI = Resources.Load("Prefabs/UI/DamageUI") as GameObject;
+            // The previous damage UI, with the skill HUD and cursor under it, lives under HUDRoot
+            // rather than this actor, so it is destroyed before the new set replaces it.
+            if (damageUI != null)
+                Destroy(damageUI.gameObject);
             GameObject damageUI_temp = CommonTools.AddChild(HUDRoot.go, Prefab_DamageUI);
 
             damageUI = damageUI_temp.GetComponent<DamageUIController>();
