@@ -1375,7 +1375,7 @@ public class Actor : MonoBehaviour
 
 		if (enteredZone)
 		{
-			enteredZone.exitActor(this.gameObject.GetInstanceID());
+			enteredZone.exitActor(GetInstanceID());
 			enteredZone = null;
 		}
         
@@ -1507,8 +1507,7 @@ public class Actor : MonoBehaviour
 	{
         if (enteredZone != null)
         {
-            // Passes the component's instance ID, while Die passes the GameObject's, so the two
-            // calls use different IDs.
+            // Passes the component's instance ID, the key the zone keeps its actors under.
             enteredZone.exitActor(GetInstanceID());
         }
         enteredZone = null;
