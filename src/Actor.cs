@@ -238,8 +238,8 @@ public class Actor : MonoBehaviour
     }
 
     /// <summary>
-    /// Repeats Awake's setup. It does not call actorHUD.SetActor, and every run creates another
-    /// TargetForHudText object and another set of damage UI objects.
+    /// Repeats Awake's setup. It does not call actorHUD.SetActor, every run creates another
+    /// TargetForHudText object, and the damage UI objects are replaced by a new set.
     /// </summary>
     protected void ReAwake()
     {
@@ -308,6 +308,10 @@ public class Actor : MonoBehaviour
             GameObject UICamera = GameObject.Find("UI Camera");
             Camera ui_camera = UICamera.GetComponent<Camera>();
             GameObject Prefab_DamageUI = Resources.Load("Prefabs/UI/DamageUI") as GameObject;
+            // The previous damage UI, with the skill HUD and cursor under it, lives under HUDRoot
+            // rather than this actor, so it is destroyed before the new set replaces it.
+            if (damageUI != null)
+                Destroy(damageUI.gameObject);
             GameObject damageUI_temp = CommonTools.AddChild(HUDRoot.go, Prefab_DamageUI);
 
             damageUI = damageUI_temp.GetComponent<DamageUIController>();
@@ -446,10 +450,9 @@ public class Actor : MonoBehaviour
 		}
 
 		// VCS Battle
-        if (BattleController.instance.battleSetupInfo.gameMode == BattleSetupInfo.GameMode.PvP_Preview || BattleController.instance.battleSetupInfo.gameMode == BattleSetupInfo.GameMode.PvP_Rank_Event_Preview)
+        if ((BattleController.instance.battleSetupInfo.gameMode == BattleSetupInfo.GameMode.PvP_Preview || BattleController.instance.battleSetupInfo.gameMode == BattleSetupInfo.GameMode.PvP_Rank_Event_Preview) && hpBar)
         {
-            // In the preview modes every bar uses the my-team sprite. This branch runs without
-            // checking hpBar, so an actor without an hp bar fails here.
+            // In the preview modes every bar uses the my-team sprite.
             hpBar.spriteId = hpBar.GetSpriteIdByName("InGame_HP_Bar_MyTeam");
             hpBarBg.spriteId = hpBarBg.GetSpriteIdByName("InGame_HP_BG");
 
@@ -1372,7 +1375,7 @@ public class Actor : MonoBehaviour
 
 		if (enteredZone)
 		{
-			enteredZone.exitActor(this.gameObject.GetInstanceID());
+			enteredZone.exitActor(GetInstanceID());
 			enteredZone = null;
 		}
         
@@ -1504,8 +1507,7 @@ public class Actor : MonoBehaviour
 	{
         if (enteredZone != null)
         {
-            // Passes the component's instance ID, while Die passes the GameObject's, so the two
-            // calls use different IDs.
+            // Passes the component's instance ID, the key the zone keeps its actors under.
             enteredZone.exitActor(GetInstanceID());
         }
         enteredZone = null;
