@@ -161,6 +161,10 @@ public class FriendScene : MonoBehaviour
             DisplayFriendPanel();
         }
 
+        // The shortcut is consumed only once the tab it asks for is shown, so a later load goes
+        // to the friends tab.
+        ShortCut.Clear();
+
         UpdateFriendRequestNotify();
     }
 
@@ -321,10 +325,6 @@ public class FriendScene : MonoBehaviour
         // This counts every record the server returned, including requested and other states, and
         // not just the accepted friends.
         friendCount = friends.Count;
-
-        // The shortcut is consumed here, before StartFriendScene reads it. So StartFriendScene
-        // always sees the cleared value, and a later load goes to the friends tab.
-        ShortCut.Clear();
     }
 
     void SelectTabButton(int index)
