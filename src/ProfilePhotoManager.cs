@@ -70,7 +70,7 @@ public class ProfilePhotoManager : MonoBehaviour
 
 	/// <summary>
 	/// Returns the cached texture, a texture read from disk, or null while queued; otherwise queues
-	/// the URL and returns a blank 110×110 texture so a later call can find the result.
+	/// the URL and returns null too, so the caller polls again until the download ends.
 	/// </summary>
 	public Texture2D GetTexture(string profileUrl)
 	{
@@ -105,7 +105,7 @@ public class ProfilePhotoManager : MonoBehaviour
 		CommonTools.Log(string.Format("[ProfilePhotoManager::SetPhoto] no image. profileUrl[{0}]", profileUrl));
 		waitDownloadTextureList.Add(profileUrl);
 
-		return new Texture2D(110, 110);
+		return null;
 		
 	}
 
