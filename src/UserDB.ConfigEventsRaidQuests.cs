@@ -106,8 +106,8 @@ public partial class UserDB : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Returns null only when the file cannot be opened. A file that opens but fails to parse still
-	/// returns the XmlDocument, left empty, after the error is logged.
+	/// Returns null when the file cannot be opened, or when it fails to parse (after the error is
+	/// logged), so a corrupt file gets the defaults as a missing one does.
 	/// </summary>
 	public XmlDocument loadXml( string configfile )
 	{
@@ -141,6 +141,7 @@ public partial class UserDB : MonoBehaviour
         catch (Exception e)
         {
             CommonTools.Log("Error loading " + filepath + ":\n" + e);
+            return null;
         }
         finally
         {

@@ -87,6 +87,16 @@ public class AccountTests
 		game.Tap(Config + "/CloseBtn");
 		game.host.Wait(1f);
 		Assert.DoesNotContain(game.server.received, r => r.Key == "setReceivePush");
+
+		// A device whose older config.xml is cut short starts as one with none: the defaults, then the login panel.
+		string device = Path.Combine(Path.GetTempPath(), "device-" + System.Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(device);
+		File.WriteAllText(Path.Combine(device, "config.xml"), "<root><sound>0.5</sound><music>0.");
+		Engine.Reset();
+		new Host(device, game.host.serverUrl);
+		game.ToLoginPanel();
+		Assert.True(UserDB.instance.musicEnable);
+		Directory.Delete(device, true);
 	}
 
 	[Fact]
