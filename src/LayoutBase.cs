@@ -28,10 +28,10 @@ public class LayoutBase : MonoBehaviour
     {
         set 
         {
-            _Sort = value;
+            _Sort = value ?? UIGrid.SortByName;
 
-            // A null comparer leaves sortMethod unchanged; if it is still ByFunc, List.Sort then
-            // falls back to the default comparer.
+            // A null comparer leaves sortMethod unchanged; if it is still ByFunc, the default
+            // comparer (name order) is used again.
             if ( null != value )
                 sortMethod = SortMethod.ByFunc;
         }
