@@ -105,7 +105,7 @@ public class InfinityTowerLevelUi : MonoBehaviour
 		else
 		{
 			this.levelChallengerCount.text =
-				Localization.LocalizeFormat("INFINITY_TOWER_MANY_CHALLENGERS", challenger);
+				Localization.LocalizeFormat("PERSON_COUNT", challenger);
 		}
 		
 		_TeamPowerText(this.clearTeamPowerAvg, stat.teamPowerAvg);

@@ -523,6 +523,8 @@ public class PveTests
 		using var game = new LoggedIn();
 		game.Tap(Nav + "InfinityTower\"");
 		game.Reach(() => LoggedIn.Live("InfinityTowerScene/ticketLabel") && game.host.Show().Contains("ticketLabel: 3/3"), "the tower");
+		// Level 1 shows its count of challengers (none yet), not the text for a crowd of them.
+		Assert.Contains("levelChallengerCount: 0 people\n", game.host.Show());
 		game.Tap("InfinityTowerScene/ResetTicketBtn");
 		game.Reach(() => LoggedIn.Live(Cost), "the reset's price");
 		Assert.Contains("costPanel/CostLabel: 10\n", game.host.Show());
