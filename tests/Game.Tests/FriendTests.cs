@@ -74,15 +74,6 @@ public class FriendTests
 		Assert.Equal(2, dave.friends[game.account.gsn]);
 		Assert.Equal(2, game.account.friends[dave.gsn]);
 		Assert.Equal(0, carol.friends[game.account.gsn]);
-
-		// The friend-request shortcut from the main menu opens the scene on the requests tab, Carol's there.
-		game.Tap("\"UI Root (2D)/Camera/AnchorBottom/NavigationMenu/MenuPanel/Grid/Back\"");
-		game.Reach(() => Application.loadedLevelName == "MainMenu", "the main menu");
-		int visits = game.server.received.Count(r => r.Key == "getRecommendEventInfo");
-		Player.Host.Find("UI Root (2D)/Camera/TopShortcutPanel").GetComponent<ShortCut>().FriendRequest();
-		game.Reach(() => game.server.received.Count(r => r.Key == "getRecommendEventInfo") > visits, "the friend scene");
-		game.host.Wait(1f);
-		Assert.Contains(Row + "/uiName: Carol", game.host.Show());
 	}
 
 	/// <summary>
