@@ -427,9 +427,13 @@ public class PvpTests
 		game.host.Wait(3f);
 		game.Tap("\"HUD/UI Camera/ReadyUI/AnchorBottomCenter/Panel/ReadyComplete\"", "\"HUD/UI Camera/PlayUI/AnchorBottomRight/Panel/UserAiButton\"");
 		game.Reach(() => game.server.received.Any(r => r.Key == "friendBattleResult"), "the battle's end");
-		Assert.Equal(0, game.account.friendBattleOpp);
-		Assert.Equal("1", game.server.received.Last(r => r.Key == "friendBattleResult").Value["win"]);
-		Assert.True(game.account.friendMatchWin[bob.gsn]);
+		// The request is listed as it arrives; the lock waits for its answer to be made.
+		lock (game.server.sync)
+		{
+			Assert.Equal(0, game.account.friendBattleOpp);
+			Assert.Equal("1", game.server.received.Last(r => r.Key == "friendBattleResult").Value["win"]);
+			Assert.True(game.account.friendMatchWin[bob.gsn]);
+		}
 
 		// Bob, logged in on a device of his own, finds the battle he lost: his main menu's alert, LOSE and the date in his friend list.
 		game.NewDevice();
